@@ -1,0 +1,82 @@
+using System;
+using QuaraFen.Shared.Contracts;
+using Microsoft.Practices.Unity;
+using System.IO;
+
+namespace QuaraFen.Shared.Services
+{
+	/// <summary>
+	/// Serves files from the local file system, taking paths relative to the working directory or
+	/// absolute.
+	/// </summary>
+	public class FileSystemDataProvider : IFileStreamDataProvider
+	{
+		private IUnityContainer container;
+
+		public FileSystemDataProvider(IUnityContainer container)
+		{
+			this.container = container;
+		}
+
+		public bool IsCapable(string filePath)
+		{
+			// Leading slashes are trimmed so "/a.png" resolves as the relative "a.png"; the
+			// trimming also makes a UNC path lose its leading backslashes.
+			return File.Exists(filePath.TrimStart(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar));
+		}
+
+		public void ProvideStream(string filePath, Action<Stream> completedAction, Action<Exception> failedAction)
+		{
+			try
+			{
+				// The caller owns the opened stream and must dispose it; FileShare.Read allows
+				// other readers at the same time.
+				completedAction.Invoke(File.Open(GetCorrectedPath(filePath), FileMode.Open, FileAccess.Read, FileShare.Read));
+			}
+			catch(IOException e)
+			{
+				failedAction.Invoke(e); //we passed no data. we failed.
+				return;
+			}
+		}
+
+		private string GetCorrectedPath(string filePath)
+		{
+			//sometimes our filePaths may start with \\ or /.
+			//we don't really want that to happen but we need to be able to accomodate the cases where
+			//it is true.
+			return filePath.TrimStart(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);			
+		}
+
+
+        /// <summary>
+        /// Failures here throw rather than calling failedAction, and a directory path fails at
+        /// File.Open.
+        /// </summary>
+        public void ProvideFileInfo(string filePath, Action<GeneralFileInfo> completedAction, Action<Exception> failedAction)
+        {
+            var fileInfo = new GeneralFileInfo()
+            {
+            };
+
+            var correctedPath = this.GetCorrectedPath(filePath);
+
+            var fileAttributes = File.GetAttributes(correctedPath);
+            fileInfo.IsDirectory = (fileAttributes & FileAttributes.Directory) != 0;
+
+            fileInfo.Created = File.GetCreationTimeUtc(correctedPath);
+            fileInfo.Modified = File.GetLastWriteTimeUtc(correctedPath);
+            fileInfo.Name = Path.GetFileName(correctedPath);
+            fileInfo.Path = correctedPath;
+            fileInfo.Type = "";
+
+            // The file is opened just to read its length.
+            using (var fs = File.Open(correctedPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                fileInfo.Size = fs.Length;
+            }
+
+            completedAction.Invoke(fileInfo);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace QuaraFen.Shared.Contracts
+{
+    /// <summary>
+    /// Parameterless delegate raised when preloading begins.
+    /// </summary>
+    public delegate void BeginPreloadingEventhandler();
+}

@@ -1,0 +1,13 @@
+namespace QuaraFen.Shared.Contracts
+{
+    /// <summary>
+    /// Unknown is the default value, 0, before an outcome is known.
+    /// </summary>
+    public enum CompletionStatus
+    {
+        Unknown,
+        Successful,
+        Failed,
+        Aborted,
+    }
+}

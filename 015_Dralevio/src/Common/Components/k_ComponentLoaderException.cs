@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace Dralevio.Common.Components
+{
+    public class k_ComponentLoaderException: Exception
+    {
+        public readonly IEnumerable<Exception> ExceptionList;
+
+        /// <summary>
+        /// InnerException is the first collected error, or null when the list is empty. The list is
+        /// stored as given and is not copied.
+        /// </summary>
+        public k_ComponentLoaderException(string as_Message, IEnumerable<Exception> ak_ExceptionList) : base(as_Message, ak_ExceptionList.FirstOrDefault())
+        {
+            ExceptionList = ak_ExceptionList;
+        }
+
+
+        /// <summary>
+        /// Writes out every collected exception in full after the message, one after another.
+        /// </summary>
+        public override string ToString()
+        {
+            StringBuilder kuj_Builder = new StringBuilder();
+            kuj_Builder.Append(Message);
+            kuj_Builder.Append("\n");
+            foreach (Exception exception in ExceptionList)
+            {
+                kuj_Builder.Append(exception.ToString());
+                kuj_Builder.Append("\n");
+            }
+            return kuj_Builder.ToString();
+        }
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace SiteRemoteDll.Forms
+{
+    using SiteRemoteDll;
+    using System.Runtime.CompilerServices;
+    using System.Windows.Forms;
+}

@@ -1,0 +1,115 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.Web.Mvc;
+
+namespace Web.Configuration.Controllers
+{
+    public partial class SurfAreaController
+    {
+        [GeneratedCode("T4MVC", "2.0")]
+        public readonly string Area = "";
+        [GeneratedCode("T4MVC", "2.0")]
+        public readonly string Name = "SurfArea";
+
+        [GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public SurfAreaController() { }
+
+        [GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        protected SurfAreaController(T4MVC.Dummy d) { }
+
+        [GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        protected RedirectToRouteResult RedirectToAction(ActionResult result)
+        {
+            var callInfo = result.GetT4MVCResult();
+            return RedirectToRoute(callInfo.RouteValueDictionary);
+        }
+
+        [NonAction, GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionResult Dialog()
+        {
+            return new T4MVC_ActionResult(Area, Name, ActionNames.Dialog);
+        }
+
+        [NonAction, GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionResult Action()
+        {
+            return new T4MVC_ActionResult(Area, Name, ActionNames.Action);
+        }
+
+        [NonAction, GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionResult DialogList()
+        {
+            return new T4MVC_ActionResult(Area, Name, ActionNames.DialogList);
+        }
+
+        [NonAction, GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionResult ActionList()
+        {
+            return new T4MVC_ActionResult(Area, Name, ActionNames.ActionList);
+        }
+
+        [NonAction, GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionResult SaveCurrentConfig()
+        {
+            return new T4MVC_ActionResult(Area, Name, ActionNames.SaveCurrentConfig);
+        }
+
+        [NonAction, GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionResult CheckCurrentConfig()
+        {
+            return new T4MVC_ActionResult(Area, Name, ActionNames.CheckCurrentConfig);
+        }
+
+        [NonAction, GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionResult SetConfigToLicense()
+        {
+            return new T4MVC_ActionResult(Area, Name, ActionNames.SetConfigToLicense);
+        }
+
+        [NonAction, GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionResult TryUpdateConfig()
+        {
+            return new T4MVC_ActionResult(Area, Name, ActionNames.TryUpdateConfig);
+        }
+
+        [NonAction, GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionResult UpdateConfig()
+        {
+            return new T4MVC_ActionResult(Area, Name, ActionNames.UpdateConfig);
+        }
+
+        [GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public SurfAreaController Actions { get { return MVC.SurfArea; } }
+
+        [GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ActionNamesClass ActionNames { get { return s_actions; } }
+
+        [GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public ViewNames Views { get { return s_views; } }
+
+        static readonly ActionNamesClass s_actions = new ActionNamesClass();
+        static readonly ViewNames s_views = new ViewNames();
+
+        [GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public class ActionNamesClass
+        {
+            public readonly string ResetDefault = "ResetDefault";
+            public readonly string Dialog = "Dialog";
+            public readonly string Action = "Action";
+            public readonly string DialogList = "DialogList";
+            public readonly string ActionList = "ActionList";
+            public readonly string SaveCurrentConfig = "SaveCurrentConfig";
+            public readonly string CheckCurrentConfig = "CheckCurrentConfig";
+            public readonly string SetConfigToLicense = "SetConfigToLicense";
+            public readonly string TryUpdateConfig = "TryUpdateConfig";
+            public readonly string UpdateConfig = "UpdateConfig";
+            public readonly string UpdateConfigFromDialog = "UpdateConfigFromDialog";
+            public readonly string UpdateConfigFromDialogHtml = "UpdateConfigFromDialogHtml";
+        }
+
+        [GeneratedCode("T4MVC", "2.0"), DebuggerNonUserCode]
+        public class ViewNames
+        {
+        }
+    }
+}
