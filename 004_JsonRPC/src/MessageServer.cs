@@ -203,7 +203,9 @@ namespace JsonRPC
         private void ProcessAccept( SocketAsyncEventArgs e )
         {
             var socket = e.AcceptSocket;
-            if (socket.Connected)
+            // Mono hands back a "connected" socket for an accept aborted by Dispose, so the
+            // error is checked as well.
+            if (e.SocketError == SocketError.Success && socket.Connected)
             {
                 var clientAccepted = true;
                 if (this.OnClientConnecting != null)

@@ -219,6 +219,11 @@ namespace JsonRPC
             {
                 result = SafeInvokeMethod( target, jsonRPCData, methodInfo );
             }
+            catch (TargetInvocationException ex)
+            {
+                // The target's own exception is the one that is mapped and sent back.
+                exception = ex.InnerException;
+            }
             catch (Exception ex)
             {
                 exception = ex;

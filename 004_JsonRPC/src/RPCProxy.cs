@@ -63,8 +63,9 @@ namespace JsonRPC
                             }
                         };
 
-                        // Waits at most 10000 ms, that is 10 seconds.
-                        if( !autoEvent.WaitOne( BlockingCallTimeOutMilliseconds ) )
+                        // Waits at most 10000 ms, that is 10 seconds. A response completed before
+                        // the handler was attached (always so for LocalRPCHost) needs no wait.
+                        if( !response.IsCompleted && !autoEvent.WaitOne( BlockingCallTimeOutMilliseconds ) )
                         {
                             throw new TimeoutException( string.Format( "Operation timed out, blocking calls should never take more than {0} milliseconds.", BlockingCallTimeOutMilliseconds ) );
                         }

@@ -34,8 +34,9 @@ namespace JsonRPC
         public override object RawResult
         {
             get { return Result; }
-            // The cast throws InvalidCastException if the value does not match T.
-            set { Result = (T) value; }
+            // The cast throws InvalidCastException if the value does not match T; null (a failed
+            // call) gives the default of T.
+            set { Result = value == null ? default( T ) : (T) value; }
         }
 
     }
