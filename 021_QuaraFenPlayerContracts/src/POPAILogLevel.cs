@@ -11,6 +11,10 @@ namespace QuaraFen.Player.Contracts
         Campaign = 1,
         Playlist = 2,
         Media = 4,
-        All = 7
+        All = 7,
+        Basic = Campaign,
+        Campaigns = Campaign,
+        Playlists = Playlist,
+        PlayListItems = Media
     }
 }

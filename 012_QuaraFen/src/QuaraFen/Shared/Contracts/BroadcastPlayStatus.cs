@@ -16,5 +16,7 @@ namespace QuaraFen.Shared.Contracts
         ///     Indicates that the broadcast is actively playing back content.
         /// </summary>
         Play,
+        Playable = Play,
+        Broken = Stop,
     }
 }

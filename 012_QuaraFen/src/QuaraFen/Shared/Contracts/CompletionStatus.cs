@@ -9,5 +9,8 @@ namespace QuaraFen.Shared.Contracts
         Successful,
         Failed,
         Aborted,
+        Succeeded = Successful,
+        Faulted = Failed,
+        Cancelled = Aborted,
     }
 }

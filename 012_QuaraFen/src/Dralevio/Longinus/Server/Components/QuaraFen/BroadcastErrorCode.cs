@@ -25,6 +25,10 @@ namespace Dralevio.Longinus.Server.Components.QuaraFen
         /// <summary>
         ///     An error occured at the server when generating a SITE remote.
         /// </summary>
-        SiteRemoteGenerated = 4
+        SiteRemoteGenerated = 4,
+
+        NoError = None,
+        LoadSettingsFailed = ErrorOpeningFile,
+        InvalidFile = ErrorOpeningFile
     }
 }

@@ -7,7 +7,9 @@ namespace Dralevio.Longinus.Server.Components.QuaraFen
     public enum ContentArea
     {
         Anywhere = 0,
+        Any = Anywhere,
         MainDisplay = 1,
+        ContentArea1 = MainDisplay,
         /// <summary>
         /// SecondDisplay and ThirdDisplay are implicitly 2 and 3.
         /// </summary>

@@ -6,6 +6,7 @@ namespace Dralevio.Longinus.Server.Components.QuaraFen
     public enum PlayConditionType
     {
         Area = 0,
-        Url = 1
+        Url = 1,
+        ContentArea = Area
     }
 }
