@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 
 namespace QuaraFen.Shared

@@ -1,10 +1,7 @@
 using System;
 using PostSharp.Aspects;
-using PostSharp.Extensibility;
 using System.Windows.Input;
-using Microsoft.Practices.Unity;
-using Microsoft.Practices.ServiceLocation;
-using Dralevio.Common.Commands;
+using Unity;
 using System.Reflection;
 using System.Linq.Expressions;
 using QuaraFen.Shared.Contracts;

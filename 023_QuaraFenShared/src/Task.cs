@@ -280,7 +280,7 @@ namespace QuaraFen.Shared
 
                         while (this.ForbiddenWeekDays != null && this.ForbiddenWeekDays.Contains(date.DayOfWeek))
                         {
-                            date = date.Date.AddDays(1);
+                            date = date.Date.AddDays(1) + this.RestrictedRunDayTime.Start;
                         }
 
                         if (end.HasValue && date > end.Value)

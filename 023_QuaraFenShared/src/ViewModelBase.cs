@@ -1,5 +1,5 @@
 using Microsoft.Practices.Composite;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 using System;
 using System.Collections.Generic;

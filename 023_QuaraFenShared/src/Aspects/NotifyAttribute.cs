@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using PostSharp.Aspects;
 using PostSharp.Aspects.Dependencies;
-using PostSharp.Extensibility;
 
 namespace QuaraFen.Shared.Aspects
 {

@@ -9,8 +9,6 @@ namespace QuaraFen.Shared.BroadcastLoader
     using System.Xml.Serialization;
     using Contracts;
     using PostSharp.Aspects;
-    using PostSharp.Aspects.Advices;
-    using PostSharp.Extensibility;
     using Dralevio.Longinus.Server.Components.QuaraFen;
     using Shared.Logger;
 

@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Linq;
 using System.ServiceModel;
-using Microsoft.Practices.Unity;
+using Unity;
 using PostSharp.Aspects;
 using QuaraFen.Shared;
 using QuaraFen.Shared.Contracts;
@@ -18,7 +18,7 @@ namespace QuaraFen.Shared.Logger
     /// Log distribution function. Used to log any method input, output and exceptions to default logger.
     /// </summary>
     [Serializable]
-    [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method, AllowMultiple = true, Inherited = false)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Constructor | AttributeTargets.Method, AllowMultiple = true, Inherited = false)]
     public sealed class LogAttribute : OnMethodBoundaryAspect
     {
         /// <summary>
@@ -39,6 +39,11 @@ namespace QuaraFen.Shared.Logger
 
         public LogAttribute()
         {
+        }
+
+        public LogAttribute(string context)
+        {
+            Context = context;
         }
 
         public override void RuntimeInitialize(MethodBase method)

@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using QuaraFen.Shared.Contracts;
 
 namespace QuaraFen.Shared.Logger
@@ -12,7 +14,10 @@ namespace QuaraFen.Shared.Logger
 		private bool failedToStartLogWatcherService;
 		public Logger()
 		{
-			pipeFactory = new ChannelFactory<ILogWatcherService>(new NetNamedPipeBinding(), new EndpointAddress("net.pipe://localhost/PipeLogWatcherService"));
+			// The app setting LogWatcherServiceAddress may name another address; net.tcp gets a TCP binding.
+			string address = ConfigurationManager.AppSettings["LogWatcherServiceAddress"] ?? "net.pipe://localhost/PipeLogWatcherService";
+			Binding binding = address.StartsWith("net.tcp:") ? (Binding)new NetTcpBinding(SecurityMode.None) : new NetNamedPipeBinding();
+			pipeFactory = new ChannelFactory<ILogWatcherService>(binding, new EndpointAddress(address));
 			Log(LogLevel.Information, "Logger created and running.", "Application");
 		}
 
@@ -22,12 +27,12 @@ namespace QuaraFen.Shared.Logger
 				return;
 			if (failedToStartLogWatcherService)
 				return;
-			if (logWatcherService == null)
-			{
-				logWatcherService = pipeFactory.CreateChannel();
-			}
 			try
 			{
+				if (logWatcherService == null)
+				{
+					logWatcherService = pipeFactory.CreateChannel();
+				}
 				logWatcherService.SendLogEntry(entry);
 			}
 			catch

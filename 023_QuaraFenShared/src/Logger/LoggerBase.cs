@@ -6,10 +6,11 @@ using NLog.Targets;
 using QuaraFen.Shared.Events;
 using QuaraFen.Shared.Contracts;
 using Microsoft.Practices.Composite.Presentation.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Extensions;
 using System.Diagnostics;
 using LogLevel = QuaraFen.Shared.Contracts.LogLevel;
+using ILogger = QuaraFen.Shared.Contracts.ILogger;
 
 namespace QuaraFen.Shared.Logger
 {

@@ -1,5 +1,6 @@
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using QuaraFen.Shared.BroadcastLoader;
 using QuaraFen.Shared.Commands;
 using QuaraFen.Shared.Contracts;
@@ -41,9 +42,10 @@ namespace QuaraFen.Shared.ModuleDefinitions
             // manager get a new instance each time they are resolved.
             Container.RegisterType<ILogger, Logger.Logger>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IBroadcastLoader, BroadcastLoader.BroadcastLoader>(new ContainerControlledLifetimeManager());
-            // No lifetime manager is given here, so every resolve gets its own command directory.
-            Container.RegisterType<ICommandDirectory, CommandDirectory>();
-            Container.RegisterType<ICommandContextManager, CommandContextManager>();
+            // The command directory and the context manager keep the commands and contexts that
+            // view models register, so every resolve must get the same instance.
+            Container.RegisterType<ICommandDirectory, CommandDirectory>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<ICommandContextManager, CommandContextManager>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IFeedParser, FeedParser>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IRssRawProvider, RssRawNetworkProvider>();
             Container.RegisterType<IObjectPoolManager, ObjectPoolManager>(new ContainerControlledLifetimeManager());

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Longinus.Server.Components.QuaraFen;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Events;

@@ -1,7 +1,7 @@
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Runtime.Serialization;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Longinus.Server.Components.QuaraFen;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Contracts.Playable;

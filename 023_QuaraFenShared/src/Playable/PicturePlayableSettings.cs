@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Runtime.Serialization;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Longinus.Server.Components.QuaraFen;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Contracts.Playable;

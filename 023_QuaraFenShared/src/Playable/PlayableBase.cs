@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Longinus.Server.Components.QuaraFen;
 using QuaraFen.Player.Contracts;
 using QuaraFen.Shared.Contracts;
@@ -128,7 +128,7 @@ namespace QuaraFen.Shared.Playable
             string sourceElementInfo = string.Format("Start: {0} Child of '{1}'", StartTimeSpan, sourceElementName);
 
             string logMessage = string.Format("{0} '{1}' ({2}) will {3}.", PlayableName, StoryboardElement.Name, sourceElementInfo, command);
-            logger.Log(LogLevel.Debug, logMessage, ModuleName: "Application");
+            logger.Log(LogLevel.Debug, logMessage, context: "Application");
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Player.Contracts;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Events;

@@ -6,7 +6,8 @@ using System.ComponentModel.Composition;
 using System.Runtime.Serialization;
 using System.Security;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 using Dralevio.Common.Text;
 using QuaraFen.Shared.Aspects;
 using QuaraFen.Shared.Contracts;
@@ -261,7 +262,7 @@ namespace QuaraFen.Shared.Playable
 
 		public void FetchFeedUIControlFromScript(Action<bool> completedAction)
 		{
-			resourceProvider.GetTextFromResourceFile(scriptName, ResourceType.Standard,
+			resourceProvider.GetTextFromResourceFile(scriptName, ResourceType.Scripts,
 				script =>
 				{
 					GetFeedControlFromScript(script);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Unity.Utility;
 using QuaraFen.Player.Contracts.Desktop;
 using QuaraFen.Shared.Contracts;

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Runtime.Serialization;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Contracts.Playable;
 using QuaraFen.Shared.Logger;

@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Logger;
 

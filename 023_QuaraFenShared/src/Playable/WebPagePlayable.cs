@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Logger;
 
