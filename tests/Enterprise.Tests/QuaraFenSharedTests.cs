@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System.Windows.Input;
+using Dralevio.Longinus.Server.Components.QuaraFen;
+using Microsoft.Practices.Composite;
+using Microsoft.Practices.Composite.Modularity;
+using Microsoft.Practices.Composite.UnityExtensions;
+using NLog.Targets;
+using QuaraFen.Player.Contracts;
+using QuaraFen.Player.Contracts.Desktop;
+using QuaraFen.Shared;
+using QuaraFen.Shared.Contracts;
+using QuaraFen.Shared.Contracts.Playable;
+using QuaraFen.Shared.Playable;
+using Unity;
+using Unity.Resolution;
+using Xunit;
+using Task = QuaraFen.Shared.Task;
+
+namespace Enterprise.Tests
+{
+    /// <summary>Answers the calls of an interface whose implementation is in a part not built yet: records them, returns what Answer gives.</summary>
+    public class Fake<T> : RealProxy
+    {
+        public readonly List<Tuple<string, object[]>> Calls = new List<Tuple<string, object[]>>();
+        public Func<string, object[], object> Answer = ( name, args ) => null;
+
+        public Fake() : base( typeof( T ) ) { }
+
+        public T Object { get { return (T) GetTransparentProxy(); } }
+
+        public override IMessage Invoke( IMessage msg )
+        {
+            var call = (IMethodCallMessage) msg;
+            lock (Calls)
+                Calls.Add( Tuple.Create( call.MethodName, call.Args ) );
+            object result = Answer( call.MethodName, call.Args );
+            var returnType = ((System.Reflection.MethodInfo) call.MethodBase).ReturnType;
+            if (result == null && returnType.IsValueType && returnType != typeof( void ))
+                result = Activator.CreateInstance( returnType );
+            return new ReturnMessage( result, null, 0, call.LogicalCallContext, call );
+        }
+    }
+
+    /// <summary>The player's start: a bootstrapper with 023's module in its catalog.</summary>
+    public class SharedPlayer : UnityBootstrapper
+    {
+        protected override IModuleCatalog GetModuleCatalog()
+        {
+            return new ModuleCatalog().AddModule( typeof( QuaraFen.Shared.ModuleDefinitions.Module ) );
+        }
+
+        protected override DependencyObject CreateShell() { return null; }
+    }
+
+    /// <summary>Stands for 024's playable factory: the MEF exports of 023's playables and settings.</summary>
+    public class PlayableExports : IPlayableFactory
+    {
+        [ImportMany]
+        public List<ExportFactory<IPlayable, IPlayableMetadata>> AvailablePlayables { get; set; }
+
+        [ImportMany]
+        public List<ExportFactory<IPlayableSettings, IPlayableSettingsMetadata>> AvailablePlayableSettings { get; set; }
+
+        public IPlayable Create( Playlist playList, TimeSpan startTimeOffset ) { throw new NotSupportedException(); }
+        public IPlayable Create( PlaylistItem playlistItem, TimeSpan startTimeOffset ) { throw new NotSupportedException(); }
+        public IPlayableSettings CreatePlaybleSettings( string playableSettingsName ) { return null; }
+        public IEnumerable<string> GetPlayableSettingsFileExtensions( string playableSettingsName ) { return null; }
+    }
+
+    public class ActiveCommand : ICommand, IActiveAware
+    {
+        public int Executed;
+        public bool IsActive { get; set; }
+        public event EventHandler CanExecuteChanged { add { } remove { } }
+        public bool CanExecute( object parameter ) { return true; }
+        public void Execute( object parameter ) { Executed++; }
+    }
+
+    public class EditorViewModel : ViewModelBase
+    {
+        public EditorViewModel( IUnityContainer container ) : base( container ) { Save = new ActiveCommand(); }
+
+        [Command( Name = "Save" )]
+        public ActiveCommand Save { get; private set; }
+    }
+
+    public class QuaraFenSharedTests
+    {
+        internal const string Broadcast = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Playlist>
+  <Idx>7</Idx><Type>Broadcast</Type><Name>Shop window</Name>
+  <PlaylistItems>
+    <PlaylistItem>
+      <Idx>70</Idx><Name>Summer sale</Name><Priority>2</Priority><ItemKind>Campaign</ItemKind>
+      <CampaignItem>
+        <Idx>3</Idx><Name>Summer</Name>
+        <Channels><Channel><Idx>31</Idx><Playlist><Name>Main</Name><PlaylistItems>
+          <PlaylistItem><Idx>310</Idx><ItemKind>Video</ItemKind><MediaFile><Path>/media/sale.mp4</Path><Type>Video</Type></MediaFile>
+            <StartCondition><OffsetInSeconds>0</OffsetInSeconds></StartCondition><EndCondition><OffsetInSeconds>900</OffsetInSeconds></EndCondition></PlaylistItem>
+        </PlaylistItems></Playlist></Channel></Channels>
+        <Layouts><Layout><Width>1920</Width><Height>1080</Height></Layout></Layouts>
+      </CampaignItem>
+      <StartCondition><DateTime>2030-01-07T00:00:00</DateTime><Weekday>Monday Tuesday Wednesday Thursday Friday</Weekday><TimeOfDay>28800</TimeOfDay></StartCondition>
+      <EndCondition><DateTime>2030-01-20T00:00:00</DateTime><TimeOfDay>36000</TimeOfDay></EndCondition>
+    </PlaylistItem>
+    <PlaylistItem>
+      <Idx>71</Idx><Name>Opening hours</Name><Priority>1</Priority><ItemKind>Campaign</ItemKind>
+      <CampaignItem><Idx>4</Idx><Name>Hours</Name>
+        <Channels><Channel><Idx>41</Idx><Playlist><Name>Side</Name><PlaylistItems>
+          <PlaylistItem><Idx>410</Idx><ItemKind>Picture</ItemKind><MediaFile><Path>/media/hours.png</Path></MediaFile>
+            <StartCondition><OffsetInSeconds>0</OffsetInSeconds></StartCondition><EndCondition><OffsetInSeconds>60</OffsetInSeconds></EndCondition></PlaylistItem>
+        </PlaylistItems></Playlist></Channel></Channels>
+      </CampaignItem>
+      <StartCondition><DateTime>2030-01-07T09:00:00</DateTime><Weekday>All</Weekday><PauseInDeciSeconds>600</PauseInDeciSeconds></StartCondition>
+      <EndCondition />
+    </PlaylistItem>
+  </PlaylistItems>
+</Playlist>";
+
+        internal static IUnityContainer StartPlayer()
+        {
+            var player = new SharedPlayer();
+            player.Run();
+            return player.Container;
+        }
+
+        internal static string WriteTemp( string text )
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText( path, text );
+            return path;
+        }
+
+        [Fact]
+        public void BroadcastFileLoadsIntoItsPlaylistTree()
+        {
+            var loader = StartPlayer().Resolve<IBroadcastLoader>();
+            string path = WriteTemp( Broadcast );
+            var playlist = loader.Load( path );
+            File.Delete( path );
+
+            Assert.Equal( "Shop window", playlist.Name );
+            Assert.Equal( PlaylistType.Broadcast, playlist.Type );
+            var summer = playlist.PlaylistItems[0];
+            Assert.Equal( Weekday.Monday | Weekday.Tuesday | Weekday.Wednesday | Weekday.Thursday | Weekday.Friday, summer.StartCondition.Weekday );
+            Assert.Equal( "/media/sale.mp4", summer.CampaignItem.Channels[0].Playlist.PlaylistItems[0].MediaFile.Path );
+            Assert.Equal( 1920, summer.CampaignItem.Layouts[0].Width );
+        }
+
+        [Fact]
+        public void BrokenOrMissingBroadcastLoadsAsNothing()
+        {
+            var loader = StartPlayer().Resolve<IBroadcastLoader>();
+            string path = WriteTemp( Broadcast.Substring( 0, 300 ) );
+            Assert.Null( loader.Load( path ) );
+            File.Delete( path );
+            Assert.Null( loader.Load( path ) );
+            Assert.Null( loader.Load( WriteTemp( "<!DOCTYPE Playlist [<!ENTITY x \"y\">]><Playlist><Name>&x;</Name></Playlist>" ) ) );
+        }
+
+        static Playlist LoadBroadcast()
+        {
+            string path = WriteTemp( Broadcast );
+            try { return StartPlayer().Resolve<IBroadcastLoader>().Load( path ); }
+            finally { File.Delete( path ); }
+        }
+
+        [Fact]
+        public void CampaignSlotsFollowDailyWindowWeekdaysAndDateRange()
+        {
+            var summer = LoadBroadcast().PlaylistItems[0];
+            var task = Task.FromPlaylistItem( summer );
+            Assert.Equal( new DateTime( 2030, 1, 7, 8, 0, 0 ), task.StartTime );
+
+            var slots = new CampaignScheduleTaskInfoEnumerable( summer, new DateTime( 2030, 1, 9, 9, 50, 0 ) ).Take( 3 ).ToList();
+            Assert.Equal( new[] { new DateTime( 2030, 1, 9, 9, 45, 0 ), new DateTime( 2030, 1, 10, 8, 0, 0 ), new DateTime( 2030, 1, 10, 8, 15, 0 ) }, slots.Select( s => s.StartTime ) );
+            Assert.Equal( new DateTime( 2030, 1, 9, 10, 0, 0 ), slots[0].EndTime );
+            Assert.Equal( 3, slots[0].Campaign.Idx );
+
+            // After Friday's window the next slot opens on Monday at 8:00, not at midnight.
+            var afterFriday = task.GetTaskResult( new DateTime( 2030, 1, 11, 10, 30, 0 ), Task.SearchDirection.Next );
+            Assert.Equal( new DateTime( 2030, 1, 14, 8, 0, 0 ), afterFriday.StartTime );
+            Assert.Null( task.GetTaskResult( new DateTime( 2030, 1, 12, 9, 0, 0 ) ) );
+            Assert.Null( task.GetTaskResult( new DateTime( 2030, 1, 21, 9, 0, 0 ), Task.SearchDirection.Next ) );
+            Assert.Equal( new DateTime( 2030, 1, 20, 10, 0, 0 ), CampaignScheduleTaskCreator.GetEndTimeOfLastSchedule( new Playlist { PlaylistItems = new List<PlaylistItem> { summer } } ) );
+        }
+
+        [Fact]
+        public void FirstSlotOfABroadcastIsTheEarliestThenTheMostImportant()
+        {
+            var broadcast = LoadBroadcast();
+            // Summer: 15 minutes every 15 minutes from 8:00 to 10:00; Hours: one minute every two minutes from 9:00 on.
+            Assert.Null( CampaignScheduleTaskCreator.GetEndTimeOfLastSchedule( broadcast ) );
+            var first = CampaignScheduleTaskCreator.GetFirstScheduleTaskInfoForPlaylist( broadcast, new DateTime( 2030, 1, 8, 8, 45, 0 ) );
+            Assert.Equal( 3, first.Campaign.Idx );
+            Assert.Equal( new DateTime( 2030, 1, 8, 8, 45, 0 ), first.StartTime );
+
+            var tie = CampaignScheduleTaskCreator.GetFirstScheduleTaskInfoForPlaylist( broadcast, new DateTime( 2030, 1, 8, 9, 0, 0 ) );
+            Assert.Equal( 4, tie.Campaign.Idx );
+            Assert.Equal( new DateTime( 2030, 1, 8, 9, 1, 0 ), tie.EndTime );
+        }
+    }
+}
