@@ -95,6 +95,16 @@ namespace Enterprise.Tests
         public ActiveCommand Save { get; private set; }
     }
 
+    /// <summary>A timer handed out by the fake task scheduler; the test fires it.</summary>
+    public class ScheduledTimer : IDisposable
+    {
+        public object When;
+        public Delegate Action;
+        public object Data;
+        public bool Disposed;
+        public void Dispose() { Disposed = true; }
+    }
+
     public class QuaraFenSharedTests
     {
         internal const string Broadcast = @"<?xml version=""1.0"" encoding=""utf-8""?>
@@ -209,6 +219,158 @@ namespace Enterprise.Tests
             var tie = CampaignScheduleTaskCreator.GetFirstScheduleTaskInfoForPlaylist( broadcast, new DateTime( 2030, 1, 8, 9, 0, 0 ) );
             Assert.Equal( 4, tie.Campaign.Idx );
             Assert.Equal( new DateTime( 2030, 1, 8, 9, 1, 0 ), tie.EndTime );
+        }
+
+        /// <summary>The player's start with what 008, 009 and 024 will register: configuration, task scheduler, application, remote control, message log, error distributor.</summary>
+        class PlayerWithPlayables
+        {
+            public readonly IUnityContainer Container = StartPlayer();
+            public readonly List<ScheduledTimer> Timers = new List<ScheduledTimer>();
+            public readonly Fake<IQuaraFenRemoteControl> RemoteControl = new Fake<IQuaraFenRemoteControl>();
+            public readonly Fake<ISiteRemoteClientMessageLogger> MessageLog = new Fake<ISiteRemoteClientMessageLogger>();
+            public readonly Fake<IBroadcastErrorDistributor> ErrorDistributor = new Fake<IBroadcastErrorDistributor>();
+
+            public PlayerWithPlayables()
+            {
+                var configuration = new Fake<IQuaraFenPlayerConfiguration>();
+                configuration.Answer = ( name, args ) => name == "get_POPAILogLevel" ? (object) POPAILogLevel.Campaigns : null;
+                var scheduler = new Fake<IDispatchTaskScheduler>();
+                scheduler.Answer = ( name, args ) =>
+                {
+                    var timer = new ScheduledTimer { When = args[0], Action = (Delegate) args[args.Length - 2], Data = args[args.Length - 1] };
+                    Timers.Add( timer );
+                    return timer;
+                };
+                var application = new Fake<IApplication>();
+                application.Answer = ( name, args ) => name == "GetIsInActiveContentArea" ? (object) true : null;
+                Container.RegisterInstance( configuration.Object );
+                Container.RegisterInstance( scheduler.Object );
+                Container.RegisterInstance( application.Object );
+                Container.RegisterInstance( RemoteControl.Object );
+                Container.RegisterInstance( MessageLog.Object );
+                Container.RegisterInstance( ErrorDistributor.Object );
+            }
+
+            public T Media<T>( int idx, int start, int length ) where T : IPlayable
+            {
+                var playable = Container.Resolve<T>();
+                playable.StoryboardElement = new StoryboardElement { Name = "m" + idx, Item = new PlaylistItem { Idx = idx, MediaFile = new MediaFile { Path = "/m" + idx } }, StartTimeSpan = TimeSpan.FromSeconds( start ), Duration = TimeSpan.FromSeconds( length ) };
+                return playable;
+            }
+
+            public PlaylistPlayable Playlist( int idx, params IPlayable[] children )
+            {
+                var playlist = Container.Resolve<PlaylistPlayable>();
+                playlist.StoryboardElement = new StoryboardElement { Name = "p" + idx, Item = new PlaylistItem { Idx = idx }, Tag = children.ToList(), Duration = TimeSpan.FromSeconds( 60 ) };
+                return playlist;
+            }
+
+            /// <summary>Fires the live timers due within the given seconds from now, earliest first.</summary>
+            public void Fire( double seconds )
+            {
+                Func<ScheduledTimer, TimeSpan> due = t => t.When is DateTime ? (DateTime) t.When - DateTime.Now : (TimeSpan) t.When;
+                foreach (var timer in Timers.Where( t => !t.Disposed && due( t ) <= TimeSpan.FromSeconds( seconds ) ).OrderBy( due ).ToList())
+                {
+                    timer.Disposed = true;
+                    timer.Action.DynamicInvoke( timer.Data );
+                }
+            }
+        }
+
+        [Fact]
+        public void PlaylistPreloadsPlaysPausesAndStopsItsChildrenOnTheirTimeline()
+        {
+            var player = new PlayerWithPlayables();
+            var video = player.Media<VideoPlayable>( 1, 0, 10 );
+            var picture = player.Media<PicturePlayable>( 2, 30, 10 );
+            var playlist = player.Playlist( 9, video, picture );
+            Assert.Same( playlist, video.ParentPlayable );
+
+            playlist.Play();
+            Assert.Equal( PlayableStatus.Preloading, playlist.CurrentStatus );
+            Assert.Equal( PlayableStatus.Preloading, video.CurrentStatus );
+            Assert.Equal( PlayableStatus.Unloaded, picture.CurrentStatus );
+            video.SetPreloaded();
+            Assert.Equal( PlayableStatus.Playing, playlist.CurrentStatus );
+            player.Fire( 1 );
+            video.SetPreloaded();
+            Assert.Equal( PlayableStatus.Playing, video.CurrentStatus );
+
+            player.Fire( 25 );
+            Assert.Equal( PlayableStatus.Stopped, video.CurrentStatus );
+            Assert.Equal( PlayableStatus.Preloading, picture.CurrentStatus );
+            player.Fire( 35 );
+            Assert.Equal( PlayableStatus.Playing, picture.DesiredStatus );
+            picture.SetPreloaded();
+            Assert.Equal( PlayableStatus.Playing, picture.CurrentStatus );
+
+            playlist.Pause();
+            Assert.Equal( PlayableStatus.Paused, picture.CurrentStatus );
+            Assert.All( player.Timers, t => Assert.True( t.Disposed ) );
+
+            playlist.Stop();
+            Assert.Equal( PlayableStatus.Unloaded, playlist.CurrentStatus );
+            Assert.Equal( PlayableStatus.Unloaded, picture.CurrentStatus );
+        }
+
+        [Fact]
+        public void PlayChildByIdPlaysThatChildAloneAndPreviewShowsTheFirstSecond()
+        {
+            var player = new PlayerWithPlayables();
+            var video = player.Media<VideoPlayable>( 1, 0, 10 );
+            var picture = player.Media<PicturePlayable>( 2, 30, 10 );
+            var playlist = player.Playlist( 9, video, picture );
+            playlist.Play();
+            video.SetPreloaded();
+
+            playlist.PlayChildById( 2 );
+            Assert.Equal( PlayableStatus.Playing, playlist.CurrentStatus );
+            Assert.Equal( PlayableStatus.Stopped, video.CurrentStatus );
+            picture.SetPreloaded();
+            Assert.Equal( PlayableStatus.Playing, picture.CurrentStatus );
+            player.Fire( 11 );
+            Assert.Equal( PlayableStatus.Stopped, picture.CurrentStatus );
+
+            video.Preview();
+            video.SetPreloaded();
+            Assert.Equal( PlayableStatus.Previewing, video.CurrentStatus );
+            Assert.Equal( TimeSpan.FromSeconds( 1 ), video.Position );
+        }
+
+        [Fact]
+        public void CampaignsAreAutoScheduledAndTheirShowAndHideReachTheRemoteControl()
+        {
+            var player = new PlayerWithPlayables();
+            var hours = LoadBroadcast().PlaylistItems[1];
+            hours.StartCondition.DateTime = DateTime.Today;
+            hours.StartCondition.PauseInDeciSeconds = null;
+            hours.Item_Idx = 4;
+            var channel = hours.CampaignItem.Channels[0];
+            var picture = player.Media<PicturePlayable>( 410, 0, 60 );
+            var campaign = player.Container.Resolve<CampaignPlayable>();
+            campaign.StoryboardElement = new StoryboardElement
+            {
+                Name = "Hours", Item = hours, Duration = TimeSpan.FromSeconds( 60 ),
+                Tag = new CampaignPlayable.Data { Campaign = hours.CampaignItem, ChannelMap = new Dictionary<Channel, IPlayable> { { channel, player.Playlist( 41, picture ) } } }
+            };
+            var broadcast = player.Playlist( 7, campaign );
+
+            broadcast.Play();
+            picture.SetPreloaded();
+            Assert.Equal( PlayableStatus.Playing, campaign.CurrentStatus );
+            Assert.Equal( new[] { "CampaignStart" }, player.RemoteControl.Calls.Select( c => c.Item1 ) );
+            Assert.Equal( 71, player.RemoteControl.Calls[0].Item2[0] );
+            var popai = player.MessageLog.Calls.Single();
+            Assert.Equal( LogMessageType.PLAYABLE_START, popai.Item2[0] );
+            Assert.Contains( "Id: \"4\"", (string) popai.Item2[2] );
+
+            // The slot ends: the campaign hides, and the next slot of the same campaign is scheduled at once.
+            player.Fire( 61 );
+            Assert.Equal( new[] { "CampaignStart", "CampaignEnd", "CampaignStart" }, player.RemoteControl.Calls.Select( c => c.Item1 ) );
+
+            broadcast.AutoSchedule = false;
+            Assert.Equal( PlayableStatus.Stopped, campaign.CurrentStatus );
+            Assert.Equal( "CampaignEnd", player.RemoteControl.Calls.Last().Item1 );
         }
     }
 }
