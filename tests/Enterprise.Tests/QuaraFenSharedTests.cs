@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
@@ -7,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Windows;
@@ -15,6 +17,7 @@ using Dralevio.Longinus.Server.Components.QuaraFen;
 using Microsoft.Practices.Composite;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.UnityExtensions;
+using NLog.Config;
 using NLog.Targets;
 using QuaraFen.Player.Contracts;
 using QuaraFen.Player.Contracts.Desktop;
@@ -103,6 +106,14 @@ namespace Enterprise.Tests
         public object Data;
         public bool Disposed;
         public void Dispose() { Disposed = true; }
+    }
+
+    /// <summary>Stands for the log watcher program that receives the player's log entries.</summary>
+    [ServiceBehavior( InstanceContextMode = InstanceContextMode.Single )]
+    public class LogWatcher : ILogWatcherService
+    {
+        public readonly BlockingCollection<LogEntry> Entries = new BlockingCollection<LogEntry>();
+        public void SendLogEntry( LogEntry entry ) { Entries.Add( entry ); }
     }
 
     public class QuaraFenSharedTests
@@ -371,6 +382,225 @@ namespace Enterprise.Tests
             broadcast.AutoSchedule = false;
             Assert.Equal( PlayableStatus.Stopped, campaign.CurrentStatus );
             Assert.Equal( "CampaignEnd", player.RemoteControl.Calls.Last().Item1 );
+        }
+
+        [Fact]
+        public void PlayableSettingsGoToXmlAndBackAndAPlayableTakesThemFromItsMediaFile()
+        {
+            var player = new PlayerWithPlayables();
+            var exports = new PlayableExports();
+            var mef = new CompositionContainer( new TypeCatalog( typeof( VideoPlayable ), typeof( VideoPlayableSettings ), typeof( TickerTextPlayableSettings ), typeof( WebPagePlayableSettings ) ) );
+            mef.ComposeExportedValue( player.Container );
+            mef.ComposeParts( exports );
+            // The video playable gives no file extensions: the metadata's default keeps its export.
+            Assert.Equal( new[] { "Video" }, exports.AvailablePlayables.Select( e => e.Metadata.Name ) );
+            player.Container.RegisterInstance<IPlayableFactory>( exports );
+            player.Container.RegisterInstance( new Fake<IFileStreamProvider>().Object );
+            player.Container.RegisterInstance( new Fake<IQuaraFenConfiguration>().Object );
+            var helper = player.Container.Resolve<PlayableSettingsHelper>();
+
+            string xml = helper.GetPlayableSettingsAsXml( new TickerTextPlayableSettings { Text = "Open at nine" } );
+            var ticker = (TickerTextPlayableSettings) helper.GetPlayableSettingsFromXml( xml );
+            Assert.Equal( "Open at nine", ticker.Text );
+            Assert.Equal( ScrollDirection.RightToLeft, ticker.ScrollDirection );
+            Assert.True( helper.DoesPlayableRequireWebBrowser( helper.GetPlayableSettingsAsXml( new WebPagePlayableSettings() ) ) );
+            Assert.False( helper.DoesPlayableRequireWebBrowser( xml ) );
+
+            var video = player.Container.Resolve<VideoPlayable>();
+            var item = new PlaylistItem { MediaFile = new MediaFile { Path = "/sale.mp4" } };
+            helper.SetPlaylistItemSettingsFromPlayableSettings( item, new VideoPlayableSettings { FillBehavior = FillBehaviors.Fill } );
+            video.StoryboardElement = new StoryboardElement { Item = item };
+            Assert.Equal( FillBehaviors.Fill, ((VideoPlayableSettings) video.Settings).FillBehavior );
+        }
+
+        class FeedServer : IDisposable
+        {
+            readonly HttpListener listener = new HttpListener();
+            public readonly string Url = "http://127.0.0.1:" + JsonRpcTests.FreePort() + "/";
+
+            public FeedServer( Dictionary<string, Tuple<string, byte[]>> feeds )
+            {
+                listener.Prefixes.Add( Url );
+                listener.Start();
+                new Thread( () =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            var context = listener.GetContext();
+                            var feed = feeds[context.Request.Url.AbsolutePath.Trim( '/' )];
+                            context.Response.ContentType = feed.Item1;
+                            context.Response.OutputStream.Write( feed.Item2, 0, feed.Item2.Length );
+                            context.Response.Close();
+                        }
+                    }
+                    catch (Exception) { }
+                } ) { IsBackground = true }.Start();
+            }
+
+            public void Dispose() { listener.Close(); }
+        }
+
+        static string Fetch( IUnityContainer container, string url )
+        {
+            // As RssNewsPlayable does: a provider for the address, then its callbacks.
+            var provider = container.Resolve<IRssRawProvider>( new ParameterOverride( "sourceUri", new Uri( url ) ) );
+            var texts = new BlockingCollection<string>();
+            provider.ContentUpdated += text => texts.Add( text );
+            provider.ContentUpdateError += e => texts.Add( "error: " + e.GetType().Name );
+            provider.BeginGetData();
+            string result;
+            Assert.True( texts.TryTake( out result, 10000 ) );
+            return result;
+        }
+
+        [Fact]
+        public void RssAndAtomFeedsAreFetchedFromAWebServerAndParsed()
+        {
+            var container = StartPlayer();
+            var rss = "<?xml version=\"1.0\" encoding=\"iso-8859-1\"?><rss version=\"2.0\"><channel><title>Local news</title><link>http://news.example/</link><description>d</description>"
+                + "<item><title>Caf\u00e9 opens</title><description>At nine</description></item><item><title>Rain</title><description>Later</description></item></channel></rss>";
+            var atom = "<?xml version=\"1.0\" encoding=\"utf-8\"?><feed xmlns=\"http://www.w3.org/2005/Atom\"><title>Offers</title><id>urn:o</id><updated>2030-01-01T00:00:00Z</updated>"
+                + "<entry><title>Two for one</title><id>urn:o:1</id><updated>2030-01-01T00:00:00Z</updated><content type=\"text\">Only today</content></entry></feed>";
+            var feeds = new Dictionary<string, Tuple<string, byte[]>>
+            {
+                { "rss", Tuple.Create( "text/xml", Encoding.GetEncoding( "iso-8859-1" ).GetBytes( rss ) ) },
+                { "atom", Tuple.Create( "application/atom+xml; charset=utf-8", Encoding.UTF8.GetBytes( atom ) ) },
+            };
+            using (var server = new FeedServer( feeds ))
+            {
+                var parser = container.Resolve<IFeedParser>();
+                var news = parser.GetFeed( Fetch( container, server.Url + "rss" ) ).Value;
+                Assert.Equal( "Local news", news.Title );
+                Assert.Equal( new[] { "Caf\u00e9 opens", "Rain" }, news.Items.Select( i => i.Title ) );
+                Assert.Equal( "At nine", news.Items.First().Description );
+
+                var offers = parser.GetFeed( Fetch( container, server.Url + "atom" ) ).Value;
+                Assert.Equal( "Offers", offers.Title );
+                Assert.Equal( "Only today", offers.Items.Single().Description );
+            }
+        }
+
+        [Fact]
+        public void RdfFeedFallsBackToTheRssParserAndAnUnreachableServerIsReported()
+        {
+            var container = StartPlayer();
+            var rdf = "<?xml version=\"1.0\"?><rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\" xmlns=\"http://purl.org/rss/1.0/\">"
+                + "<channel><title>Old style</title><link>http://old.example/</link><description>d</description></channel>"
+                + "<item><title>First &amp;amp; best</title><link>http://old.example/1</link><description>x</description></item></rdf:RDF>";
+            var parser = container.Resolve<IFeedParser>();
+            var feed = parser.GetFeed( rdf ).Value;
+            Assert.Equal( "Old style", feed.Title );
+            Assert.Equal( "First & best", feed.Items.Single().Title );
+            Assert.Null( parser.GetFeed( "<html><body>no feed</body></html>" ) );
+
+            Assert.StartsWith( "error: ", Fetch( container, "http://127.0.0.1:" + JsonRpcTests.FreePort() + "/rss" ) );
+        }
+
+        [Fact]
+        public void LoggerWritesThroughNLog()
+        {
+            var logger = StartPlayer().Resolve<ILogger>();
+            var memory = new MemoryTarget { Layout = "${level}|${logger}|${message}" };
+            var configuration = NLog.LogManager.Configuration;
+            var rules = new[] { new LoggingRule( "*", NLog.LogLevel.Trace, memory ), new LoggingRule( "*", NLog.LogLevel.Trace, configuration.FindTargetByName( "LogWatcher" ) ) };
+            foreach (var rule in rules)
+                configuration.LoggingRules.Add( rule );
+            NLog.LogManager.Configuration = configuration;
+
+            logger.Log( LogLevel.Warning, "Broadcast is late", "Player" );
+            logger.Log( LogLevel.StatusMessage, "New broadcast", "Player" );
+            logger.LogWarn( "Unable to load broadcast.", new IOException( "disk gone" ), "Application" );
+            Assert.Equal( "Warn|Player|Broadcast is late", memory.Logs[0] );
+            Assert.Equal( "Info|Player|New broadcast", memory.Logs[1] );
+            Assert.StartsWith( "Warn|Application|Unable to load broadcast.\n\ndisk gone", memory.Logs[2] );
+            foreach (var rule in rules)
+                NLog.LogManager.Configuration.LoggingRules.Remove( rule );
+            NLog.LogManager.ReconfigExistingLoggers();
+        }
+
+        [Fact]
+        public void LogEntriesReachTheLogWatcherAtTheConfiguredAddress()
+        {
+            string address = "net.tcp://127.0.0.1:" + JsonRpcTests.FreePort() + "/PipeLogWatcherService";
+            var watcher = new LogWatcher();
+            using (var host = new ServiceHost( watcher ))
+            {
+                host.AddServiceEndpoint( typeof( ILogWatcherService ), new NetTcpBinding( SecurityMode.None ), address );
+                host.Open();
+                var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };
+                setup.ConfigurationFile = WriteTemp( "<configuration><appSettings><add key=\"LogWatcherServiceAddress\" value=\"" + address + "\" /></appSettings></configuration>" );
+                var player = AppDomain.CreateDomain( "player", null, setup );
+                player.DoCallBack( LogInPlayer );
+                AppDomain.Unload( player );
+
+                LogEntry entry;
+                do
+                    Assert.True( watcher.Entries.TryTake( out entry, 10000 ) );
+                while (entry.Message != "Broadcast is late");
+                Assert.Equal( "Error", entry.Level );
+                Assert.Equal( "Player", entry.Context );
+            }
+        }
+
+        static void LogInPlayer()
+        {
+            var logger = StartPlayer().Resolve<ILogger>();
+            var configuration = NLog.LogManager.Configuration;
+            configuration.LoggingRules.Add( new LoggingRule( "*", NLog.LogLevel.Debug, configuration.FindTargetByName( "LogWatcher" ) ) );
+            NLog.LogManager.Configuration = configuration;
+            logger.Log( LogLevel.Error, "Broadcast is late", "Player" );
+        }
+
+        [Fact]
+        public void ObjectPoolsReuseReleasedObjectsAndDestroyThemAtTheEnd()
+        {
+            var container = StartPlayer();
+            var pools = container.Resolve<IObjectPoolManager>();
+            Assert.Same( pools, container.Resolve<IObjectPoolManager>() );
+            var destroyed = new List<StringBuilder>();
+            pools.RegisterObjectPool( () => new StringBuilder(), builder => destroyed.Add( builder ) );
+
+            var first = pools.Resolve<StringBuilder>();
+            var second = pools.Resolve<StringBuilder>();
+            Assert.NotSame( first, second );
+            pools.Release( first );
+            Assert.Same( first, pools.Resolve<StringBuilder>() );
+
+            Assert.Throws<InvalidOperationException>( () => pools.Resolve<Uri>() );
+            Assert.Throws<InvalidOperationException>( () => pools.RegisterObjectPool( () => new StringBuilder() ) );
+            pools.Dispose();
+            Assert.Equal( 2, destroyed.Count );
+        }
+
+        [Fact]
+        public void CommandsOfTheActiveContextRunThroughTheCommandDirectory()
+        {
+            var container = StartPlayer();
+            var editor = container.Resolve<EditorViewModel>();
+            var preview = container.Resolve<EditorViewModel>();
+            editor.Attach();
+            preview.Attach();
+            var directory = container.Resolve<ICommandDirectory>();
+            var save = directory.GetCommand( "Save" );
+            Assert.Same( editor.Save, directory.GetSingleCommand( "Save" ) );
+
+            editor.SetActivation( true );
+            Assert.Same( editor, container.Resolve<ICommandContextManager>().CurrentCommandContext );
+            save.Execute( null );
+            Assert.Equal( 1, editor.Save.Executed );
+            Assert.Equal( 0, preview.Save.Executed );
+
+            preview.SetActivation( true );
+            Assert.False( editor.Save.IsActive );
+            save.Execute( null );
+            Assert.Equal( 1, editor.Save.Executed );
+            Assert.Equal( 1, preview.Save.Executed );
+
+            editor.Detach();
+            preview.Detach();
+            Assert.Null( directory.GetCommand( "Save" ) );
         }
     }
 }
