@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+namespace Dralevio.Common
+{
+    /// <summary>
+    /// The folders of Environment.SpecialFolder that callers pass to GetDirectory, with the same
+    /// values.
+    /// </summary>
+    public enum SpecialFolder
+    {
+        System = 37,
+    }
+
+    public enum SpecialFolderOption
+    {
+        None = 0,
+    }
+
+    /// <summary>
+    /// Where the application and the system keep their files, and the $(Name) macros of paths.
+    /// </summary>
+    public interface IEnvironmentDescription
+    {
+        String AppDirectory { get; }
+        String AppConfigurationFilePath { get; }
+        String AppCommonDataDirectory { get; }
+        String SystemDirectory { get; }
+        String GetDirectory(SpecialFolder ae_Folder, SpecialFolderOption ae_Option);
+        String ExpandPath(String as_Path);
+    }
+
+    /// <summary>
+    /// Describes the running application. ExpandPath replaces $(AppPath), $(ConfigFilePath),
+    /// $(ProgramFiles), $(Temp), $(System), $(CommonApplicationData), $(CompanyName) and
+    /// $(ProductName) (the last two from the entry assembly), then any other name by the
+    /// environment variable of that name; a macro that none of these defines stays as written.
+    /// </summary>
+    public class k_EnvironmentDescription : IEnvironmentDescription
+    {
+        private static readonly Regex mk_MacroPattern = new Regex(@"\$\(([^)]+)\)");
+        private readonly Dictionary<String, String> mk_Macros = new Dictionary<String, String>(StringComparer.OrdinalIgnoreCase);
+
+        public k_EnvironmentDescription()
+        {
+            mk_Macros["AppPath"] = AppDirectory;
+            mk_Macros["ConfigFilePath"] = AppConfigurationFilePath;
+            mk_Macros["ProgramFiles"] = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+            mk_Macros["Temp"] = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
+            mk_Macros["System"] = SystemDirectory;
+            mk_Macros["CommonApplicationData"] = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            Assembly lk_EntryAssembly = Assembly.GetEntryAssembly();
+            if (lk_EntryAssembly != null)
+            {
+                AssemblyCompanyAttribute lk_Company = (AssemblyCompanyAttribute)Attribute.GetCustomAttribute(lk_EntryAssembly, typeof(AssemblyCompanyAttribute));
+                AssemblyProductAttribute lk_Product = (AssemblyProductAttribute)Attribute.GetCustomAttribute(lk_EntryAssembly, typeof(AssemblyProductAttribute));
+                if (lk_Company != null) mk_Macros["CompanyName"] = lk_Company.Company;
+                if (lk_Product != null) mk_Macros["ProductName"] = lk_Product.Product;
+            }
+        }
+
+        public String AppDirectory
+        {
+            get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar); }
+        }
+
+        public String AppConfigurationFilePath
+        {
+            get { return AppDomain.CurrentDomain.SetupInformation.ConfigurationFile; }
+        }
+
+        public String AppCommonDataDirectory
+        {
+            get { return ExpandPath(@"$(CommonApplicationData)\$(CompanyName)\$(ProductName)"); }
+        }
+
+        public String SystemDirectory
+        {
+            get { return Environment.SystemDirectory; }
+        }
+
+        public String GetDirectory(SpecialFolder ae_Folder, SpecialFolderOption ae_Option)
+        {
+            return Environment.GetFolderPath((Environment.SpecialFolder)ae_Folder, (Environment.SpecialFolderOption)ae_Option);
+        }
+
+        public String ExpandPath(String as_Path)
+        {
+            if (as_Path == null)
+                return null;
+            return mk_MacroPattern.Replace(as_Path, ak_Match =>
+            {
+                String ls_Value;
+                if (mk_Macros.TryGetValue(ak_Match.Groups[1].Value, out ls_Value))
+                    return ls_Value;
+                return Environment.GetEnvironmentVariable(ak_Match.Groups[1].Value) ?? ak_Match.Value;
+            });
+        }
+    }
+}
