@@ -106,8 +106,9 @@ namespace Dralevio.Configuration
         /// </summary>
         public void Write()
         {
-            var lk_Document = new XmlDocument();
             var lk_Written = new List<KeyValuePair<String, XmlElement>>();
+            var lk_Namespaces = new XmlSerializerNamespaces();
+            lk_Namespaces.Add("", "");
             lock (mk_Elements)
             {
                 foreach (KeyValuePair<String, Object> lk_Element in mk_Elements)
@@ -116,10 +117,10 @@ namespace Dralevio.Configuration
                         continue;
                     String[] lk_Names = lk_Element.Key.Split('/');
                     var lk_Serializer = new XmlSerializer(mk_Declarations[lk_Element.Key], new XmlRootAttribute(lk_Names[lk_Names.Length - 1]));
-                    var lk_Fragment = lk_Document.CreateDocumentFragment();
-                    using (XmlWriter lk_Writer = lk_Fragment.CreateNavigator().AppendChild())
-                        lk_Serializer.Serialize(lk_Writer, lk_Element.Value);
-                    lk_Written.Add(new KeyValuePair<String, XmlElement>(lk_Element.Key, (XmlElement)lk_Fragment.FirstChild));
+                    var lk_Document = new XmlDocument();
+                    using (XmlWriter lk_Writer = lk_Document.CreateNavigator().AppendChild())
+                        lk_Serializer.Serialize(lk_Writer, lk_Element.Value, lk_Namespaces);
+                    lk_Written.Add(new KeyValuePair<String, XmlElement>(lk_Element.Key, lk_Document.DocumentElement));
                 }
             }
             Source.Write(lk_Written);
