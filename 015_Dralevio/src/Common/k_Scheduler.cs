@@ -324,7 +324,7 @@ namespace Dralevio.Common
         {
             lock (mk_Events) {
                 // The loop returns right after Erase, so the erased iterator is never advanced.
-                for (var it = mk_Events.Begin, end = mk_Events.End; it != end; it++) {
+                for (k_Iterator<KeyValuePair<k_EventEntry, object>> it = mk_Events.Begin, end = mk_Events.End; it != end; it++) {
                     if (ReferenceEquals(it.Current.Key.Event, ak_Event)) {
                         mk_Events.Erase(it);
                         // The thread is woken so that it does not wait on the time of an event

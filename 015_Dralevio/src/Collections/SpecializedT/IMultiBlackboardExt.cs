@@ -13,11 +13,11 @@ namespace Dralevio.Collections.SpecializedT
         /// </summary>
         public static IEnumerable<KeyValuePair<int, object>> GetMultipleValues(this IMultiBlackboard ak_Blackboard, IEnumerable<int> ak_Ids, string as_Key)
         {
-            return ak_Blackboard.GetMultiple(ak_Ids, as_Key).Select((ar_Pair) => new KeyValuePair<int, object>(ar_Pair.Key, ar_Pair.Value.Value));
+            return ak_Blackboard.GetMultiple(ak_Ids, as_Key).Select((ar_Pair) => new KeyValuePair<int, object>(ar_Pair.Key, ar_Pair.Value.Value.Value));
         }
         public static IEnumerable<KeyValuePair<int, object>> FindAllMultipleValues(this IMultiBlackboard ak_Blackboard, IEnumerable<int> ak_Ids, string as_KeySearchPattern)
         {
-            return ak_Blackboard.FindAllMultiple(ak_Ids, as_KeySearchPattern).Select((ar_Pair) => new KeyValuePair<int, object>(ar_Pair.Key, ar_Pair.Value.Value));
+            return ak_Blackboard.FindAllMultiple(ak_Ids, as_KeySearchPattern).Select((ar_Pair) => new KeyValuePair<int, object>(ar_Pair.Key, ar_Pair.Value.Value.Value));
         }
         public static void SetMultiple(this IMultiBlackboard ak_Blackboard, IEnumerable<int> ak_Ids, string as_Key, object ak_Value, DateTime ar_ExpirationTime)
         {

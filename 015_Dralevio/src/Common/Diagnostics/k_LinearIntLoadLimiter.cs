@@ -70,10 +70,11 @@ namespace Dralevio.Common.Diagnostics
             float balance = GetExpiredBalance(ar_Time, out timeDiff);
 
             mf_LastLoadBalance -= balance;
-            // If we didn't have load for a Long time then reset the balance.
+            // If we didn't have load for a Long time then reset the balance to an empty bucket,
+            // which has room for MaxLoad.
 
             if (timeDiff.Ticks > (mr_Span.Ticks << 1) && mf_LastLoadBalance < -(mi_MaxLoad << 1))
-                mf_LastLoadBalance = 0;
+                mf_LastLoadBalance = -mi_MaxLoad;
 
             mf_LastLoadBalance += ai_Count;
             mr_LastLoadTime = ar_Time;

@@ -11,30 +11,30 @@ namespace Dralevio.Common.FileSystem
 	/// mk_AdvValues. Being a struct, copies share the same list.
 	/// </summary>
 	[Serializable]
-	internal struct r_FilePropertiesEx : IEnumerable<e_FileProperty>, IEnumerable<ushort>
+	public struct r_FileProperties : IEnumerable<e_FileProperty>, IEnumerable<ushort>
 	{
 		private ulong mul_Mask;
 		private readonly List<e_FileProperty> mk_AdvValues;
 
 		#region Operators
 
-		public static r_FilePropertiesEx operator &(r_FilePropertiesEx ar_Prop1, e_FilePropertyMask ae_Mask2)
+		public static r_FileProperties operator &(r_FileProperties ar_Prop1, e_FilePropertyMask ae_Mask2)
 		{
 			// Only the bit mask is combined; the result shares this value's extended list.
-			return new r_FilePropertiesEx(ar_Prop1.mul_Mask & (ulong)ae_Mask2, ar_Prop1.mk_AdvValues);
+			return new r_FileProperties(ar_Prop1.mul_Mask & (ulong)ae_Mask2, ar_Prop1.mk_AdvValues);
 		}
 
-		public static r_FilePropertiesEx operator |(r_FilePropertiesEx ar_Prop1, e_FilePropertyMask ae_Mask2)
+		public static r_FileProperties operator |(r_FileProperties ar_Prop1, e_FilePropertyMask ae_Mask2)
 		{
-			return new r_FilePropertiesEx(ar_Prop1.mul_Mask | (ulong)ae_Mask2, ar_Prop1.mk_AdvValues);
+			return new r_FileProperties(ar_Prop1.mul_Mask | (ulong)ae_Mask2, ar_Prop1.mk_AdvValues);
 		}
 
-		public static r_FilePropertiesEx operator ^(r_FilePropertiesEx ar_Prop1, e_FilePropertyMask ae_Mask2)
+		public static r_FileProperties operator ^(r_FileProperties ar_Prop1, e_FilePropertyMask ae_Mask2)
 		{
-			return new r_FilePropertiesEx(ar_Prop1.mul_Mask ^ (ulong)ae_Mask2, ar_Prop1.mk_AdvValues);
+			return new r_FileProperties(ar_Prop1.mul_Mask ^ (ulong)ae_Mask2, ar_Prop1.mk_AdvValues);
 		}
 
-		public static implicit operator e_FilePropertyMask(r_FilePropertiesEx ar_Prop)
+		public static implicit operator e_FilePropertyMask(r_FileProperties ar_Prop)
 		{
 			return (e_FilePropertyMask)ar_Prop.mul_Mask;
 		}
@@ -44,21 +44,21 @@ namespace Dralevio.Common.FileSystem
 		/// <summary>
 		/// All file system properties as one mask; its list is shared by every copy of this field.
 		/// </summary>
-		public static readonly r_FilePropertiesEx SystemProperties = new r_FilePropertiesEx(e_FilePropertyMask.FileSystemMask);
+		public static readonly r_FileProperties SystemProperties = new r_FileProperties(e_FilePropertyMask.FileSystemMask);
 
-		public static r_FilePropertiesEx Convert(IEnumerable<e_FileProperty> ak_List)
+		public static r_FileProperties Convert(IEnumerable<e_FileProperty> ak_List)
 		{
 			// Returns the same value when the input already is this struct, so no new list is
 			// made.
-			if (ak_List is r_FilePropertiesEx)
-				return (r_FilePropertiesEx)ak_List;
+			if (ak_List is r_FileProperties)
+				return (r_FileProperties)ak_List;
 
-			return new r_FilePropertiesEx(ak_List);
+			return new r_FileProperties(ak_List);
 		}
 
 		//--------------------------------------------------------------
 
-		internal r_FilePropertiesEx(ulong aul_Mask)
+		internal r_FileProperties(ulong aul_Mask)
 		{
 			mul_Mask = aul_Mask;
 			mk_AdvValues = new List<e_FileProperty>();
@@ -66,7 +66,7 @@ namespace Dralevio.Common.FileSystem
 
 		//--------------------------------------------------------------
 
-		public r_FilePropertiesEx(e_FilePropertyMask ae_Mask)
+		public r_FileProperties(e_FilePropertyMask ae_Mask)
 		{
 			mul_Mask = (ulong)ae_Mask;
 			mk_AdvValues = new List<e_FileProperty>();
@@ -74,7 +74,7 @@ namespace Dralevio.Common.FileSystem
 
 		//--------------------------------------------------------------
 
-		public r_FilePropertiesEx(IEnumerable<e_FileProperty> ak_List)
+		public r_FileProperties(IEnumerable<e_FileProperty> ak_List)
 		{
 			mul_Mask = 0;
 			mk_AdvValues = new List<e_FileProperty>();
@@ -85,7 +85,7 @@ namespace Dralevio.Common.FileSystem
 
 		//--------------------------------------------------------------
 
-		public r_FilePropertiesEx(params e_FileProperty[] ak_List)
+		public r_FileProperties(params e_FileProperty[] ak_List)
 		{
 			mul_Mask = 0;
 			mk_AdvValues = new List<e_FileProperty>();
@@ -96,7 +96,7 @@ namespace Dralevio.Common.FileSystem
 
 		//--------------------------------------------------------------
 
-		private r_FilePropertiesEx(ulong aul_Mask, List<e_FileProperty> ak_AdvValues)
+		private r_FileProperties(ulong aul_Mask, List<e_FileProperty> ak_AdvValues)
 		{
 			mul_Mask = aul_Mask;
 			mk_AdvValues = ak_AdvValues;
@@ -114,7 +114,7 @@ namespace Dralevio.Common.FileSystem
 		/// <summary>
 		/// Bits 13 to 63 plus the shared list, e.g. a mask of 8193 yields only bit 13.
 		/// </summary>
-		public IEnumerable<e_FileProperty> ExtendedValues { get { return new r_FilePropertiesEx(mul_Mask & ~8191uL, mk_AdvValues); } }
+		public IEnumerable<e_FileProperty> ExtendedValues { get { return new r_FileProperties(mul_Mask & ~8191uL, mk_AdvValues); } }
 
 		//--------------------------------------------------------------
 

@@ -1,0 +1,26 @@
+using System;
+
+namespace Dralevio.Common
+{
+    /// <summary>
+    /// A value with the UTC time after which it is no longer valid.
+    /// </summary>
+    [Serializable]
+    public struct r_Expirable
+    {
+        public static readonly DateTime NeverExpiredTime = DateTime.MaxValue;
+
+        public readonly object Value;
+        public readonly DateTime ExpirationTime;
+
+        public r_Expirable(object ak_Value) : this(ak_Value, NeverExpiredTime)
+        {
+        }
+
+        public r_Expirable(object ak_Value, DateTime ar_ExpirationTime)
+        {
+            Value = ak_Value;
+            ExpirationTime = ar_ExpirationTime;
+        }
+    }
+}
