@@ -20,10 +20,6 @@ namespace Microsoft.Practices.Composite.Presentation.Commands
         private readonly bool monitorCommandActivity;
         private readonly List<ICommand> registeredCommands = new List<ICommand>();
 
-        public CompositeCommand() : this(false)
-        {
-        }
-
         public CompositeCommand(bool monitorCommandActivity)
         {
             this.monitorCommandActivity = monitorCommandActivity;

@@ -33,39 +33,27 @@ namespace Microsoft.Practices.Composite.Events
     public abstract class EventBase
     {
     }
-
-    public class SubscriptionToken
-    {
-    }
 }
 
 namespace Microsoft.Practices.Composite.Presentation.Events
 {
     public class CompositePresentationEvent<TPayload> : EventBase
     {
-        private readonly List<KeyValuePair<SubscriptionToken, Action<TPayload>>> subscriptions = new List<KeyValuePair<SubscriptionToken, Action<TPayload>>>();
+        private readonly List<Action<TPayload>> subscriptions = new List<Action<TPayload>>();
 
-        public SubscriptionToken Subscribe(Action<TPayload> action)
-        {
-            var token = new SubscriptionToken();
-            lock (subscriptions)
-                subscriptions.Add(new KeyValuePair<SubscriptionToken, Action<TPayload>>(token, action));
-            return token;
-        }
-
-        public void Unsubscribe(SubscriptionToken token)
+        public void Subscribe(Action<TPayload> action)
         {
             lock (subscriptions)
-                subscriptions.RemoveAll(s => s.Key == token);
+                subscriptions.Add(action);
         }
 
         public void Publish(TPayload payload)
         {
-            KeyValuePair<SubscriptionToken, Action<TPayload>>[] current;
+            Action<TPayload>[] current;
             lock (subscriptions)
                 current = subscriptions.ToArray();
             foreach (var subscription in current)
-                subscription.Value(payload);
+                subscription(payload);
         }
     }
 }

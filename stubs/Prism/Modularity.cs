@@ -43,12 +43,6 @@ namespace Microsoft.Practices.Composite.Modularity
             get { return modules; }
         }
 
-        public ModuleCatalog AddModule(Type moduleType)
-        {
-            modules.Add(new ModuleInfo { ModuleName = moduleType.Name, ModuleType = moduleType.AssemblyQualifiedName });
-            return this;
-        }
-
         public static ModuleCatalog CreateFromXaml(Stream xamlStream)
         {
             var catalog = new ModuleCatalog();

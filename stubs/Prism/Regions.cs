@@ -1,7 +1,6 @@
 // Stand-in for the regions of Prism 2 (Microsoft.Practices.Composite): named regions hold views;
 // a view type registered with a region's name is built by the container when the region is added.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.Composite.Regions;
@@ -12,8 +11,6 @@ namespace Microsoft.Practices.Composite.Regions
     public interface IRegion
     {
         string Name { get; set; }
-
-        IEnumerable<object> Views { get; }
 
         IEnumerable<object> ActiveViews { get; }
 
@@ -28,7 +25,7 @@ namespace Microsoft.Practices.Composite.Regions
         object GetView(string viewName);
     }
 
-    public interface IRegionCollection : IEnumerable<IRegion>
+    public interface IRegionCollection
     {
         IRegion this[string regionName] { get; }
 
@@ -56,11 +53,6 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
 
         public string Name { get; set; }
 
-        public IEnumerable<object> Views
-        {
-            get { return views.Select(v => v.Value).ToList(); }
-        }
-
         public IEnumerable<object> ActiveViews
         {
             get { return activeViews.ToList(); }
@@ -68,8 +60,6 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
 
         public void Add(object view, string viewName)
         {
-            if (viewName != null && GetView(viewName) != null)
-                throw new InvalidOperationException("A view named '" + viewName + "' is already in region '" + Name + "'.");
             views.Add(new KeyValuePair<string, object>(viewName, view));
         }
 
@@ -145,16 +135,6 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
         public bool ContainsRegionWithName(string regionName)
         {
             return regions.ContainsKey(regionName);
-        }
-
-        IEnumerator<IRegion> IEnumerable<IRegion>.GetEnumerator()
-        {
-            return regions.Values.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return regions.Values.GetEnumerator();
         }
     }
 }

@@ -55,12 +55,14 @@ namespace Enterprise.Tests
         }
     }
 
-    /// <summary>The player's start: a bootstrapper with 023's module in its catalog.</summary>
+    /// <summary>The player's start: a bootstrapper with 023's module in its XAML catalog.</summary>
     public class SharedPlayer : UnityBootstrapper
     {
         protected override IModuleCatalog GetModuleCatalog()
         {
-            return new ModuleCatalog().AddModule( typeof( QuaraFen.Shared.ModuleDefinitions.Module ) );
+            var catalog = "<Modularity:ModuleCatalog xmlns:Modularity=\"clr-namespace:Microsoft.Practices.Composite.Modularity;assembly=Microsoft.Practices.Composite\">"
+                + "<Modularity:ModuleInfo ModuleName=\"Shared\" ModuleType=\"" + typeof( QuaraFen.Shared.ModuleDefinitions.Module ).AssemblyQualifiedName + "\" /></Modularity:ModuleCatalog>";
+            return ModuleCatalog.CreateFromXaml( new MemoryStream( Encoding.UTF8.GetBytes( catalog ) ) );
         }
 
         protected override DependencyObject CreateShell() { return null; }
