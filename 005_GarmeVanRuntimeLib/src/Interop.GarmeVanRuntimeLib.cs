@@ -25,18 +25,7 @@ namespace GarmeVanRuntimeLib
 	/// </summary>
 	[ComVisible(false)]
 	public delegate void _ILocaleManagerEvents_OnLanguageChangeEventHandler([In] int al_LanguageID);
-	[Guid("E50D3548-20B2-4D4F-B214-9355AA3B2DD5"), InterfaceType((short) 2), TypeLibType((short) 0x1010), ComImport]
-	public interface _ILogfile2Events
-	{
-		/// <summary>
-		/// PreserveSig means the runtime does not turn a failing HRESULT into an exception; the
-		/// optional trailing VARIANT is passed by ref, so a handler may see and replace it.
-		/// </summary>
-		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall), DispId(0x2710)]
-		void OnMessage([In] int al_SequenceNo, [In] DateTime ad_LocalTime, [In] short aw_UtcOffset, [In] short aw_Type, [In] short aw_Level, [In, MarshalAs(UnmanagedType.BStr)] string abs_Facility, [In, MarshalAs(UnmanagedType.BStr)] string abs_Text, [In, MarshalAs(UnmanagedType.Struct), Optional, DefaultParameterValue("")] ref object ak_Parameters_);
-	}
-	[ComVisible(false)]
-	public delegate void _ILogfile2Events_OnMessageEventHandler([In] int al_SequenceNo, [In] DateTime ad_LocalTime, [In] short aw_UtcOffset, [In] short aw_Type, [In] short aw_Level, [In, MarshalAs(UnmanagedType.BStr)] string abs_Facility, [In, MarshalAs(UnmanagedType.BStr)] string abs_Text, [In, MarshalAs(UnmanagedType.Struct), Optional, DefaultParameterValue("")] ref object ak_Parameters_);
+	// _ILogfile2Events and its handler are built once, from 025's Interop.GarmeVancore.cs.
 	/// <summary>
 	/// The DispIds are not contiguous (0x2329, 0x232b, 0x232c, 0x232e, 0x232f, 0x2331); the gaps
 	/// must be kept, since renumbering to close them would route calls to the wrong handler.
@@ -202,24 +191,7 @@ namespace GarmeVanRuntimeLib
 	public delegate void _ISKDownloadListEvents_OnNewDownloadEventHandler([In, MarshalAs(UnmanagedType.IDispatch)] object pDisp);
 	[ComVisible(false)]
 	public delegate void _ISKDownloadListEvents_OnRemoveDownloadEventHandler([In, MarshalAs(UnmanagedType.IDispatch)] object pDisp);
-	[ComImport, Guid("4D53F868-4107-4BE5-8429-372DDF3A4AAF"), TypeLibType((short) 0x1010), InterfaceType((short) 2)]
-	public interface _IScreenSaverEvents
-	{
-		[DispId(0x2710), MethodImpl(MethodImplOptions.InternalCall)]
-		void OnScreenSaverBegin();
-		[DispId(0x2711), MethodImpl(MethodImplOptions.InternalCall)]
-		void OnScreenSaverEnd();
-	}
-	/// <summary>
-	/// This second screensaver interface continues at DispId 0x2712 after OnScreenSaverBegin and
-	/// OnScreenSaverEnd, so a sink that needs all three must implement both interfaces.
-	/// </summary>
-	[Guid("193DF5F6-5F23-4B7E-A361-7D3AF334F280"), ComImport, TypeLibType((short) 0x1010), InterfaceType((short) 2)]
-	public interface _IScreenSaverEvents2
-	{
-		[MethodImpl(MethodImplOptions.InternalCall), DispId(0x2712)]
-		void OnScreenSaverActivator([In] bool avb_Activate, [In, MarshalAs(UnmanagedType.BStr)] string abs_Clsid);
-	}
+	// _IScreenSaverEvents and _IScreenSaverEvents2 are built once, from 025's Interop.GarmeVancore.cs.
 	[Guid("A3687039-5DB2-4A95-AD64-E23293103B23"), InterfaceType((short) 2), TypeLibType((short) 0x1010), ComImport]
 	public interface _IGarmeVanEvents
 	{

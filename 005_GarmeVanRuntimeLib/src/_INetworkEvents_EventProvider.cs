@@ -27,7 +27,7 @@ namespace GarmeVanRuntimeLib {
 			this.m_aEventSinkHelpers = new ArrayList();
 		}
 
-		public void add_CheckInternetConnectionComplete(_INetworkEvents_CheckInternetConnectionCompleteEventHandler value) {
+		event _INetworkEvents_CheckInternetConnectionCompleteEventHandler _INetworkEvents_Event.CheckInternetConnectionComplete { add {
 			// Locks this instance, so the connection point and sink list change under one lock.
 			Monitor.Enter(this);
 			try {
@@ -46,7 +46,7 @@ namespace GarmeVanRuntimeLib {
 			}
 		}
 
-		public void remove_CheckInternetConnectionComplete(_INetworkEvents_CheckInternetConnectionCompleteEventHandler value) {
+		remove {
 			Monitor.Enter(this);
 			try {
 				if (this.m_aEventSinkHelpers != null) {
@@ -77,7 +77,7 @@ namespace GarmeVanRuntimeLib {
 			} finally {
 				Monitor.Exit(this);
 			}
-		}
+		} }
 
 		public _INetworkEvents_EventProvider(object connectionPointContainer) {
 			this.m_ConnectionPointContainer = (IConnectionPointContainer)connectionPointContainer;

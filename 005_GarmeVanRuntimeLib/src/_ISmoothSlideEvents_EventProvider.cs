@@ -27,7 +27,7 @@ namespace GarmeVanRuntimeLib {
 			this.m_aEventSinkHelpers = new ArrayList();
 		}
 
-		public void add_OnStart(_ISmoothSlideEvents_OnStartEventHandler value) {
+		event _ISmoothSlideEvents_OnStartEventHandler _ISmoothSlideEvents_Event.OnStart { add {
 			Monitor.Enter(this);
 			try {
 				if (this.m_ConnectionPoint == null) {
@@ -46,7 +46,7 @@ namespace GarmeVanRuntimeLib {
 			}
 		}
 
-		public void remove_OnStart(_ISmoothSlideEvents_OnStartEventHandler value) {
+		remove {
 			Monitor.Enter(this);
 			try {
 				if (this.m_aEventSinkHelpers != null) {
@@ -74,9 +74,9 @@ namespace GarmeVanRuntimeLib {
 			} finally {
 				Monitor.Exit(this);
 			}
-		}
+		} }
 
-		public void add_OnStop(_ISmoothSlideEvents_OnStopEventHandler value) {
+		event _ISmoothSlideEvents_OnStopEventHandler _ISmoothSlideEvents_Event.OnStop { add {
 			Monitor.Enter(this);
 			try {
 				if (this.m_ConnectionPoint == null) {
@@ -94,7 +94,7 @@ namespace GarmeVanRuntimeLib {
 			}
 		}
 
-		public void remove_OnStop(_ISmoothSlideEvents_OnStopEventHandler value) {
+		remove {
 			Monitor.Enter(this);
 			try {
 				if (this.m_aEventSinkHelpers != null) {
@@ -121,9 +121,9 @@ namespace GarmeVanRuntimeLib {
 			} finally {
 				Monitor.Exit(this);
 			}
-		}
+		} }
 
-		public void add_OnUpdatePosition(_ISmoothSlideEvents_OnUpdatePositionEventHandler value) {
+		event _ISmoothSlideEvents_OnUpdatePositionEventHandler _ISmoothSlideEvents_Event.OnUpdatePosition { add {
 			Monitor.Enter(this);
 			try {
 				if (this.m_ConnectionPoint == null) {
@@ -142,7 +142,7 @@ namespace GarmeVanRuntimeLib {
 			}
 		}
 
-		public void remove_OnUpdatePosition(_ISmoothSlideEvents_OnUpdatePositionEventHandler value) {
+		remove {
 			Monitor.Enter(this);
 			try {
 				if (this.m_aEventSinkHelpers != null) {
@@ -170,7 +170,7 @@ namespace GarmeVanRuntimeLib {
 			} finally {
 				Monitor.Exit(this);
 			}
-		}
+		} }
 
 		public _ISmoothSlideEvents_EventProvider(object connectionPointContainer) {
 			this.m_ConnectionPointContainer = (IConnectionPointContainer)connectionPointContainer;

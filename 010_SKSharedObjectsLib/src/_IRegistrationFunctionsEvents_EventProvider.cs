@@ -28,7 +28,7 @@ namespace SKSharedObjectsLib
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
-        public void add_OnStickInsert(_IRegistrationFunctionsEvents_OnStickInsertEventHandler handler)
+        event _IRegistrationFunctionsEvents_OnStickInsertEventHandler _IRegistrationFunctionsEvents_Event.OnStickInsert { add
         {
             _IRegistrationFunctionsEvents_SinkHelper helper;
             int cookie;
@@ -44,12 +44,12 @@ namespace SKSharedObjectsLib
                 // because Unadvise needs it to detach exactly that sink.
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
-                helper.m_OnStickInsertDelegate = handler;
+                helper.m_OnStickInsertDelegate = value;
                 m_aEventSinkHelpers.Add(helper);
             }
         }
         
-        public void remove_OnStickInsert(_IRegistrationFunctionsEvents_OnStickInsertEventHandler handler)
+        remove
         {
             lock (this)
             {
@@ -63,7 +63,7 @@ namespace SKSharedObjectsLib
                     {
                         helper = (_IRegistrationFunctionsEvents_SinkHelper)m_aEventSinkHelpers[index];
                         // A handler that was never added matches nothing and is ignored.
-                        if ((helper.m_OnStickInsertDelegate != null) && (helper.m_OnStickInsertDelegate.Equals(handler)))
+                        if ((helper.m_OnStickInsertDelegate != null) && (helper.m_OnStickInsertDelegate.Equals(value)))
                         {
                             m_aEventSinkHelpers.RemoveAt(index);
                             m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -83,9 +83,9 @@ namespace SKSharedObjectsLib
                     }
                 }
             }
-        }
+        } }
         
-        public void add_OnStickRemove(_IRegistrationFunctionsEvents_OnStickRemoveEventHandler handler)
+        event _IRegistrationFunctionsEvents_OnStickRemoveEventHandler _IRegistrationFunctionsEvents_Event.OnStickRemove { add
         {
             _IRegistrationFunctionsEvents_SinkHelper helper;
             int cookie;
@@ -97,12 +97,12 @@ namespace SKSharedObjectsLib
                 cookie = 0;
                 m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
-                helper.m_OnStickRemoveDelegate = handler;
+                helper.m_OnStickRemoveDelegate = value;
                 m_aEventSinkHelpers.Add(helper);
             }
         }
         
-        public void remove_OnStickRemove(_IRegistrationFunctionsEvents_OnStickRemoveEventHandler handler)
+        remove
         {
             lock (this)
             {
@@ -113,7 +113,7 @@ namespace SKSharedObjectsLib
                     for (int index = 0; index < count; index++)
                     {
                         helper = (_IRegistrationFunctionsEvents_SinkHelper)m_aEventSinkHelpers[index];
-                        if ((helper.m_OnStickRemoveDelegate != null) && (helper.m_OnStickRemoveDelegate.Equals(handler)))
+                        if ((helper.m_OnStickRemoveDelegate != null) && (helper.m_OnStickRemoveDelegate.Equals(value)))
                         {
                             m_aEventSinkHelpers.RemoveAt(index);
                             m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -130,7 +130,7 @@ namespace SKSharedObjectsLib
                     }
                 }
             }
-        }
+        } }
 
         /// <summary>
         /// Throws InvalidCastException if the object is not a connection point container.
@@ -142,7 +142,6 @@ namespace SKSharedObjectsLib
         
         public void Dispose()
         {
-            Finalize();
             System.GC.SuppressFinalize(this);
         }
     }

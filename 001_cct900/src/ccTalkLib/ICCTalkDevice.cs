@@ -9,7 +9,6 @@ namespace ccTalkLib
   /// </summary>
   [ComImport]
   [Guid("3784B60E-B1F9-4B70-A7C1-F768E153054F")]
-  [TypeIdentifier]
   [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
   [TypeLibType(TypeLibTypeFlags.FOleAutomation)]
   public interface ICCTalkDevice

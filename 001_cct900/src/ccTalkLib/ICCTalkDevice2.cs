@@ -8,7 +8,6 @@ namespace ccTalkLib
   /// vtable in each derived interface.
   /// </summary>
   [ComImport]
-  [TypeIdentifier]
   [TypeLibType(TypeLibTypeFlags.FOleAutomation)]
   [Guid("907452E1-E985-415A-87CD-A6FE5185C93B")]
   [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

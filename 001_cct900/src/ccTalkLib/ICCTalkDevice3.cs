@@ -10,7 +10,6 @@ namespace ccTalkLib
   [ComImport]
   [Guid("EAB11DF8-5AE7-44C6-9A98-D56CAEA655D6")]
   [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-  [TypeIdentifier]
   [TypeLibType(TypeLibTypeFlags.FOleAutomation)]
   public interface ICCTalkDevice3 : ICCTalkDevice2, ICCTalkDevice
   {

@@ -10,7 +10,6 @@ namespace ccTalkLib
   [Guid("07C47ADA-50FD-458E-885E-599E485CD1B7")]
   [TypeLibType(TypeLibTypeFlags.FOleAutomation)]
   [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-  [TypeIdentifier]
   [ComImport]
   public interface ICCTalkDevice4 : ICCTalkDevice3, ICCTalkDevice2, ICCTalkDevice
   {

@@ -7,7 +7,7 @@ namespace ActivatorBaseLib2
     /// COM interface for a device's settings; the runtime forwards each call through the vtable, so
     /// members must stay in this order.
     /// </summary>
-    [ComImport, Guid("57590063-2117-403B-BE0C-DC57CA52AECF"), TypeLibType(TypeLibTypeFlags.FOleAutomation), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier]
+    [ComImport, Guid("57590063-2117-403B-BE0C-DC57CA52AECF"), TypeLibType(TypeLibTypeFlags.FOleAutomation), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IActivatorDeviceData
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
@@ -24,7 +24,7 @@ namespace ActivatorBaseLib2
     /// <summary>
     /// Dispatch-only event interface; calls are matched by DispId, so 100 must not change.
     /// </summary>
-    [ComImport, Guid("7E341FDB-A14F-4C39-94B8-3D9F5109B03B"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeLibType(TypeLibTypeFlags.FDispatchable), TypeIdentifier]
+    [ComImport, Guid("7E341FDB-A14F-4C39-94B8-3D9F5109B03B"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeLibType(TypeLibTypeFlags.FDispatchable)]
     public interface _IActivatorTransitionEvents
     {
         /// <summary>

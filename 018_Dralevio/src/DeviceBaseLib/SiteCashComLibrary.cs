@@ -8,7 +8,7 @@ namespace DeviceBaseLib
     /// Members of these IUnknown-based interfaces bind by vtable slot, not by name or DispId;
     /// reordering or removing a member calls the wrong native method.
     /// </summary>
-    [ComImport, Guid("756E29E6-A3C3-4F76-83A5-469E72B1D5EF"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier, TypeLibType(TypeLibTypeFlags.FOleAutomation)]
+    [ComImport, Guid("756E29E6-A3C3-4F76-83A5-469E72B1D5EF"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeLibType(TypeLibTypeFlags.FOleAutomation)]
     public interface ISiteCashAccessControlDevice
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
@@ -24,7 +24,7 @@ namespace DeviceBaseLib
     /// Base device interface; ISiteCashDevice2 and ISiteCashDevice3 repeat all of its members so
     /// their vtables start with the same slots.
     /// </summary>
-    [ComImport, Guid("CD02F2F5-D343-4984-B399-69A44EF9B19D"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier, TypeLibType(TypeLibTypeFlags.FOleAutomation)]
+    [ComImport, Guid("CD02F2F5-D343-4984-B399-69A44EF9B19D"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeLibType(TypeLibTypeFlags.FOleAutomation)]
     public interface ISiteCashDevice
     {
         /// <summary>
@@ -89,7 +89,7 @@ namespace DeviceBaseLib
     /// COM interface inheritance is not inherited in the vtable by .NET, so every base member is
     /// declared again here ahead of the new one, in the base's order.
     /// </summary>
-    [ComImport, Guid("4C3662F2-E692-427F-B751-0CFFE93441A6"), TypeLibType(TypeLibTypeFlags.FOleAutomation), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [ComImport, Guid("4C3662F2-E692-427F-B751-0CFFE93441A6"), TypeLibType(TypeLibTypeFlags.FOleAutomation), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ISiteCashDevice2 : ISiteCashDevice
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
@@ -140,7 +140,7 @@ namespace DeviceBaseLib
     /// <summary>
     /// Repeats the members of both base interfaces in order, then adds ShowConfigDialog3 last.
     /// </summary>
-    [ComImport, Guid("B17F3CC5-66B5-4456-8B85-A1C642F5941A"), TypeIdentifier, TypeLibType(TypeLibTypeFlags.FOleAutomation), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [ComImport, Guid("B17F3CC5-66B5-4456-8B85-A1C642F5941A"), TypeLibType(TypeLibTypeFlags.FOleAutomation), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ISiteCashDevice3 : ISiteCashDevice2, ISiteCashDevice
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
@@ -194,7 +194,7 @@ namespace DeviceBaseLib
     /// <summary>
     /// Settings interface; Enabled and BasePath each take two slots, getter then setter.
     /// </summary>
-    [ComImport, Guid("1B78EDA0-06BC-4209-A5E4-685A4F5B9078"), TypeIdentifier, TypeLibType(TypeLibTypeFlags.FOleAutomation), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [ComImport, Guid("1B78EDA0-06BC-4209-A5E4-685A4F5B9078"), TypeLibType(TypeLibTypeFlags.FOleAutomation), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ISiteCashDeviceData
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
@@ -209,7 +209,7 @@ namespace DeviceBaseLib
     /// <summary>
     /// Redeclares the base members first so Load and Save land in the slots after them.
     /// </summary>
-    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("1317B559-337E-4DFF-999A-4EF72CD2F816"), TypeLibType(TypeLibTypeFlags.FOleAutomation), TypeIdentifier]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("1317B559-337E-4DFF-999A-4EF72CD2F816"), TypeLibType(TypeLibTypeFlags.FOleAutomation)]
     public interface ISiteCashDeviceDataXML : ISiteCashDeviceData
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
@@ -230,7 +230,7 @@ namespace DeviceBaseLib
     /// Extends ISiteCashMonetaryDevice; the slots declared here follow that interface's own
     /// members.
     /// </summary>
-    [ComImport, Guid("1C105C52-8B1A-4A8E-9511-9B3FB3B7D20B"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier, TypeLibType(TypeLibTypeFlags.FOleAutomation)]
+    [ComImport, Guid("1C105C52-8B1A-4A8E-9511-9B3FB3B7D20B"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeLibType(TypeLibTypeFlags.FOleAutomation)]
     public interface ISiteCashECashMonetaryDevice : ISiteCashMonetaryDevice
     {
         /// <summary>

@@ -2,13 +2,7 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices.ComTypes;
 namespace GarmeVanRuntimeLib {
-    /// <summary>
-    /// Managed view of the COM connection point for log-file message events, built the same way as
-    /// the session-activity provider.
-    /// </summary>
-    internal interface _ILogfile2Events_Event {
-        event GarmeVanRuntimeLib._ILogfile2Events_OnMessageEventHandler OnMessage;
-    }
+    // _ILogfile2Events_Event is the public one in Interop.GarmeVancore.cs.
     [System.Runtime.InteropServices.ComVisible(false)]
     internal sealed class _ILogfile2Events_EventProvider : _ILogfile2Events_Event, IDisposable {
         internal _ILogfile2Events_EventProvider(object ak_ConnectionPointContainer) {
