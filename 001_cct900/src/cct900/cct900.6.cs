@@ -2,8 +2,6 @@ using System.Resources;
 
 using System.Windows.Forms;
 using ccTalkLib;
-using IO_SPORT_LIB;
-using IO_SPORT_TYPE;
 
 using GarmeVanRuntimeLib;
 using whCcTalkCommunication;

@@ -2,7 +2,6 @@ using System.Resources;
 
 using System.Windows.Forms;
 using ccTalkLib;
-using IO_SPORT_LIB;
 using GarmeVanRuntimeLib;
 
 namespace cct900

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using whOS;
-using whDialogBox;
 using whCcTalkCommunication;
 
 namespace cct900

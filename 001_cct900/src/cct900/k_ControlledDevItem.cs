@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Forms;
-using whOS;
-using whDialogBox;
 using whCcTalkCommunication;
-using whReportGenerator;
 
 namespace cct900
 {

@@ -678,9 +678,9 @@ namespace cct900
 
             for (int i = 0; i < 16; i++)
             {
-                // The device reports inhibit flags, so a channel is enabled when it is not
-                // inhibited. A later update still clears this if the channel is unavailable.
-                mk_CoinOrBillSettings[i].mb_Enabled = ! lr_Flags[i].Inhibit;
+                // The device reports its inhibit-status bits, set for an enabled channel (as Init
+                // writes them). A later update still clears this if the channel is unavailable.
+                mk_CoinOrBillSettings[i].mb_Enabled = lr_Flags[i].Inhibit;
                 // Values at or below 0.0001 count as an empty channel. Such a channel is marked
                 // unavailable and gets a zero value and an empty description.
                 if (lr_Values[i].Value > 0.0001)
@@ -728,7 +728,7 @@ namespace cct900
 
             for (int i = 0; i < 16; i++)
             {
-                mk_CoinOrBillSettings[i].mb_Enabled = ! lr_Flags[i].Inhibit;
+                mk_CoinOrBillSettings[i].mb_Enabled = lr_Flags[i].Inhibit;
                 if (lr_Values[i].Value > 0.0001)
                 {
                     mk_CoinOrBillSettings[i].mb_Available = true;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Threading;
 
-using CcTalkCommLib;
 
 namespace cct900
 {

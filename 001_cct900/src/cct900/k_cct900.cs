@@ -406,7 +406,7 @@ namespace cct900
       // trick: dispose only pointer (or release in VBA terminilogy)
       if ((mk_LogFile != null))
       {
-        Marshal.ReleaseComObject(mk_LogFile);
+        if (Marshal.IsComObject(mk_LogFile)) Marshal.ReleaseComObject(mk_LogFile);
         mk_LogFile = null;
       }
     }

@@ -34,6 +34,7 @@ namespace cct900
 		{
 			this.ms_BasePath = as_BasePath;
 			this.mb_Enabled = false;
+			this.mk_DeviceConfigs = new List<k_DeviceConfig>();
 		}
 
 		public string HelpPath
