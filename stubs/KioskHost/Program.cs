@@ -2,6 +2,7 @@
 // plug-in: it creates the plug-in's class (the managed class, as COM creation is not available
 // here), initialises it with the host objects and drives its jobs.
 //   KioskHost.exe cct900 [settings.xml]
+//   KioskHost.exe bralezo
 using System;
 using System.Threading;
 using whCcTalkCommunication;
@@ -18,8 +19,10 @@ namespace KioskHost
             {
                 case "cct900":
                     return RunCct900(args.Length > 1 ? args[1] : "cct900.xml", lk_Logfile);
+                case "bralezo":
+                    return RunBraleZo(lk_Logfile);
                 default:
-                    Console.Error.WriteLine("usage: KioskHost.exe cct900 [settings.xml]");
+                    Console.Error.WriteLine("usage: KioskHost.exe cct900 [settings.xml] | bralezo");
                     return 2;
             }
         }
@@ -47,6 +50,33 @@ namespace KioskHost
             lk_Device.ShutDown();
             Console.WriteLine("balance: {0}", lk_Host.Balance);
             return lb_Done ? 0 : 1;
+        }
+    
+        /// <summary>
+        /// Starts the gateway stand-in on a free local port, points the plug-in's settings at it,
+        /// charges a card and prints the gateway's answer (the stand-in refuses payments).
+        /// </summary>
+        static int RunBraleZo(k_Logfile ak_Logfile)
+        {
+            System.Net.Sockets.TcpListener lk_Free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            lk_Free.Start();
+            int li_Port = ((System.Net.IPEndPoint)lk_Free.LocalEndpoint).Port;
+            lk_Free.Stop();
+            using (BraleZoGateway.k_Gateway lk_Gateway = new BraleZoGateway.k_Gateway(li_Port))
+            {
+                string ls_Settings = System.IO.Path.GetTempFileName();
+                System.IO.File.WriteAllText(ls_Settings, string.Format("<bralezo><merchant-id>kiosk</merchant-id><validation-code>secret</validation-code>"
+                    + "<gateway-url>{0}</gateway-url><secure3d-poll-url>{1}</secure3d-poll-url><secure3d-url>{1}</secure3d-url></bralezo>", lk_Gateway.PayUrl, lk_Gateway.PollUrl));
+                k_SiteCashHost lk_Host = new k_SiteCashHost(ak_Logfile);
+                SiteCashPlugin.k_BraleZo lk_Plugin = lk_Host.AddBraleZo(ls_Settings);
+                System.IO.File.Delete(ls_Settings);
+                lk_Plugin.DebitCard(new k_CreditCardInfo { Number = "4111111111111111", Year = 2030, Month = 12, FirstName = "Ada", LastName = "Kiosk", CardType = 1 }, 12.5m, 1);
+                bool lb_Done = lk_Host.WaitUntil(() => lk_Host.Transactions.Count > 0, 30000);
+                lk_Plugin.Shutdown();
+                foreach (object[] lk_Transaction in lk_Host.Transactions)
+                    Console.WriteLine("transaction {0}: {1} ({2})", lk_Transaction[0], lk_Transaction[1], (int)lk_Transaction[3] == 0 ? "paid" : "not paid");
+                return lb_Done ? 0 : 1;
+            }
         }
     }
 }

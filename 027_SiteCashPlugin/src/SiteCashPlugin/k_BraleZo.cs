@@ -295,7 +295,7 @@ namespace SiteCashPlugin
 							string expire_date = string.Format("{0:00}{1:00}", k_CardInfo.Year % 100, k_CardInfo.Month);
 							string amount = Decimal.Truncate(mk_Transaction.mk_cyAmount * new Decimal(100)).ToString();
 
-							BraleZoResult3D result;
+							BraleZo.BraleZoV5.BraleZoResult3D result;
 
 							result = ((Pay) mk_Service).Request3DsNoCardRead(
 								mk_Settings.ms_MerchantId,
@@ -412,7 +412,7 @@ namespace SiteCashPlugin
 
 						try
 						{
-							HttpWebRequest request = (HttpWebRequest) WebRequest.Create ("https://3dsecure-gateway.example/garmevan3dsecure/3daction.aspx");
+							HttpWebRequest request = (HttpWebRequest) WebRequest.Create (mk_Settings.ms_Url3DSecurePoll);
 							request.Method = "POST";
 							request.ContentType = "application/x-www-form-urlencoded";
 							request.ContentLength = data.Length;
@@ -447,7 +447,7 @@ namespace SiteCashPlugin
 						mk_3DSecureTimer = null;
 						try
 						{
-							BraleZoResult3D result = ((Pay) mk_Service).CompletePay3DS(
+							BraleZo.BraleZoV5.BraleZoResult3D result = ((Pay) mk_Service).CompletePay3DS(
 								mk_Settings.ms_MerchantId,
 								mk_Settings.ms_ValidationCode,
 								"",
@@ -614,7 +614,7 @@ namespace SiteCashPlugin
 		private void EndTransaction(BraleZo.BraleZoV5.BraleZoResult ak_Result, k_Transaction ak_Transaction)
 		{
 			string as_ErrorText = string.Format("{0} ({1})", ak_Result.ReturnText, ak_Result.ReturnCode);
-            if (ak_Result is BraleZoResult3D)
+            if (ak_Result is BraleZo.BraleZoV5.BraleZoResult3D)
             {
                 // For 3-D Secure results in state "3D" or "3X" the state text is appended so the
                 // kiosk gets the reason along with the return code.
@@ -798,6 +798,8 @@ namespace SiteCashPlugin
 						((Pay2) mk_Service).Timeout = 30000;
                         break;
 				}
+				if (mk_Settings.ms_UrlGateway.Length > 0)
+					((System.Web.Services.Protocols.SoapHttpClientProtocol) mk_Service).Url = mk_Settings.ms_UrlGateway;
 			}
 		}
 
@@ -842,19 +844,19 @@ namespace SiteCashPlugin
 		{
 			mk_Service = null;
 
-			if (mk_LogFile != null)
+			if (mk_LogFile != null && Marshal.IsComObject(mk_LogFile))
 				Marshal.ReleaseComObject(mk_LogFile);
 			mk_LogFile = null;
 
-            if (mk_CreditCard != null)
+            if (mk_CreditCard != null && Marshal.IsComObject(mk_CreditCard))
                 Marshal.ReleaseComObject(mk_CreditCard);
 			mk_CreditCard = null;
 
-			if (mk_SiteCash != null)
+			if (mk_SiteCash != null && Marshal.IsComObject(mk_SiteCash))
 				Marshal.ReleaseComObject(mk_SiteCash);
 			mk_SiteCash = null;
 
-			if (mk_GarmeVan != null)
+			if (mk_GarmeVan != null && Marshal.IsComObject(mk_GarmeVan))
 				Marshal.ReleaseComObject(mk_GarmeVan);
 			mk_GarmeVan = null;
 		}
