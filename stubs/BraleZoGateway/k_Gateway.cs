@@ -18,6 +18,7 @@ namespace BraleZoGateway
     {
         readonly HttpListener mk_Listener = new HttpListener();
         readonly Dictionary<string, string> mk_PaRes = new Dictionary<string, string>();
+        readonly Dictionary<string, string> mk_Amounts = new Dictionary<string, string>();
         int mi_Next;
 
         public k_Gateway(int ai_Port)
@@ -106,6 +107,8 @@ namespace BraleZoGateway
                     lk_Set("ACSUrl", BaseUrl + "acs");
                     lk_Set("PAReq", "pareq" + li_Tx);
                     lk_Set("MD", "md" + li_Tx);
+                    lock (mk_Amounts)
+                        mk_Amounts["md" + li_Tx] = lk_Arg("Amount");
                     break;
                 case "RequestNoCardRead":
                 case "CompletePay3DS":
@@ -114,7 +117,11 @@ namespace BraleZoGateway
                     else if (Approved)
                     {
                         lk_Set("AuthorisationCode", "A" + li_Tx);
-                        lk_Set("CaptureAmount", lk_Arg("Amount").Length > 0 ? lk_Arg("Amount") : "0");
+                        string ls_Amount;
+                        lock (mk_Amounts)
+                            if (!mk_Amounts.TryGetValue(lk_Arg("MD"), out ls_Amount))
+                                ls_Amount = lk_Arg("Amount");
+                        lk_Set("CaptureAmount", ls_Amount);
                         lk_Set("Currency", lk_Arg("Currency"));
                         lk_Set("ReturnCode", "0");
                         lk_Set("ReturnText", "Approved");

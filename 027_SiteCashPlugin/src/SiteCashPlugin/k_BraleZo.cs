@@ -120,10 +120,10 @@ namespace SiteCashPlugin
 
 			lock (mk_Transactions)
 			{
-				// A new transaction starts at once only when no call is pending, the queue is
-				// empty and no 3-D Secure timer is alive; otherwise it waits so only one
+				// A new transaction starts at once only when none is running (mk_Idle set), the
+				// queue is empty and no 3-D Secure timer is alive; otherwise it waits so only one
 				// transaction ever owns mk_Transaction at a time.
-				if (mk_PendingCall != null || mk_Transactions.Count > 0 || mk_3DSecureTimer != null)
+				if (!mk_Idle.WaitOne(0) || mk_Transactions.Count > 0 || mk_3DSecureTimer != null)
 				{
 					mk_Transactions.Add(ak_Transaction);
 				}
@@ -564,6 +564,8 @@ namespace SiteCashPlugin
 						}
 					}
 				}
+
+				ak_Result.Close();
 
 				// The answer must refer to this transaction's MD; otherwise the step fails and the
 				// next tick ends the transaction.
