@@ -120,10 +120,10 @@ namespace SiteCashPlugin
 
 			lock (mk_Transactions)
 			{
-				// A new transaction starts at once only when no call is pending, the queue is
-				// empty and no 3-D Secure timer is alive; otherwise it waits so only one
+				// A new transaction starts at once only when none is running (mk_Idle set), the
+				// queue is empty and no 3-D Secure timer is alive; otherwise it waits so only one
 				// transaction ever owns mk_Transaction at a time.
-				if (mk_PendingCall != null || mk_Transactions.Count > 0 || mk_3DSecureTimer != null)
+				if (!mk_Idle.WaitOne(0) || mk_Transactions.Count > 0 || mk_3DSecureTimer != null)
 				{
 					mk_Transactions.Add(ak_Transaction);
 				}
@@ -295,7 +295,7 @@ namespace SiteCashPlugin
 							string expire_date = string.Format("{0:00}{1:00}", k_CardInfo.Year % 100, k_CardInfo.Month);
 							string amount = Decimal.Truncate(mk_Transaction.mk_cyAmount * new Decimal(100)).ToString();
 
-							BraleZoResult3D result;
+							BraleZo.BraleZoV5.BraleZoResult3D result;
 
 							result = ((Pay) mk_Service).Request3DsNoCardRead(
 								mk_Settings.ms_MerchantId,
@@ -412,7 +412,7 @@ namespace SiteCashPlugin
 
 						try
 						{
-							HttpWebRequest request = (HttpWebRequest) WebRequest.Create ("https://3dsecure-gateway.example/garmevan3dsecure/3daction.aspx");
+							HttpWebRequest request = (HttpWebRequest) WebRequest.Create (mk_Settings.ms_Url3DSecurePoll);
 							request.Method = "POST";
 							request.ContentType = "application/x-www-form-urlencoded";
 							request.ContentLength = data.Length;
@@ -447,7 +447,7 @@ namespace SiteCashPlugin
 						mk_3DSecureTimer = null;
 						try
 						{
-							BraleZoResult3D result = ((Pay) mk_Service).CompletePay3DS(
+							BraleZo.BraleZoV5.BraleZoResult3D result = ((Pay) mk_Service).CompletePay3DS(
 								mk_Settings.ms_MerchantId,
 								mk_Settings.ms_ValidationCode,
 								"",
@@ -565,6 +565,8 @@ namespace SiteCashPlugin
 					}
 				}
 
+				ak_Result.Close();
+
 				// The answer must refer to this transaction's MD; otherwise the step fails and the
 				// next tick ends the transaction.
 				if (XID != ak_Transaction.mk_3DSecure.ms_MD)
@@ -614,7 +616,7 @@ namespace SiteCashPlugin
 		private void EndTransaction(BraleZo.BraleZoV5.BraleZoResult ak_Result, k_Transaction ak_Transaction)
 		{
 			string as_ErrorText = string.Format("{0} ({1})", ak_Result.ReturnText, ak_Result.ReturnCode);
-            if (ak_Result is BraleZoResult3D)
+            if (ak_Result is BraleZo.BraleZoV5.BraleZoResult3D)
             {
                 // For 3-D Secure results in state "3D" or "3X" the state text is appended so the
                 // kiosk gets the reason along with the return code.
@@ -798,6 +800,8 @@ namespace SiteCashPlugin
 						((Pay2) mk_Service).Timeout = 30000;
                         break;
 				}
+				if (mk_Settings.ms_UrlGateway.Length > 0)
+					((System.Web.Services.Protocols.SoapHttpClientProtocol) mk_Service).Url = mk_Settings.ms_UrlGateway;
 			}
 		}
 
@@ -842,19 +846,19 @@ namespace SiteCashPlugin
 		{
 			mk_Service = null;
 
-			if (mk_LogFile != null)
+			if (mk_LogFile != null && Marshal.IsComObject(mk_LogFile))
 				Marshal.ReleaseComObject(mk_LogFile);
 			mk_LogFile = null;
 
-            if (mk_CreditCard != null)
+            if (mk_CreditCard != null && Marshal.IsComObject(mk_CreditCard))
                 Marshal.ReleaseComObject(mk_CreditCard);
 			mk_CreditCard = null;
 
-			if (mk_SiteCash != null)
+			if (mk_SiteCash != null && Marshal.IsComObject(mk_SiteCash))
 				Marshal.ReleaseComObject(mk_SiteCash);
 			mk_SiteCash = null;
 
-			if (mk_GarmeVan != null)
+			if (mk_GarmeVan != null && Marshal.IsComObject(mk_GarmeVan))
 				Marshal.ReleaseComObject(mk_GarmeVan);
 			mk_GarmeVan = null;
 		}
