@@ -505,6 +505,7 @@ namespace Keyboard_Remapper
                                 // and shows Key_not_Found.
                                 if (Array.FindIndex(key.GetValueNames(), delegate(string valueName) { return valueName == "HotKeyFile"; }) != -1)
                                     key.DeleteValue("HotKeyFile");
+                                ms_HotkeyFile = string.Empty;
                             }
                         }
                         catch
@@ -855,13 +856,14 @@ namespace Keyboard_Remapper
                 return li_Type - 2;
             else if (li_Type > 2)
                 return li_Type - 1;
-            else if (ak_Node.HasChildNodes && ak_Node.ChildNodes[0].Attributes["vkey"] != null)
+            else if (ak_Node.HasChildNodes && ak_Node.ChildNodes[ak_Node.ChildNodes.Count / 2].Attributes["vkey"] != null)
             {
-                // Type 0 is shared by text macros and key remaps, so the first child decides. A
+                // Type 0 is shared by text macros and key remaps, so the middle child decides, the
+                // one that holds a remap's target between the modifier presses and releases. A
                 // vkey outside 16 to 18 and other than 91 (Shift, Ctrl, Alt, left Windows) marks a
-                // remap, function 1. A first child with only a char attribute, or with a modifier
+                // remap, function 1. A middle child with only a char attribute, or with a modifier
                 // vkey, keeps the raw type.
-                int li_Vkey = int.Parse(ak_Node.ChildNodes[0].Attributes["vkey"].Value);
+                int li_Vkey = int.Parse(ak_Node.ChildNodes[ak_Node.ChildNodes.Count / 2].Attributes["vkey"].Value);
                 if (li_Vkey < 16 || (li_Vkey > 18 && li_Vkey != 91))
                     return 1;
             }
