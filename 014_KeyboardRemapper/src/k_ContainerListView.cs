@@ -13,6 +13,8 @@ namespace Keyboard_Remapper
     {
         private List<Control> mk_HostedControls = new List<Control>();
         private int mi_RowHeight;
+        // A list view tells of no scrolling and no added rows, so the cells are checked often.
+        private Timer mk_ArrangeTimer = new Timer();
 
         /// <summary>
         /// Height of every row in pixels, tall enough for the controls in the cells.
@@ -41,18 +43,15 @@ namespace Keyboard_Remapper
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            Application.Idle += Application_Idle;
+            mk_ArrangeTimer.Interval = 50;
+            mk_ArrangeTimer.Tick += delegate(object sender, EventArgs args) { ArrangeControls(); };
+            mk_ArrangeTimer.Start();
         }
 
         protected override void OnHandleDestroyed(EventArgs e)
         {
-            Application.Idle -= Application_Idle;
+            mk_ArrangeTimer.Dispose();
             base.OnHandleDestroyed(e);
-        }
-
-        private void Application_Idle(object sender, EventArgs e)
-        {
-            ArrangeControls();
         }
 
         /// <summary>
