@@ -233,6 +233,10 @@ namespace Enterprise.Tests
             Cell<ComboBox>( Row( 4 ), 5 ).SelectedIndex = 14;
             Cell<TextBox>( Row( 4 ), 6 ).Text = "Run";
             Cell<CheckBox>( Row( 4 ), 4 ).Checked = true;
+            File.WriteAllText( Path.Combine( dir, "ding.wav" ), "" );
+            Answer( Path.Combine( dir, "ding.wav" ) );
+            Cell<Button>( Row( 4 ), 8 ).PerformClick();
+            Assert.Equal( Path.Combine( dir, "ding.wav" ), Row( 4 ).Sound );
             PressKey( Row( 5 ), "F12" );
             Cell<Button>( Row( 5 ), 9 ).PerformClick();
             Pump();
@@ -241,7 +245,7 @@ namespace Enterprise.Tests
                 "119|False|False|False|False|0|hi||beep.wav",
                 "9|False|False|True|False|5|||",
                 "120|False|False|False|False|13|http://localhost/x||",
-                "122|False|False|False|True|14|Run||",
+                "122|False|False|False|True|14|Run||" + dir + "/ding.wav",
                 Blank }, Rows() );
 
             string saved = Path.Combine( dir, "Edited.xml" );
@@ -253,7 +257,7 @@ namespace Enterprise.Tests
             // One sound, shared; the remap's target between the modifier presses and releases.
             var xml = new XmlDocument();
             xml.Load( saved );
-            Assert.Equal( "<sound id=\"1\">beep.wav</sound>" +
+            Assert.Equal( "<sound id=\"1\">beep.wav</sound><sound id=\"2\">" + dir + "/ding.wav</sound>" +
                 "<hotkey vkey=\"118\" type=\"0\" sound=\"1\" alt=\"1\" control=\"1\" shift=\"0\" windows=\"0\">" +
                 "<key vkey=\"18\" pressed=\"1\" /><key vkey=\"17\" pressed=\"1\" /><key vkey=\"27\" />" +
                 "<key vkey=\"17\" pressed=\"0\" /><key vkey=\"18\" pressed=\"0\" /></hotkey>" +
@@ -261,7 +265,7 @@ namespace Enterprise.Tests
                 "<key char=\"h\" /><key char=\"i\" /></hotkey>" +
                 "<hotkey vkey=\"9\" type=\"6\" alt=\"0\" control=\"0\" shift=\"1\" windows=\"0\" />" +
                 "<hotkey vkey=\"120\" type=\"16\" alt=\"0\" control=\"0\" shift=\"0\" windows=\"0\"><url>http://localhost/x</url></hotkey>" +
-                "<hotkey vkey=\"122\" type=\"17\" alt=\"0\" control=\"0\" shift=\"0\" windows=\"1\"><name>Run</name></hotkey>",
+                "<hotkey vkey=\"122\" type=\"17\" sound=\"2\" alt=\"0\" control=\"0\" shift=\"0\" windows=\"1\"><name>Run</name></hotkey>",
                 xml.DocumentElement.InnerXml );
         }
 
