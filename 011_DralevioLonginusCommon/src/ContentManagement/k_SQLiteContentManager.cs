@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 
-using Dralevio.Longinus.Common.Contracts;
-using Dralevio.Longinus.Common.Components;
 using System.ServiceModel;
 using Dralevio.Longinus.Common.ContentManagement;
 

@@ -5,6 +5,7 @@ using System.Linq;
 using NLog;
 
 using Dralevio.Collections.SpecializedT;
+using Dralevio.Common;
 
 namespace Dralevio.Longinus.Common.JobSystem
 {

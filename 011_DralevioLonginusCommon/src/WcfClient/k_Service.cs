@@ -128,6 +128,19 @@ namespace Dralevio.Longinus.Common.WcfClient
             ml_MaxReceivedMessageSize = lk_NetNamedPipeTransport.MaxReceivedMessageSize;
             lk_Binding = new CustomBinding(lk_BinaryEncoding, lk_NetNamedPipeTransport);
             break;
+          case e_Binding.NetTcp:
+            NetTcpBinding lk_NetTcpBinding = new NetTcpBinding(SecurityMode.None);
+            SetXmlReaderQuotas(lk_NetTcpBinding.ReaderQuotas);
+            lk_NetTcpBinding.TransferMode = this.TransferMode;
+            if (al_MaxReceivedMessageSize != null)
+            {
+              lk_NetTcpBinding.MaxReceivedMessageSize = al_MaxReceivedMessageSize.Value;
+              lk_NetTcpBinding.MaxBufferPoolSize = al_MaxReceivedMessageSize.Value;
+              lk_NetTcpBinding.MaxBufferSize = (int)Math.Min(al_MaxReceivedMessageSize.Value, Int32.MaxValue);
+            }
+            ml_MaxReceivedMessageSize = lk_NetTcpBinding.MaxReceivedMessageSize;
+            lk_Binding = lk_NetTcpBinding;
+            break;
           default:
             // An unsupported binding yields null without creating a factory.
             return null;

@@ -54,6 +54,11 @@ namespace Dralevio.Longinus.Common.WcfClient
           lk_NetNamedPipeBinding.MaxReceivedMessageSize = 0x10000000;
           mk_Binding = lk_NetNamedPipeBinding;
           break;
+        case e_Binding.NetTcp:
+          NetTcpBinding lk_NetTcpBinding = new NetTcpBinding(SecurityMode.None);
+          lk_NetTcpBinding.MaxReceivedMessageSize = 0x10000000;
+          mk_Binding = lk_NetTcpBinding;
+          break;
         default:
           throw new ArgumentException("Binding \"" + ae_Binding + "\" is not supported.", "ae_Binding");
       }

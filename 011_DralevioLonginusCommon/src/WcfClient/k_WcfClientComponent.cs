@@ -55,7 +55,7 @@ namespace Dralevio.Longinus.Common.WcfClient
     private IServiceLocator mk_SvLocator;
     private k_WcfClient mk_WcfClient;
 
-    [XmlRoot("Arguments", Namespace = "http://schemas.dralevio.example/Pcf/LoaderConfig/2006")]
+    [XmlRoot("Arguments", Namespace = "http://schemas.dralevio.com/Pcf/LoaderConfig/2006")]
     public class k_Arguments
     {
       /// <summary>

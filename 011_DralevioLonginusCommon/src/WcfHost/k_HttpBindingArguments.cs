@@ -7,7 +7,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
   /// element with one loaded from that configuration.
   /// </summary>
   [ConfigurationElement]
-  [XmlRoot(Namespace = "http://schemas.vendor.example/Pcf/LoaderConfig/2006", ElementName = "Arguments")]
+  [XmlRoot(Namespace = "http://schemas.dralevio.com/Pcf/LoaderConfig/2006", ElementName = "Arguments")]
   public class k_HttpBindingArguments {
     [ConfigurationProperty]
     public int Port { get; set; }

@@ -47,7 +47,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
       // With no binding configured, the empty string still counts as non-null, so named pipes
       // become the default.
-      if(mk_Arguments.HttpBinding == null &&
+      if(mk_Arguments.HttpBinding == null && mk_Arguments.NetTcpBinding == null &&
         mk_Arguments.NetNamedPipeBinding == null) {
         mk_Arguments.NetNamedPipeBinding = "";
       }
@@ -79,6 +79,10 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
         if(mk_Arguments.NetNamedPipeBinding != null) {
           le_Binding |= e_Binding.NetPipe;
+        }
+
+        if(mk_Arguments.NetTcpBinding != null) {
+          le_Binding |= e_Binding.NetTcp;
         }
 
         return le_Binding;
@@ -162,6 +166,28 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
           lk_Endpoint = ak_ServiceHost.ServiceHost.AddServiceEndpoint(
             lk_ServiceConfig.InterfaceType, lk_CustomBinding, lk_LocalPath);
+
+          lk_Info.Value.ServiceEndpoints.Add(lk_Endpoint);
+        }
+
+        if((le_Binding & e_Binding.NetTcp) != 0) {
+          var lk_NetTcpBinding = new NetTcpBinding(SecurityMode.None);
+          lk_NetTcpBinding.TransferMode = lk_ServiceConfig.TransferMode;
+          SetXmlReaderQuotas(lk_NetTcpBinding.ReaderQuotas);
+          lk_NetTcpBinding.MaxReceivedMessageSize = li_MaxMsgLength;
+          lk_NetTcpBinding.MaxBufferPoolSize = li_MaxMsgLength;
+          lk_NetTcpBinding.MaxBufferSize = (int)Math.Min(li_MaxMsgLength, int.MaxValue);
+
+          string lk_LocalPath = lk_NetTcpBinding.Scheme + "://" +
+            (String.IsNullOrEmpty(ak_Arguments.NetTcpBinding.Address) ? "localhost" : ak_Arguments.NetTcpBinding.Address) +
+            ":" + ak_Arguments.NetTcpBinding.Port + "/" + as_HostBaseName + "/" + as_HostName;
+
+          if(lk_ServiceConfig.UseNameInPath) {
+            lk_LocalPath += "/" + lk_Info.Key;
+          }
+
+          lk_Endpoint = ak_ServiceHost.ServiceHost.AddServiceEndpoint(
+            lk_ServiceConfig.InterfaceType, lk_NetTcpBinding, lk_LocalPath);
 
           lk_Info.Value.ServiceEndpoints.Add(lk_Endpoint);
         }
@@ -305,6 +331,8 @@ namespace Dralevio.Longinus.Common.WcfHost {
                   le_Binding = e_Binding.Http;
                 } else if(lk_Endpoint.Address.ToString().StartsWith("net.pipe://")) {
                   le_Binding = e_Binding.NetPipe;
+                } else if(lk_Endpoint.Address.ToString().StartsWith("net.tcp://")) {
+                  le_Binding = e_Binding.NetTcp;
                 }
 
                 var lk_Uri = lk_Endpoint.Address.Uri;

@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 using Dralevio.Configuration;
 
 namespace Dralevio.Longinus.Common.WcfHost {
-  [XmlRoot(Namespace = "http://schemas.vendor.example/Pcf/LoaderConfig/2006", ElementName = "Arguments")]
+  [XmlRoot(Namespace = "http://schemas.dralevio.com/Pcf/LoaderConfig/2006", ElementName = "Arguments")]
   public class k_WcfHostArguments {
     [XmlElement("HostBaseName")]
     public string HostBaseName { get; set; }
@@ -15,6 +15,11 @@ namespace Dralevio.Longinus.Common.WcfHost {
     /// </summary>
     [XmlElement("NetNamedPipeBinding")]
     public string NetNamedPipeBinding { get; set; }
+    /// <summary>
+    /// Address and port of the net.tcp endpoints, where named pipes do not work; off when null.
+    /// </summary>
+    [XmlElement("NetTcpBinding")]
+    public k_HttpBindingArguments NetTcpBinding { get; set; }
     [XmlElement("UserNamePasswordValidator")]
     public string UserNamePasswordValidatorTypeString { get; set; }
     [XmlIgnore]

@@ -36,7 +36,7 @@ namespace Dralevio.Longinus.Common.Watchdog.Actions
          // A 32-bit process on a 64-bit architecture runs under WOW64; only then is System32
          // redirected to the 32-bit system folder.
          return k_ProcessorInfo.GetForCurrentSystem(
-            blJustFirstCore: false).Is64BitArchitecture;
+            detailedInfo: false).Is64BitArchitecture;
       }
 
       /// <summary>
