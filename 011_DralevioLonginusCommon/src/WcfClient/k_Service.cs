@@ -15,7 +15,7 @@ namespace Dralevio.Longinus.Common.WcfClient
   /// Client side of one host service: owns a channel factory for its contract and rebuilds it when
   /// it faults or a larger message size is requested.
   /// </summary>
-  public class k_Service : k_ServiceInfo, IService
+  public class k_Service : k_ServiceInfo, IService, IDisposable
   {
     public k_Service() 
     {
@@ -158,7 +158,9 @@ namespace Dralevio.Longinus.Common.WcfClient
 
         foreach (OperationDescription operationDescription in mk_ChannelFactory.Endpoint.Contract.Operations)
         {
-          operationDescription.Behaviors.Find<DataContractSerializerOperationBehavior>().MaxItemsInObjectGraph = 1000000;
+          DataContractSerializerOperationBehavior lk_Serializer = operationDescription.Behaviors.Find<DataContractSerializerOperationBehavior>();
+          // Mono's contracts carry no serializer behaviour; its own limit stays then.
+          if (lk_Serializer != null) lk_Serializer.MaxItemsInObjectGraph = 1000000;
           foreach (string s_KnownType in KnownTypes)
             operationDescription.KnownTypes.Add(Type.GetType(s_KnownType, true));
         }

@@ -242,7 +242,9 @@ namespace Dralevio.Longinus.Common.WcfClient
             string ls_LocalServiceAddress = lk_ServiceInfo.Address;
             // The host reports addresses with a "<host>" placeholder; substituting the client's
             // computer address makes them reachable from here.
-            ls_LocalServiceAddress = ls_LocalServiceAddress.Replace("<host>", ms_ComputerAddress);
+            // net.tcp addresses carry their own port, so only the host name is put in.
+            ls_LocalServiceAddress = ls_LocalServiceAddress.Replace("<host>",
+              lk_ServiceInfo.Binding == e_Binding.NetTcp ? ms_ComputerAddress.Split(':')[0] : ms_ComputerAddress);
 
             mk_Services.Add(new k_Service(ls_LocalServiceAddress, lk_ServiceInfo.Binding, lk_ServiceInfo.ContractTypeName,
               lk_ServiceInfo.TransferMode, lk_ServiceInfo.KnownTypes, mk_UserNamePasswordSetter));

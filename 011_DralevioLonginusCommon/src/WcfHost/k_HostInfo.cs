@@ -41,6 +41,11 @@ namespace Dralevio.Longinus.Common.WcfHost {
       set { mk_ServiceHost = value; }
     }
 
+    /// <summary>
+    /// This host's net.tcp endpoints listen on the configured port plus this offset.
+    /// </summary>
+    public int TcpPortOffset { get; set; }
+
     public IDictionary<string, k_EndpointInfo> EndpointInfos {
       get { return mk_EndpointInfos; }
       set { mk_EndpointInfos = value; }

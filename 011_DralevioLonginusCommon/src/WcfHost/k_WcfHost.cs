@@ -22,6 +22,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
     private k_WcfHostArguments mk_Arguments;
     private IWcfHostService mk_WcfHostService;
     private IDictionary<string, k_HostInfo> mk_HostInfos;
+    private int mi_HostCount;
 
     public k_WcfHost(string as_HostBaseName) {
       if(String.IsNullOrEmpty(as_HostBaseName)) {
@@ -180,7 +181,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
           string lk_LocalPath = lk_NetTcpBinding.Scheme + "://" +
             (String.IsNullOrEmpty(ak_Arguments.NetTcpBinding.Address) ? "localhost" : ak_Arguments.NetTcpBinding.Address) +
-            ":" + ak_Arguments.NetTcpBinding.Port + "/" + as_HostBaseName + "/" + as_HostName;
+            ":" + (ak_Arguments.NetTcpBinding.Port + ak_ServiceHost.TcpPortOffset) + "/" + as_HostBaseName + "/" + as_HostName;
 
           if(lk_ServiceConfig.UseNameInPath) {
             lk_LocalPath += "/" + lk_Info.Key;
@@ -257,8 +258,11 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
           foreach(var lk_OperationDescription in lk_Endpoint.Contract.Operations) {
             // Allows up to 1,000,000 objects per message.
-            lk_OperationDescription.Behaviors.Find<DataContractSerializerOperationBehavior>().
-              MaxItemsInObjectGraph = 1000000;
+            var lk_Serializer = lk_OperationDescription.Behaviors.Find<DataContractSerializerOperationBehavior>();
+            // Mono's service contracts carry no serializer behaviour; its own limit stays then.
+            if(lk_Serializer != null) {
+              lk_Serializer.MaxItemsInObjectGraph = 1000000;
+            }
 
             foreach(var lk_KnownType in lk_Info.Value.ServiceConfig.KnownTypes) {
               lk_OperationDescription.KnownTypes.Add(lk_KnownType);
@@ -340,7 +344,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
                 lk_Services.Add(
                   new k_Service(
-                    lk_Uri.Scheme + "://<host>" + lk_Uri.PathAndQuery,
+                    lk_Uri.Scheme + "://<host>" + (le_Binding == e_Binding.NetTcp ? ":" + lk_Uri.Port : "") + lk_Uri.PathAndQuery,
                     le_Binding,
                     Assembly.CreateQualifiedName(lk_Name.Name, lk_Endpoint.Contract.ContractType.FullName),
                     lk_EndpointInfo.ServiceConfig.TransferMode,
@@ -373,6 +377,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
       lock(mk_HostInfos) {
         // A duplicate name throws from Dictionary.Add.
         mk_HostInfos.Add(ls_FullName, lk_HostInfo);
+        lk_HostInfo.TcpPortOffset = mi_HostCount++;
       }
     }
 
@@ -385,6 +390,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
       lock(mk_HostInfos) {
         mk_HostInfos.Add(ls_FullName, lk_HostInfo);
+        lk_HostInfo.TcpPortOffset = mi_HostCount++;
       }
     }
 

@@ -17,6 +17,8 @@ namespace Dralevio.Longinus.Common.WcfHost {
     public string NetNamedPipeBinding { get; set; }
     /// <summary>
     /// Address and port of the net.tcp endpoints, where named pipes do not work; off when null.
+    /// Mono cannot share a port between hosts: the hosts listen on Port, Port + 1, ... in the
+    /// order they are added, the first being the host's own "WcfHost" service.
     /// </summary>
     [XmlElement("NetTcpBinding")]
     public k_HttpBindingArguments NetTcpBinding { get; set; }
