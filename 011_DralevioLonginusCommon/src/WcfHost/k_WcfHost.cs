@@ -22,6 +22,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
     private k_WcfHostArguments mk_Arguments;
     private IWcfHostService mk_WcfHostService;
     private IDictionary<string, k_HostInfo> mk_HostInfos;
+    private int mi_HostCount;
 
     public k_WcfHost(string as_HostBaseName) {
       if(String.IsNullOrEmpty(as_HostBaseName)) {
@@ -47,7 +48,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
       // With no binding configured, the empty string still counts as non-null, so named pipes
       // become the default.
-      if(mk_Arguments.HttpBinding == null &&
+      if(mk_Arguments.HttpBinding == null && mk_Arguments.NetTcpBinding == null &&
         mk_Arguments.NetNamedPipeBinding == null) {
         mk_Arguments.NetNamedPipeBinding = "";
       }
@@ -79,6 +80,10 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
         if(mk_Arguments.NetNamedPipeBinding != null) {
           le_Binding |= e_Binding.NetPipe;
+        }
+
+        if(mk_Arguments.NetTcpBinding != null) {
+          le_Binding |= e_Binding.NetTcp;
         }
 
         return le_Binding;
@@ -166,6 +171,28 @@ namespace Dralevio.Longinus.Common.WcfHost {
           lk_Info.Value.ServiceEndpoints.Add(lk_Endpoint);
         }
 
+        if((le_Binding & e_Binding.NetTcp) != 0) {
+          var lk_NetTcpBinding = new NetTcpBinding(SecurityMode.None);
+          lk_NetTcpBinding.TransferMode = lk_ServiceConfig.TransferMode;
+          SetXmlReaderQuotas(lk_NetTcpBinding.ReaderQuotas);
+          lk_NetTcpBinding.MaxReceivedMessageSize = li_MaxMsgLength;
+          lk_NetTcpBinding.MaxBufferPoolSize = li_MaxMsgLength;
+          lk_NetTcpBinding.MaxBufferSize = (int)Math.Min(li_MaxMsgLength, int.MaxValue);
+
+          string lk_LocalPath = lk_NetTcpBinding.Scheme + "://" +
+            (String.IsNullOrEmpty(ak_Arguments.NetTcpBinding.Address) ? "localhost" : ak_Arguments.NetTcpBinding.Address) +
+            ":" + (ak_Arguments.NetTcpBinding.Port + ak_ServiceHost.TcpPortOffset) + "/" + as_HostBaseName + "/" + as_HostName;
+
+          if(lk_ServiceConfig.UseNameInPath) {
+            lk_LocalPath += "/" + lk_Info.Key;
+          }
+
+          lk_Endpoint = ak_ServiceHost.ServiceHost.AddServiceEndpoint(
+            lk_ServiceConfig.InterfaceType, lk_NetTcpBinding, lk_LocalPath);
+
+          lk_Info.Value.ServiceEndpoints.Add(lk_Endpoint);
+        }
+
         if((le_Binding & e_Binding.Http) != 0) {
           var lk_WebHttpBinding =
             new WebHttpBinding(lk_ServiceConfig.HttpSecurityMode);
@@ -231,8 +258,11 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
           foreach(var lk_OperationDescription in lk_Endpoint.Contract.Operations) {
             // Allows up to 1,000,000 objects per message.
-            lk_OperationDescription.Behaviors.Find<DataContractSerializerOperationBehavior>().
-              MaxItemsInObjectGraph = 1000000;
+            var lk_Serializer = lk_OperationDescription.Behaviors.Find<DataContractSerializerOperationBehavior>();
+            // Mono's service contracts carry no serializer behaviour; its own limit stays then.
+            if(lk_Serializer != null) {
+              lk_Serializer.MaxItemsInObjectGraph = 1000000;
+            }
 
             foreach(var lk_KnownType in lk_Info.Value.ServiceConfig.KnownTypes) {
               lk_OperationDescription.KnownTypes.Add(lk_KnownType);
@@ -305,6 +335,8 @@ namespace Dralevio.Longinus.Common.WcfHost {
                   le_Binding = e_Binding.Http;
                 } else if(lk_Endpoint.Address.ToString().StartsWith("net.pipe://")) {
                   le_Binding = e_Binding.NetPipe;
+                } else if(lk_Endpoint.Address.ToString().StartsWith("net.tcp://")) {
+                  le_Binding = e_Binding.NetTcp;
                 }
 
                 var lk_Uri = lk_Endpoint.Address.Uri;
@@ -312,7 +344,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
                 lk_Services.Add(
                   new k_Service(
-                    lk_Uri.Scheme + "://<host>" + lk_Uri.PathAndQuery,
+                    lk_Uri.Scheme + "://<host>" + (le_Binding == e_Binding.NetTcp ? ":" + lk_Uri.Port : "") + lk_Uri.PathAndQuery,
                     le_Binding,
                     Assembly.CreateQualifiedName(lk_Name.Name, lk_Endpoint.Contract.ContractType.FullName),
                     lk_EndpointInfo.ServiceConfig.TransferMode,
@@ -345,6 +377,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
       lock(mk_HostInfos) {
         // A duplicate name throws from Dictionary.Add.
         mk_HostInfos.Add(ls_FullName, lk_HostInfo);
+        lk_HostInfo.TcpPortOffset = mi_HostCount++;
       }
     }
 
@@ -357,6 +390,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
 
       lock(mk_HostInfos) {
         mk_HostInfos.Add(ls_FullName, lk_HostInfo);
+        lk_HostInfo.TcpPortOffset = mi_HostCount++;
       }
     }
 
