@@ -52,22 +52,6 @@ namespace Enterprise.Tests
     /// <summary>
     /// The blackboard a program hands to the job pool, kept in memory ('*' ends a search pattern).
     /// </summary>
-    public class MemoryBlackboard : Dictionary<string, r_Expirable>, IBlackboard
-    {
-        public string GetPrefix() { return ""; }
-        public IEnumerable<KeyValuePair<string, r_Expirable>> FindAll(string pattern)
-        {
-            return this.Where(p => p.Key.StartsWith(pattern.TrimEnd('*'))).ToList();
-        }
-        public int RemoveAll(string pattern) { return FindAll(pattern).Count(p => Remove(p.Key)); }
-        public IEnumerable<KeyValuePair<string, r_Expirable>> FindExpired() { return this.Where(p => p.Value.ExpirationTime < DateTime.UtcNow).ToList(); }
-        public int RemoveExpired() { return FindExpired().Count(p => Remove(p.Key)); }
-        public bool TryGetAppliedVersion(out long version) { version = 0; return false; }
-        public void ApplyChanges(long version, IEnumerable<KeyValuePair<string, r_Expirable>> changes) { }
-        public bool RemoveAppliedVersion() { return false; }
-        public void Dispose() { }
-    }
-
     public class LonginusCommonTests
     {
         static bool WaitUntil(Func<bool> condition, int timeoutMs)
@@ -293,7 +277,7 @@ namespace Enterprise.Tests
         [Fact]
         public void BlackboardJobPoolHandsJobsAndResponsesToTheirHandlers()
         {
-            var pool = new k_BlackboardJobPool(new MemoryBlackboard());
+            var pool = new k_BlackboardJobPool(new MemoryBlackboard(""));
             k_Job received = null;
             k_Response answered = null;
             pool.RegisterJobHandler("GarmeVan.", job => received = job);
