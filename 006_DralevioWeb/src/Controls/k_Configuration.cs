@@ -9,6 +9,14 @@ namespace Dralevio.Web.Controls
 	/// </summary>
 	class k_Configuration
 	{
+		public enum e_State
+		{
+			Active,
+			Inactive,
+			Hovered,
+			Disabled,
+		}
+
 		public class k_TabState
 		{
 			public string ms_LeftClass;

@@ -118,7 +118,8 @@ namespace Dralevio.Web.FileUpload {
 		private static HttpWorkerRequest GetWorkerRequest(HttpRequest ak_Request) {
 			try {
 				if(mk_WorkerRequestFieldInfo == null) {
-					mk_WorkerRequestFieldInfo = ak_Request.GetType().GetField("_wr", BindingFlags.NonPublic | BindingFlags.Instance);
+					mk_WorkerRequestFieldInfo = ak_Request.GetType().GetField("_wr", BindingFlags.NonPublic | BindingFlags.Instance)
+						?? ak_Request.GetType().GetField("worker_request", BindingFlags.NonPublic | BindingFlags.Instance); // Mono
 				}
 				return (HttpWorkerRequest)mk_WorkerRequestFieldInfo.GetValue(ak_Request);
 			} catch(Exception ex) {
@@ -128,7 +129,8 @@ namespace Dralevio.Web.FileUpload {
 
 		private static void SetWorkerRequest(HttpRequest ak_Request, HttpWorkerRequest ak_WorkerRequest) {
 			if(mk_WorkerRequestFieldInfo == null) {
-				mk_WorkerRequestFieldInfo = ak_Request.GetType().GetField("_wr", BindingFlags.NonPublic | BindingFlags.Instance);
+				mk_WorkerRequestFieldInfo = ak_Request.GetType().GetField("_wr", BindingFlags.NonPublic | BindingFlags.Instance)
+						?? ak_Request.GetType().GetField("worker_request", BindingFlags.NonPublic | BindingFlags.Instance); // Mono
 			}
 			mk_WorkerRequestFieldInfo.SetValue(ak_Request, ak_WorkerRequest);
 		}

@@ -50,6 +50,14 @@ namespace Dralevio.Web.WebDAV
 			return (e_FileProperty) id;
 		}
 
+		public bool TryParseProperty(string as_Property, out e_FileProperty ae_Property)
+		{
+			int id;
+			bool parsed = PropertyNames.TryGetValue(as_Property, out id);
+			ae_Property = (e_FileProperty)id;
+			return parsed;
+		}
+
 		public bool TryWriteProperty(XmlWriter ak_Writer, e_FileProperty ae_Property, k_FileInfo ak_FileInfo, bool ab_WriteNameOnly)
 		{
 			// Built-in properties below Custom belong to other converters; a missing value also

@@ -8,7 +8,8 @@ namespace Dralevio.Web.WebDAV
     {
         /// <summary>
         /// Creates and caches the file system for this context on first use, along with a lock pool
-        /// if none exists yet, so later calls reuse the same instances.
+        /// and the custom property converters if none exist yet, so later calls reuse the same
+        /// instances.
         /// </summary>
         public static IFileSystem EnsureFileSystem(this IFileSystemSource ak_Source, HttpContext ak_Context, Common.IEnvironmentDescription ak_Enviroment)
         {
@@ -24,6 +25,11 @@ namespace Dralevio.Web.WebDAV
             if (ak_Source.GetLockPool(ak_Context) == null)
             {
                 ak_Source.SetLockPool(ak_Context, ak_Source.CreateLockPool(ak_Context, lk_FS));
+            }
+
+            if (ak_Source.GetCustomConverters(ak_Context) == null)
+            {
+                ak_Source.SetCustomConverters(ak_Context, ak_Source.CreateCustomConverters(ak_Context, lk_FS));
             }
 
             return lk_FS;

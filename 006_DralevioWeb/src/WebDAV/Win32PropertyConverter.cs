@@ -93,6 +93,13 @@ namespace Dralevio.Web.WebDAV {
             return (e_FileProperty)(e_Property)Enum.Parse(typeof(e_Property), as_Property, true);
         }
         
+        public bool TryParseProperty(string as_Property, out e_FileProperty ae_Property) {
+            e_Property le_Property;
+            bool lb_Parsed = Enum.TryParse(as_Property, true, out le_Property) && Enum.IsDefined(typeof(e_Property), le_Property);
+            ae_Property = (e_FileProperty)le_Property;
+            return lb_Parsed;
+        }
+
         public bool TryWriteProperty(XmlWriter ak_Writer, e_FileProperty ae_Property, k_FileInfo ak_FileInfo, bool ab_WriteNameOnly) {
             switch ((e_Property)ae_Property) {
                 case e_Property.Win32FileAttributes:
@@ -113,7 +120,6 @@ namespace Dralevio.Web.WebDAV {
                 case e_Property.Win32LastAccessTime:
                     ak_Writer.WriteElementString(Prefix, ConvertPropertyToString(ae_Property), Namespace,
                         ab_WriteNameOnly ? null : ak_FileInfo.LastAccessTimeUtc.ToString("r", DateTimeFormatInfo.InvariantInfo));
-                    ak_Writer.WriteEndElement();
                     break;
 
                 default:

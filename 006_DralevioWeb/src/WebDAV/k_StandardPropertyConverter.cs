@@ -39,9 +39,17 @@ namespace Dralevio.Web.WebDAV
     }
     // ReSharper restore InconsistentNaming.
 
-    private static readonly IEnumerable<Dralevio.Common.FileSystem.e_FileProperty> mk_DefaultProperties;
-    private static readonly IEnumerable<Dralevio.Common.FileSystem.e_FileProperty> mk_ReadOnlyProperties;
-    private static readonly IEnumerable<Dralevio.Common.FileSystem.e_FileProperty> mk_NonRemovableProperties;
+    private static readonly IEnumerable<Dralevio.Common.FileSystem.e_FileProperty> mk_DefaultProperties = new[] {
+      e_FileProperty.CreationTime, e_FileProperty.Name, e_FileProperty.Length, e_FileProperty.ContentType,
+      e_FileProperty.LastWriteTime, e_FileProperty.ETag, e_FileProperty.LockDiscovery, e_FileProperty.ResourceType,
+      e_FileProperty.SupportedLock, e_FileProperty.IsHidden, e_FileProperty.ReadOnly };
+    // The properties TrySetProperty refuses.
+    private static readonly IEnumerable<Dralevio.Common.FileSystem.e_FileProperty> mk_ReadOnlyProperties = new[] {
+      e_FileProperty.ResourceType, e_FileProperty.ContentType, e_FileProperty.ContentLanguage, e_FileProperty.ETag,
+      e_FileProperty.LockDiscovery, e_FileProperty.SupportedLock, e_FileProperty.Source };
+    // Every DAV: property is live, so none can be removed.
+    private static readonly IEnumerable<Dralevio.Common.FileSystem.e_FileProperty> mk_NonRemovableProperties =
+      Enum.GetValues(typeof(e_Property)).Cast<e_Property>().Select(ae_Property => (e_FileProperty)(ushort)ae_Property).ToArray();
 
 
     public k_StandardPropertyConverter(IFileSystemSource ak_Source)
@@ -121,6 +129,14 @@ namespace Dralevio.Web.WebDAV
     public Dralevio.Common.FileSystem.e_FileProperty ParseProperty(string as_Property)
     {
       return (Dralevio.Common.FileSystem.e_FileProperty)(ushort)(e_Property)Enum.Parse(typeof(e_Property), as_Property, true);
+    }
+
+    public bool TryParseProperty(string as_Property, out Dralevio.Common.FileSystem.e_FileProperty ae_Property)
+    {
+      e_Property le_Property;
+      bool lb_Parsed = Enum.TryParse(as_Property, true, out le_Property) && Enum.IsDefined(typeof(e_Property), le_Property);
+      ae_Property = (Dralevio.Common.FileSystem.e_FileProperty)(ushort)le_Property;
+      return lb_Parsed;
     }
 
     public bool TryWriteProperty(XmlWriter ak_Writer, Dralevio.Common.FileSystem.e_FileProperty ae_Property, k_FileInfo ak_FileInfo, bool ab_WriteNameOnly)
@@ -306,7 +322,7 @@ namespace Dralevio.Web.WebDAV
 
     public bool IsRemovable(Dralevio.Common.FileSystem.e_FileProperty ae_Property)
     {
-      return mk_NonRemovableProperties.Contains(ae_Property);
+      return !mk_NonRemovableProperties.Contains(ae_Property);
     }
 
     public bool IsReadonly(Dralevio.Common.FileSystem.e_FileProperty ae_Property)

@@ -6,7 +6,6 @@ using System.Web;
 using System.Xml;
 
 using Dralevio.Common.FileSystem;
-using Dralevio.Common.Linq.Extensions;
 using Dralevio.Web.WebDAV.Lock;
 
 namespace Dralevio.Web.WebDAV.Handlers
@@ -278,7 +277,7 @@ namespace Dralevio.Web.WebDAV.Handlers
             }
 
             // Depth 1 has no meaning for COPY or MOVE, so only 0 and infinity are allowed.
-            if ((ak_RequestInfo.me_Depth != e_RequestDepth.Zero) &&
+            if ((ak_RequestInfo.me_Depth != e_RequestDepth.ObjectOnly) &&
                 (ak_RequestInfo.me_Depth != e_RequestDepth.Infinity)) {
                 throw CreateBadRequestException();
             }
@@ -335,7 +334,7 @@ namespace Dralevio.Web.WebDAV.Handlers
                 // file.
                 var resourceSize = (sourceFile.IsDirectory ? ak_FS.CalcDirectorySize(sourcePath) : sourceFile.Length);
                 CallResourceGuard(ak_Context, resourceSize,
-                                      ak_RequestInfo.mb_Move ? ResourceAccessType.MoveTo : ResourceAccessType.CopyTo);
+                                      ak_RequestInfo.mb_Move ? ResourceAccessType.Move : ResourceAccessType.Copy);
 
                 // Check the destination is existing.
                 FileAttributes e_DestAttrs;
@@ -395,7 +394,7 @@ namespace Dralevio.Web.WebDAV.Handlers
                 FileAttributes e_Attribs;
                 // Depth 0 on a folder creates an empty destination folder and leaves the contents
                 // and the source in place, even for a move.
-                if (sourceFile.IsDirectory && ak_RequestInfo.me_Depth == e_RequestDepth.Zero)
+                if (sourceFile.IsDirectory && ak_RequestInfo.me_Depth == e_RequestDepth.ObjectOnly)
                 {
                     if (ak_RequestInfo.mb_Move && sourceFile.IsReadOnly) {
                         throw CreateHttpException(HttpStatusCode.Forbidden);

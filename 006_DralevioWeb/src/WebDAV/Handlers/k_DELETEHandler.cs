@@ -5,7 +5,6 @@ using System.Net;
 using System.Web;
 
 using Dralevio.Common.FileSystem;
-using Dralevio.Common.Linq.Extensions;
 using Dralevio.Web.WebDAV.Lock;
 
 namespace Dralevio.Web.WebDAV.Handlers

@@ -208,11 +208,10 @@ namespace Dralevio.Web.WebDAV.Handlers
                     throw CreateHttpException(424);
                 }
 
-                // After a refresh the code does not return, so it goes on to clean up and take a
-                // new lock on the same path.
                 lk_LockPool.UpdateLock(ref lk_LockInfo, k_LockPool.e_LockUpdate.UpdateOnly);
 
                 WriteLockInfoResponse(ak_Response, lk_LockInfo);
+                return;
             }
 
             //Clean up

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Xml;
 using Dralevio.Common.FileSystem;
-using Dralevio.Web.WebDAV.Abstraction;
 using System.Web;
 using System.Security.Principal;
 using Dralevio.Collections.Generic;
@@ -441,7 +440,7 @@ namespace Dralevio.Web.WebDAV.Handlers
 
 					WriteFileProperties(lk_Writer, lk_CurrentDirectoryInfo, lk_RequestData.mk_Uri.AbsolutePath, ref lk_RequestData, null);
 
-					if (lk_RequestData.me_Depth != e_RequestDepth.Current)
+					if (lk_RequestData.me_Depth != e_RequestDepth.ObjectOnly)
 					{
 						try
 						{

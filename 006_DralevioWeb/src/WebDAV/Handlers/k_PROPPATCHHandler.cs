@@ -235,9 +235,9 @@ namespace Dralevio.Web.WebDAV.Handlers
 					// Process the item:
 					WriteFileProperties(lk_FS, lk_LockPool, lk_Writer, lk_FileInfo, lk_RequestData.mk_Uri.AbsolutePath, ref lk_RequestData);
 
-					// Children are listed only for directories and only when Depth is not Self;
+					// Children are listed only for directories and only when Depth is not 0;
 					// Infinity recurses through WriteChildProperties.
-					if (lk_RequestData.me_Depth != e_RequestDepth.Self && lk_FileInfo.IsDirectory)
+					if (lk_RequestData.me_Depth != e_RequestDepth.ObjectOnly && lk_FileInfo.IsDirectory)
 					{
 						try
 						{

@@ -11,7 +11,6 @@ using System.Security.AccessControl;
 using Dralevio.Common;
 using Dralevio.Common.FileSystem;
 using Dralevio.Common.Threading;
-using Dralevio.Web.Security;
 using Dralevio.Web.WebDAV.Lock;
 using Dralevio.Web.FileUpload;
 

@@ -26,6 +26,14 @@ namespace Dralevio.Common.FileSystem
             return mk_Values.TryGetValue(ae_Property, out ak_Value);
         }
 
+        public bool TryGet<T>(e_FileProperty ae_Property, out T ak_Value)
+        {
+            object lk_Value;
+            bool lb_Found = mk_Values.TryGetValue(ae_Property, out lk_Value) && lk_Value is T;
+            ak_Value = lb_Found ? (T)lk_Value : default(T);
+            return lb_Found;
+        }
+
         public void Set<T>(e_FileProperty ae_Property, T ak_Value)
         {
             mk_Values[ae_Property] = ak_Value;
@@ -163,6 +171,10 @@ namespace Dralevio.Common.FileSystem
             Func<IFileSystem, string, IFileItem, Exception, object, bool> ak_ErrorCondition,
             object ak_Parameter);
         System.Drawing.Image GetThumbnail(string as_Path, int ai_Width, int ai_Height);
+        /// <summary>
+        /// Writes the given properties of an item got from this file system back to it.
+        /// </summary>
+        void Save(k_FileInfo ak_FileInfo, IEnumerable<e_FileProperty> ak_Properties);
     }
 
     /// <summary>
