@@ -3,7 +3,7 @@ using System.Threading;
 namespace Dralevio.Common.Threading
 {
     /// <summary>
-    /// A long that threads read and write whole (also on 32-bit processors).
+    /// A long that threads read and write whole, through Interlocked.
     /// </summary>
     public class k_InterlockedLong
     {
@@ -20,7 +20,7 @@ namespace Dralevio.Common.Threading
             set { Interlocked.Exchange(ref ml_Value, value); }
         }
 
-        public static explicit operator long(k_InterlockedLong ak_Value)
+        public static implicit operator long(k_InterlockedLong ak_Value)
         {
             return ak_Value.Value;
         }
@@ -28,6 +28,11 @@ namespace Dralevio.Common.Threading
         public static explicit operator k_InterlockedLong(long al_Value)
         {
             return new k_InterlockedLong(al_Value);
+        }
+
+        public override string ToString()
+        {
+            return Value.ToString();
         }
     }
 }
