@@ -22,6 +22,7 @@ namespace Enterprise.Tests
 
         public DralevioDataTests()
         {
+            MonoRuntime.ClearLeakedAmbientTransaction();
             ms_ConnectionString = "Data Source=" + ms_File + ";Version=3";
             Execute("CREATE TABLE tblBlackboardKey (Idx INT PRIMARY KEY, [Key] NVARCHAR(400))",
                 "CREATE TABLE tblBlackboardValue (Id INT, Key_Idx INT, Value BLOB, ValueType TINYINT, ExpirationDate DATETIME, Version INT)",

@@ -224,6 +224,7 @@ namespace Enterprise.Tests
         [Fact]
         public void ContentStoreOnSQLiteKeepsBlockChecksumsAndMovesContentBlockByBlock()
         {
+            MonoRuntime.ClearLeakedAmbientTransaction();
             string dir = DralevioCommonTests.TempDir();
             string source = Path.Combine(dir, "clip.bin");
             var bytes = new byte[10000];
