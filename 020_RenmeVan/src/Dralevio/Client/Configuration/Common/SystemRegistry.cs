@@ -61,7 +61,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="keyName">Registry key name, e.g. HKEY_CURRENT_USER\Software\Microsoft\Windows</param>
         /// <param name="writable">True is write access is requested</param>
         /// <param name="view">Registry view to use</param>
-        public RegistryKey OpenKey(string keyName, [In, DefaultParameterValue(false)] bool writable, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public RegistryKey OpenKey(string keyName, [In, Optional, DefaultParameterValue(false)] bool writable, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             string subKeyName;
             RegistryKey baseKey = GetBaseKey(keyName, view,out subKeyName);
@@ -76,7 +76,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="hiveKeyName">Name of the registry key withing the hive (e.g. Software\Microsoft\Windows)</param>
         /// <param name="writable">True is write access is requested</param>
         /// <param name="view">Registry view to use</param>
-        public RegistryKey OpenHiveKey(RegistryHive baseHive, string hiveKeyName, [In, DefaultParameterValue(false)] bool writable, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public RegistryKey OpenHiveKey(RegistryHive baseHive, string hiveKeyName, [In, Optional, DefaultParameterValue(false)] bool writable, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey baseKey = RegistryKey.OpenBaseKey(baseHive, view);
             RegistryKey registryKey = baseKey.OpenSubKey(hiveKeyName, writable);
@@ -88,7 +88,7 @@ namespace Dralevio.Client.Configuration.Common
         /// </summary>
         /// <param name="keyName">Registry key name, e.g. HKEY_CURRENT_USER\Software\Microsoft\Windows</param>
         /// <param name="view">Registry view to use</param>
-        public RegistryKey CreateKey(string keyName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public RegistryKey CreateKey(string keyName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             string subKeyName;
             RegistryKey baseKey = GetBaseKey(keyName, view, out subKeyName);
@@ -102,7 +102,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="baseHive">Registry hive</param>
         /// <param name="hiveKeyName">Name of the registry key withing the hive (e.g. Software\Microsoft\Windows)</param>
         /// <param name="view">Registry view to use</param>
-        public RegistryKey CreateHiveKey(RegistryHive baseHive, string hiveKeyName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public RegistryKey CreateHiveKey(RegistryHive baseHive, string hiveKeyName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey baseKey = RegistryKey.OpenBaseKey(baseHive, view);
             RegistryKey registryKey = baseKey.CreateSubKey(hiveKeyName);
@@ -116,7 +116,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="valueName">Registry value name</param>
         /// <param name="defaultValue">Default value to return if the value doesn't exist</param>        
         /// <param name="view">Registry view to use</param>
-        public object ReadValue(string keyName, [In, DefaultParameterValue("")] string valueName, [In, DefaultParameterValue(null)] object defaultValue, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public object ReadValue(string keyName, [In, Optional, DefaultParameterValue("")] string valueName, [In, Optional, DefaultParameterValue(null)] object defaultValue, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey registryKey = OpenKey(keyName, false, view);
             if (registryKey == null)
@@ -136,7 +136,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="valueName">Registry value name</param>
         /// <param name="defaultValue">Default value to return if the value doesn't exist</param>
         /// <param name="view">Registry view to use</param>
-        public object ReadHiveValue(RegistryHive baseHive, string hiveKeyName, [In, DefaultParameterValue("")] string valueName, [In, DefaultParameterValue(null)] object defaultValue, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public object ReadHiveValue(RegistryHive baseHive, string hiveKeyName, [In, Optional, DefaultParameterValue("")] string valueName, [In, Optional, DefaultParameterValue(null)] object defaultValue, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey registryKey = OpenHiveKey(baseHive, hiveKeyName, false, view);
             if (registryKey == null)
@@ -153,7 +153,7 @@ namespace Dralevio.Client.Configuration.Common
         /// </summary>
         /// <param name="keyName">Registry key name, e.g. HKEY_CURRENT_USER\Software\Microsoft\Windows</param>
         /// <param name="view">Registry view to use</param>
-        public IEnumerable GetValueNames(string keyName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public IEnumerable GetValueNames(string keyName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey registryKey = OpenKey(keyName, false, view);
             if (registryKey == null)
@@ -171,7 +171,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="baseHive">Registry hive</param>
         /// <param name="hiveKeyName">Name of the registry key withing the hive (e.g. Software\Microsoft\Windows)</param>
         /// <param name="view">Registry view to use</param>
-        public IEnumerable GetHiveValueNames(RegistryHive baseHive, string hiveKeyName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public IEnumerable GetHiveValueNames(RegistryHive baseHive, string hiveKeyName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey registryKey = OpenHiveKey(baseHive, hiveKeyName, false, view);
             if (registryKey == null)
@@ -188,7 +188,7 @@ namespace Dralevio.Client.Configuration.Common
         /// </summary>
         /// <param name="keyName">Registry key name, e.g. HKEY_CURRENT_USER\Software\Microsoft\Windows</param>
         /// <param name="view">Registry view to use</param>
-        public IEnumerable GetSubKeyNames(string keyName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public IEnumerable GetSubKeyNames(string keyName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {            
             RegistryKey registryKey = OpenKey(keyName, false, view);
             if (registryKey == null)
@@ -206,7 +206,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="baseHive">Registry hive</param>
         /// <param name="hiveKeyName">Name of the registry key withing the hive (e.g. Software\Microsoft\Windows)</param>
         /// <param name="view">Registry view to use</param>
-        public IEnumerable GetHiveSubKeyNames(RegistryHive baseHive, string hiveKeyName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public IEnumerable GetHiveSubKeyNames(RegistryHive baseHive, string hiveKeyName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey registryKey = OpenHiveKey(baseHive, hiveKeyName, false, view);
             if (registryKey == null)
@@ -224,7 +224,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="keyName">Registry key name, e.g. HKEY_CURRENT_USER\Software\Microsoft\Windows</param>
         /// <param name="subKeyName">Name of the subkey to create</param>
         /// <param name="view">Registry view to use</param>
-        public RegistryKey CreateSubKey(string keyName, string subKeyName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public RegistryKey CreateSubKey(string keyName, string subKeyName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             using (RegistryKey registryKey = CreateKey(keyName, view))
                 return registryKey.CreateSubKey(subKeyName);
@@ -237,7 +237,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="hiveKeyName">Name of the registry key withing the hive (e.g. Software\Microsoft\Windows)</param>
         /// <param name="subKeyName">Name of the subkey to create</param>
         /// <param name="view">Registry view to use</param>
-        public RegistryKey CreateHiveSubKey(RegistryHive baseHive, string hiveKeyName, string subKeyName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public RegistryKey CreateHiveSubKey(RegistryHive baseHive, string hiveKeyName, string subKeyName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             using (RegistryKey registryKey = CreateHiveKey(baseHive, hiveKeyName, view))
                 return registryKey.CreateSubKey(subKeyName);
@@ -252,7 +252,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="valueName">Name of the registry value to set</param>
         /// <param name="value">Value to set</param>
         /// <param name="view">Registry view to use</param>
-        public void WriteValue(string keyName, string valueName, object value, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public void WriteValue(string keyName, string valueName, object value, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             using (RegistryKey registryKey = CreateKey(keyName, view))
                 registryKey.SetValue(valueName, value);
@@ -268,7 +268,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="valueName">Name of the registry value to set</param>
         /// <param name="value">Value to set</param>
         /// <param name="view">Registry view to use</param>
-        public void WriteHiveValue(RegistryHive baseHive, string hiveKeyName, string valueName, object value, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public void WriteHiveValue(RegistryHive baseHive, string hiveKeyName, string valueName, object value, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             using (RegistryKey registryKey = CreateHiveKey(baseHive, hiveKeyName, view))
                 registryKey.SetValue(valueName, value);
@@ -284,7 +284,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="value">Value to set</param>
         /// <param name="valueType">Registry value type</param>
         /// <param name="view">Registry view to use</param>
-        public void WriteTypedValue(string keyName, string valueName, object value, RegistryValueKind valueType, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public void WriteTypedValue(string keyName, string valueName, object value, RegistryValueKind valueType, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             using (RegistryKey registryKey = CreateKey(keyName, view))
                 registryKey.SetValue(valueName, value, valueType);
@@ -296,7 +296,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="keyName">Registry key name, e.g. HKEY_CURRENT_USER\Software\Microsoft\Windows</param>
         /// <param name="valueName">Name of the registry value to delete</param>        
         /// <param name="view">Registry view to use</param>
-        public bool DeleteValue(string keyName, string valueName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public bool DeleteValue(string keyName, string valueName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey registryKey = OpenKey(keyName, true, view);
             if (registryKey == null)
@@ -322,7 +322,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="hiveKeyName">Name of the registry key withing the hive (e.g. Software\Microsoft\Windows)</param>
         /// <param name="valueName">Name of the registry value to delete</param>        
         /// <param name="view">Registry view to use</param>
-        public bool DeleteHiveValue(RegistryHive baseHive, string hiveKeyName, string valueName, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public bool DeleteHiveValue(RegistryHive baseHive, string hiveKeyName, string valueName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey registryKey = OpenHiveKey(baseHive, hiveKeyName, true, view);
             if (registryKey == null)
@@ -348,7 +348,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="subKeyName">Name of the subkey to delete</param>
         /// <param name="recursively">Warning: Recursive operation. If <c>True</c>, all subkeys of <paramref name="subKeyName"/> and all their subkeys will be recursively deleted.</param>
         /// <param name="view">Registry view to use</param>
-        public bool DeleteSubKey(string keyName, string subKeyName, [In, DefaultParameterValue(true)] bool recursively, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public bool DeleteSubKey(string keyName, string subKeyName, [In, Optional, DefaultParameterValue(true)] bool recursively, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey registryKey = OpenKey(keyName, true, view);
             if (registryKey == null)
@@ -378,7 +378,7 @@ namespace Dralevio.Client.Configuration.Common
         /// <param name="subKeyName">Name of the subkey to delete</param>
         /// <param name="recursively">Warning: Recursive operation. If <c>True</c>, all subkeys of <paramref name="subKeyName"/> and all their subkeys will be recursively deleted.</param>
         /// <param name="view">Registry view to use</param>
-        public bool DeleteHiveSubKey(RegistryHive baseHive, string hiveKeyName, string subKeyName, [In, DefaultParameterValue(true)] bool recursively, [In, DefaultParameterValue(RegistryView.Default)] RegistryView view)
+        public bool DeleteHiveSubKey(RegistryHive baseHive, string hiveKeyName, string subKeyName, [In, Optional, DefaultParameterValue(true)] bool recursively, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey registryKey = OpenHiveKey(baseHive, hiveKeyName, true, view);
             if (registryKey == null)

@@ -216,6 +216,11 @@ namespace Dralevio.Client.Configuration.GarmeVan
         public string DefinitionFilePath { get; set; }
 
         /// <summary>
+        /// <c>true</c> if the skin serves every language itself, so no keyboard layouts are needed.
+        /// </summary>
+        public bool isMultilanguage { get; set; }
+
+        /// <summary>
         /// Array of supported language IDs.
         /// </summary>
         public override int[] Languages
