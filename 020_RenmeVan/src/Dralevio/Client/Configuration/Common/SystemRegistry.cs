@@ -120,7 +120,7 @@ namespace Dralevio.Client.Configuration.Common
         {
             RegistryKey registryKey = OpenKey(keyName, false, view);
             if (registryKey == null)
-                return null;
+                return defaultValue;
             using (registryKey)
             {
                 object obj = registryKey.GetValue(valueName, defaultValue);
