@@ -6,6 +6,7 @@ using System.ServiceModel;
 using System.Windows.Forms;
 using JsonRPC;
 using Dralevio.Common;
+using Dralevio.Longinus.Client.Service;
 using Dralevio.Longinus.Common.Watchdog;
 using QuaraFen.Player.Contracts;
 using QuaraFen.Shared.Services.SiteRemoteClient;
@@ -110,7 +111,7 @@ namespace QuaraFen.ActiveX
 		private QuaraFenPlayerConfigurationData quaraFenPlayerConfigurationData;
 
 		private string watchdogConfigurationName;
-		private ClientServiceBase<IWatchdogService> clientServiceWatchdog;
+		private k_ServiceClientBase<IWatchdogService> clientServiceWatchdog;
         private bool isMouseOutside = true;
         private bool isLoaded;
 
@@ -197,7 +198,7 @@ namespace QuaraFen.ActiveX
 
 		    log("QuaraFen path: " + playerPath);
 
-            this.clientServiceWatchdog = new ClientServiceBase<IWatchdogService>(new EndpointAddress("net.pipe://localhost/SrcService/Watchdog"));
+            this.clientServiceWatchdog = new k_ServiceClientBase<IWatchdogService>(new EndpointAddress("net.pipe://localhost/SrcService/Watchdog"));
             this.watchdogConfigurationName = string.Format("QuaraFenActiveX_{0}_{1}_{2}", remoteConnectionPort, pictureBox.Handle.ToInt32(), remoteConnectionId);
             try
             {

@@ -21,7 +21,7 @@ namespace QuaraFen.Shared.Services.SiteRemoteClient {
 			try {
 				// A failure here leaves clientService null; later calls then throw inside their
 				// own try blocks and are swallowed, and Dispose skips ShuttingDown.
-				clientService = new ClientServiceBase<IAppTrackerService>( new EndpointAddress( @"net.pipe://localhost/SrcService/AppTracker" ) );
+				clientService = new k_ServiceClientBase<IAppTrackerService>( new EndpointAddress( @"net.pipe://localhost/SrcService/AppTracker" ) );
 
 				// If already running then this is a ghost instance from last time if this process crashed
 				if ( clientService.Face.GetRunningStateStamp( "QuaraFen" ) != null ) {
@@ -138,7 +138,7 @@ namespace QuaraFen.Shared.Services.SiteRemoteClient {
 
 #region Data
 
-		ClientServiceBase<IAppTrackerService> clientService;
+		k_ServiceClientBase<IAppTrackerService> clientService;
 		Timer timer;
 		bool idle = false;
 		bool shuttingDown = false;

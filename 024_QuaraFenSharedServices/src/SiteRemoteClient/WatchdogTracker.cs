@@ -10,7 +10,7 @@ namespace QuaraFen.Shared.Services.SiteRemoteClient {
 		[Log]
 		public WatchdogTracker( IUnityContainer container ) {
 			// The watchdog service is a user service and we want to interact with the user service.
-			clientService = new ClientServiceBase<IWatchdogService>( new System.ServiceModel.EndpointAddress( @"net.pipe://localhost/SrcService/Watchdog" ) );
+			clientService = new k_ServiceClientBase<IWatchdogService>( new System.ServiceModel.EndpointAddress( @"net.pipe://localhost/SrcService/Watchdog" ) );
 
 			processId = System.Diagnostics.Process.GetCurrentProcess().Id;
 
@@ -52,7 +52,7 @@ namespace QuaraFen.Shared.Services.SiteRemoteClient {
  
 		#region Data
 
-		ClientServiceBase<IWatchdogService> clientService;
+		k_ServiceClientBase<IWatchdogService> clientService;
 		DispatcherTimer timer;
 		int syncPoint;
 		int processId;

@@ -38,7 +38,7 @@ namespace QuaraFen.Shared.Services.SiteRemoteClientMessageLogger
 
         private void CreateMessageLogServiceConnection()
         {
-            clientService = new ClientServiceBase<IMessageLogService>(new EndpointAddress("net.pipe://localhost/SrcService/MessageLog"));
+            clientService = new k_ServiceClientBase<IMessageLogService>(new EndpointAddress("net.pipe://localhost/SrcService/MessageLog"));
         }
 
         public IMessageLogService MessageLogService
@@ -216,7 +216,7 @@ namespace QuaraFen.Shared.Services.SiteRemoteClientMessageLogger
         private ManualResetEvent killThreadEvent;
         private Thread messageWriteThread;
 
-        private ClientServiceBase<IMessageLogService> clientService;
+        private k_ServiceClientBase<IMessageLogService> clientService;
         private Dictionary<string, string> logParameters;
         private List<LogEntry> logBuffer;
     }
