@@ -49,7 +49,8 @@ namespace GarmeVanRuntimeLib {
                     // With no sinks left, the connection point is released; the next add looks it
                     // up again.
                     if (mk_EventSinkHelpers.Count == 0) {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(mk_ConnectionPoint);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(mk_ConnectionPoint))
+                            System.Runtime.InteropServices.Marshal.ReleaseComObject(mk_ConnectionPoint);
                         mk_ConnectionPoint = null;
                         mk_EventSinkHelpers = null;
                     }

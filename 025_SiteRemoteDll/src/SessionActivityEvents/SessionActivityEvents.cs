@@ -59,7 +59,8 @@ namespace SessionActivityEvents {
                     // Once no sink is left, the COM connection point is released so a later add
                     // runs Init again.
                     if (mk_EventSinkHelpers.Count == 0) {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(mk_ConnectionPoint);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(mk_ConnectionPoint))
+                            System.Runtime.InteropServices.Marshal.ReleaseComObject(mk_ConnectionPoint);
                         mk_ConnectionPoint = null;
                         mk_EventSinkHelpers = null;
                     }

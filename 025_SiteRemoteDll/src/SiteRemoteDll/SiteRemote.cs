@@ -13,6 +13,7 @@ namespace SiteRemoteDll
 	using System.Threading;
 	using System.Windows.Forms;
 	using Dralevio.Common;
+	using Dralevio.Common.LogMessages;
 	using Dralevio.Longinus.Client.Monitoring;
 	using Dralevio.Longinus.Client.Monitoring.Blackboard;
 	using Dralevio.Longinus.Client.Monitoring.HeatMap;
@@ -29,7 +30,7 @@ namespace SiteRemoteDll
 	[ClassInterface(ClassInterfaceType.None)]
 	[ComVisible(true)]
 	[TypeLibType(TypeLibTypeFlags.FCanCreate)]
-	public class SiteRemote : SiteRemoteDllLib.ISiteRemote3, SiteRemoteDllLib.IWatchdogProvider
+	public class SiteRemote : PluginBaseLib.IPluginBase2, SiteRemoteDllLib.ISiteRemote3, SiteRemoteDllLib.IWatchdogProvider
 	{
 		/// <summary>
 		/// Display name of the plugin.
@@ -345,6 +346,7 @@ namespace SiteRemoteDll
 					return null;
 				}
 
+				int i_LastDispId;
 				do
 				{
 					// Any member that fails to read is skipped, so one bad property does not lose
@@ -378,7 +380,7 @@ namespace SiteRemoteDll
 					// zero or less. This guards against an enumerator that would otherwise repeat
 					// forever. A duplicate name would make Add throw, and that member would be
 					// skipped by the inner catch.
-					int i_LastDispId = i_DispId;
+					i_LastDispId = i_DispId;
 					k_DispatchEx.GetNextDispID(2, i_LastDispId, out i_DispId);
 				}
 				while (i_LastDispId != i_DispId && i_DispId > 0);
@@ -576,6 +578,18 @@ namespace SiteRemoteDll
 			ScreenSaverEvents._IScreenSaverEvents_Event k_ScreenSaverEvent = mk_ScreenSaverEventProvider;
 			k_ScreenSaverEvent.OnScreenSaverBegin += new ScreenSaverEvents._IScreenSaverEvents_OnScreenSaverBeginEventHandler(this.OnScreenSaverBegin);
 			k_ScreenSaverEvent.OnScreenSaverEnd += new ScreenSaverEvents._IScreenSaverEvents_OnScreenSaverEndEventHandler(this.OnScreenSaverEnd);
+			try
+			{
+				// The kiosk object sources the session activity events.
+				mk_SessionActivityEventsProvider = new SessionActivityEvents._ISessionActivityEvents_EventProvider(this.mk_GarmeVan);
+				SessionActivityEvents._ISessionActivityEvents_Event k_SessionActivityEvent = mk_SessionActivityEventsProvider;
+				k_SessionActivityEvent.OnActivity += new SiteRemoteDllLib._ISessionActivityEvents_OnActivityEventHandler(this.OnActivity);
+			}
+			catch (Exception ex)
+			{
+				mk_SessionActivityEventsProvider = null;
+				Trace.TraceError("{0:dd.MM.yy hh:mm:ss fff} No session activity events: " + ex.Message, DateTime.Now);
+			}
 			Trace.TraceInformation("{0:dd.MM.yy hh:mm:ss fff} SiteRemoteDll3 initialization succeeded.", DateTime.Now);
 		}
 
@@ -683,10 +697,13 @@ namespace SiteRemoteDll
 				return;
 			}
 
-			// The COM references are released before the event providers are detached below.
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(mk_LogFile);
+			// The COM references are released before the event providers are detached below (the
+			// host's own managed objects are not COM objects).
+			if (mk_LogFile != null && Marshal.IsComObject(mk_LogFile))
+				System.Runtime.InteropServices.Marshal.ReleaseComObject(mk_LogFile);
 			mk_LogFile = null;
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(mk_GarmeVan);
+			if (Marshal.IsComObject(mk_GarmeVan))
+				System.Runtime.InteropServices.Marshal.ReleaseComObject(mk_GarmeVan);
 			mk_GarmeVan = null;
 			_ILogfile2Events_Event k_LogFileEvent = mk_LogFileEventProvider;
 			if (mk_LogFileEventProvider != null)
@@ -707,9 +724,9 @@ namespace SiteRemoteDll
 			SessionActivityEvents._ISessionActivityEvents_Event k_SessionActivityEvents = mk_SessionActivityEventsProvider;
 			if (k_SessionActivityEvents != null)
 			{
-				k_SessionActivityEvents.OnActivity -= new SessionActivityEvents._ISessionActivityEvents_OnActivityEventHandler(this.OnActivity);
+				k_SessionActivityEvents.OnActivity -= new SiteRemoteDllLib._ISessionActivityEvents_OnActivityEventHandler(this.OnActivity);
 				mk_SessionActivityEventsProvider.Dispose();
-				k_SessionActivityEvents = null;
+				mk_SessionActivityEventsProvider = null;
 			}
 
 			// Disposal happens under the same lock the callbacks use. A send already in progress
@@ -1065,9 +1082,8 @@ namespace SiteRemoteDll
 		/// <param name="keyName"></param>
 		public void DetachBlackboardListener(string keyName)
 		{
-			// Here EnsureValid is called before any null check, unlike AttachBlackboardListener.
 			// The result of Run is not used. Success means only that no exception was thrown.
-			if (!IsRegistered || !mk_BlackboardChangedService.EnsureValid() || string.IsNullOrEmpty(keyName))
+			if (!IsRegistered || mk_BlackboardChangedService == null || !mk_BlackboardChangedService.EnsureValid() || string.IsNullOrEmpty(keyName))
 			{
 				throw new COMException(string.Empty, unchecked((int)0x8000FFFF));
 			}
@@ -1354,9 +1370,8 @@ namespace SiteRemoteDll
 		/// <param name="ak_Parameters">Parameters as IDispatch</param>
 		private void OnActivity(SiteRemoteDllLib.e_SessionActivityEvent ae_Event, DateTime ad_UtcTime, ref object ak_Parameters)
 		{
-			// Only Initialize's counterpart in Uninitialize unsubscribes this handler. No
-			// subscription to OnActivity appears in Initialize, so this is reached only if the
-			// provider is set up elsewhere.
+			// Initialize subscribes this handler to the kiosk object's session activity events and
+			// Uninitialize unsubscribes it.
 			switch (ae_Event)
 			{
 				case SiteRemoteDllLib.e_SessionActivityEvent.Reboot:

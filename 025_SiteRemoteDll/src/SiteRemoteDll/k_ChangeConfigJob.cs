@@ -1,8 +1,6 @@
 using System;
-using Longinus.Client.Contracts;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
-using Longinus.Client.ServiceContracts;
 using MSXML2;
 using System.Security.Cryptography;
 using System.IO;

@@ -11,8 +11,6 @@ namespace SiteRemoteDll.Forms
     using System.Runtime.InteropServices;
     using System.ServiceModel;
     using GarmeVanConfigLib;
-    using Dralevio.Common.ComponentModel;
-    using Dralevio.Common.Net;
     using Dralevio.Longinus.Common;
     using Dralevio.Longinus.Common.Contracts.Service;
     using Dralevio.Longinus.Client.Service;
