@@ -3,6 +3,7 @@
 // here), initialises it with the host objects and drives its jobs.
 //   KioskHost.exe cct900 [settings.xml]
 //   KioskHost.exe bralezo
+//   KioskHost.exe siteremote [USER PASSWORD]   (the remote client service at SrcServiceAddress)
 using System;
 using System.Threading;
 using whCcTalkCommunication;
@@ -21,8 +22,10 @@ namespace KioskHost
                     return RunCct900(args.Length > 1 ? args[1] : "cct900.xml", lk_Logfile);
                 case "bralezo":
                     return RunBraleZo(lk_Logfile);
+                case "siteremote":
+                    return RunSiteRemote(lk_Logfile, args.Length > 2 ? args[1] : null, args.Length > 2 ? args[2] : null);
                 default:
-                    Console.Error.WriteLine("usage: KioskHost.exe cct900 [settings.xml] | bralezo");
+                    Console.Error.WriteLine("usage: KioskHost.exe cct900 [settings.xml] | bralezo | siteremote [USER PASSWORD]");
                     return 2;
             }
         }
@@ -77,6 +80,36 @@ namespace KioskHost
                     Console.WriteLine("transaction {0}: {1} ({2})", lk_Transaction[0], lk_Transaction[1], (int)lk_Transaction[3] == 0 ? "paid" : "not paid");
                 return lb_Done ? 0 : 1;
             }
+        }
+
+        /// <summary>
+        /// Registers the machine with the account when one is given (as the plug-in's registration
+        /// page does), starts the remote-management plug-in, raises a log message and the screen
+        /// saver's events, and stops it; the remote client service (SrcServiceAddress in
+        /// KioskHost.exe.config) receives them.
+        /// </summary>
+        static int RunSiteRemote(k_Logfile ak_Logfile, string as_User, string as_Password)
+        {
+            if (as_User != null)
+            {
+                using (var lk_Registration = new Dralevio.Longinus.Client.Service.k_ServiceClientBase<Dralevio.Longinus.Client.Service.IClientRegistration>())
+                    lk_Registration.Face.Register(as_User, as_Password, "www.remote-portal.example", 8086, Environment.MachineName, "", "", "", "", "", "", "example",
+                        Dralevio.Longinus.Common.Contracts.Service.ClientProductFeatures.Siteremote, "", true);
+            }
+            string ls_Directory = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "GarmeVan");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(ls_Directory, "Config"));
+            k_GarmeVanHost lk_Host = new k_GarmeVanHost(ls_Directory, ak_Logfile);
+            SiteRemoteDll.SiteRemote lk_Plugin = lk_Host.AddSiteRemote(null);
+            Console.WriteLine("registered: {0}, service: {1}", lk_Plugin.IsRegistered, lk_Plugin.UserServiceUrl);
+            lk_Plugin.Run();
+            object lk_None = null;
+            ak_Logfile.Write(1001, 40, "Example", "a message for the remote log", ref lk_None);
+            lk_Host.ScreenSaver.Fire<GarmeVanRuntimeLib._IScreenSaverEvents>(s => s.OnScreenSaverBegin());
+            lk_Host.ScreenSaver.Fire<GarmeVanRuntimeLib._IScreenSaverEvents>(s => s.OnScreenSaverEnd());
+            Thread.Sleep(1000);
+            lk_Plugin.Stop();
+            lk_Plugin.Uninitialize();
+            return lk_Plugin.IsRegistered ? 0 : 1;
         }
     }
 }

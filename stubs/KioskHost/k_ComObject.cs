@@ -40,7 +40,10 @@ namespace KioskHost
                 return new ReturnMessage(new NotSupportedException(lk_Call.MethodName), lk_Call);
             try
             {
-                return new ReturnMessage(lk_Member(lk_Call.Args), null, 0, lk_Call.LogicalCallContext, lk_Call);
+                // A member sets out and ref arguments in the argument array.
+                object[] lk_Args = lk_Call.Args;
+                object lk_Result = lk_Member(lk_Args);
+                return new ReturnMessage(lk_Result, lk_Args, lk_Args.Length, lk_Call.LogicalCallContext, lk_Call);
             }
             catch (Exception e)
             {

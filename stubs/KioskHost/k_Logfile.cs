@@ -1,12 +1,14 @@
 // Part of the kiosk host stand-in: the kiosk's log file object (GarmeVanRuntimeLib.ILogfile3)
-// that it hands to every plug-in. It keeps the messages and echoes them to the console.
+// that it hands to every plug-in. It keeps the messages, echoes them to the console and raises
+// them to the plug-ins that listen (_ILogfile2Events.OnMessage).
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices.ComTypes;
 using GarmeVanRuntimeLib;
 
 namespace KioskHost
 {
-    public class k_Logfile : ILogfile3
+    public class k_Logfile : ILogfile3, IConnectionPointContainer
     {
         public class k_Message
         {
@@ -16,6 +18,7 @@ namespace KioskHost
         }
 
         readonly List<k_Message> mk_Messages = new List<k_Message>();
+        readonly k_EventSource mk_Events = new k_EventSource(typeof(_ILogfile2Events));
 
         public bool Echo { get; set; }
 
@@ -29,7 +32,14 @@ namespace KioskHost
                 mk_Messages.Add(lk_Message);
             if (Echo)
                 Console.WriteLine(lk_Message);
+            int li_Sequence = Messages.Count;
+            object lk_Parameters = ak_Parameters_;
+            mk_Events.Fire<_ILogfile2Events>(s => s.OnMessage(li_Sequence, DateTime.Now, (short)TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalMinutes,
+                aw_Type, aw_Level, abs_Facility, abs_Text, ref lk_Parameters));
         }
+
+        public void FindConnectionPoint(ref Guid riid, out IConnectionPoint ppCP) { mk_Events.FindConnectionPoint(ref riid, out ppCP); }
+        public void EnumConnectionPoints(out IEnumConnectionPoints ppEnum) { mk_Events.EnumConnectionPoints(out ppEnum); }
 
         void Write(short aw_Level, string abs_Text)
         {
