@@ -23,7 +23,7 @@ namespace KioskHost
                 { "SaveDocument", a => { ((IXMLDOMDocument)a[1]).save(a[0]); return null; } } });
             object lk_StartSettings = k_ComObject.Create(new Dictionary<string, Func<object[], object>> {
                 { "ConfigPath", a => ConfigPath },
-                { "set_ConfigPath", a => ConfigPath = (string)a[0] } });
+                { "set_ConfigPath", a => { ConfigPath = (string)a[0]; return null; } } });
             var lk_Members = new Dictionary<string, Func<object[], object>> {
                 { "Logfile", a => Logfile },
                 { "ScreenSaver", a => ScreenSaver },

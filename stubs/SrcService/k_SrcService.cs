@@ -26,7 +26,7 @@ using Dralevio.Longinus.Common.WcfHost;
 
 namespace SrcService
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false, IncludeExceptionDetailInFaults = true)]
     public class k_SrcService : IClientRegistration, IAppTrackerService, IHeatMapService, IBlackboardService,
         IBlackboardSubscriptionService, IMessageLogService, IClientJobService, IDisposable
     {
@@ -51,6 +51,10 @@ namespace SrcService
         /// <summary>Serves on net.tcp://127.0.0.1:ai_Port/SrcService (the hosts on the ports after it).</summary>
         public k_SrcService(int ai_Port)
         {
+            // Each host's listener keeps a pool thread waiting; Mono adds pool threads slowly.
+            int li_Workers, li_Ports;
+            ThreadPool.GetMinThreads(out li_Workers, out li_Ports);
+            ThreadPool.SetMinThreads(Math.Max(li_Workers, 32), Math.Max(li_Ports, 32));
             Watchdog = new k_Watchdog();
             Watchdog.Start();
             mk_Host = new k_WcfHost(new k_WcfHostArguments
@@ -367,8 +371,9 @@ namespace SrcService
 
         public void Unsubscribe(string key)
         {
-            var lk_Callback = OperationContext.Current.GetCallbackChannel<IBlackboardSubscriptionCallback>();
-            Record("listener removed " + key, () => mk_Listeners.RemoveAll(l => l.Key == key && l.Value == lk_Callback));
+            // Each call brings its own callback object: the listener is found by its session.
+            string ls_Session = OperationContext.Current.SessionId;
+            Record("listener removed " + key, () => mk_Listeners.RemoveAll(l => l.Key == key && ((IContextChannel)l.Value).SessionId == ls_Session));
         }
 
         /// <summary>The keys that have listeners.</summary>

@@ -33,6 +33,18 @@ namespace Dralevio.Longinus.Client.Service
 			Face.Subscribe(as_Key);
 		}
 
+		/// <summary>
+		/// The channel is aborted, not closed: Mono closes a duplex session only after a minute,
+		/// in the background. The service drops the listeners of a channel that is gone.
+		/// </summary>
+		public new void Dispose()
+		{
+			var lk_Channel = face as IChannel;
+			if (lk_Channel != null)
+				lk_Channel.Abort();
+			base.Dispose();
+		}
+
 		public void UnsubscribeCallback(string as_Key)
 		{
 			lock (mk_Callback.Methods)

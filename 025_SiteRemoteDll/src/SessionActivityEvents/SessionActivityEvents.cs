@@ -94,7 +94,7 @@ namespace SessionActivityEvents {
         }
         private void Init() {
             IConnectionPoint k_ConnectionPoint = null;
-            Guid g = new Guid(new byte[] { 16, 62, 166, 87, 97, 46, 43, 65, 148, 162,
+            Guid g = new Guid(new byte[] { 166, 87, 16, 62, 97, 46, 43, 65, 148, 162,
                         160, 164, 227, 142, 15, 84 });
             mk_ConnectionPointContainer.FindConnectionPoint(ref g, out k_ConnectionPoint);
             mk_ConnectionPoint = k_ConnectionPoint;

@@ -24,7 +24,8 @@ namespace SiteRemoteDll.Forms
 
         private e_ActiveSubArea me_ActiveSubArea;
         private Panel mk_CurrentActivePanel;
-        private k_RegistrationData mk_RegistrationData;
+        // Set before InitializeComponent: Mono raises VisibleChanged while the panels are added.
+        private k_RegistrationData mk_RegistrationData = new k_RegistrationData();
         private BackgroundWorker mk_RegistrationJob;
         private ExternalException mk_RegistrationResultException;
         private bool mb_RegistrationWasForced;
