@@ -79,12 +79,20 @@ namespace Dralevio.Common
 
         public String SystemDirectory
         {
-            get { return Environment.SystemDirectory; }
+            get { return GetDirectory(SpecialFolder.System, SpecialFolderOption.None); }
         }
 
+        /// <summary>
+        /// Mono on Linux knows no system folder: there it is System32 under %SystemRoot%, as on
+        /// Windows, when that variable is set.
+        /// </summary>
         public String GetDirectory(SpecialFolder ae_Folder, SpecialFolderOption ae_Option)
         {
-            return Environment.GetFolderPath((Environment.SpecialFolder)ae_Folder, (Environment.SpecialFolderOption)ae_Option);
+            String ls_Path = Environment.GetFolderPath((Environment.SpecialFolder)ae_Folder, (Environment.SpecialFolderOption)ae_Option);
+            String ls_Root = Environment.GetEnvironmentVariable("SystemRoot");
+            if (ls_Path.Length == 0 && ae_Folder == SpecialFolder.System && !String.IsNullOrEmpty(ls_Root))
+                ls_Path = Path.Combine(ls_Root, "System32");
+            return ls_Path;
         }
 
         public String ExpandPath(String as_Path)

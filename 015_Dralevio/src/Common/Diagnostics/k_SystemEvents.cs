@@ -31,6 +31,10 @@ namespace Dralevio.Common.Diagnostics
 
         public static bool StartMonitoring()
         {
+            // The message window needs user32 (Windows); elsewhere (Mono on Linux) its thread would
+            // fail, so nothing is monitored.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return false;
             lock (typeof(k_SystemEvents))
             {
                 if (!mb_Registered)
