@@ -18,6 +18,8 @@ namespace Dralevio.Longinus.ConfigEditor
 	{
         private static bool _isFormLoaded;
         private static MainForm _mainForm;
+        // The configuration site's address for its cookies (ConfigServer serves it on this machine).
+        private static readonly string SiteUrl = ConfigurationManager.AppSettings["SiteUrl"] ?? "http://localhost:8889/";
 
         private static System.Drawing.Icon LoadIcon(string iconPath, IEnvironmentDescription environment)
         {
@@ -96,13 +98,13 @@ namespace Dralevio.Longinus.ConfigEditor
                         // the Skcmd cookie.
                         if (commmand.StartsWith("skcmd:"))
                         {
-                            _mainForm.SetCookie("http://localhost:8889/", "Skcmd", System.Web.HttpUtility.UrlEncode(String.Join(" ", commandLineArgs).Replace("skcmd:", "")));
+                            _mainForm.SetCookie(SiteUrl, "Skcmd", System.Web.HttpUtility.UrlEncode(String.Join(" ", commandLineArgs).Replace("skcmd:", "")));
                         }
                         else
                         {
                             // Any other first argument is passed as a configuration to load, and
                             // later arguments are ignored. The page opens at the Password hash.
-                            _mainForm.SetCookie("http://localhost:8889/", "LoadConfig", System.Web.HttpUtility.UrlEncode(commandLineArgs[0]));
+                            _mainForm.SetCookie(SiteUrl, "LoadConfig", System.Web.HttpUtility.UrlEncode(commandLineArgs[0]));
                             _mainForm.NavHashForNextNavigate = "Password";
                         }
 

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Dralevio.Common.Testability.Interface;
+using Dralevio.Client.Configuration.Common;
 using Dralevio.Longinus.ConfigEditor.Common;
 using Microsoft.Win32;
 

@@ -13,6 +13,7 @@ namespace Dralevio.Longinus.ConfigEditor.Common
     using System.Text;
     using System.Web;
     using System.Windows.Forms;
+    using Dralevio.Client.Configuration;
     using Dralevio.Common;
     using Dralevio.Common.Diagnostics;
     using Dralevio.Common.FileSystem;

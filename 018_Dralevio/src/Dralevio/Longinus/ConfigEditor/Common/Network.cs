@@ -13,7 +13,8 @@ namespace Dralevio.Longinus.ConfigEditor.Common
     using Dralevio.Common;
     using Dralevio.Common.Linq;
     using Dralevio.Common.Net;
-    using Dralevio.Common.Native;
+    using Dralevio.Client.Configuration;
+    using Dralevio.Client.Configuration.GarmeVan;
 
     /// <summary>
     /// Script-facing network helpers: checks in the background whether a host port answers, lists

@@ -5,6 +5,8 @@ namespace Dralevio.Longinus.ConfigEditor.GarmeVan
     using System.IO;
     using System.Linq;
     using Microsoft.Win32;
+    using Dralevio.Client.Configuration;
+    using Dralevio.Common;
     using Dralevio.Longinus.ConfigEditor.Common;
     using System.Runtime.InteropServices;
 
@@ -23,7 +25,7 @@ namespace Dralevio.Longinus.ConfigEditor.GarmeVan
             {
                 // With no file system given, a default one is created so later reads, writes and
                 // dialogs still work.
-                fileSystem = new FileSystem(null);
+                fileSystem = new FileSystem(new k_EnvironmentDescription());
             }
 
             _fileSystem = fileSystem;
@@ -204,14 +206,14 @@ namespace Dralevio.Longinus.ConfigEditor.GarmeVan
         }
 
         public string OpenFile(
-            [In]
-            string title = "Open a configuration file",
-            [In]
-            string filterDescription = "Configuration files",
-            [In]
-            string additinalFilter = "All files (*.*)|*.*",
-            [In]
-            string encoding = null,
+            [In, Optional, DefaultParameterValue("Open a configuration file")]
+            string title,
+            [In, Optional, DefaultParameterValue("Configuration files")]
+            string filterDescription,
+            [In, Optional, DefaultParameterValue("All files (*.*)|*.*")]
+            string additinalFilter,
+            [In, Optional, DefaultParameterValue(null)]
+            string encoding,
             [In]
             [Out]
             [Optional]
@@ -235,22 +237,22 @@ namespace Dralevio.Longinus.ConfigEditor.GarmeVan
 
             return _fileSystem.BrowseAndReadTextFile(
                 filter,
-                this.BaseDir,
                 title,
                 encoding,
+                this.BaseDir,
                 ref fileName);
         }
 
         public void SaveFile(
             string content,
-            [In]
-            string title = "Open a configuration file",
-            [In]
-            string filterDescription = "Configuration files",
-            [In]
-            string additinalFilter = "All files (*.*)|*.*",
-            [In]
-            string encoding = null,
+            [In, Optional, DefaultParameterValue("Open a configuration file")]
+            string title,
+            [In, Optional, DefaultParameterValue("Configuration files")]
+            string filterDescription,
+            [In, Optional, DefaultParameterValue("All files (*.*)|*.*")]
+            string additinalFilter,
+            [In, Optional, DefaultParameterValue(null)]
+            string encoding,
             [In]
             [Out]
             [Optional]
@@ -275,9 +277,9 @@ namespace Dralevio.Longinus.ConfigEditor.GarmeVan
             _fileSystem.BrowseAndWriteTextFile(
                 content,
                 filter,
-                this.BaseDir,
                 title,
                 encoding,
+                this.BaseDir,
                 ref fileName);
         }
     }

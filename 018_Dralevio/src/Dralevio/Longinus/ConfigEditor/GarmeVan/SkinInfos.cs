@@ -9,6 +9,8 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
+using Dralevio.Client.Configuration;
+using Dralevio.Client.Configuration.GarmeVan;
 using Dralevio.Longinus.ConfigEditor.Common;
 
 namespace Dralevio.Longinus.ConfigEditor.GarmeVan

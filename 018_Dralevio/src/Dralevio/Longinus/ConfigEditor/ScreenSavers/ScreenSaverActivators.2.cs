@@ -31,7 +31,7 @@ namespace Dralevio.Longinus.ConfigEditor.ScreenSavers
         {
             foreach (var clsId in Ole32Helper.GetClassIdsByCategory(CATID_Activator))
             {
-                var type = Type.GetTypeFromCLSID(clsId, throwOnError: false);
+                var type = Ole32Helper.GetTypeFromCLSID(clsId);
                 if (type != null)
                 {
                     yield return CreateProxy(Activator.CreateInstance(type), clsId);
@@ -45,7 +45,7 @@ namespace Dralevio.Longinus.ConfigEditor.ScreenSavers
         /// </summary>
         public static IActivatorDevice LoadFromXml(Guid classId, bool enabled, object activatorXmlNode)
         {
-            var typedClass = Type.GetTypeFromCLSID(classId, throwOnError: false);
+            var typedClass = Ole32Helper.GetTypeFromCLSID(classId);
             var instance = Activator.CreateInstance(typedClass, false);
             if (instance == null)
             {

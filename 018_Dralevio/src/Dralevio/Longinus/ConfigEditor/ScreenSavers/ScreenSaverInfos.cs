@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ActivatorBaseLib2;
+using Dralevio.Client.Configuration;
 using Dralevio.Common;
 
 namespace Dralevio.Longinus.ConfigEditor.ScreenSavers
@@ -151,7 +152,7 @@ namespace Dralevio.Longinus.ConfigEditor.ScreenSavers
 		{
 			// This throws if the COM class is not registered; nothing here catches the failure.
 			var config = (GarmeVanScreenSaverLib.ScreenSaverConfiguration) Activator.CreateInstance(
-				Type.GetTypeFromCLSID(new Guid("97af9a61-78dc-4e93-9e47-28c3a1d4f505")));
+				Dralevio.Common.Tools.Ole32Helper.GetTypeFromCLSID(new Guid("97af9a61-78dc-4e93-9e47-28c3a1d4f505")));
 			
 			config.XMLConfigString = xml;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using DeviceBaseLib;
+using Dralevio.Client.Configuration;
 using MSXML2;
 using PluginBaseLib;
 using Dralevio.Common.Tools;
@@ -20,7 +21,7 @@ namespace Dralevio.Longinus.ConfigEditor.SiteCash
 	public class SiteCashInfo : IDisposable
 	{
 		public const string SiteCashName = "SiteCash";
-		public static readonly Guid CATIDSiteCashDevices = new Guid("5823156e-3564-11d4-2293-00a0cc20d58c");
+		public static readonly Guid CATIDSiteCashDevices = new Guid("58235a6e-3564-11d4-2293-00a0cc20d58c");
 		public static readonly Guid ClassIdSiteCash = new Guid("476d8041-6b58-424f-a9e5-f024f0384ab1");
 		private readonly string _basePath;
 		private IList<ISiteCashDeviceProxy> _deviceList;
@@ -31,7 +32,7 @@ namespace Dralevio.Longinus.ConfigEditor.SiteCash
 		/// </summary>
 		public static ISiteCash10 GetSiteCash()
 		{
-			var siteCashCompType = Type.GetTypeFromCLSID(ClassIdSiteCash);
+			var siteCashCompType = Ole32Helper.GetTypeFromCLSID(ClassIdSiteCash);
 			ISiteCash10 siteCashInterface = null;
 			try
 			{
@@ -52,7 +53,7 @@ namespace Dralevio.Longinus.ConfigEditor.SiteCash
 
 		private static ISiteCashDeviceProxy CreateDevice(string basePath, Guid classId, ISiteCash10 siteCash)
 		{
-			Type type = Type.GetTypeFromCLSID(classId);
+			Type type = Ole32Helper.GetTypeFromCLSID(classId);
 			ISiteCashDevice3 sitecashDevice3 = null;
 			try
 			{
@@ -145,7 +146,7 @@ namespace Dralevio.Longinus.ConfigEditor.SiteCash
 
 		public void InitSiteCash(int lang)
 		{
-			Type type = Type.GetTypeFromCLSID(ClassIdSiteCash);
+			Type type = Ole32Helper.GetTypeFromCLSID(ClassIdSiteCash);
 			try
 			{
 				// Releases the current devices and plugin before creating a new instance, so

@@ -3,6 +3,7 @@ namespace Dralevio.Longinus.ConfigEditor.SiteCoach
     using System;
     using System.IO;
     using System.Runtime.InteropServices.ComTypes;
+    using Dralevio.Client.Configuration.GarmeVan;
     using Dralevio.Longinus.ConfigEditor.Common;
     using SITECOACHDLLLib;
 
@@ -56,7 +57,7 @@ namespace Dralevio.Longinus.ConfigEditor.SiteCoach
             // Drop any sink left from an earlier update before advising on the new object, so
             // events from only one source reach the callbacks.
             this.Unadvise();
-            this.CurrentUpdate = new ListUpdateClass();
+            this.CurrentUpdate = (IListUpdate)Activator.CreateInstance(Dralevio.Common.Tools.Ole32Helper.GetTypeFromCLSID(typeof(ListUpdateClass).GUID));
             // Advise comes before Start so that events raised early in the run are not missed.
             this.Advise((IConnectionPointContainer)this.CurrentUpdate, typeof(_IListUpdateEvents));
             this.CurrentUpdate.Start(filePath, remoteUrl);
