@@ -129,9 +129,14 @@ namespace MSXML2
         }
         public string xml { get { return mk_Node.OuterXml; } }
 
+        /// <summary>A node of another document is imported first, as MSXML does.</summary>
         public IXMLDOMNode appendChild(IXMLDOMNode newChild)
         {
-            return Wrap(mk_Node.AppendChild(Unwrap(newChild)));
+            XmlNode k_Child = Unwrap(newChild);
+            XmlDocument k_Doc = mk_Node as XmlDocument ?? mk_Node.OwnerDocument;
+            if (k_Child.OwnerDocument != k_Doc)
+                k_Child = k_Doc.ImportNode(k_Child, true);
+            return Wrap(mk_Node.AppendChild(k_Child));
         }
         public IXMLDOMNode removeChild(IXMLDOMNode childNode)
         {
