@@ -10,7 +10,7 @@ namespace Dralevio.Longinus.ConfigEditor
 	{
 		public Loginbox()
 		{
-			Text = Application.ProductName;
+			Text = "Log on";
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			StartPosition = FormStartPosition.CenterScreen;
 			MaximizeBox = MinimizeBox = false;

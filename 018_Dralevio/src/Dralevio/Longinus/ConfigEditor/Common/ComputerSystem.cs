@@ -25,6 +25,7 @@ namespace Dralevio.Longinus.ConfigEditor.Common
         private SkinInfos _skinInfos;
         private SiteCashInfo _siteCashInfo;
         private SiteCoachInfo _siteCoachInfo;
+        private readonly GarmeVanSettings _settings;
 
         public ComputerSystem(IEnvironmentDescription environment)
         {
@@ -32,6 +33,9 @@ namespace Dralevio.Longinus.ConfigEditor.Common
                 throw new ArgumentNullException("environment");
             Environment = environment;
             Registry = new SystemRegistry();
+            // Read now: on Mono the first use of System.Web's HttpUtility puts the web configuration
+            // in place of the program's.
+            _settings = (GarmeVanSettings)ConfigurationManager.GetSection("garmeVanSettings") ?? new GarmeVanSettings();
         }
 
         public IEnvironmentDescription Environment { get; private set; }
@@ -72,10 +76,9 @@ namespace Dralevio.Longinus.ConfigEditor.Common
             {
                 if (_skinInfos == null)
                 {
-                    var settings = (GarmeVanSettings)ConfigurationManager.GetSection("garmeVanSettings") ?? new GarmeVanSettings();
                     // so that $(GarmeVanDir) expands
                     Dralevio.Client.Configuration.GarmeVan.Utilities.EnsureGarmeVanDir(Environment);
-                    _skinInfos = new SkinInfos(Environment.ExpandPath(settings.SkinsBaseDir), settings.SkinInfoServiceUrl);
+                    _skinInfos = new SkinInfos(Environment.ExpandPath(_settings.SkinsBaseDir), _settings.SkinInfoServiceUrl);
                 }
                 return _skinInfos;
             }
