@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Web.Helpers;
 using System.Web.Mvc;
 using RenmeVan.Data;
 using System.ComponentModel;
@@ -31,9 +30,9 @@ namespace RenmeVan.Binders
         {
             var keys = new List<String>();
             // The Unvalidated reads skip request validation, so posted markup does not throw here.
-            keys.AddRange(System.Web.Helpers.Validation.Unvalidated(context.HttpContext.Request).Form.Keys.Cast<String>());
+            keys.AddRange(context.HttpContext.Request.Unvalidated.Form.Keys.Cast<String>());
             keys.AddRange(context.RouteData.Values.Keys.Cast<String>());
-            keys.AddRange(System.Web.Helpers.Validation.Unvalidated(context.HttpContext.Request).QueryString.Keys.Cast<String>());
+            keys.AddRange(context.HttpContext.Request.Unvalidated.QueryString.Keys.Cast<String>());
             keys.AddRange(context.HttpContext.Request.Files.Keys.Cast<String>());
             return keys;
         }

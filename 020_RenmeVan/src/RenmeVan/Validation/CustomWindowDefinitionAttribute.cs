@@ -9,7 +9,7 @@ namespace RenmeVan.Validation
     /// Fails only when both this value and the other property are empty after asterisks are
     /// removed, so one of the two tags must be given.
     /// </summary>
-    public class CustomWindowDefinitionAttribute : CompareAttribute, IClientValidatable
+    public class CustomWindowDefinitionAttribute : System.Web.Mvc.CompareAttribute, IClientValidatable
     {
         private string _errorMessage;
         private int _loadedId;

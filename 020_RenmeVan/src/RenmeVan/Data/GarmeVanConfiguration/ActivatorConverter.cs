@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Controls;
 using RenmeVan.Validation;
 using System.Web;
 using System.Web.UI;

@@ -1,4 +1,3 @@
-using RenmeVan.Controllers;
 using RenmeVan.Validation;
 
 using Newtonsoft.Json;

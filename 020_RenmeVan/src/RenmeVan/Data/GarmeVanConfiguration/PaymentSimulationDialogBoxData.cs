@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using RenmeVan;
-using RenmeVan.Utilities;
 using System;
 
 namespace RenmeVan.Data.GarmeVanConfiguration

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using RenmeVan.Controllers;
-using RenmeVan.Tools;
 using RenmeVan.Validation;
 
 using Newtonsoft.Json;

@@ -4,9 +4,7 @@ using System.Linq;
 using System.Xml;
 using Microsoft.Win32;
 
-using Dralevio.Common.Utility;
 using System.Runtime.InteropServices;
-using Dralevio.GarmeVan.Data.GarmeVanConfiguration;
 using Newtonsoft.Json;
 using RenmeVan.Helper;
 

@@ -3,7 +3,6 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using RenmeVan.App_GlobalResources;
 
 using Newtonsoft.Json;
 #endregion

@@ -2,7 +2,6 @@
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using RenmeVan.Data.SKProviso;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RenmeVan.Data.GarmeVanConfiguration.Plugin.SiteCash_Plugin_Node.Device_Nodes;
 using RenmeVan.Validation;
-using Dralevio.Common.LicenseCodeHandling;
 
 namespace RenmeVan.Data.GarmeVanConfiguration
 {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using RenmeVan.Validation;
-using RenmeVan.Common;
 
 namespace RenmeVan.Data.GarmeVanConfiguration
 {

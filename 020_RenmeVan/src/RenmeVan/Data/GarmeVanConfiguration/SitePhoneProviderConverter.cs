@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using RenmeVan.Common;
 
 namespace RenmeVan.Data.GarmeVanConfiguration
 {

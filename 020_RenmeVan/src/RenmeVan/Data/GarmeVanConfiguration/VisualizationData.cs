@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using RenmeVan.Common;
 using RenmeVan.Validation;
 
 namespace RenmeVan.Data.GarmeVanConfiguration

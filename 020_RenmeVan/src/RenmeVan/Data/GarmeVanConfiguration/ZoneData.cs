@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using RenmeVan.Common;
 using RenmeVan.Validation;
 using System.Globalization;
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using RenmeVan.Data.GarmeVanConfiguration;
 using RenmeVan.Data.DefaultParts;
-using RenmeVan.Models;
 using RenmeVan.Validation;
 using System.Windows.Forms;
 using System.Reflection;

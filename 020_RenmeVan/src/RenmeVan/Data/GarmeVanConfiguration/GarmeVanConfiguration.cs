@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace RenmeVan.Data.GarmeVanConfiguration
+{
+    /// <summary>
+    /// The kiosk configuration document (root element garmevan-configuration) as typed data.
+    /// </summary>
+    public class GarmeVanConfiguration : ConfigurationData
+    {
+        public GarmeVanConfiguration()
+        {
+            garmevanconfiguration = new GarmeVanConfig();
+        }
+
+        [JsonProperty("garmevan-configuration")]
+        public GarmeVanConfig garmevanconfiguration { get; set; }
+    }
+
+    /// <summary>
+    /// The sections of a kiosk configuration. Plug-ins are plugin elements keyed by their clsid;
+    /// sections the model does not know are kept as they came and written back.
+    /// </summary>
+    public class GarmeVanConfig
+    {
+        public const string Namespace = "urn:schemas-garmevan-com:configuration";
+
+        public GarmeVanConfig()
+        {
+            xmlns = Namespace;
+            global = new GlobalData();
+            browserbar = new BrowserbarData();
+            downloadmanager = new DownloadManagerData();
+            filemanager = new FilemanagerData(downloadmanager);
+            programs = new ProgramsData();
+            printing = new PrintingData();
+            email = new EMailData();
+            favorites = new FavoritesData();
+            dialupnetworking = new DialupnetworkingData();
+            logfile = new LogfileData();
+            multimedia = new MultimediaData();
+            multimonitor = new MultimonitorData();
+            netaccess = new NetaccessData();
+            password = new PasswordData();
+            protocols = new ProtocolsData();
+            proxy = new ProxyData();
+            schemes = new SchemesData();
+            screenmode = new ScreenmodeData();
+            screensaver = new ScreensaverData();
+            screensaveractivators = new ScreensaverActivatorsData();
+            security = new SecurityData();
+            siteskin = new SiteskinData();
+            surfarea = new SurfareaData();
+            touchscreen = new TouchscreenData();
+            windowmanager = new WindowmanagerData();
+            plugin = new Dictionary<string, ComponentData>();
+        }
+
+        [JsonProperty("@xmlns")]
+        public string xmlns { get; set; }
+
+        [JsonProperty] public GlobalData global { get; set; }
+        [JsonProperty] public BrowserbarData browserbar { get; set; }
+        [JsonProperty] public DownloadManagerData downloadmanager { get; set; }
+        [JsonProperty] public FilemanagerData filemanager { get; set; }
+        [JsonProperty] public ProgramsData programs { get; set; }
+        [JsonProperty] public PrintingData printing { get; set; }
+        [JsonProperty] public EMailData email { get; set; }
+        [JsonProperty] public FavoritesData favorites { get; set; }
+        [JsonProperty] public DialupnetworkingData dialupnetworking { get; set; }
+        [JsonProperty] public LogfileData logfile { get; set; }
+        [JsonProperty] public MultimediaData multimedia { get; set; }
+        [JsonProperty] public MultimonitorData multimonitor { get; set; }
+        [JsonProperty] public NetaccessData netaccess { get; set; }
+        [JsonProperty] public PasswordData password { get; set; }
+        [JsonProperty] public ProtocolsData protocols { get; set; }
+        [JsonProperty] public ProxyData proxy { get; set; }
+        [JsonProperty] public SchemesData schemes { get; set; }
+        [JsonProperty] public ScreenmodeData screenmode { get; set; }
+        [JsonProperty] public ScreensaverData screensaver { get; set; }
+        [JsonProperty] public ScreensaverActivatorsData screensaveractivators { get; set; }
+        [JsonProperty] public SecurityData security { get; set; }
+        [JsonProperty] public SiteskinData siteskin { get; set; }
+        [JsonProperty] public SurfareaData surfarea { get; set; }
+        [JsonProperty] public TouchscreenData touchscreen { get; set; }
+        [JsonProperty] public WindowmanagerData windowmanager { get; set; }
+
+        [JsonProperty("plugin"), JsonConverter(typeof(PluginConverter))]
+        public Dictionary<string, ComponentData> plugin { get; set; }
+
+        [JsonExtensionData]
+        public IDictionary<string, JToken> unknownsections { get; set; }
+
+        [JsonIgnore] public SiteCamPluginData sitecam { get { return Plugin<SiteCamPluginData>(SiteCamPluginData.Clsid); } }
+        [JsonIgnore] public SiteCashPluginData sitecash { get { return Plugin<SiteCashPluginData>(SiteCashPluginData.Clsid); } }
+        [JsonIgnore] public SiteCoachPluginData sitecoach { get { return Plugin<SiteCoachPluginData>(SiteCoachPluginData.Clsid); } }
+        [JsonIgnore] public SitePhonePluginData sitephone { get { return Plugin<SitePhonePluginData>(SitePhonePluginData.Clsid); } }
+        [JsonIgnore] public SiteRemotePluginData siteremote { get { return Plugin<SiteRemotePluginData>(SiteRemotePluginData.Clsid); } }
+
+        /// <summary>
+        /// The plug-in's settings, added with its defaults when the configuration has none.
+        /// </summary>
+        private T Plugin<T>(string clsid) where T : ComponentData, new()
+        {
+            ComponentData data;
+            if (!plugin.TryGetValue(clsid, out data) || !(data is T))
+                plugin[clsid] = data = new T();
+            return (T)data;
+        }
+    }
+
+    public class SecurityData
+    {
+        public SecurityData()
+        {
+            scripturls = new UrlListData();
+        }
+
+        [JsonProperty] public bool watchdog { get; set; }
+        [JsonProperty] public bool keyblocking { get; set; }
+        [JsonProperty] public UrlListData scripturls { get; set; }
+    }
+
+    public class SiteskinData
+    {
+        public SiteskinData()
+        {
+            zone = new BrowserZoneData[0];
+        }
+
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+        [JsonConverter(typeof(JsonArrayPropertyConverter))]
+        public BrowserZoneData[] zone { get; set; }
+    }
+
+    public class SurfareaData : EnableAttributeData
+    {
+        public SurfareaData()
+        {
+            url = new UrlData[0];
+            urllist = new UrlData[0];
+        }
+
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+        [JsonConverter(typeof(JsonArrayPropertyConverter))]
+        public UrlData[] url { get; set; }
+
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+        [JsonConverter(typeof(JsonArrayPropertyConverter))]
+        public UrlData[] urllist { get; set; }
+    }
+
+    public class TouchscreenData
+    {
+        public TouchscreenData()
+        {
+            url = new UrlData[0];
+        }
+
+        [JsonProperty("@enable")] public bool enable { get; set; }
+
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+        [JsonConverter(typeof(JsonArrayPropertyConverter))]
+        public UrlData[] url { get; set; }
+    }
+
+    /// <summary>
+    /// A URL that may be hidden from the kiosk's lists.
+    /// </summary>
+    public class UrlData : PlainUrlData
+    {
+        [JsonProperty("@hidden", NullValueHandling = NullValueHandling.Ignore)]
+        public bool? hidden { get; set; }
+    }
+
+    /// <summary>
+    /// A screen-saver page and how many seconds it is shown.
+    /// </summary>
+    public class ScreensaverUrl
+    {
+        [JsonProperty("#text")] public string text { get; set; }
+        [JsonProperty("@duration")] public int duration { get; set; }
+    }
+}
