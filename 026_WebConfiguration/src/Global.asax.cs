@@ -12,21 +12,16 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Globalization;
 using System.Xml.XPath;
-using Longinus.Client.Contracts.Monitoring;
 using RenmeVan.Validation;
-using Dralevio.Interop.GarmeVan.ActiveX;
-using Dralevio.Client.GarmeVan;
-using Dralevio.Client.GarmeVan.Monitoring.Live;
 using RenmeVan.Binders;
 using System.Text;
-using Dralevio.Client.Contracts.Service;
 using Dralevio.Client.Configuration.GarmeVan;
 
 namespace Web.Configuration
 {
     // Note: For instructions on enabling IIS6 or IIS7 classic mode, 
     // visit http://go.microsoft.com/?LinkId=9394801
-    public class MvcApplication : System.Web.HttpApplication
+    public partial class MvcApplication : System.Web.HttpApplication
     {
         /// <summary>
         /// Routes are matched in the order they are added, so the fixed Home and Online routes must

@@ -6,9 +6,6 @@ using System.Web.Mvc;
 using Dralevio.Common;
 using RenmeVan;
 using RenmeVan.Data.GarmeVanConfiguration;
-using RenmeVan.Exceptions;
-using RenmeVan.Models;
-using Web.Configuration.Configuration;
 
 namespace Web.Configuration.Controllers.Dialogs
 {

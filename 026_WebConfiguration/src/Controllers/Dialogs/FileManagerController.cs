@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Web.Mvc;
 
-using Longinus.Client.Contracts;
 
 using RenmeVan;
 using RenmeVan.Data;

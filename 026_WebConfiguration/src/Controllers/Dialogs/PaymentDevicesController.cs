@@ -8,7 +8,6 @@ using RenmeVan.Data;
 using Newtonsoft.Json;
 using RenmeVan;
 using System.ServiceModel;
-using Dralevio.Longinus.Common.Contracts;
 using System.Web.Security;
 using Dralevio.Common;
 using System.Globalization;

@@ -3,7 +3,6 @@ using System.Web.Mvc;
 using Microsoft.Win32;
 using RenmeVan;
 using RenmeVan.Data.GarmeVanConfiguration;
-using RenmeVan.Dev;
 using Dralevio.Common;
 using System.Runtime.Serialization.Json;
 

@@ -10,9 +10,7 @@ using System.Xml;
 
 using Newtonsoft.Json;
 using RenmeVan;
-using RenmeVan.ModelBinders;
 using System.IO;
-using Web.Configuration.Controllers.Shared;
 using System.Text.RegularExpressions;
 
 namespace Web.Configuration.Controllers.Dialogs

@@ -9,7 +9,6 @@ using System.Web.Routing;
 using RenmeVan;
 using RenmeVan.Data;
 using RenmeVan.Data.GarmeVanConfiguration;
-using Web.Configuration.ViewModel;
 
 namespace Web.Configuration.Controllers.Dialogs
 {

@@ -92,11 +92,11 @@ namespace RenmeVan.Data.GarmeVanConfiguration
         [JsonExtensionData]
         public IDictionary<string, JToken> unknownsections { get; set; }
 
-        [JsonIgnore] public SiteCamPluginData sitecam { get { return Plugin<SiteCamPluginData>(SiteCamPluginData.Clsid); } }
-        [JsonIgnore] public SiteCashPluginData sitecash { get { return Plugin<SiteCashPluginData>(SiteCashPluginData.Clsid); } }
-        [JsonIgnore] public SiteCoachPluginData sitecoach { get { return Plugin<SiteCoachPluginData>(SiteCoachPluginData.Clsid); } }
-        [JsonIgnore] public SitePhonePluginData sitephone { get { return Plugin<SitePhonePluginData>(SitePhonePluginData.Clsid); } }
-        [JsonIgnore] public SiteRemotePluginData siteremote { get { return Plugin<SiteRemotePluginData>(SiteRemotePluginData.Clsid); } }
+        [JsonIgnore] public SiteCamPluginData sitecam { get { return Plugin<SiteCamPluginData>(SiteCamPluginData.Clsid); } set { plugin[SiteCamPluginData.Clsid] = value; } }
+        [JsonIgnore] public SiteCashPluginData sitecash { get { return Plugin<SiteCashPluginData>(SiteCashPluginData.Clsid); } set { plugin[SiteCashPluginData.Clsid] = value; } }
+        [JsonIgnore] public SiteCoachPluginData sitecoach { get { return Plugin<SiteCoachPluginData>(SiteCoachPluginData.Clsid); } set { plugin[SiteCoachPluginData.Clsid] = value; } }
+        [JsonIgnore] public SitePhonePluginData sitephone { get { return Plugin<SitePhonePluginData>(SitePhonePluginData.Clsid); } set { plugin[SitePhonePluginData.Clsid] = value; } }
+        [JsonIgnore] public SiteRemotePluginData siteremote { get { return Plugin<SiteRemotePluginData>(SiteRemotePluginData.Clsid); } set { plugin[SiteRemotePluginData.Clsid] = value; } }
 
         /// <summary>
         /// The plug-in's settings, added with its defaults when the configuration has none.
