@@ -5,6 +5,6 @@ namespace RenmeVan.Data.DefaultParts
     /// </summary>
     public static class StringID
     {
-        public const int RSTR_ID_PleaseEnterSignature = 21100;
+        public const int RSTR_ID_PleaseEnterSignature = 23000;
     }
 }

@@ -5,8 +5,10 @@ using Newtonsoft.Json.Linq;
 namespace RenmeVan.Data.GarmeVanConfiguration
 {
     /// <summary>
-    /// The kiosk configuration document (root element garmevan-configuration) as typed data.
+    /// The kiosk configuration document (root element garmevan-configuration) as typed data; only
+    /// the root element is written back.
     /// </summary>
+    [JsonObject(MemberSerialization.OptIn)]
     public class GarmeVanConfiguration : ConfigurationData
     {
         public GarmeVanConfiguration()

@@ -8,9 +8,9 @@ namespace RenmeVan.Data.GarmeVanConfiguration
         /// The names of the actions (Action order) and week days (Day order), from the string
         /// table in its active language.
         /// </summary>
-        public static IDictionary<int, string> ActionNames { get { return Names(21110, 6); } }
+        public static IDictionary<int, string> ActionNames { get { return Names(23010, 6); } }
 
-        public static IDictionary<int, string> WeekdayNames { get { return Names(21120, 7); } }
+        public static IDictionary<int, string> WeekdayNames { get { return Names(21215, 7); } }
 
         private static IDictionary<int, string> Names(int firstId, int count)
         {
