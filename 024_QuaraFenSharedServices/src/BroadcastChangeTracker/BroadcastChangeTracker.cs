@@ -1,5 +1,5 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Player.Contracts;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Logger;

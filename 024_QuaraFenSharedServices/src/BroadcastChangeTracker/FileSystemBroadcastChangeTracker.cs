@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Longinus.Server.Components.QuaraFen;
 using QuaraFen.Shared.Contracts;
 using System.Windows.Threading;
@@ -23,7 +23,7 @@ namespace QuaraFen.Shared.Services.BroadcastChangeTracker
             broadcastLoader = container.Resolve<IBroadcastLoader>();
 
             string prodPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
-            prodPath = Path.Combine(prodPath, "QuaraFen\\OfflineBroadcastData\\.QuaraFenBroadcasts");
+            prodPath = Path.Combine(prodPath, "QuaraFen", "OfflineBroadcastData", ".QuaraFenBroadcasts");
             
             DirectoryEx.CreateSecurityLessDirectory(prodPath);
 
@@ -39,7 +39,7 @@ namespace QuaraFen.Shared.Services.BroadcastChangeTracker
             dispatcher = Dispatcher.CurrentDispatcher;
             // The initial scan is queued on the constructing thread's dispatcher, so it runs only
             // once that dispatcher pumps. The path is also always set on that one thread.
-            dispatcher.BeginInvoke(() => { CurrentBroadcastXmlFilePath = FindNewestBroadcastFilePath(); });
+            dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => { CurrentBroadcastXmlFilePath = FindNewestBroadcastFilePath(); }));
         }
         
         /// <summary>
@@ -48,7 +48,7 @@ namespace QuaraFen.Shared.Services.BroadcastChangeTracker
         /// </summary>
         private void fileSystemWatcher_Changed(object sender, FileSystemEventArgs e)
         {
-            dispatcher.BeginInvoke(() => CurrentBroadcastXmlFilePath = e.FullPath);
+            dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => CurrentBroadcastXmlFilePath = e.FullPath));
         }
 
         private string FindNewestBroadcastFilePath()

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Common;
 using Dralevio.Longinus.Common.Blackboard;
 using Dralevio.Longinus.Common.Blackboard.StC.QuaraFen.Broadcast;

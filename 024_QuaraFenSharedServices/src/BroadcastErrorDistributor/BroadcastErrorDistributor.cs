@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.ServiceModel;
 using System.Web.Script.Serialization;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Common;
 using Dralevio.Longinus.Common;
 using Dralevio.Longinus.Common.Blackboard;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Threading;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Events;
 using QuaraFen.Shared.Logger;
@@ -102,7 +102,7 @@ namespace QuaraFen.Shared.Services.JobQueueService
                     // Cleared on the completing thread before the dispatcher call, so a queue
                     // change in between may start a job early.
                     executingJob = null;
-                    this.ThreadDispatcher.BeginInvoke(
+                    this.ThreadDispatcher.BeginInvoke(DispatcherPriority.Normal,
                         new Action(() =>
                         {
                             // Completed jobs are removed on the dispatcher thread because the

@@ -3,9 +3,11 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using System.Linq;
 using Microsoft.Practices.Composite.Presentation.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Longinus.Server.Components.QuaraFen;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Contracts.Playable;
@@ -92,8 +94,18 @@ namespace QuaraFen.Shared.Services.Playables
         private void ComposeParts()
         {
             // Scans the working directory, not the application folder, so plugins are found only
-            // when the process starts in the folder that holds them.
-            var catalog = new DirectoryCatalog(".");
+            // when the process starts in the folder that holds them. A DirectoryCatalog fails as a
+            // whole when one type's base can't load (WPF views under Mono): each DLL gives the
+            // types that load.
+            var catalog = new AggregateCatalog();
+            foreach (var file in Directory.GetFiles(".", "*.dll"))
+            {
+                Type[] types;
+                try { types = Assembly.LoadFrom(file).GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                catch (BadImageFormatException) { continue; }
+                catalog.Catalogs.Add(new TypeCatalog(types));
+            }
             var container = new CompositionContainer(catalog);
 
             CompositionBatch batch = new CompositionBatch();

@@ -1,7 +1,6 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Logger;
-using QuaraFen.Shared.Services.Logger;
 using QuaraFen.Shared.Services.Web;
 
 namespace QuaraFen.Shared.Services.QuaraFenConfiguration

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.ServiceModel;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Longinus.Common;
 using Dralevio.Longinus.Client.Service;
 using QuaraFen.Shared.Logger;

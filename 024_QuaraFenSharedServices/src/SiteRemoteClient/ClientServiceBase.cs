@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using QuaraFen.Shared.Logger;
-using QuaraFen.Shared.Services.Logger;
 using QuaraFen.Shared.Services.Web;
 using QuaraFen.Shared.Services.Scripting;
 

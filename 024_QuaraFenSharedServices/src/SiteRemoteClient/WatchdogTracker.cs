@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Longinus.Client.Service;
 using Dralevio.Longinus.Common.Watchdog;
 using QuaraFen.Shared.Logger;

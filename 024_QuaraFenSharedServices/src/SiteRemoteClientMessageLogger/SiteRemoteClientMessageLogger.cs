@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Common.LogMessages;
 using Dralevio.Longinus.Client.Service;
 using QuaraFen.Shared.Contracts;

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Longinus.Common.Blackboard;
 using Dralevio.Longinus.Common.Blackboard.CtS.ContentManagement;
 using QuaraFen.Shared.Contracts;

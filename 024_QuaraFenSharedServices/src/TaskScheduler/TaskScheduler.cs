@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using Microsoft.Practices.Composite;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
-using QuaraFen.Shared.SriContracts;
 using QuaraFen.Shared.Logger;
-using QuaraFen.Shared.Services.Logger;
 using System.Windows.Threading;
 
 namespace QuaraFen.Shared.Services.TaskScheduler

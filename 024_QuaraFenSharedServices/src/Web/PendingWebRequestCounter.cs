@@ -1,8 +1,8 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Logger;
-using QuaraFen.Shared.Services.Logger;
+using System.Reactive.Subjects;
 
 namespace QuaraFen.Shared.Services.Web
 {

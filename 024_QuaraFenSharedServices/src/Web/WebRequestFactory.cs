@@ -1,7 +1,6 @@
 using System;
 using System.ServiceModel.Channels;
 using QuaraFen.Shared.Contracts;
-using QuaraFen.Shared.Framework;
 using System.Net;
 
 namespace QuaraFen.Shared.Services.Web

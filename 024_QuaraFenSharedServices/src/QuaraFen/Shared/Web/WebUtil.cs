@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.Serialization.Json;
 using QuaraFen.Shared.Logger;
 using Serial=System.Runtime.Serialization;
-using QuaraFen.Shared.Services.Logger;
 
 namespace QuaraFen.Shared.Web
 {
