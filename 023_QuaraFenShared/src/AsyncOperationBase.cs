@@ -235,7 +235,7 @@ namespace QuaraFen.Shared
             AsyncOperationCallback BeforeBegin = this.BeforeBegin;
             if (BeforeBegin != null)
             {
-                dispatcher.BeginInvoke(new Action(() => BeforeBegin(this)));
+                dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => BeforeBegin(this)));
             }
         }
 
@@ -244,7 +244,7 @@ namespace QuaraFen.Shared
             ProgressEventHandler progressChanged = ProgressChanged;
             if (progressChanged != null)
             {
-                dispatcher.BeginInvoke(new Action(() => progressChanged(this, e)));
+                dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => progressChanged(this, e)));
             }
         }
 
@@ -253,7 +253,7 @@ namespace QuaraFen.Shared
             AsyncOperationCallback completed = Completed;
             if (completed != null)
             {
-                dispatcher.BeginInvoke(new Action(() => completed(this)));
+                dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => completed(this)));
             }
         }
 

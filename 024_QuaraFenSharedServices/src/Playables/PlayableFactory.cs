@@ -95,8 +95,8 @@ namespace QuaraFen.Shared.Services.Playables
         {
             // Scans the working directory, not the application folder, so plugins are found only
             // when the process starts in the folder that holds them. A DirectoryCatalog fails as a
-            // whole when one type's base can't load (WPF views under Mono): each DLL gives the
-            // types that load.
+            // whole when one type can't load (WPF views under Mono): each type that MEF can read
+            // is taken alone.
             var catalog = new AggregateCatalog();
             foreach (var file in Directory.GetFiles(".", "*.dll"))
             {
@@ -104,7 +104,17 @@ namespace QuaraFen.Shared.Services.Playables
                 try { types = Assembly.LoadFrom(file).GetTypes(); }
                 catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
                 catch (BadImageFormatException) { continue; }
-                catalog.Catalogs.Add(new TypeCatalog(types));
+                foreach (var type in types)
+                {
+                    try
+                    {
+                        var part = new TypeCatalog(type);
+                        if (part.Parts.Any())
+                            catalog.Catalogs.Add(part);
+                    }
+                    catch (FileNotFoundException) { }
+                    catch (TypeLoadException) { }
+                }
             }
             var container = new CompositionContainer(catalog);
 

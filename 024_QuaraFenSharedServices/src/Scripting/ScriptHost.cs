@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using IronPython.Hosting;
@@ -108,6 +110,14 @@ namespace QuaraFen.Shared.Services.Scripting
         {
             AddModule(typeof(Uri));
             AddModule(typeof(Expression));
+            // PresentationFramework is missing under Mono: scripts there run without WPF's controls.
+            try { LoadControlsAssembly(); }
+            catch (FileNotFoundException) { }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void LoadControlsAssembly()
+        {
             AddModule(typeof(Button));
         }
 

@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System.Windows.Threading;
+using Dralevio.Longinus.Server.Components.QuaraFen;
+using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Composite.Modularity;
+using Microsoft.Practices.Composite.UnityExtensions;
+using QuaraFen.Player.Contracts;
+using QuaraFen.Shared;
+using QuaraFen.Shared.Contracts;
+using QuaraFen.Shared.Events;
+using QuaraFen.Shared.Playable;
+using QuaraFen.Shared.Services;
+using QuaraFen.Shared.Services.BroadcastChangeTracker;
+using QuaraFen.Shared.Services.FileStreamProvider;
+using QuaraFen.Shared.Services.JobQueueService;
+using QuaraFen.Shared.Services.Playables;
+using QuaraFen.Shared.Services.QuaraFenConfiguration;
+using QuaraFen.Shared.Services.ResourceProvider;
+using QuaraFen.Shared.Services.Scripting;
+using QuaraFen.Shared.Services.TaskScheduler;
+using Unity;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    /// <summary>The player's UI thread: its dispatcher runs the player's start and what is handed to it.</summary>
+    public class ServicesPlayerThread : IDisposable
+    {
+        public Dispatcher Dispatcher;
+        readonly DispatcherFrame frame = new DispatcherFrame();
+
+        public ServicesPlayerThread()
+        {
+            var ready = new ManualResetEventSlim();
+            // Mono's Dispatcher.Run shares one frame among all threads: each thread pushes its own.
+            new Thread( () => { Dispatcher = Dispatcher.CurrentDispatcher; ready.Set(); Dispatcher.PushFrame( frame ); } ) { IsBackground = true }.Start();
+            ready.Wait();
+        }
+
+        public T Run<T>( Func<T> call )
+        {
+            T result = default( T );
+            Exception error = null;
+            var done = new ManualResetEventSlim();
+            Dispatcher.BeginInvoke( DispatcherPriority.Normal, new Action( () => { try { result = call(); } catch (Exception e) { error = e; } done.Set(); } ) );
+            Assert.True( done.Wait( 20000 ) );
+            if (error != null)
+                throw new Exception( "On the player thread", error );
+            return result;
+        }
+
+        public void Dispose() { Run( () => frame.Continue = false ); }
+    }
+
+    /// <summary>The player's start: a bootstrapper with 023's module in its XAML catalog; the shell's thread dispatcher registered as 009's module does.</summary>
+    public class ServicesPlayer : UnityBootstrapper
+    {
+        protected override IModuleCatalog GetModuleCatalog()
+        {
+            var catalog = "<Modularity:ModuleCatalog xmlns:Modularity=\"clr-namespace:Microsoft.Practices.Composite.Modularity;assembly=Microsoft.Practices.Composite\">"
+                + "<Modularity:ModuleInfo ModuleName=\"Shared\" ModuleType=\"" + typeof( QuaraFen.Shared.ModuleDefinitions.Module ).AssemblyQualifiedName + "\" /></Modularity:ModuleCatalog>";
+            return ModuleCatalog.CreateFromXaml( new MemoryStream( Encoding.UTF8.GetBytes( catalog ) ) );
+        }
+
+        protected override DependencyObject CreateShell()
+        {
+            Container.RegisterInstance( Dispatcher.CurrentDispatcher );
+            return null;
+        }
+    }
+
+    /// <summary>Serves the files of a folder, as 008's file-system data provider does.</summary>
+    public class FolderDataProvider : IFileStreamDataProvider
+    {
+        readonly string folder;
+        public FolderDataProvider( string folder ) { this.folder = folder; }
+        string Full( string path ) { return Path.Combine( folder, path.TrimStart( '/' ) ); }
+        public bool IsCapable( string filePath ) { return File.Exists( Full( filePath ) ); }
+        public void ProvideFileInfo( string filePath, Action<GeneralFileInfo> completedAction, Action<Exception> failedAction ) { throw new NotSupportedException(); }
+        public void ProvideStream( string filePath, Action<Stream> completedAction, Action<Exception> failedAction )
+        {
+            try { completedAction( File.OpenRead( Full( filePath ) ) ); }
+            catch (IOException e) { failedAction( e ); }
+        }
+    }
+
+    /// <summary>A job's operation that the test completes.</summary>
+    public class ServicesTestOperation : AsyncOperationBase
+    {
+        public readonly ManualResetEventSlim Started = new ManualResetEventSlim();
+        public ServicesTestOperation( IUnityContainer container ) : base( container ) { }
+        protected override void OnBeginInvoke( ref OperationStatus status ) { status = OperationStatus.Running; Started.Set(); }
+        public void Complete() { OnCompletion( CompletionStatus.Succeeded, null ); }
+    }
+
+    public class QuaraFenSharedServicesTests : IDisposable
+    {
+        readonly ServicesPlayerThread thread = new ServicesPlayerThread();
+        readonly List<string> temps = new List<string>();
+
+        public void Dispose()
+        {
+            thread.Dispose();
+            foreach (var temp in temps)
+                Directory.Delete( temp, true );
+        }
+
+        IUnityContainer StartPlayer()
+        {
+            return thread.Run( () =>
+            {
+                var player = new ServicesPlayer();
+                player.Run();
+                var configuration = new Fake<IQuaraFenPlayerConfiguration>();
+                player.Container.RegisterInstance( configuration.Object );
+                player.Container.RegisterType<IFileStreamProvider, FileStreamProvider>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
+                player.Container.RegisterType<IDispatchTaskScheduler, HeartBeatTaskScheduler>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
+                // The application's WPF resources: no class with IApplicationResourceProvider's WPF signatures loads under Mono.
+                player.Container.RegisterFactory<IApplicationResourceProvider>( c => null );
+                player.Container.RegisterType<IResourceProvider, ResourceProvider>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
+                return player.Container;
+            } );
+        }
+
+        string TempFolder()
+        {
+            string folder = Path.Combine( Path.GetTempPath(), Path.GetRandomFileName() );
+            Directory.CreateDirectory( folder );
+            temps.Add( folder );
+            return folder;
+        }
+
+        [Fact]
+        public void PlayableFactoryBuildsTheBroadcastsPlayableTree()
+        {
+            var container = StartPlayer();
+            string cwd = Environment.CurrentDirectory;
+            // The player's folder: where the playables' assembly is loaded from (the runner may shadow-copy it).
+            Environment.CurrentDirectory = Path.GetDirectoryName( typeof( VideoPlayable ).Assembly.Location );
+            try
+            {
+                var factory = thread.Run( () => container.Resolve<PlayableFactory>() );
+                var broadcast = (PlaylistPlayable) thread.Run( () => factory.Create( LoadBroadcast( container ), TimeSpan.Zero ) );
+                Assert.Equal( 7, broadcast.PlaylistIdx );
+                var summer = (CampaignPlayable) broadcast.ChildPlayables[0];
+                Assert.Equal( "Summer", summer.StoryboardElement.Name );
+                var video = summer.ChildPlayables.Single().ChildPlayables.Single();
+                Assert.IsType<VideoPlayable>( video );
+                Assert.Equal( TimeSpan.FromSeconds( 900 ), video.Duration );
+                Assert.IsType<VideoPlayableSettings>( factory.CreatePlaybleSettings( "Video" ) );
+                Assert.Equal( new[] { ".*" }, factory.GetPlayableSettingsFileExtensions( "None" ) );
+            }
+            finally { Environment.CurrentDirectory = cwd; }
+        }
+
+        static Playlist LoadBroadcast( IUnityContainer container )
+        {
+            string path = QuaraFenSharedTests.WriteTemp( QuaraFenSharedTests.Broadcast );
+            try { return container.Resolve<IBroadcastLoader>().Load( path ); }
+            finally { File.Delete( path ); }
+        }
+
+        [Fact]
+        public void PythonScriptHostRunsAScriptWithTheHostsObjects()
+        {
+            var container = StartPlayer();
+            var factory = container.Resolve<ScriptHostFactory>();
+            IScriptHost host;
+            Assert.False( factory.TryCreateScriptHostFromFileExtension( "js", out host ) );
+            Assert.True( factory.TryCreateScriptHostFromFileExtension( ".py", out host ) );
+            host.AddObject( "items", new List<string> { "sale", "hours" } );
+            host.Execute( "from System import Uri\nitems.Add(Uri('http://shop.example/news').Host)\ncount = items.Count" );
+            Assert.Equal( 3, host.GetObject<int>( "count" ) );
+            Assert.Equal( "shop.example", host.GetObject<List<string>>( "items" )[2] );
+            Assert.NotNull( host.GetObject<object>( "ResourceProvider" ) );
+            host.Dispose();
+        }
+
+        [Fact]
+        public void JobQueueRunsItsJobsOneAfterAnotherAndReportsProgress()
+        {
+            var container = StartPlayer();
+            var queue = thread.Run( () => container.Resolve<JobQueueService>() );
+            var progress = new BlockingCollection<ProgressEventArgument>();
+            container.Resolve<IEventAggregator>().GetEvent<FileCopyProgressEvent>().Subscribe( progress.Add );
+            var first = new ServicesTestOperation( container );
+            var second = new ServicesTestOperation( container );
+            thread.Run( () => { queue.AddRange( new[] { queue.CreateJob( first, "sale.mp4" ), queue.CreateJob( second, "hours.png" ) } ); return 0; } );
+
+            Assert.True( first.Started.Wait( 5000 ) );
+            Assert.False( second.Started.Wait( 200 ) );
+            first.Complete();
+            Assert.True( second.Started.Wait( 5000 ) );
+            second.Complete();
+            var seen = new List<ProgressEventArgument>();
+            ProgressEventArgument next;
+            while (progress.TryTake( out next, 5000 ) && !next.Completed)
+                seen.Add( next );
+            Assert.True( next.Completed );
+            Assert.Equal( new[] { "sale.mp4", "hours.png" }, seen.Select( p => p.Description ) );
+            Assert.Equal( new[] { 1, 2 }, seen.Select( p => (int) p.Total ) );
+        }
+    }
+}
