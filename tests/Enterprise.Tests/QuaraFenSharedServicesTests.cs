@@ -125,6 +125,8 @@ namespace Enterprise.Tests
                 // The application's WPF resources: no class with IApplicationResourceProvider's WPF signatures loads under Mono.
                 player.Container.RegisterFactory<IApplicationResourceProvider>( c => null );
                 player.Container.RegisterType<IResourceProvider, ResourceProvider>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
+                player.Container.RegisterType<IMediaCapabilitiesService, MediaCapabilitiesService>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
+                player.Container.RegisterType<IQuaraFenConfiguration, QuaraFenConfiguration>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
                 return player.Container;
             } );
         }
@@ -206,6 +208,95 @@ namespace Enterprise.Tests
             Assert.True( next.Completed );
             Assert.Equal( new[] { "sale.mp4", "hours.png" }, seen.Select( p => p.Description ) );
             Assert.Equal( new[] { 1, 2 }, seen.Select( p => (int) p.Total ) );
+        }
+
+        [Fact]
+        public void FileStreamProviderAsksItsDataProvidersInTurn()
+        {
+            var provider = StartPlayer().Resolve<IFileStreamProvider>();
+            string empty = TempFolder(), media = TempFolder();
+            File.WriteAllText( Path.Combine( media, "hours.txt" ), "9-18" );
+            var offline = new Fake<IFileStreamDataProvider>();
+            offline.Answer = ( name, args ) => name == "IsCapable" ? (object) true : Fail( (Action<Exception>) args[2] );
+            provider.DataProviders.AddRange( new[] { new FolderDataProvider( empty ), offline.Object, new FolderDataProvider( media ) } );
+
+            string text = null;
+            Exception error = null;
+            provider.TryProvide( "/hours.txt", s => { using (var reader = new StreamReader( s )) text = reader.ReadToEnd(); }, e => error = e );
+            Assert.Equal( "9-18", text );
+            provider.TryProvide( "/none.txt", s => text = "found", e => error = e );
+            Assert.IsType<FileNotFoundException>( error );
+            IFileStreamDataProvider capable;
+            Assert.True( provider.TryGetCapableDataProvider( "/hours.txt", out capable ) );
+            Assert.Same( offline.Object, capable );
+        }
+
+        static object Fail( Action<Exception> failed )
+        {
+            failed( new IOException( "offline" ) );
+            return null;
+        }
+
+        [Fact]
+        public void ResourceProviderReadsScriptsAndTemplatesFromTheirFolders()
+        {
+            var container = StartPlayer();
+            string root = TempFolder();
+            Directory.CreateDirectory( Path.Combine( root, "Scripts" ) );
+            Directory.CreateDirectory( Path.Combine( root, "Templates" ) );
+            File.WriteAllText( Path.Combine( root, "Scripts", "RssNewsFeed.py" ), "feed = 1" );
+            File.WriteAllText( Path.Combine( root, "Templates", "news.html" ), "<p/>" );
+            container.Resolve<IFileStreamProvider>().DataProviders.Add( new FolderDataProvider( root ) );
+
+            var resources = container.Resolve<IResourceProvider>();
+            var texts = new List<string>();
+            resources.GetTextFromResourceFile( "feeds/RssNewsFeed.py", ResourceType.Scripts, texts.Add, e => texts.Add( e.Message ) );
+            resources.GetTextFromResourceFile( "news.html", ResourceType.Templates, texts.Add, e => texts.Add( e.Message ) );
+            Assert.Equal( new[] { "feed = 1", "<p/>" }, texts );
+        }
+
+        [Fact]
+        public void MediaCapabilitiesTellSupportedFilesByTheirExtension()
+        {
+            var media = StartPlayer().Resolve<IMediaCapabilitiesService>();
+            Assert.True( media.IsSupportedVideoFileExtension( "/media/SALE.MP4" ) );
+            Assert.False( media.IsSupportedVideoFileExtension( "/media/sale.mkv" ) );
+            Assert.True( media.IsSupportedPictureFileExtension( "hours.jpeg" ) );
+            Assert.False( media.IsSupportedPictureFileExtension( "jpeg" ) );
+            Assert.True( media.IsSupportedGadgetFileExtension( "clock.xml" ) );
+        }
+
+        [Fact]
+        public void ConfigurationGivesTheServiceAndPreviewAddresses()
+        {
+            var configuration = StartPlayer().Resolve<IQuaraFenConfiguration>();
+            Assert.Equal( "SrsService/QuaraFen", configuration.ServiceUrl );
+            Assert.Equal( "quarafen/player.aspx", configuration.PreviewPlayerUrl );
+            Assert.Equal( "http://localhost:8092", configuration.LocalPreviewWebServerUrl );
+            Assert.Equal( "QuaraFen.Management.Player", configuration.LocalMessageReceiverPlayerName );
+        }
+
+        [Fact]
+        public void HeartBeatSchedulerRunsDueTasksOnThePlayerThreadUntilDisposed()
+        {
+            var container = StartPlayer();
+            var ticks = new BlockingCollection<string>();
+            var periodic = thread.Run( () =>
+            {
+                var scheduler = container.Resolve<IDispatchTaskScheduler>();
+                scheduler.Schedule( TimeSpan.FromMilliseconds( 200 ), () => ticks.Add( "once" + (Dispatcher.CurrentDispatcher == thread.Dispatcher) ) );
+                return scheduler.Schedule( DateTime.Now, TimeSpan.FromMilliseconds( 50 ), s => ticks.Add( s ), "tick" );
+            } );
+            var seen = new List<string>();
+            string tick;
+            while (!seen.Contains( "onceTrue" ) && ticks.TryTake( out tick, 5000 ))
+                seen.Add( tick );
+            Assert.Equal( "onceTrue", seen.Last() );
+            Assert.True( seen.Count( t => t == "tick" ) >= 2 );
+            thread.Run( () => { periodic.Dispose(); return 0; } );
+            while (ticks.TryTake( out tick, 300 ))
+                Assert.Equal( "tick", tick );
+            Assert.False( ticks.TryTake( out tick, 300 ) );
         }
     }
 }
