@@ -298,5 +298,51 @@ namespace Enterprise.Tests
                 Assert.Equal( "tick", tick );
             Assert.False( ticks.TryTake( out tick, 300 ) );
         }
+
+        static readonly string ScheduledBroadcast = QuaraFenSharedTests.Broadcast.Replace( "<Name>Summer</Name>", "<Name>Summer</Name><Duration>900</Duration>" );
+
+        [Fact]
+        public void OfflineTrackerFollowsTheNewestLoadableBroadcastFile()
+        {
+            var container = StartPlayer();
+            string cwd = Environment.CurrentDirectory;
+            // The common documents folder is "" under Mono: the offline folder lies in the working directory.
+            Environment.CurrentDirectory = TempFolder();
+            try
+            {
+                string folder = Path.Combine( "QuaraFen", "OfflineBroadcastData", ".QuaraFenBroadcasts" );
+                Directory.CreateDirectory( folder );
+                File.WriteAllText( Path.Combine( folder, "old.xml" ), ScheduledBroadcast );
+                File.SetLastWriteTimeUtc( Path.Combine( folder, "old.xml" ), DateTime.UtcNow.AddHours( -1 ) );
+                File.WriteAllText( Path.Combine( folder, "new.xml" ), ScheduledBroadcast );
+                var changes = new BlockingCollection<string>();
+                var tracker = thread.Run( () =>
+                {
+                    var t = container.Resolve<FileSystemBroadcastChangeTracker>();
+                    t.BroadcastPathChanged = () => changes.Add( t.CurrentBroadcastXmlFilePath + "|" + t.CurrentBroadcastDataPath );
+                    return t;
+                } );
+                Assert.Equal( Path.Combine( folder, "new.xml" ) + "|" + Path.Combine( "QuaraFen", "OfflineBroadcastData" ), NextChange( changes, "" ) );
+                Assert.Equal( BroadcastPlayStatus.Play, tracker.BroadcastPlayStatus );
+
+                File.WriteAllText( Path.Combine( folder, "next.xml" ), ScheduledBroadcast );
+                NextChange( changes, Path.Combine( folder, "next.xml" ) + "|" );
+
+                // A file that doesn't load, or whose campaigns have no slot left, clears the broadcast.
+                File.WriteAllText( Path.Combine( folder, "broken.xml" ), "<Playlist><PlaylistItems>" );
+                NextChange( changes, "|" );
+            }
+            finally { Environment.CurrentDirectory = cwd; }
+        }
+
+        /// <summary>The next change that starts so: the watcher may report a file before it is written.</summary>
+        static string NextChange( BlockingCollection<string> changes, string start )
+        {
+            string change;
+            do
+                Assert.True( changes.TryTake( out change, 5000 ) );
+            while (!change.StartsWith( start ));
+            return change;
+        }
     }
 }
