@@ -127,6 +127,7 @@ namespace Enterprise.Tests
                 player.Container.RegisterType<IResourceProvider, ResourceProvider>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
                 player.Container.RegisterType<IMediaCapabilitiesService, MediaCapabilitiesService>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
                 player.Container.RegisterType<IQuaraFenConfiguration, QuaraFenConfiguration>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
+                player.Container.RegisterType<IPendingWebRequestCounter, QuaraFen.Shared.Services.Web.PendingWebRequestCounter>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
                 return player.Container;
             } );
         }
@@ -343,6 +344,32 @@ namespace Enterprise.Tests
                 Assert.True( changes.TryTake( out change, 5000 ) );
             while (!change.StartsWith( start ));
             return change;
+        }
+
+        [Fact]
+        public void PendingWebRequestCountIsObservedButNeverBelowZero()
+        {
+            var counter = StartPlayer().Resolve<IPendingWebRequestCounter>();
+            var counts = new List<long>();
+            using (counter.PendingWebRequestCountObservable.Subscribe( new CountObserver( counts ) ))
+            {
+                counter.IncreaseCount();
+                counter.IncreaseCount();
+                counter.DecreaseCount();
+                counter.DecreaseCount();
+                counter.DecreaseCount();
+                counter.IncreaseCount();
+            }
+            Assert.Equal( new long[] { 1, 2, 1, 0, 0 }, counts );
+        }
+
+        class CountObserver : IObserver<long>
+        {
+            readonly List<long> counts;
+            public CountObserver( List<long> counts ) { this.counts = counts; }
+            public void OnNext( long value ) { counts.Add( value ); }
+            public void OnError( Exception error ) { }
+            public void OnCompleted() { }
         }
     }
 }
