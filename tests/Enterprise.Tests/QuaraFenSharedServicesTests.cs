@@ -59,13 +59,14 @@ namespace Enterprise.Tests
         public void Dispose() { Run( () => frame.Continue = false ); }
     }
 
-    /// <summary>The player's start: a bootstrapper with 023's module in its XAML catalog; the shell's thread dispatcher registered as 009's module does.</summary>
+    /// <summary>The player's start: a bootstrapper with 023's then 024's module in its XAML catalog; the shell's thread dispatcher registered as 009's module does.</summary>
     public class ServicesPlayer : UnityBootstrapper
     {
         protected override IModuleCatalog GetModuleCatalog()
         {
             var catalog = "<Modularity:ModuleCatalog xmlns:Modularity=\"clr-namespace:Microsoft.Practices.Composite.Modularity;assembly=Microsoft.Practices.Composite\">"
-                + "<Modularity:ModuleInfo ModuleName=\"Shared\" ModuleType=\"" + typeof( QuaraFen.Shared.ModuleDefinitions.Module ).AssemblyQualifiedName + "\" /></Modularity:ModuleCatalog>";
+                + "<Modularity:ModuleInfo ModuleName=\"Shared\" ModuleType=\"" + typeof( QuaraFen.Shared.ModuleDefinitions.Module ).AssemblyQualifiedName + "\" />"
+                + "<Modularity:ModuleInfo ModuleName=\"Services\" ModuleType=\"" + typeof( QuaraFen.Shared.Services.ModuleDefinitions.Module ).AssemblyQualifiedName + "\" /></Modularity:ModuleCatalog>";
             return ModuleCatalog.CreateFromXaml( new MemoryStream( Encoding.UTF8.GetBytes( catalog ) ) );
         }
 
@@ -104,32 +105,34 @@ namespace Enterprise.Tests
     {
         readonly ServicesPlayerThread thread = new ServicesPlayerThread();
         readonly List<string> temps = new List<string>();
+        readonly List<IUnityContainer> containers = new List<IUnityContainer>();
 
         public void Dispose()
         {
+            // The services' own threads (the message logger's) end with the container.
+            foreach (var container in containers)
+                thread.Run( () => { container.Dispose(); return 0; } );
             thread.Dispose();
             foreach (var temp in temps)
                 Directory.Delete( temp, true );
         }
 
-        IUnityContainer StartPlayer()
+        /// <summary>The player started on its thread, with 008's player configuration; online unless told offline.</summary>
+        IUnityContainer StartPlayer( bool offline = false )
         {
-            return thread.Run( () =>
+            var configuration = new Fake<IQuaraFenPlayerConfiguration>();
+            configuration.Answer = ( name, args ) => name == "get_UseOfflineBroadcasts" ? (object) offline : null;
+            var container = thread.Run( () =>
             {
                 var player = new ServicesPlayer();
                 player.Run();
-                var configuration = new Fake<IQuaraFenPlayerConfiguration>();
                 player.Container.RegisterInstance( configuration.Object );
-                player.Container.RegisterType<IFileStreamProvider, FileStreamProvider>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
-                player.Container.RegisterType<IDispatchTaskScheduler, HeartBeatTaskScheduler>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
                 // The application's WPF resources: no class with IApplicationResourceProvider's WPF signatures loads under Mono.
                 player.Container.RegisterFactory<IApplicationResourceProvider>( c => null );
-                player.Container.RegisterType<IResourceProvider, ResourceProvider>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
-                player.Container.RegisterType<IMediaCapabilitiesService, MediaCapabilitiesService>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
-                player.Container.RegisterType<IQuaraFenConfiguration, QuaraFenConfiguration>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
-                player.Container.RegisterType<IPendingWebRequestCounter, QuaraFen.Shared.Services.Web.PendingWebRequestCounter>( new Unity.Lifetime.ContainerControlledLifetimeManager() );
                 return player.Container;
             } );
+            containers.Add( container );
+            return container;
         }
 
         string TempFolder()
@@ -149,7 +152,7 @@ namespace Enterprise.Tests
             Environment.CurrentDirectory = Path.GetDirectoryName( typeof( VideoPlayable ).Assembly.Location );
             try
             {
-                var factory = thread.Run( () => container.Resolve<PlayableFactory>() );
+                var factory = thread.Run( () => container.Resolve<IPlayableFactory>() );
                 var broadcast = (PlaylistPlayable) thread.Run( () => factory.Create( LoadBroadcast( container ), TimeSpan.Zero ) );
                 Assert.Equal( 7, broadcast.PlaylistIdx );
                 var summer = (CampaignPlayable) broadcast.ChildPlayables[0];
@@ -174,7 +177,7 @@ namespace Enterprise.Tests
         public void PythonScriptHostRunsAScriptWithTheHostsObjects()
         {
             var container = StartPlayer();
-            var factory = container.Resolve<ScriptHostFactory>();
+            var factory = container.Resolve<IScriptHostFactory>();
             IScriptHost host;
             Assert.False( factory.TryCreateScriptHostFromFileExtension( "js", out host ) );
             Assert.True( factory.TryCreateScriptHostFromFileExtension( ".py", out host ) );
@@ -190,7 +193,7 @@ namespace Enterprise.Tests
         public void JobQueueRunsItsJobsOneAfterAnotherAndReportsProgress()
         {
             var container = StartPlayer();
-            var queue = thread.Run( () => container.Resolve<JobQueueService>() );
+            var queue = thread.Run( () => container.Resolve<IJobQueueService>() );
             var progress = new BlockingCollection<ProgressEventArgument>();
             container.Resolve<IEventAggregator>().GetEvent<FileCopyProgressEvent>().Subscribe( progress.Add );
             var first = new ServicesTestOperation( container );
@@ -305,7 +308,7 @@ namespace Enterprise.Tests
         [Fact]
         public void OfflineTrackerFollowsTheNewestLoadableBroadcastFile()
         {
-            var container = StartPlayer();
+            var container = StartPlayer( offline: true );
             string cwd = Environment.CurrentDirectory;
             // The common documents folder is "" under Mono: the offline folder lies in the working directory.
             Environment.CurrentDirectory = TempFolder();
@@ -319,7 +322,7 @@ namespace Enterprise.Tests
                 var changes = new BlockingCollection<string>();
                 var tracker = thread.Run( () =>
                 {
-                    var t = container.Resolve<FileSystemBroadcastChangeTracker>();
+                    var t = container.Resolve<IBroadcastChangeTracker>();
                     t.BroadcastPathChanged = () => changes.Add( t.CurrentBroadcastXmlFilePath + "|" + t.CurrentBroadcastDataPath );
                     return t;
                 } );

@@ -532,7 +532,7 @@ namespace QuaraFen.Shared.Playable
                 // Stop is queued on the dispatcher rather than called directly, so the setter
                 // returns before the status changes. Setting an error from inside a status change
                 // does not re-enter the setter.
-                container.Resolve<Dispatcher>().BeginInvoke(new Action(Stop));
+                container.Resolve<Dispatcher>().BeginInvoke(DispatcherPriority.Normal, new Action(Stop));
             }
         }
 

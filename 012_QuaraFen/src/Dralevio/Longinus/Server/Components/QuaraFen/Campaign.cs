@@ -100,7 +100,7 @@ namespace Dralevio.Longinus.Server.Components.QuaraFen
     /// Data contract for a command sent with a Guid identity and string content.
     /// </summary>
     [DataContract(Namespace = "")]
-    public class QuaraFenCommand
+    public class QuaraFenCommand : global::QuaraFen.Shared.Contracts.IQuaraFenCommandInfo
     {
         [DataMember]
         public Guid Id { get; set; }
