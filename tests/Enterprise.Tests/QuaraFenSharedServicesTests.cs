@@ -1,16 +1,24 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
+using Dralevio.Common;
+using Dralevio.Longinus.Client.Service;
+using Dralevio.Longinus.Common.Blackboard;
+using Dralevio.Longinus.Common.SyncFolder;
 using Dralevio.Longinus.Server.Components.QuaraFen;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.UnityExtensions;
+using SrcService;
 using QuaraFen.Player.Contracts;
 using QuaraFen.Shared;
 using QuaraFen.Shared.Contracts;
@@ -99,6 +107,14 @@ namespace Enterprise.Tests
         public ServicesTestOperation( IUnityContainer container ) : base( container ) { }
         protected override void OnBeginInvoke( ref OperationStatus status ) { status = OperationStatus.Running; Started.Set(); }
         public void Complete() { OnCompletion( CompletionStatus.Succeeded, null ); }
+    }
+
+    /// <summary>The remote client service stand-in on the port that the app setting its clients read names.</summary>
+    public class ServicesSrcService : IDisposable
+    {
+        public readonly k_SrcService Service = new k_SrcService( new Uri( k_SrcServiceAddress.Base ).Port );
+
+        public void Dispose() { Service.Dispose(); }
     }
 
     public class QuaraFenSharedServicesTests : IDisposable
@@ -373,6 +389,50 @@ namespace Enterprise.Tests
             public void OnNext( long value ) { counts.Add( value ); }
             public void OnError( Exception error ) { }
             public void OnCompleted() { }
+        }
+
+        /// <summary>Runs a test in a player's domain whose configuration names the service stand-in on a free port (Mono reads the settings once).</summary>
+        static void Online( string test )
+        {
+            string address = "net.tcp://127.0.0.1:" + JsonRpcTests.FreePort() + "/SrcService";
+            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };
+            setup.ConfigurationFile = QuaraFenSharedTests.WriteTemp( "<configuration><appSettings><add key=\"" + k_SrcServiceAddress.SettingName + "\" value=\"" + address + "\" /></appSettings></configuration>" );
+            var domain = AppDomain.CreateDomain( "player", null, setup );
+            try
+            {
+                domain.SetData( "test", test );
+                domain.DoCallBack( RunOnline );
+            }
+            finally
+            {
+                AppDomain.Unload( domain );
+                File.Delete( setup.ConfigurationFile );
+            }
+        }
+
+        static void RunOnline()
+        {
+            using (var test = new QuaraFenSharedServicesTests())
+            {
+                try { typeof( QuaraFenSharedServicesTests ).GetMethod( (string) AppDomain.CurrentDomain.GetData( "test" ), BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( test, null ); }
+                catch (TargetInvocationException e) { throw new Exception( e.InnerException.ToString() ); }
+            }
+        }
+
+        [Fact]
+        public void SyncRootPathComesFromTheServicesBlackboard() { Online( "SyncRootPath" ); }
+
+        void SyncRootPath()
+        {
+            var absent = StartPlayer().Resolve<ISyncRootPathProvider>();
+            Assert.Null( absent.SyncRootPath );
+            using (var service = new ServicesSrcService())
+            {
+                var provider = StartPlayer().Resolve<ISyncRootPathProvider>();
+                Assert.Equal( "", provider.SyncRootPath );
+                service.Service.SetItem( k_ClassPath<Dralevio.Longinus.Common.Blackboard.CtS.ContentManagement.SyncRootFolder>.FN, new r_Expirable( "/srv/sync" ) );
+                Assert.Equal( "/srv/sync", provider.SyncRootPath );
+            }
         }
     }
 }
