@@ -360,7 +360,7 @@ namespace Enterprise.Tests
         {
             string change;
             do
-                Assert.True( changes.TryTake( out change, 5000 ) );
+                Assert.True( changes.TryTake( out change, 15000 ) );
             while (!change.StartsWith( start ));
             return change;
         }
@@ -391,23 +391,19 @@ namespace Enterprise.Tests
             public void OnCompleted() { }
         }
 
-        /// <summary>Runs a test in a player's domain whose configuration names the service stand-in on a free port (Mono reads the settings once).</summary>
-        static void Online( string test )
+        /// <summary>The player's domain of the online tests: its configuration names the service stand-in on a free port (Mono reads the settings once).</summary>
+        static readonly Lazy<AppDomain> onlineDomain = new Lazy<AppDomain>( () =>
         {
             string address = "net.tcp://127.0.0.1:" + JsonRpcTests.FreePort() + "/SrcService";
             var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };
             setup.ConfigurationFile = QuaraFenSharedTests.WriteTemp( "<configuration><appSettings><add key=\"" + k_SrcServiceAddress.SettingName + "\" value=\"" + address + "\" /></appSettings></configuration>" );
-            var domain = AppDomain.CreateDomain( "player", null, setup );
-            try
-            {
-                domain.SetData( "test", test );
-                domain.DoCallBack( RunOnline );
-            }
-            finally
-            {
-                AppDomain.Unload( domain );
-                File.Delete( setup.ConfigurationFile );
-            }
+            return AppDomain.CreateDomain( "player", null, setup );
+        } );
+
+        static void Online( string test )
+        {
+            onlineDomain.Value.SetData( "test", test );
+            onlineDomain.Value.DoCallBack( RunOnline );
         }
 
         static void RunOnline()
@@ -432,6 +428,105 @@ namespace Enterprise.Tests
                 Assert.Equal( "", provider.SyncRootPath );
                 service.Service.SetItem( k_ClassPath<Dralevio.Longinus.Common.Blackboard.CtS.ContentManagement.SyncRootFolder>.FN, new r_Expirable( "/srv/sync" ) );
                 Assert.Equal( "/srv/sync", provider.SyncRootPath );
+            }
+        }
+
+        [Fact]
+        public void MessageLoggerWritesToTheServicesMessageLog() { Online( "MessageLog" ); }
+
+        void MessageLog()
+        {
+            using (var service = new ServicesSrcService())
+            {
+                var logger = StartPlayer().Resolve<ISiteRemoteClientMessageLogger>();
+                logger.Write( LogMessageType.HostEvent, LogLevel.Warning, "Disk almost full" );
+                logger.Write( LogMessageType.PLAYABLE_START, LogLevel.Information, "Summer", "QuaraFen POPAI" );
+                Assert.True( service.Service.WaitUntil( () => service.Service.Messages.Count == 2, 10000 ) );
+                var messages = service.Service.Copy( service.Service.Messages );
+                Assert.Equal( new[] { (short) LogMessageType.HostEvent, (short) LogMessageType.PLAYABLE_START }, messages.Select( m => m.Type ) );
+                Assert.Equal( new[] { "Warning", "Info" }, messages.Select( m => m.Level.ToString() ) );
+                Assert.Equal( new[] { "QuaraFen", "QuaraFen POPAI" }, messages.Select( m => m.Facility ) );
+                Assert.Equal( "Disk almost full", messages[0].Text );
+                Assert.Equal( "QuaraFen", messages[0].Parameters["Application"] );
+            }
+        }
+
+        [Fact]
+        public void PlayableErrorsReachTheBlackboardAndTheMessageLogUntilReset() { Online( "BroadcastErrors" ); }
+
+        void BroadcastErrors()
+        {
+            using (var service = new ServicesSrcService())
+            {
+                var container = StartPlayer();
+                string cwd = Environment.CurrentDirectory;
+                Environment.CurrentDirectory = Path.GetDirectoryName( typeof( VideoPlayable ).Assembly.Location );
+                IPlayable broadcast;
+                try { broadcast = thread.Run( () => container.Resolve<IPlayableFactory>().Create( LoadBroadcast( container ), TimeSpan.Zero ) ); }
+                finally { Environment.CurrentDirectory = cwd; }
+                var video = broadcast.ChildPlayables[0].ChildPlayables.Single().ChildPlayables.Single();
+
+                // As a view does when the file of its playable is missing.
+                thread.Run( () => video.LastError = new Error { Code = BroadcastErrorCode.FileNotFound, Details = "sale.mp4" } );
+                string errors = k_ClassPath<Dralevio.Longinus.Common.Blackboard.CtS.QuaraFen.Broadcast.Errors>.FP;
+                Assert.True( service.Service.WaitUntil( () => service.Service.FindAllItems( errors + "*" ).Length == 2, 10000 ), string.Join( ",", service.Service.FindAllItems( "*" ).Select( p => p.Key ) ) );
+                r_Expirable item;
+                Assert.True( service.Service.TryGetItem( errors + "3_310", out item ) );
+                var failure = (BroadcastFailure) new System.Runtime.Serialization.Json.DataContractJsonSerializer( typeof( BroadcastFailure ) ).ReadObject( new MemoryStream( Encoding.UTF8.GetBytes( (string) item.Value ) ) );
+                Assert.Equal( BroadcastErrorCode.FileNotFound, failure.ErrorCode );
+                Assert.Equal( 3, failure.CampaignIdx );
+                Assert.True( service.Service.TryGetItem( errors + "Broadcast_7", out item ) );
+                Assert.True( service.Service.WaitUntil( () => service.Service.Messages.Count == 1, 10000 ) );
+                Assert.Contains( "reported an error (FileNotFound: sale.mp4)", service.Service.Copy( service.Service.Messages )[0].Text );
+
+                container.Resolve<IBroadcastErrorDistributor>().ResetErrors();
+                Assert.Empty( service.Service.FindAllItems( errors + "*" ) );
+            }
+        }
+
+        [Fact]
+        public void OnlineTrackerTakesTheSynchronisedBroadcastAndDropsItWhenWithdrawn() { Online( "OnlineTracking" ); }
+
+        void OnlineTracking()
+        {
+            using (var service = new ServicesSrcService())
+            {
+                var board = service.Service;
+                string root = TempFolder(), package = Path.Combine( root, "Broadcast_7", ".QuaraFenBroadcasts" );
+                Directory.CreateDirectory( package );
+                File.WriteAllText( Path.Combine( package, "Broadcast_7.xml" ), ScheduledBroadcast );
+                string sync = k_ClassPath<Dralevio.Longinus.Common.Blackboard.CtS.ContentManagement.FolderSync>.FP;
+                string status = k_ClassPath<Dralevio.Longinus.Common.Blackboard.StC.QuaraFen.Broadcast.Status>.FN;
+                string errors = k_ClassPath<Dralevio.Longinus.Common.Blackboard.CtS.QuaraFen.Broadcast.Errors>.FP;
+                board.SetItem( k_ClassPath<Dralevio.Longinus.Common.Blackboard.CtS.ContentManagement.SyncRootFolder>.FN, new r_Expirable( root ) );
+                board.SetItem( sync + "Broadcast_6", new r_Expirable( new k_MachineSyncTaskState { IsSynchronized = false, LastStepChangeTimeUtc = DateTime.UtcNow } ) );
+                board.SetItem( sync + "Broadcast_7", new r_Expirable( new k_MachineSyncTaskState { IsSynchronized = true, LastStepChangeTimeUtc = DateTime.UtcNow.AddMinutes( -1 ) } ) );
+                board.SetItem( status, new r_Expirable( "{\"Content\":\"false\"}" ) );
+                board.SetItem( errors + "Broadcast_5", new r_Expirable( "{}" ) );
+
+                var container = StartPlayer();
+                var changes = new BlockingCollection<string>();
+                var tracker = thread.Run( () =>
+                {
+                    var t = container.Resolve<IBroadcastChangeTracker>();
+                    t.BroadcastPathChanged = () => changes.Add( "path " + t.CurrentBroadcastXmlFilePath );
+                    t.BroadcastPlayStatusChanged = s => changes.Add( "playable " + (s == BroadcastPlayStatus.Playable) );
+                    return t;
+                } );
+                // The finished package is moved into the broadcast data folder; the server's command holds it back.
+                string data = Path.Combine( root, "{1D3F97EE-F5E6-4E81-ABF8-F7754638833E}" );
+                Assert.Equal( Path.Combine( data, ".QuaraFenBroadcasts", "Broadcast_7.xml" ), tracker.CurrentBroadcastXmlFilePath );
+                Assert.Equal( data, tracker.CurrentBroadcastDataPath );
+                Assert.False( Directory.Exists( Path.Combine( root, "Broadcast_7" ) ) );
+                Assert.Equal( BroadcastPlayStatus.Broken, tracker.BroadcastPlayStatus );
+                Assert.Empty( board.FindAllItems( errors + "*" ) );
+
+                // The server lets it play, then withdraws the broadcast: it stops and its folder goes.
+                board.SetItem( status, new r_Expirable( "{\"Content\":\"true\"}" ) );
+                board.RemoveAllItems( sync + "Broadcast_7" );
+                // (The tracker looks every 10 seconds.)
+                Assert.Equal( new[] { "playable True", "path ", "playable False" }, new[] { NextChange( changes, "" ), NextChange( changes, "" ), NextChange( changes, "" ) } );
+                Assert.False( Directory.Exists( data ) );
             }
         }
     }

@@ -17,6 +17,22 @@ namespace QuaraFen.Shared.Services.BlackboardServiceProvider
     {
         private k_ServiceClientBase<IBlackboardService> clientService = new k_ServiceClientBase<IBlackboardService>(new EndpointAddress("net.pipe://localhost/SrcService/Blackboard"));
 
+        /// <summary>
+        /// The channel is opened at once: errors are saved from several threads, and Mono's net.tcp
+        /// channel loses calls that race to open it.
+        /// </summary>
+        public BlackboardServiceProvider()
+        {
+            try
+            {
+                ((ICommunicationObject)clientService.Face).Open();
+            }
+            catch (Exception)
+            {
+                // No service yet: the channel is made again on its next use.
+            }
+        }
+
         public IBlackboardService BlackboardService
         {
             get { return clientService.Face; }
