@@ -38,7 +38,7 @@ public static class MVC {
     public static Web.Configuration.Controllers.OnlineController Online = new Web.Configuration.Controllers.T4MVC_OnlineController();
     public static Web.Configuration.Controllers.PaymentDeviceController PaymentDevice = new Web.Configuration.Controllers.T4MVC_PaymentDeviceController();
     public static Web.Configuration.Controllers.ScriptTestController ScriptTest = new Web.Configuration.Controllers.T4MVC_ScriptTestController();
-    // Out of the build until #12: public static Web.Configuration.Controllers.SiteRemoteController SiteRemote = new Web.Configuration.Controllers.T4MVC_SiteRemoteController();
+    public static Web.Configuration.Controllers.SiteRemoteController SiteRemote = new Web.Configuration.Controllers.T4MVC_SiteRemoteController();
     // Out of the build until #9: public static Web.Configuration.Controllers.SkinController Skin = new Web.Configuration.Controllers.T4MVC_SkinController();
     // Out of the build until #9: public static Web.Configuration.Controllers.StringController String = new Web.Configuration.Controllers.T4MVC_StringController();
     // Out of the build until #9: public static Web.Configuration.Controllers.SystemController System = new Web.Configuration.Controllers.T4MVC_SystemController();

@@ -124,4 +124,56 @@ namespace Enterprise.Tests
             Assert.Contains("<idletime>120</idletime>", Get("/Home/GetConfiguration").Text);
         }
     }
+
+    /// <summary>
+    /// The site's remote-management registration against the remote client service stand-in,
+    /// which an appSettings file of the site (SrcService.config) names; a server of its own, as
+    /// the file must be there when the site starts.
+    /// </summary>
+    public class WebConfigurationRemoteManagementTests
+    {
+        readonly CookieContainer cookies = new CookieContainer();
+
+        [Fact]
+        public void RemoteManagementActionsRegisterReportTheStatusAndUnregister()
+        {
+            int port = JsonRpcTests.FreePort();
+            string settings = Path.Combine(ConfigServerHostRoot(), "026_WebConfiguration", "SrcService.config");
+            File.WriteAllText(settings, "<appSettings><add key=\"SrcServiceAddress\" value=\"net.tcp://127.0.0.1:" + port + "/SrcService\" /></appSettings>");
+            try
+            {
+                using (var service = new SrcService.k_SrcService(port))
+                using (var site = new ConfigServerHost())
+                {
+                    service.Accounts["kiosk"] = "secret";
+                    site.Send("GET", "/Home/Index?guid=" + site.Guid, cookies);
+                    string form = "hostName=portal.example&port=8086&machineName=KIOSK-9&userName=kiosk&mobileNo=&streetAddress=&city=Ulm&postalCode=&state=&country=&notes=&replaceIfNameExists=false&password=";
+                    Assert.Equal("104", site.Send("POST", "/SiteRemote/RegisterSRServer", cookies, Encoding.UTF8.GetBytes(form + "wrong")).Text);
+                    Assert.Equal("Success", site.Send("POST", "/SiteRemote/RegisterSRServer", cookies, Encoding.UTF8.GetBytes(form + "secret")).Text);
+                    Assert.Equal("KIOSK-9", service.MachineName);
+                    Assert.Equal("Ulm", service.Address[1]);
+
+                    string status = site.Send("POST", "/SiteRemote/GetSRStatus", cookies, new byte[0]).Text;
+                    foreach (string value in new[] { "\"Registered\":\"True\"", "\"ServerName\":\"portal.example\"", "\"Port\":\"8086\"", "\"MachineName\":\"KIOSK-9\"", "\"TeamName\":\"kiosk\"", "\"MachineGuid\":\"" + service.MachineGuid + "\"" })
+                        Assert.Contains(value, status);
+
+                    Assert.Equal("Success", site.Send("POST", "/SiteRemote/UnregisterSRServer", cookies, Encoding.UTF8.GetBytes("userName=kiosk&password=secret")).Text);
+                    Assert.False(service.Registered);
+                    Assert.Contains("\"Registered\":\"False\"", site.Send("POST", "/SiteRemote/GetSRStatus", cookies, new byte[0]).Text);
+                }
+            }
+            finally
+            {
+                File.Delete(settings);
+            }
+        }
+
+        static string ConfigServerHostRoot()
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "003_ConfigServer")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            return root;
+        }
+    }
 }

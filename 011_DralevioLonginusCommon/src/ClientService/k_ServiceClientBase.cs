@@ -37,6 +37,11 @@ namespace Dralevio.Longinus.Client.Service
 			return new NetNamedPipeBinding(NetNamedPipeSecurityMode.None);
 		}
 
+		public static string Resolve(string as_Address)
+		{
+			return Resolve(new EndpointAddress(as_Address)).Uri.ToString();
+		}
+
 		/// <summary>The address of the code's service address under the configured base.</summary>
 		public static EndpointAddress Resolve(EndpointAddress ak_Address)
 		{

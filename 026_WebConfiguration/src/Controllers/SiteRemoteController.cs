@@ -16,6 +16,7 @@ using Dralevio.Longinus.Common.Blackboard.StC;
 using Dralevio.Longinus.Client.Monitoring.Blackboard;
 using System.ServiceModel.Channels;
 using Dralevio.Longinus.Common.Blackboard;
+using ClientProductFeatures = Dralevio.Longinus.Common.Contracts.Service.ClientProductFeatures;
 
 namespace Web.Configuration.Controllers
 {
@@ -24,7 +25,7 @@ namespace Web.Configuration.Controllers
         public virtual string UnregisterSRServer(string userName, string password)
         {
             string msg = "Success";
-            using (k_WcfSession<IClientRegistration> sess = new k_WcfSession<IClientRegistration>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), @"net.pipe://localhost/SrcService/General/IClientRegistration", TimeSpan.FromSeconds(5)))
+            using (k_WcfSession<IClientRegistration> sess = new k_WcfSession<IClientRegistration>(k_SrcServiceAddress.CreateBinding(), k_SrcServiceAddress.Resolve(@"net.pipe://localhost/SrcService/General/IClientRegistration"), TimeSpan.FromSeconds(5)))
             {
                 try
                 {
@@ -49,7 +50,7 @@ namespace Web.Configuration.Controllers
         public virtual string RegisterSRServer(string hostName, int port, string machineName, string userName, string password, string mobileNo, string streetAddress, string city, string postalCode, string state, string country, string notes, bool replaceIfNameExists)
         {
             string msg = "Success";
-            using (k_WcfSession<IClientRegistration> sess = new k_WcfSession<IClientRegistration>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), @"net.pipe://localhost/SrcService/General/IClientRegistration", TimeSpan.FromSeconds(5)))
+            using (k_WcfSession<IClientRegistration> sess = new k_WcfSession<IClientRegistration>(k_SrcServiceAddress.CreateBinding(), k_SrcServiceAddress.Resolve(@"net.pipe://localhost/SrcService/General/IClientRegistration"), TimeSpan.FromSeconds(5)))
             {
                 try
                 {
@@ -84,7 +85,7 @@ namespace Web.Configuration.Controllers
 
             // Exceptions here are not caught, so a failed registration query fails the whole
             // status request; the session is still disposed in finally.
-            k_WcfSession<IClientRegistration> sess = new k_WcfSession<IClientRegistration>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), @"net.pipe://localhost/SrcService/General/IClientRegistration", TimeSpan.FromSeconds(5));
+            k_WcfSession<IClientRegistration> sess = new k_WcfSession<IClientRegistration>(k_SrcServiceAddress.CreateBinding(), k_SrcServiceAddress.Resolve(@"net.pipe://localhost/SrcService/General/IClientRegistration"), TimeSpan.FromSeconds(5));
             try
             {
                 sess.S.GetRegistrationData(
@@ -102,7 +103,7 @@ namespace Web.Configuration.Controllers
                     ((IDisposable)sess).Dispose();
             }
 
-            using (k_WcfSession<IBlackboardService> bbSess = new k_WcfSession<IBlackboardService>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), @"net.pipe://localhost/SrcService/Blackboard", TimeSpan.FromSeconds(5)))
+            using (k_WcfSession<IBlackboardService> bbSess = new k_WcfSession<IBlackboardService>(k_SrcServiceAddress.CreateBinding(), k_SrcServiceAddress.Resolve(@"net.pipe://localhost/SrcService/Blackboard"), TimeSpan.FromSeconds(5)))
             {
                 r_Expirable machineName;
                 // The TryGetItem result is not checked before Value is read.
