@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -27,16 +26,40 @@ namespace Enterprise.Tests
     /// </summary>
     public class SiteRemoteTests : IDisposable
     {
+        /// <summary>The kiosk's domain: its configuration names the service stand-in on a free port (Mono reads the settings once).</summary>
+        static readonly Lazy<AppDomain> kioskDomain = new Lazy<AppDomain>(() =>
+        {
+            string address = "net.tcp://127.0.0.1:" + JsonRpcTests.FreePort() + "/SrcService";
+            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };
+            setup.ConfigurationFile = QuaraFenSharedTests.WriteTemp("<configuration><appSettings><add key=\"" + k_SrcServiceAddress.SettingName + "\" value=\"" + address + "\" /></appSettings></configuration>");
+            return AppDomain.CreateDomain("kiosk", null, setup);
+        });
+
+        static void InKiosk(string test)
+        {
+            kioskDomain.Value.SetData("test", test);
+            kioskDomain.Value.DoCallBack(RunInKiosk);
+        }
+
+        static void RunInKiosk()
+        {
+            using (var test = new SiteRemoteTests(new Uri(k_SrcServiceAddress.Base).Port))
+            {
+                try { typeof(SiteRemoteTests).GetMethod((string)AppDomain.CurrentDomain.GetData("test"), BindingFlags.NonPublic | BindingFlags.Instance).Invoke(test, null); }
+                catch (TargetInvocationException e) { throw new Exception(e.InnerException.ToString()); }
+            }
+        }
+
         readonly k_SrcService service;
         readonly k_GarmeVanHost host;
         SiteRemote plugin;
 
         public SiteRemoteTests()
         {
-            // The service's hosts run their calls outside the test's synchronization context.
-            SynchronizationContext.SetSynchronizationContext(null);
-            int port = JsonRpcTests.FreePort();
-            SetServiceAddress("net.tcp://127.0.0.1:" + port + "/SrcService");
+        }
+
+        SiteRemoteTests(int port)
+        {
             service = new k_SrcService(port);
             service.Accounts["kiosk"] = "secret";
             string dir = DralevioCommonTests.TempDir();
@@ -48,24 +71,8 @@ namespace Enterprise.Tests
         {
             if (plugin != null)
                 plugin.Uninitialize();
-            service.Dispose();
-            SetServiceAddress(null);
-        }
-
-        /// <summary>
-        /// Writes the setting into the configuration file of the tests and reloads it (Mono's
-        /// RefreshSection does nothing, so its cached configuration is dropped); null removes it.
-        /// </summary>
-        static void SetServiceAddress(string address)
-        {
-            var config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile }, ConfigurationUserLevel.None);
-            config.AppSettings.Settings.Remove(k_SrcServiceAddress.SettingName);
-            if (address != null)
-                config.AppSettings.Settings.Add(k_SrcServiceAddress.SettingName, address);
-            config.Save(ConfigurationSaveMode.Full);
-            ConfigurationManager.RefreshSection("appSettings");
-            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            system.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(system, null);
+            if (service != null)
+                service.Dispose();
         }
 
         SiteRemote StartRegistered(string pluginXml = null)
@@ -87,7 +94,9 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void LifeCycleCreatesTheClientsOfARegisteredMachineAndReportsStartAndStop()
+        public void LifeCycleCreatesTheClientsOfARegisteredMachineAndReportsStartAndStop() { InKiosk("LifeCycle"); }
+
+        void LifeCycle()
         {
             var unregistered = host.AddSiteRemote(null);
             Assert.False(unregistered.IsRegistered);
@@ -114,7 +123,9 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void KioskEventsReachTheAppTrackerAndImportantMessagesTheMessageLog()
+        public void KioskEventsReachTheAppTrackerAndImportantMessagesTheMessageLog() { InKiosk("KioskEvents"); }
+
+        void KioskEvents()
         {
             StartRegistered();
             Log(1003, 30);
@@ -137,7 +148,9 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void RemoteJobsChangeTheConfigurationRunScriptsAndKioskCommandsAndReportTheirResults()
+        public void RemoteJobsChangeTheConfigurationRunScriptsAndKioskCommandsAndReportTheirResults() { InKiosk("RemoteJobs"); }
+
+        void RemoteJobs()
         {
             string setConfig = service.AddJob("GarmeVan.SetConfig", new Dictionary<string, string> { { "ConfigText", "<garmevanconfiguration/>" } });
             string script = service.AddJob("GarmeVan.Script", new Dictionary<string, string> { { "Script", "echo broken >&2; exit 3" } });
@@ -159,7 +172,9 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void HeatMapTracksTheConfiguredPagesTheirScreenshotsAndHitPoints()
+        public void HeatMapTracksTheConfiguredPagesTheirScreenshotsAndHitPoints() { InKiosk("HeatMap"); }
+
+        void HeatMap()
         {
             StartRegistered("<siteremote><heatmap enabled='true'><url>http://kiosk.example/start</url></heatmap></siteremote>").Run();
             Assert.Equal(new[] { "http://kiosk.example/start" }, service.HeatmapUrls);
@@ -183,7 +198,9 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void BlackboardValuesAreReadAndListenersCalledOnChangeUntilDetached()
+        public void BlackboardValuesAreReadAndListenersCalledOnChangeUntilDetached() { InKiosk("Blackboard"); }
+
+        void Blackboard()
         {
             service.SetItem("StC.Greeting", new r_Expirable("hello"));
             StartRegistered();
@@ -210,7 +227,9 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void WatchdogProviderAddsPingsAndRemovesAConfiguration()
+        public void WatchdogProviderAddsPingsAndRemovesAConfiguration() { InKiosk("WatchdogProvider"); }
+
+        void WatchdogProvider()
         {
             var provider = new SiteRemote();
             provider.AddConfigurationFromXml("Player", "<Watchdog><Rules><Rule Name='Player' IntervalInMs='200'><PreparationActions>" +
@@ -275,7 +294,9 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void RegistrationPageRegistersWithTheFormsValuesRefusesANameThatExistsAndUnregisters()
+        public void RegistrationPageRegistersWithTheFormsValuesRefusesANameThatExistsAndUnregisters() { InKiosk("RegistrationPage"); }
+
+        void RegistrationPage()
         {
             service.ServerMachines.Add("TAKEN");
             using (var window = new Form { ClientSize = new System.Drawing.Size(500, 420) })
