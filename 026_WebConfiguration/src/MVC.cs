@@ -32,13 +32,13 @@ public static class MVC {
     public static Web.Configuration.Controllers.SurfAreaController SurfArea = new Web.Configuration.Controllers.T4MVC_SurfAreaController();
     public static Web.Configuration.Controllers.Dialogs.TouchScreenUrlController TouchScreenUrl = new Web.Configuration.Controllers.Dialogs.T4MVC_TouchScreenUrlController();
     public static Web.Configuration.Controllers.Dialogs.VideomailController Videomail = new Web.Configuration.Controllers.Dialogs.T4MVC_VideomailController();
-    // Out of the build until #8 (enum members to mend): public static Web.Configuration.Controllers.Dialogs.VoIPController VoIP = new Web.Configuration.Controllers.Dialogs.T4MVC_VoIPController();
-    // Out of the build until #8 (enum members to mend): public static Web.Configuration.Controllers.Dialogs.WindowManagerController WindowManager = new Web.Configuration.Controllers.Dialogs.T4MVC_WindowManagerController();
+    public static Web.Configuration.Controllers.Dialogs.VoIPController VoIP = new Web.Configuration.Controllers.Dialogs.T4MVC_VoIPController();
+    public static Web.Configuration.Controllers.Dialogs.WindowManagerController WindowManager = new Web.Configuration.Controllers.Dialogs.T4MVC_WindowManagerController();
     public static Web.Configuration.Controllers.HomeController Home = new Web.Configuration.Controllers.T4MVC_HomeController();
     public static Web.Configuration.Controllers.OnlineController Online = new Web.Configuration.Controllers.T4MVC_OnlineController();
     public static Web.Configuration.Controllers.PaymentDeviceController PaymentDevice = new Web.Configuration.Controllers.T4MVC_PaymentDeviceController();
     public static Web.Configuration.Controllers.ScriptTestController ScriptTest = new Web.Configuration.Controllers.T4MVC_ScriptTestController();
-    // Out of the build until #12: public static Web.Configuration.Controllers.SiteRemoteController SiteRemote = new Web.Configuration.Controllers.T4MVC_SiteRemoteController();
+    public static Web.Configuration.Controllers.SiteRemoteController SiteRemote = new Web.Configuration.Controllers.T4MVC_SiteRemoteController();
     // Out of the build until #9: public static Web.Configuration.Controllers.SkinController Skin = new Web.Configuration.Controllers.T4MVC_SkinController();
     // Out of the build until #9: public static Web.Configuration.Controllers.StringController String = new Web.Configuration.Controllers.T4MVC_StringController();
     // Out of the build until #9: public static Web.Configuration.Controllers.SystemController System = new Web.Configuration.Controllers.T4MVC_SystemController();

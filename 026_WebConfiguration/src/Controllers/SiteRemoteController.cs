@@ -16,6 +16,8 @@ using Dralevio.Longinus.Common.Blackboard.StC;
 using Dralevio.Longinus.Client.Monitoring.Blackboard;
 using System.ServiceModel.Channels;
 using Dralevio.Longinus.Common.Blackboard;
+// The features the registration contract takes (the model has its own enum of the name).
+using ClientProductFeatures = Dralevio.Longinus.Common.Contracts.Service.ClientProductFeatures;
 
 namespace Web.Configuration.Controllers
 {

@@ -81,12 +81,12 @@ namespace Web.Configuration.Controllers.Dialogs
                                 if (selectedIndex < siteconfigModel.Configuration.garmevanconfiguration.sitephone.zones.zone[selectedCapIndex].zones.zone.Length) {
                                     subzonesList = new List<ZoneData>(siteconfigModel.Configuration.garmevanconfiguration.sitephone.zones.zone[selectedCapIndex].zones.zone);
                                     TryUpdateModel<ZoneData>(subzonesList[selectedIndex]);
-                                    if (subzonesList[selectedIndex].category == ZoneData.CategoryType.Preset) {
+                                    if (subzonesList[selectedIndex].category == (int)ZoneData.ZoneCategory.Default) {
                                         if (MvcApplication.StringTable[subzonesList[selectedIndex].nameid] != subzonesList[selectedIndex].name)
                                             subzonesList[selectedIndex].nameid = 0;
                                         else
                                             subzonesList[selectedIndex].name = null;
-                                        subzonesList[selectedIndex].category = ZoneData.CategoryType.User;
+                                        subzonesList[selectedIndex].category = (int)ZoneData.ZoneCategory.Custom;
                                     }
                                     subzonesList[selectedIndex].address = origAddresses;
                                     siteconfigModel.Configuration.garmevanconfiguration.sitephone.zones.zone[selectedCapIndex].zones.zone = subzonesList.ToArray();
@@ -296,7 +296,7 @@ namespace Web.Configuration.Controllers.Dialogs
             for (int i = 0; i < siteconfigModel.Configuration.garmevanconfiguration.sitephone.zones.zone.Length; i++) {
                 if (siteconfigModel.Configuration.garmevanconfiguration.sitephone.zones.zone[i].zones != null && siteconfigModel.Configuration.garmevanconfiguration.sitephone.zones.zone[i].zones.zone != null) {
                     voipZones = new List<ZoneData>(siteconfigModel.Configuration.garmevanconfiguration.sitephone.zones.zone[i].zones.zone);
-                    voipZones.RemoveAll(item => { return (item.category == ZoneData.CategoryType.Preset); });
+                    voipZones.RemoveAll(item => { return (item.category == (int)ZoneData.ZoneCategory.Default); });
                     siteconfigModel.Configuration.garmevanconfiguration.sitephone.zones.zone[i].zones.zone = voipZones.ToArray();
                 }
             }

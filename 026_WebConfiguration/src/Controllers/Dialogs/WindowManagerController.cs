@@ -167,14 +167,14 @@ namespace Web.Configuration.Controllers.Dialogs
 							{
 								switch(updateWindow.Type)
 								{
-									case WndConfigLoader.WndConfEntryType.Window:
+									case WndConfigLoader.WndConfEntryType.ChangeSubWindows:
 										foreach(WindowData currentWindowData in windowList)
 										{
 											if(currentWindowData.id == updateWindow.id)
 											{
 												foreach(WndConfigLoader.WndConfSubWindow updateSubWindow in updateWindow.GetSubWindows())
 												{
-													if(updateSubWindow.Type == WndConfigLoader.WndConfEntryType.Custom)
+													if(updateSubWindow.Type == WndConfigLoader.WndConfEntryType.Add)
 														currentWindowData.subwindow.Add(updateSubWindow);
 													else
 														currentWindowData.subwindow.RemoveAll(subwindow => subwindow.id == updateSubWindow.id);
@@ -183,10 +183,10 @@ namespace Web.Configuration.Controllers.Dialogs
 											}
 										}
 										break;
-									case WndConfigLoader.WndConfEntryType.Custom:
+									case WndConfigLoader.WndConfEntryType.Add:
 										windowList.Add(updateWindow);
 										break;
-									case WndConfigLoader.WndConfEntryType.CustomOutdated:
+									case WndConfigLoader.WndConfEntryType.Delete:
 										// remove from list
 										windowList.RemoveAll(window => window.id == updateWindow.id);
 										break;

@@ -253,7 +253,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             name = "";
             address = "";
             countryid = 0;
-            mode = 0;
+            mode = ServiceMode.VoIP;
         }
 
         [CustomRequired]
@@ -268,11 +268,20 @@ namespace RenmeVan.Data.GarmeVanConfiguration
         public int countryid { get; set; }
 
         /// <summary>
-        /// Not stored: 0 when the address is empty or reads as a number with an optional leading
-        /// plus, otherwise 1.
+        /// A number to call, or an address of the web.
+        /// </summary>
+        public enum ServiceMode
+        {
+            VoIP = 0,
+            Web = 1
+        }
+
+        /// <summary>
+        /// Not stored: VoIP when the address is empty or reads as a number with an optional leading
+        /// plus, otherwise Web.
         /// </summary>
         [JsonIgnore]
-        public int mode
+        public ServiceMode mode
         {
             get
             {
@@ -280,26 +289,26 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                 {
                     ulong val;
 
-                    // For example, "+4912345" and "4912345" give 0, and "user.name" gives 1.
+                    // For example, "+4912345" and "4912345" give VoIP, and "user.name" gives Web.
                     if ((address.StartsWith("+") && ulong.TryParse(address.Substring(1), out val)) || ulong.TryParse(address, out val))
-                        return 0;
+                        return ServiceMode.VoIP;
                     else
-                        return 1;
+                        return ServiceMode.Web;
                 }
                 else
                 {
-                    return 0;
+                    return ServiceMode.VoIP;
                 }
             }
-            // Setting 1 clears the country id, since a non-numeric address has no country; setting
-            // 0 changes nothing.
+            // Setting Web clears the country id, since a non-numeric address has no country;
+            // setting VoIP changes nothing.
             set
             {
                 switch (value)
                 {
-                    case 0:
+                    case ServiceMode.VoIP:
                         break;
-                    case 1:
+                    case ServiceMode.Web:
                         countryid = 0;
                         break;
                 }
