@@ -123,5 +123,55 @@ namespace Enterprise.Tests
             Assert.Contains("<h2 id=\"page-title\">Files</h2>", files.Text);
             Assert.Contains("<idletime>120</idletime>", Get("/Home/GetConfiguration").Text);
         }
+
+        [Fact]
+        public void SavedConfigurationIsTheEditedOneAndLoadsBackEqual()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".skcfg");
+            try
+            {
+                Open();
+                Import(File.ReadAllText(SampleConfiguration));
+                Post("/Home/UpdateConfig", "Configuration.garmevanconfiguration.screensaver.idletime=90");
+                string edited = Get("/Home/GetConfiguration").Text;
+
+                Assert.Contains("<span id=\"saved-file\">" + file + "</span>", Post("/Home/SaveCurrentConfig", "key=&filePath=" + HttpUtility.UrlEncode(file)).Text);
+                cookies.Add(new Cookie("LoadConfig", HttpUtility.UrlEncode(file), "/", "127.0.0.1"));
+                Open();
+                Assert.Contains("<idletime>90</idletime>", edited);
+                Assert.Equal(edited, Get("/Home/GetConfiguration").Text);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void PageFormPostedToUpdateConfigChangesTheModelOrStaysOnThePageWithItsErrors()
+        {
+            Open();
+            Assert.Contains("\"valid\":true,\"page\":\"Files\"", Post("/Home/UpdateConfig", "currentPageId=System&TryLoadPageId=Files&Configuration.garmevanconfiguration.screensaver.idletime=120").Text);
+            Assert.Contains("<idletime>120</idletime>", Get("/Home/GetConfiguration").Text);
+
+            string refused = Post("/Home/UpdateConfig", "currentPageId=System&TryLoadPageId=Files&Configuration.garmevanconfiguration.screensaver.idletime=soon").Text;
+            Assert.Contains("\"valid\":false,\"page\":\"System\"", refused);
+            Assert.Contains("Configuration.garmevanconfiguration.screensaver.idletime", refused);
+        }
+
+        [Fact]
+        public void ConfigurationIsCheckedAgainstTheLicenceAndSetToItsType()
+        {
+            Open();
+            Import(File.ReadAllText(SampleConfiguration));
+            // The sample's content filter (SiteCoach) is on: a licence without it is reported.
+            Assert.Contains("\"unlicensed\":[\"SiteCoach\"]", Post("/Home/CheckCurrentConfig", "license=SiteCash").Text);
+            Assert.Contains("\"unlicensed\":[\"SiteCoach\"]", Post("/Home/CheckCurrentConfig", "license=no+licence").Text);
+            Assert.Contains("\"unlicensed\":[]", Post("/Home/CheckCurrentConfig", "license=SiteCoach%2C+SiteCash").Text);
+
+            Assert.Contains("\"unlicensed\":[]", Post("/Home/SetConfigToLicense", "LicenseType=SiteCash").Text);
+            var plugin = XDocument.Parse(Get("/Home/GetConfiguration").Text).Root.Elements(Config + "plugin").Single(element => (string)element.Attribute("name") == "SiteCoach");
+            Assert.Equal("false", (string)plugin.Attribute("enabled"));
+        }
     }
 }
