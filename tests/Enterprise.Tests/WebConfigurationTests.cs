@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Xml.Linq;
 using Xunit;
@@ -172,6 +174,95 @@ namespace Enterprise.Tests
             Assert.Contains("\"unlicensed\":[]", Post("/Home/SetConfigToLicense", "LicenseType=SiteCash").Text);
             var plugin = XDocument.Parse(Get("/Home/GetConfiguration").Text).Root.Elements(Config + "plugin").Single(element => (string)element.Attribute("name") == "SiteCoach");
             Assert.Equal("false", (string)plugin.Attribute("enabled"));
+        }
+
+        [Fact]
+        public void ContentFilterUpdateUrlDialogShowsTheUrlAndTakesAValidOne()
+        {
+            Open();
+            Assert.Contains("value=\"updates.example/sitecoach4/coachinfo.xml\"", Post("/SiteCoach/EditUpdateUrl", "").Text);
+            Post("/SiteCoach/UpdateUrl", "SafeUrl.Path=lists.example/coach.xml&SafeUrl.Protocol=https://");
+            Post("/SiteCoach/UpdateUrl", "SafeUrl.Path=lists.example/other.xml&SafeUrl.Protocol=");
+            Assert.Contains("value=\"lists.example/coach.xml\"", Post("/SiteCoach/EditUpdateUrl", "").Text);
+        }
+
+        /// <summary>
+        /// Every list editor: the requests that open its parent, its dialog and action, the
+        /// indexes of the parent, the form of an added item and of its edit with the texts the
+        /// list shows for them, and a form whose required field is empty (null: none is required).
+        /// </summary>
+        public static IEnumerable<object[]> ListEditors()
+        {
+            const string url = "SafeUrl.Path=shop.example&SafeUrl.Protocol=http://", urlEdit = "SafeUrl.Path=hall.example&SafeUrl.Protocol=https://", urlEmpty = "SafeUrl.Path=shop.example&SafeUrl.Protocol=";
+            const string safeUrl = "Path=shop.example&Protocol=http://", safeUrlEdit = "Path=hall.example&Protocol=https://", safeUrlEmpty = "Path=shop.example&Protocol=";
+            const string shop = "http://shop.example", hall = "https://hall.example";
+            const string windows = "GET /WindowManager/Dialog", zone = "POST /VoIP/ZoneDialog?actionType=add&selectedIndex=-1&selectedCapIndex=0";
+            var editors = new[]
+            {
+                new[] { "", "ApplicationsFile/Dialog", "", "title=Notes&filename=/usr/bin/notes", "Notes (/usr/bin/notes)", "title=Editor&filename=/usr/bin/editor", "Editor (/usr/bin/editor)", "title=&filename=/usr/bin/notes" },
+                new[] { "POST /ApplicationsFile/Dialog?actionType=add&selectedIndex=-1", "ApplicationsFile/IndirectProgramDialog", "", "Path=/usr/bin/helper", "/usr/bin/helper", "Path=/usr/bin/other", "/usr/bin/other", null },
+                new[] { "", "BrowserZones/Dialog", "", "zonename=Shop&skinname=Metro", "Shop (Metro)", "zonename=Hall&skinname=Metro", "Hall (Metro)", null },
+                new[] { "POST /BrowserZones/Action?actionType=add&selectedIndex=-1&zonename=Shop", "BrowserZones/UrlDialog", "&selectedParentIndex=0", url, shop, urlEdit, hall, urlEmpty },
+                new[] { "", "DeleteFolder/Dialog", "", "Path=/tmp/downloads", "/tmp/downloads", "Path=/tmp/other", "/tmp/other", null },
+                new[] { "", "DownloadAllowed/Dialog", "", url, shop, urlEdit, hall, urlEmpty },
+                new[] { "", "ExcludeString/Dialog", "", safeUrl, shop, safeUrlEdit, hall, safeUrlEmpty },
+                new[] { "", "Pattern/Dialog", "", "pattern=casino&allowrestrict=1", "casino", "pattern=poker", "poker", "pattern=" },
+                new[] { "", "FileManager/Dialog", "", "Path=/home/kiosk", "/home/kiosk", "Path=/media", "/media", null },
+                new[] { "", "Fullscreen/Dialog", "", url, shop, urlEdit, hall, urlEmpty },
+                new[] { "", "MaintenanceDay/Dialog", "", "hour=6&minute=30&action=1&weekday=2", "Shut down Wednesday 06:30:00", "hour=22&minute=0&action=0&weekday=4", "Reboot Friday 22:00:00", null },
+                new[] { "", "Printer/Dialog", "", "name=Laser&chargeforprinting=true&price=0.25", "Laser", "name=Inkjet", "Inkjet", null },
+                new[] { "", "ScriptUrl/Dialog", "", url, shop, urlEdit, hall, urlEmpty },
+                new[] { "", "SurfArea/Dialog", "", url, shop, urlEdit, hall, urlEmpty },
+                new[] { "", "SurfArea/DialogList", "", url, shop, urlEdit, hall, urlEmpty },
+                new[] { "", "TouchScreenUrl/Dialog", "", url, shop, urlEdit, hall, urlEmpty },
+                new[] { "", "SiteRemote/HeatmapDialog", "", safeUrl, shop, safeUrlEdit, hall, safeUrlEmpty },
+                new[] { "", "PaymentDevices/ZoneRatesDialog", "", "name=Shop&debitmode=0&percentage=50", "Shop", "name=Hall&percentage=25", "Hall", "name=" },
+                new[] { "POST /PaymentDevices/ZoneRatesDialog?actionType=add&selectedIndex=-1", "PaymentDevices/SearchPatternUrlDialog", "", url, shop, urlEdit, hall, urlEmpty },
+                new[] { "", "PaymentDevices/TimeZoneDataDialog", "", "days=1100000&colors=000000000000111111111111&GreyPrice=1.5&BluePrice=2", "1100000 000000000000111111111111", "days=0000011", "0000011 000000000000111111111111", null },
+                new[] { "", "VoIP/ZoneDialog", "&selectedCapIndex=0", "NameString=Local&PaymentMode=2&FeeDouble=0.05&RateDouble=0.50&hasfee=true", "Local", "NameString=City&FeeDouble=0.10&RateDouble=1.00", "City", "NameString=&PaymentMode=2&FeeDouble=0.05&RateDouble=0.50" },
+                new[] { zone, "VoIP/AddressDialog", "", "text=0301234", "0301234", "text=0401234", "0401234", "text=" },
+                new[] { zone, "VoIP/SkypeAddressDialog", "", "text=kiosk.shop", "kiosk.shop", "text=kiosk.hall", "kiosk.hall", null },
+                new[] { "", "VoIP/ServiceDialog", "", "name=Help desk&address=0301234&mode=VoIP", "Help desk: 0301234", "name=Support&address=support.example&mode=Web", "Support: support.example", "name=&address=0301234&mode=VoIP" },
+                new[] { windows, "WindowManager/ItemDialog", "", "name=Print&className=%2332770&action=0&enumsubwindows=0", "Print / #32770", "name=Save as&className=%2332770&action=0", "Save as / #32770", null },
+                new[] { windows + " POST /WindowManager/ItemDialog?actionType=add&selectedIndex=-1", "WindowManager/SubwindowDialog", "", "name=OK&className=Button&controlid=1", "OK / Button", "name=Cancel&className=Button&controlid=2", "Cancel / Button", null },
+            };
+            return editors.Select(editor => editor.Cast<object>().ToArray());
+        }
+
+        static List<string> Items(string list)
+        {
+            return Regex.Matches(list, "<li>([^<]*)</li>").Cast<Match>().Select(item => WebUtility.HtmlDecode(item.Groups[1].Value).Trim()).ToList();
+        }
+
+        [Theory, MemberData(nameof(ListEditors))]
+        public void ListEditorAddsEditsAndDeletesAnItemAndRefusesAnEmptyRequiredField(string parent, string dialog, string indexes, string add, string added, string edit, string edited, string invalid)
+        {
+            Open();
+            foreach (Match request in Regex.Matches(parent, "(GET|POST) (\\S+)"))
+                Assert.Equal(200, host.Send(request.Groups[1].Value, request.Groups[2].Value, cookies).Status);
+            string action = "/" + dialog.Replace("Dialog", "Action");
+            dialog = "/" + dialog;
+
+            var form = Post(dialog, "actionType=add&selectedIndex=-1" + indexes).Text;
+            Assert.Contains("<form action=\"" + action + "\" method=\"post\">", form);
+            var items = Items(Post(action, "actionType=add&selectedIndex=-1" + indexes + "&" + add).Text);
+            int index = items.IndexOf(added);
+            Assert.True(index >= 0, string.Join(", ", items));
+
+            string shown = HttpUtility.UrlDecode(add.Split('&')[0].Split('=')[1]);
+            Assert.Contains("value=\"" + HttpUtility.HtmlAttributeEncode(shown) + "\"", Post(dialog, "actionType=edit&selectedIndex=" + index + indexes).Text);
+            items = Items(Post(action, "actionType=edit&selectedIndex=" + index + indexes + "&" + edit).Text);
+            Assert.Equal(edited, items[index]);
+            Assert.DoesNotContain(added, items);
+
+            items = Items(Post(action, "actionType=delete&selectedIndex=" + index + indexes).Text);
+            Assert.DoesNotContain(edited, items);
+            if (invalid != null)
+            {
+                string refused = Post(action, "actionType=add&selectedIndex=-1" + indexes + "&" + invalid).Text;
+                Assert.Contains("<li>This field is required.</li>", refused);
+                Assert.Equal(items, Items(refused).Where(item => item != "This field is required.").ToList());
+            }
         }
     }
 }
