@@ -186,6 +186,26 @@ namespace Enterprise.Tests
             Assert.Contains("value=\"lists.example/coach.xml\"", Post("/SiteCoach/EditUpdateUrl", "").Text);
         }
 
+        [Fact]
+        public void WindowManagerTakesTheNewerWindowRulesChosenFromItsUpdateDialog()
+        {
+            Open();
+            // The sample has version 1 of the rules; version 2 adds a window, a sub-window of
+            // another and removes a third.
+            Import(File.ReadAllText(SampleConfiguration));
+            Assert.Equal(200, Get("/WindowManager/Dialog").Status);
+            string update = Get("/WindowManager/UpdateDialog").Text;
+            foreach (string choice in new[] { "c0c2", "c2c1", "c1c3" })
+                Assert.Contains("name=\"" + choice + "\"", update);
+
+            var windows = Items(Post("/WindowManager/ItemAction", "actionType=update&selectedIndex=-1&c0c2=true&c2c1=true&c1c3=true").Text);
+            Assert.Equal(new[] { "Internet Options / #32770", "Save as / #32770" }, windows);
+            Post("/WindowManager/UpdateConfigFromWindowManager", "");
+            var manager = XDocument.Parse(Get("/Home/GetConfiguration").Text).Root.Element(Config + "windowmanager");
+            Assert.Equal("Delete", (string)manager.Elements(Config + "window").First().Element(Config + "subwindow").Element(Config + "title"));
+            Assert.Equal("2", (string)manager.Element(Config + "lang").Attribute("version"));
+        }
+
         /// <summary>
         /// Every list editor: the requests that open its parent, its dialog and action, the
         /// indexes of the parent, the form of an added item and of its edit with the texts the
