@@ -206,6 +206,16 @@ namespace Enterprise.Tests
             Assert.Equal("2", (string)manager.Element(Config + "lang").Attribute("version"));
         }
 
+        [Fact]
+        public void SurfAreaEditorKeepsHiddenUrlsOutOfItsListAndInTheConfiguration()
+        {
+            Open();
+            Import(File.ReadAllText(SampleConfiguration));
+            var urls = Items(Post("/SurfArea/Action", "actionType=add&selectedIndex=-1&SafeUrl.Path=news.example&SafeUrl.Protocol=http://").Text);
+            Assert.Equal(new[] { "http://intranet.local/", "http://news.example" }, urls);
+            Assert.Contains("<url hidden=\"true\">http://intranet.local/admin</url>", Get("/Home/GetConfiguration").Text);
+        }
+
         /// <summary>
         /// Every list editor: the requests that open its parent, its dialog and action, the
         /// indexes of the parent, the form of an added item and of its edit with the texts the

@@ -120,7 +120,7 @@ namespace Web.Configuration.Controllers
             }
 
             // Only the visible entries are rendered, matching the indices the dialogs use.
-            return PartialView("~/Views/Shared/EditorTemplates/" + MVC.Shared.Views.EditorTemplates._SurfAreaUrlList + ".cshtml", allowedUrls.ToArray());
+            return PartialView("~/Views/Shared/EditorTemplates/" + MVC.Shared.Views.EditorTemplates._SurfAreaUrlList + ".cshtml", allowedUrls.Where(url => url.hidden != true).ToArray());
         }
 
         #endregion
@@ -211,7 +211,7 @@ namespace Web.Configuration.Controllers
                 }
             }
 
-            return PartialView("~/Views/Shared/EditorTemplates/" + MVC.Shared.Views.EditorTemplates._SurfAreaUrlListList + ".cshtml", allowedUrls.ToArray());
+            return PartialView("~/Views/Shared/EditorTemplates/" + MVC.Shared.Views.EditorTemplates._SurfAreaUrlListList + ".cshtml", allowedUrls.Where(url => url.hidden != true).ToArray());
         }
 
         #endregion
