@@ -136,11 +136,11 @@ namespace Enterprise.Tests
                 Import(File.ReadAllText(SampleConfiguration));
                 Post("/Home/UpdateConfig", "Configuration.garmevanconfiguration.screensaver.idletime=90");
                 string edited = Get("/Home/GetConfiguration").Text;
+                Assert.Contains("<idletime>90</idletime>", edited);
 
                 Assert.Contains("<span id=\"saved-file\">" + file + "</span>", Post("/Home/SaveCurrentConfig", "key=&filePath=" + HttpUtility.UrlEncode(file)).Text);
                 cookies.Add(new Cookie("LoadConfig", HttpUtility.UrlEncode(file), "/", "127.0.0.1"));
                 Open();
-                Assert.Contains("<idletime>90</idletime>", edited);
                 Assert.Equal(edited, Get("/Home/GetConfiguration").Text);
             }
             finally
