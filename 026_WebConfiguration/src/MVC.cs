@@ -32,8 +32,8 @@ public static class MVC {
     public static Web.Configuration.Controllers.SurfAreaController SurfArea = new Web.Configuration.Controllers.T4MVC_SurfAreaController();
     public static Web.Configuration.Controllers.Dialogs.TouchScreenUrlController TouchScreenUrl = new Web.Configuration.Controllers.Dialogs.T4MVC_TouchScreenUrlController();
     public static Web.Configuration.Controllers.Dialogs.VideomailController Videomail = new Web.Configuration.Controllers.Dialogs.T4MVC_VideomailController();
-    // Out of the build until #8 (enum members to mend): public static Web.Configuration.Controllers.Dialogs.VoIPController VoIP = new Web.Configuration.Controllers.Dialogs.T4MVC_VoIPController();
-    // Out of the build until #8 (enum members to mend): public static Web.Configuration.Controllers.Dialogs.WindowManagerController WindowManager = new Web.Configuration.Controllers.Dialogs.T4MVC_WindowManagerController();
+    public static Web.Configuration.Controllers.Dialogs.VoIPController VoIP = new Web.Configuration.Controllers.Dialogs.T4MVC_VoIPController();
+    public static Web.Configuration.Controllers.Dialogs.WindowManagerController WindowManager = new Web.Configuration.Controllers.Dialogs.T4MVC_WindowManagerController();
     public static Web.Configuration.Controllers.HomeController Home = new Web.Configuration.Controllers.T4MVC_HomeController();
     public static Web.Configuration.Controllers.OnlineController Online = new Web.Configuration.Controllers.T4MVC_OnlineController();
     public static Web.Configuration.Controllers.PaymentDeviceController PaymentDevice = new Web.Configuration.Controllers.T4MVC_PaymentDeviceController();
