@@ -105,24 +105,34 @@ namespace Enterprise.Tests
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault( f => f.Modal && f.Visible && !answered.Contains( f ) );
                 if ( dialog == null )
                     return;
-                answered.Add( dialog );
                 if ( answers.Count == 0 )
                 {
+                    answered.Add( dialog );
                     messages.Add( "unexpected " + dialog.Text );
                     dialog.Close();
                     return;
                 }
-                string answer = answers.Dequeue();
+                string answer = answers.Peek();
+                List<Control> controls = Descendants( dialog ).ToList();
+                ComboBox name = null;
+                string buttonText = answer;
+                if ( answer.Contains( "/" ) )
+                {
+                    name = controls.OfType<ComboBox>().FirstOrDefault( c => c.DropDownStyle == ComboBoxStyle.DropDown );
+                    buttonText = controls.OfType<Button>().Any( b => b.Text == "Save" ) ? "Save" : "Open";
+                }
+                Button button = controls.OfType<Button>().FirstOrDefault( b => b.Text == buttonText );
+                // A dialog that is shown before its controls are built is answered on a later tick.
+                if ( button == null || ( answer.Contains( "/" ) && name == null ) )
+                    return;
+                answered.Add( dialog );
+                answers.Dequeue();
                 FieldInfo text = dialog.GetType().GetField( "msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance );
                 if ( text != null )
                     messages.Add( (string) text.GetValue( dialog ) );
-                List<Control> controls = Descendants( dialog ).ToList();
-                if ( answer.Contains( "/" ) )
-                {
-                    controls.OfType<ComboBox>().First( c => c.DropDownStyle == ComboBoxStyle.DropDown ).Text = answer;
-                    answer = controls.OfType<Button>().Any( b => b.Text == "Save" ) ? "Save" : "Open";
-                }
-                controls.OfType<Button>().First( b => b.Text == answer ).PerformClick();
+                if ( name != null )
+                    name.Text = answer;
+                button.PerformClick();
             };
             answerer.Start();
         }
