@@ -10,7 +10,7 @@ namespace QuaraFen.Shared
 
 		public static void ExitApplication(Dispatcher dispatcher, int exitCode = 0)
 		{
-			dispatcher.BeginInvoke(new System.Action(() => { Application.Current.Shutdown(exitCode); }));
+			dispatcher.BeginInvoke(DispatcherPriority.Normal, new System.Action(() => { Application.Current.Shutdown(exitCode); }));
 		}
 	}
 }

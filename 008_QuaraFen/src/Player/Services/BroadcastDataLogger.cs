@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Player.Contracts;
 using QuaraFen.Shared.Contracts;
 using Dralevio.Longinus.Server.Components.QuaraFen;

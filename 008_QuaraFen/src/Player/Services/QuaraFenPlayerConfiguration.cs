@@ -1,7 +1,7 @@
 using System;
 using QuaraFen.Shared;
 using QuaraFen.Player.Contracts;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.IO;
 using QuaraFen.Player.Services.ModuleDefinitions;
 

@@ -1,6 +1,6 @@
 using System;
 using QuaraFen.Shared.Contracts;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.IO;
 
 namespace QuaraFen.Shared.Services

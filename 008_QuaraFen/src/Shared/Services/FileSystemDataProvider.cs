@@ -1,6 +1,6 @@
 using System;
 using QuaraFen.Shared.Contracts;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.IO;
 
 namespace QuaraFen.Shared.Services
@@ -20,9 +20,9 @@ namespace QuaraFen.Shared.Services
 
 		public bool IsCapable(string filePath)
 		{
-			// Leading slashes are trimmed so "/a.png" resolves as the relative "a.png"; the
-			// trimming also makes a UNC path lose its leading backslashes.
-			return File.Exists(filePath.TrimStart(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar));
+			// A leading slash that makes no existing path is trimmed, so "/a.png" resolves as the
+			// relative "a.png".
+			return File.Exists(GetCorrectedPath(filePath));
 		}
 
 		public void ProvideStream(string filePath, Action<Stream> completedAction, Action<Exception> failedAction)
@@ -42,10 +42,10 @@ namespace QuaraFen.Shared.Services
 
 		private string GetCorrectedPath(string filePath)
 		{
-			//sometimes our filePaths may start with \\ or /.
+			//sometimes our filePaths may start with \\ or / without being absolute.
 			//we don't really want that to happen but we need to be able to accomodate the cases where
-			//it is true.
-			return filePath.TrimStart(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);			
+			//it is true; an absolute path of an existing file stays as it is.
+			return File.Exists(filePath) ? filePath : filePath.TrimStart(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);
 		}
 
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using QuaraFen.Player.Contracts;
 
 using QuaraFen.Shared.Contracts;
@@ -46,7 +47,7 @@ namespace QuaraFen.Player.Services.ModuleDefinitions
 				new FileSystemDataProvider(Container)
 			});            
 
-            Container.RegisterType<IPlayer, Player.Services.Player.Player>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IPlayer, Player.Player>(new ContainerControlledLifetimeManager());
             Container.RegisterType<QuaraFen.Player.Contracts.Desktop.IApplication, Application>(new ContainerControlledLifetimeManager());
             // The singleton lifetime is needed because the in-progress and done URI map must be
             // shared across all callers.

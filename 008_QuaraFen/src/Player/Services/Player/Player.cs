@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Threading;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Player.Contracts;
 using QuaraFen.Shared;
 using QuaraFen.Shared.Contracts;
