@@ -1,5 +1,6 @@
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Ui.Transitions;
 

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Playable;
 using Dralevio.Longinus.Server.Components.QuaraFen;
@@ -94,6 +94,11 @@ namespace QuaraFen.Shared.Ui.PlayableView
 			get
 			{
 				return campaignPlayable;
+			}
+			set
+			{
+				campaignPlayable = (CampaignPlayable)value;
+				UpdateLayoutFromPlayable();
 			}
 		}
 

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using Form = System.Windows.Forms;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared.Contracts;
 using QuaraFen.Shared.Playable;
 using QuaraFen.Shared.Ui.Properties;

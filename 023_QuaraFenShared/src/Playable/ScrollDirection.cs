@@ -25,6 +25,11 @@ namespace QuaraFen.Shared.Playable
         /// <summary>
         /// The rss are scroll from bottom to top.
         /// </summary>
-        BottomToTop
+        BottomToTop,
+
+        /// <summary>
+        /// The content stands still in the middle.
+        /// </summary>
+        Center
     }
 }
