@@ -1,6 +1,7 @@
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using QuaraFen.Player.Contracts;
 using QuaraFen.Shared;
 using QuaraFen.Shared.Commands;
