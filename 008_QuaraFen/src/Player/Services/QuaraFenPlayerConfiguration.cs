@@ -22,8 +22,8 @@ namespace QuaraFen.Player.Services
     {
       this.container = container;
       configFilePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-      var configPath = Path.Combine(configFilePath, "Dralevio\\QuaraFen");
-      configFilePath = Path.Combine(configFilePath, "Dralevio\\QuaraFen\\QuaraFen.config");
+      var configPath = Path.Combine(configFilePath, "Dralevio", "QuaraFen");
+      configFilePath = Path.Combine(configPath, "QuaraFen.config");
 
       try
       {
