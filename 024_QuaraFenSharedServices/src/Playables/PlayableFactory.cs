@@ -109,7 +109,8 @@ namespace QuaraFen.Shared.Services.Playables
                     try
                     {
                         var part = new TypeCatalog(type);
-                        if (part.Parts.Any())
+                        // Reading the part's exports and imports here drops a type whose members can't load (a WPF view's).
+                        if (part.Parts.Any(p => p.ExportDefinitions.Any() | p.ImportDefinitions.Any()))
                             catalog.Catalogs.Add(part);
                     }
                     catch (FileNotFoundException) { }
