@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared;
+using ViewBase = QuaraFen.Shared.ViewBase;
 using QuaraFen.ScreensaverConfig.ModuleDefinitions;
 
 namespace QuaraFen.ScreensaverConfig

@@ -6,11 +6,12 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Dralevio.Common.Text;
 using QuaraFen.Shared;
+using ViewBase = QuaraFen.Shared.ViewBase;
 using QuaraFen.ScreensaverConfig.ModuleDefinitions;
 using QuaraFen.ScreensaverConfig.ViewModels;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 
 namespace QuaraFen.ScreensaverConfig

@@ -6,9 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Dralevio.Common.Text;
 using QuaraFen.Shared;
+using ViewBase = QuaraFen.Shared.ViewBase;
 using QuaraFen.ScreensaverConfig.ModuleDefinitions;
 using QuaraFen.ScreensaverConfig.ViewModels;
 

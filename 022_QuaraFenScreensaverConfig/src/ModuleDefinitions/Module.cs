@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Threading;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using QuaraFen.Shared;
 using QuaraFen.Shared.Commands;
 using QuaraFen.Shared.Contracts;
