@@ -98,7 +98,7 @@ namespace Enterprise.Tests
                     (element.HasElements || element.IsEmpty || other.Value == element.Value)
                     && element.Attributes().All(attribute => (string)other.Attribute(attribute.Name) == attribute.Value)),
                     element.ToString());
-            foreach (string section in new[] { "global", "browserbar", "downloadmanager", "filemanager", "programs", "printing", "email", "favorites", "dialupnetworking", "logfile", "multimedia", "multimonitor", "netaccess", "password", "protocols", "proxy", "schemes", "screenmode", "screensaver", "screensaveractivators", "security", "siteskin", "surfarea", "touchscreen", "windowmanager" })
+            foreach (string section in new[] { "global", "browserbar", "downloadmanager", "filemanager", "programs", "printing", "email", "favorites", "dialupnetworking", "logfile", "multimedia", "multimonitor", "netaccess", "password", "protocols", "proxy", "schemes", "screenmode", "screensaver", "screensaver-activators", "security", "siteskin", "surfarea", "touchscreen", "windowmanager" })
                 Assert.NotNull(exported.Element(Config + section));
         }
 

@@ -81,7 +81,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
         [JsonProperty] public SchemesData schemes { get; set; }
         [JsonProperty] public ScreenmodeData screenmode { get; set; }
         [JsonProperty] public ScreensaverData screensaver { get; set; }
-        [JsonProperty] public ScreensaverActivatorsData screensaveractivators { get; set; }
+        [JsonProperty("screensaver-activators")] public ScreensaverActivatorsData screensaveractivators { get; set; }
         [JsonProperty] public SecurityData security { get; set; }
         [JsonProperty] public SiteskinData siteskin { get; set; }
         [JsonProperty] public SurfareaData surfarea { get; set; }
@@ -134,6 +134,35 @@ namespace RenmeVan.Data.GarmeVanConfiguration
         [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
         [JsonConverter(typeof(JsonArrayPropertyConverter))]
         public BrowserZoneData[] zone { get; set; }
+
+        /// <summary>
+        /// The browser skin and the start page the kiosk shows (none: its own).
+        /// </summary>
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        public SkinSettingsData skin { get; set; }
+
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        public SkinSettingsData startpage { get; set; }
+    }
+
+    /// <summary>
+    /// A skin by name (a start page also by its definition file), the languages it offers and
+    /// its own settings (the config element that its settings page edits).
+    /// </summary>
+    public class SkinSettingsData
+    {
+        [JsonProperty("@name")]
+        public string name { get; set; }
+
+        [JsonProperty("@definition", NullValueHandling = NullValueHandling.Ignore)]
+        public string definition { get; set; }
+
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
+        [JsonConverter(typeof(JsonArrayPropertyConverter))]
+        public int[] language { get; set; }
+
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        public CustomConfigObject config { get; set; }
     }
 
     public class SurfareaData : EnableAttributeData
@@ -162,9 +191,30 @@ namespace RenmeVan.Data.GarmeVanConfiguration
 
         [JsonProperty("@enable")] public bool enable { get; set; }
 
+        /// <summary>
+        /// The keyboard's skin, and its colours when they are not the skin's own.
+        /// </summary>
+        [JsonProperty("@skin", NullValueHandling = NullValueHandling.Ignore)] public string skin { get; set; }
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)] public TouchscreenPaintingData painting { get; set; }
+
         [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
         [JsonConverter(typeof(JsonArrayPropertyConverter))]
         public UrlData[] url { get; set; }
+    }
+
+    /// <summary>
+    /// The colours of a touch-screen keyboard, named as in its skin's definition.
+    /// </summary>
+    public class TouchscreenPaintingData
+    {
+        [JsonProperty("color-board")] public string colorboard { get; set; }
+        [JsonProperty("color-dockbackground")] public string colordockbackground { get; set; }
+        [JsonProperty("color-buttonup")] public string colorbuttonup { get; set; }
+        [JsonProperty("color-buttondown")] public string colorbuttondown { get; set; }
+        [JsonProperty("color-symbolup")] public string colorsymbolup { get; set; }
+        [JsonProperty("color-symboldown")] public string colorsymboldown { get; set; }
+        [JsonProperty("color-symbolup-alt")] public string colorsymbolupalt { get; set; }
+        [JsonProperty("color-symboldown-alt")] public string colorsymboldownalt { get; set; }
     }
 
     /// <summary>
