@@ -39,9 +39,9 @@ public static class MVC {
     public static Web.Configuration.Controllers.PaymentDeviceController PaymentDevice = new Web.Configuration.Controllers.T4MVC_PaymentDeviceController();
     public static Web.Configuration.Controllers.ScriptTestController ScriptTest = new Web.Configuration.Controllers.T4MVC_ScriptTestController();
     public static Web.Configuration.Controllers.SiteRemoteController SiteRemote = new Web.Configuration.Controllers.T4MVC_SiteRemoteController();
-    // Out of the build until #9: public static Web.Configuration.Controllers.SkinController Skin = new Web.Configuration.Controllers.T4MVC_SkinController();
-    // Out of the build until #9: public static Web.Configuration.Controllers.StringController String = new Web.Configuration.Controllers.T4MVC_StringController();
-    // Out of the build until #9: public static Web.Configuration.Controllers.SystemController System = new Web.Configuration.Controllers.T4MVC_SystemController();
-    // Out of the build until #9: public static Web.Configuration.Controllers.UITestController UITest = new Web.Configuration.Controllers.T4MVC_UITestController();
+    public static Web.Configuration.Controllers.SkinController Skin = new Web.Configuration.Controllers.T4MVC_SkinController();
+    public static Web.Configuration.Controllers.StringController String = new Web.Configuration.Controllers.T4MVC_StringController();
+    public static Web.Configuration.Controllers.SystemController System = new Web.Configuration.Controllers.T4MVC_SystemController();
+    public static Web.Configuration.Controllers.UITestController UITest = new Web.Configuration.Controllers.T4MVC_UITestController();
     public static T4MVC.SharedController Shared = new T4MVC.SharedController();
 } 
