@@ -1,5 +1,8 @@
 using System;
+using System.Configuration;
 using System.Linq;
+using System.ServiceModel;
+using System.ServiceModel.Configuration;
 
 namespace Web.Configuration
 {
@@ -19,7 +22,17 @@ namespace Web.Configuration
         {
             Type clientType = typeof(WebserviceFactory).Assembly.GetTypes()
                 .First(type => typeof(T).IsAssignableFrom(type) && type.IsClass && !type.IsAbstract);
-            return (T)Activator.CreateInstance(clientType, string.IsNullOrEmpty(endpointConfigurationName) ? "*" : endpointConfigurationName);
+            // WCF's wildcard name ("*") refuses a contract with several endpoints (one for each
+            // language), so the first is looked up by the contract's configuration name.
+            if (string.IsNullOrEmpty(endpointConfigurationName))
+            {
+                string contract = new[] { typeof(T) }.Concat(typeof(T).GetInterfaces())
+                    .Select(type => type.GetCustomAttributes(typeof(ServiceContractAttribute), false).Cast<ServiceContractAttribute>().FirstOrDefault())
+                    .First(attribute => attribute != null && attribute.ConfigurationName != null).ConfigurationName;
+                endpointConfigurationName = ((ClientSection)ConfigurationManager.GetSection("system.serviceModel/client")).Endpoints
+                    .Cast<ChannelEndpointElement>().First(endpoint => endpoint.Contract == contract).Name;
+            }
+            return (T)Activator.CreateInstance(clientType, endpointConfigurationName);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Web.Configuration.Controllers
             {
                 {
                     int LCID = -1;
-                    if ((MvcApplication.Host.StringTable.ActiveLcid | 1023) != 1031)
+                    if ((MvcApplication.Host.StringTable.ActiveLcid | 1024) != 1031)
                     {
                         LCID = MvcApplication.Host.StringTable.ActiveLcid;
                     }

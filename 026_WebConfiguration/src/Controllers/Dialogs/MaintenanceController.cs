@@ -17,6 +17,11 @@ namespace Web.Configuration.Controllers.Dialogs
 {
 	public class MaintenanceController : DralevioController
     {
+        // The vendor's program patcher file: the setting ProgramPatcherUrl, else the vendor's address.
+        private static string ProgramPatcherUrl
+        {
+            get { return ConfigurationManager.AppSettings["ProgramPatcherUrl"] ?? "http://www.patches.example/Programpatcher/programpatcher.xml"; }
+        }
         
         [HttpPost]
         public virtual ActionResult UpdateProgramPatcher()
@@ -24,11 +29,11 @@ namespace Web.Configuration.Controllers.Dialogs
             IEnvironmentDescription env = new k_EnvironmentDescription();
             Utilities.EnsureGarmeVanDir(env);
             string fileName = env.ExpandPath(ConfigurationManager.AppSettings["ProgrammPatcher"]);
-            WebTestResult status = GetWebFileStatus("http://www.patches.example/Programpatcher/programpatcher.xml");
+            WebTestResult status = GetWebFileStatus(ProgramPatcherUrl);
 
             if (status == WebTestResult.Available)
             {
-                DownloadFile("http://www.patches.example/Programpatcher/programpatcher.xml", fileName);
+                DownloadFile(ProgramPatcherUrl, fileName);
             }
             else
             {
@@ -47,7 +52,7 @@ namespace Web.Configuration.Controllers.Dialogs
             string fileName = env.ExpandPath(ConfigurationManager.AppSettings["ProgrammPatcher"]);
             var response = new Dictionary<string, int>();
             response.Add("local", GetFilePatcherNumber(fileName));
-            response.Add("remote", GetFilePatcherNumber("http://www.patches.example/Programpatcher/programpatcher.xml"));
+            response.Add("remote", GetFilePatcherNumber(ProgramPatcherUrl));
             return Json(response);
         }
 

@@ -311,7 +311,7 @@ namespace Web.Configuration.Controllers.Dialogs
 
         [HttpPost]
         public virtual ActionResult UpdateZoneData() {
-            String repo = "http://www.zones-vendor.example/SitePhone/Zones/";
+            String repo = System.Configuration.ConfigurationManager.AppSettings["SitePhoneZonesUrl"] ?? "http://www.zones-vendor.example/SitePhone/Zones/";
             ScopeDataModel<GarmeVanConfiguration> siteconfigModel = GetCurrentConfigModel();
             string isoSymbol = siteconfigModel.Configuration.garmevanconfiguration.sitecash.currency.isosymbol;
             k_EnvironmentDescription env = new k_EnvironmentDescription();
@@ -341,7 +341,7 @@ namespace Web.Configuration.Controllers.Dialogs
             k_EnvironmentDescription env = new k_EnvironmentDescription();
             Utilities.EnsureGarmeVanDir(env);
 			String sitePhoneDir = env.ExpandPath(System.Configuration.ConfigurationManager.AppSettings["SitePhoneDir"]);
-            String repo = "http://www.zones-vendor.example/SitePhone/Zones/";
+            String repo = System.Configuration.ConfigurationManager.AppSettings["SitePhoneZonesUrl"] ?? "http://www.zones-vendor.example/SitePhone/Zones/";
             Dictionary<string, int> version = new Dictionary<string, int>();
 			FileInfo file = new FileInfo(sitePhoneDir + "DefaultZone." + isoSymbol + ".xml");
             
