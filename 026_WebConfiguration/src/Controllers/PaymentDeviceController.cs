@@ -26,6 +26,9 @@ namespace Web.Configuration.Controllers
             finalxml.LoadXml(String.Format("<root>{0}</root>", xml));
 
             ScopeDataModel<GarmeVanConfiguration> model = GetCurrentConfigModel();
+            // The model adds the SiteCash plug-in (with its defaults) when it is first asked for;
+            // a new device goes into its element.
+            SiteCashPluginData sitecash = model.Configuration.garmevanconfiguration.sitecash;
 
             XmlNode configXml = model.Configuration.GetData();
             XmlNamespaceManager nsmgr = new XmlNamespaceManager(configXml.OwnerDocument.NameTable);
@@ -108,7 +111,8 @@ namespace Web.Configuration.Controllers
 
             foreach (JObject device in model.Configuration.garmevanconfiguration.sitecash.devicedata.Values)
             {
-                if (device["@enabled"].ToString() == "\"true\"") {
+                // The attribute's text (JValue.ToString() of Json.NET 9 has no quotes).
+                if ((string)device["@enabled"] == "true") {
                     myList.Add(device["@clsid"].ToString().Replace("\"",""));
                 }
             }
