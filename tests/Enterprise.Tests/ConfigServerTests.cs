@@ -27,12 +27,20 @@ namespace Enterprise.Tests
         readonly List<Tuple<string, string, object>> saved = new List<Tuple<string, string, object>>();
         Process process;
 
-        public ConfigServerHost()
+        public ConfigServerHost() : this(null, null)
+        {
+        }
+
+        /// <summary>
+        /// A server of another copy of the site (null: the site's folder) over another
+        /// installation (null: the sample).
+        /// </summary>
+        internal ConfigServerHost(string site, string installation)
         {
             Root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(Root, "003_ConfigServer")))
                 Root = Path.GetDirectoryName(Root.TrimEnd(Path.DirectorySeparatorChar));
-            Sample = Path.Combine(Root, "stubs", "GarmeVanInstallation");
+            Sample = installation ?? Path.Combine(Root, "stubs", "GarmeVanInstallation");
             Directory.CreateDirectory(Path.Combine(temp, "tmp"));
 
             // What stubs/GarmeVanInstallation/seed-registry.csx writes, and the guid the server writes.
@@ -48,7 +56,7 @@ namespace Enterprise.Tests
             int port = JsonRpcTests.FreePort();
             File.WriteAllText(Path.Combine(temp, "ConfigServer.exe.config"), File.ReadAllText(Path.Combine(bin, "ConfigServer.exe.config"))
                 .Replace("port=\"8889\"", "port=\"" + port + "\"")
-                .Replace("../../../../026_WebConfiguration", Path.Combine(Root, "026_WebConfiguration")));
+                .Replace("../../../../026_WebConfiguration", site ?? Path.Combine(Root, "026_WebConfiguration")));
             Url = "http://127.0.0.1:" + port;
             Start();
         }

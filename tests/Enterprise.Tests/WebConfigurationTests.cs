@@ -216,6 +216,126 @@ namespace Enterprise.Tests
             Assert.Contains("<url hidden=\"true\">http://intranet.local/admin</url>", Get("/Home/GetConfiguration").Text);
         }
 
+        [Fact]
+        public void LanguageChangeKeepsTheMarkedConfigurationAndStringsLoadByIdAndLanguage()
+        {
+            string page = Open().Text;
+            Assert.Contains("<a href=\"/String/ChangeLanguage/1033\"><img src=\"/Content/images/flags/1033.png\" alt=\"\" /> English (United States)</a>", page);
+            Import(File.ReadAllText(SampleConfiguration));
+            Post("/Home/TryUpdateConfig", "changeLanguage=1033");
+            try
+            {
+                Assert.Equal("/", Get("/String/ChangeLanguage/1033").Location);
+                // The main page takes the language from LocaleID and keeps the configuration.
+                Assert.Contains("(1033)", Open().Text);
+                Assert.Contains("<max-browserwindows>3</max-browserwindows>", Get("/Home/GetConfiguration").Text);
+                Assert.Equal("{\"24000\":\"Language\",\"1000\":\"This field is required.\"}", Get("/String/LoadStringTable?values=24000&values=1000").Text);
+                Assert.Equal("{\"24000\":\"Sprache\",\"1000\":\"This field is required.\"}", Get("/String/LoadStringTableByLanguage?lang=1031&stringIds=24000,1000").Text);
+            }
+            finally
+            {
+                Get("/String/ChangeLanguage/1031");
+            }
+        }
+
+        [Fact]
+        public void FormatDataBecomesTheSystemsAndTheConfigurationsCurrencyAndItsLanguageGivesDefaults()
+        {
+            Open();
+            const string system = "currency=%24&digits=2&placement=0&locale=1033&decimalseperator=.&currencygroupseperator=%2C&currencyseperator=.&currencygroupsize=3%3B0&listsep=%2C";
+            try
+            {
+                string format = Post("/System/SetFormatData", "isNew=false&currency=EUR&digits=3&placement=3&locale=1031&decimalseperator=%2C&currencygroupseperator=.&currencyseperator=%2C&currencygroupsize=3%3B0&listsep=%3B").Text;
+                Assert.Equal(format, Get("/System/GetFormatData").Text);
+                foreach (string value in new[] { "\"currency\":\"EUR\"", "\"isosymbol\":\"EUR\"", "\"digits\":3", "\"placement\":3", "\"locale\":1031", "\"decimalseperator\":\",\"", "\"currencygroupsize\":\"3;0\"", "\"listsep\":\";\"" })
+                    Assert.Contains(value, format);
+                var currency = XDocument.Parse(Get("/Home/GetConfiguration").Text).Root.Elements(Config + "plugin").Single(plugin => (string)plugin.Attribute("name") == "SiteCash").Element(Config + "currency");
+                Assert.Equal(new[] { "1031", "EUR", "EUR", "3", "3" }, new[] { "locale", "symbol", "isosymbol", "digits", "placement" }.Select(name => (string)currency.Element(Config + name)));
+                foreach (string value in new[] { "\"decimalseperator\":\",\"", "\"currencygroupseperator\":\".\"", "\"currencygroupsize\":\"3\"", "\"listsep\":\";\"" })
+                    Assert.Contains(value, Get("/System/GetDefaultData").Text);
+                Assert.Equal("\"JPY\"", Get("/System/GetISOFromLCID?LCID=1041").Text);
+
+                // A new currency is read from the system's settings just written.
+                Assert.Contains("\"currency\":\"$\",\"isosymbol\":\"USD\",\"digits\":2,\"placement\":0,\"locale\":1033", Post("/System/SetFormatData", "isNew=true&" + system).Text);
+            }
+            finally
+            {
+                Post("/System/SetFormatData", "isNew=true&" + system);
+            }
+        }
+
+        [Fact]
+        public void NoticesAreShownUntilSentWithDoNotShowAgainAndHelpIdsGiveTheirPages()
+        {
+            foreach (string notice in new[] { "ShowNotice", "ShowScreenNotice", "VersionHistoryShown" })
+                host.Set(ConfigServerHost.GarmeVanKey + @"\WebConfig", notice, null);
+            string page = Open().Text;
+            Assert.Contains("action=\"/System/GarmeVanNoticeAction\"", page);
+            Assert.Contains("<li>Configuration in the browser.</li>", page);
+            Func<string> screenSaver = () => Get("/Home/GetContent?TryLoadPageId=System").Text;
+            Assert.Contains("action=\"/System/GarmeVanScreenNoticeAction\"", screenSaver());
+
+            Post("/System/GarmeVanScreenNoticeAction", "");
+            Assert.Contains("action=\"/System/GarmeVanScreenNoticeAction\"", screenSaver());
+            Post("/System/GarmeVanScreenNoticeAction", "dontshow=true");
+            Assert.DoesNotContain("action=\"/System/GarmeVanScreenNoticeAction\"", screenSaver());
+            Post("/System/GarmeVanNoticeAction", "dontshow=true");
+            Post("/System/GarmeVanVersionHistoryAction", "dontshow=true");
+            page = Open().Text;
+            Assert.DoesNotContain("action=\"/System/GarmeVanNoticeAction\"", page);
+            Assert.DoesNotContain("Configuration in the browser.", page);
+            Post("/System/GarmeVanNoticeAction", "");
+            Post("/System/GarmeVanScreenNoticeAction", "");
+            Post("/System/GarmeVanVersionHistoryAction", "");
+            Assert.Contains("action=\"/System/GarmeVanNoticeAction\"", Open().Text);
+
+            Assert.Equal("{\"url\":\"/Help/index.htm\",\"isExtern\":false}", Get("/System/GetHelpPath/1").Text);
+            Assert.Equal("", Get("/System/GetHelpPath/99").Text);
+        }
+
+        [Fact]
+        public void DeviceEditorsSetAndGetTheirDeviceXmlAndListTheDevices()
+        {
+            Open();
+            const string mat = "6fb4b7a7-f1eb-4422-a78b-c23680c74c39", reader = "9a3e2d5c-0000-4000-8000-000000000001";
+            string activators = Post("/ActivatorDevice/SetDeviceXML", "clsid=" + mat + "&xml=" + HttpUtility.UrlEncode("<screensaver-activators loadonlyactive=\"true\"><activator name=\"Larco COM mat\" clsid=\"" + mat + "\" enabled=\"true\"><comport>3</comport><idletime>5</idletime></activator></screensaver-activators>")).Text;
+            Assert.Contains("\"clsid\":\"" + mat + "\",\"enabled\":true,\"comport\":3,\"idletime\":5", activators);
+            Assert.Equal(activators, Post("/ActivatorDevice/GetDevices", "").Text);
+            Assert.Contains("<comport>3</comport>", Post("/ActivatorDevice/GetDevicesXML", "").Text);
+
+            Post("/PaymentDevice/SetDeviceXML", "clsid=" + reader + "&xml=" + HttpUtility.UrlEncode("<device-data clsid=\"" + reader + "\" enabled=\"true\"><port>COM2</port></device-data>"));
+            Assert.Contains("<port>COM2</port>", Get("/PaymentDevice/GetDeviceXML?clsid=" + reader).Text);
+            Assert.Equal("[\"" + reader + "\"]", Get("/PaymentDevice/GetActiveDevices").Text);
+            Post("/PaymentDevice/SetDeviceXML", "clsid=" + reader + "&xml=" + HttpUtility.UrlEncode("<device-data clsid=\"" + reader + "\" enabled=\"false\"><port>COM4</port></device-data>"));
+            Assert.Contains("<port>COM4</port>", Get("/PaymentDevice/GetDeviceXML?clsid=" + reader).Text);
+            Assert.Equal("[]", Get("/PaymentDevice/GetActiveDevices").Text);
+
+            Post("/ScreenSaver/SetScreenSaverXML", "monitor=1&xml=" + HttpUtility.UrlEncode("<screensaver enabled=\"true\"><idletime>42</idletime></screensaver>"));
+            Assert.Contains("<idletime>42</idletime>", Get("/ScreenSaver/GetScreenSaverXML?monitor=1").Text);
+            Post("/ScreenSaver/SetScreenSaverXML", "monitor=3&xml=" + HttpUtility.UrlEncode("<multimonitor enabled=\"true\"><interval>9</interval></multimonitor>"));
+            Assert.Contains("<interval>9</interval>", Get("/ScreenSaver/GetScreenSaverXML?monitor=3").Text);
+
+            Post("/Home/UpdateConfig", "Configuration.garmevanconfiguration.sitecam.enabled=true");
+            Func<string> sitecam = () => (string)XDocument.Parse(Get("/Home/GetConfiguration").Text).Root.Elements(Config + "plugin").Single(plugin => (string)plugin.Attribute("name") == "SiteCam").Attribute("enabled");
+            Assert.Equal("true", sitecam());
+            Post("/Videomail/Reset", "");
+            Assert.Equal("false", sitecam());
+        }
+
+        [Fact]
+        public void ScriptTestAndUITestPagesRender()
+        {
+            Open();
+            var script = Get("/ScriptTest/Index");
+            Assert.Equal(200, script.Status);
+            Assert.Contains("var strings = { 23001: 'Kiosk configuration', 1000: 'This field is required.' };", script.Text);
+            Assert.Contains("skins: '" + host.Sample.Replace("\\", "\\\\") + "\\\\Skins'", script.Text);
+            var ui = Get("/UITest/Index");
+            Assert.Equal(200, ui.Status);
+            foreach (string part in new[] { "<div id=\"header\">", "<form id=\"format-form\"", "'i1031':'German (Germany)'", "<p id=\"format-sample\">1234.50 $</p>", "<ul id=\"version-history\">" })
+                Assert.Contains(part, ui.Text);
+        }
+
         /// <summary>
         /// Every list editor: the requests that open its parent, its dialog and action, the
         /// indexes of the parent, the form of an added item and of its edit with the texts the
@@ -345,6 +465,232 @@ namespace Enterprise.Tests
             while (!Directory.Exists(Path.Combine(root, "003_ConfigServer")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             return root;
+        }
+    }
+}
+
+namespace Enterprise.Tests
+{
+    /// <summary>
+    /// A copy of the site whose settings name the vendor's stand-in (stubs/VendorServices) on a free
+    /// port, over a copy of the sample installation (the downloads write into it) whose current
+    /// log (Log\Current) is a file of its own; ConfigServer serves it.
+    /// </summary>
+    public sealed class WebConfigurationVendorHost : IDisposable
+    {
+        public readonly ConfigServerHost Site;
+        public readonly string Installation;
+        public readonly string Log;
+        readonly string temp = Path.Combine(Path.GetTempPath(), "vendorsite-" + Guid.NewGuid().ToString("N"));
+        readonly string data;
+        readonly int port = JsonRpcTests.FreePort();
+        VendorServices.k_VendorServices services;
+
+        public WebConfigurationVendorHost()
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "003_ConfigServer")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            data = Path.Combine(root, "stubs", "VendorServices", "data");
+            string site = Path.Combine(temp, "site");
+            Installation = Path.Combine(temp, "installation");
+            Copy(Path.Combine(root, "026_WebConfiguration"), site, "src", "obj");
+            Copy(Path.Combine(root, "stubs", "GarmeVanInstallation"), Installation, "GarmeVan");
+            string settings = Path.Combine(site, "Web.config");
+            File.WriteAllText(settings, File.ReadAllText(settings).Replace(":8890/", ":" + port + "/"));
+            Log = Path.Combine(temp, "kiosk.log");
+            StartVendor();
+            Site = new ConfigServerHost(site, Installation);
+            // Before the site first reads it (Mono's registry keeps what a process has read).
+            Site.Set(ConfigServerHost.GarmeVanKey + @"\Log", "Current", Log);
+        }
+
+        static void Copy(string from, string to, params string[] leftOut)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            foreach (string folder in Directory.GetDirectories(from).Where(folder => !leftOut.Contains(Path.GetFileName(folder))))
+                Copy(folder, Path.Combine(to, Path.GetFileName(folder)));
+        }
+
+        public void StartVendor()
+        {
+            services = new VendorServices.k_VendorServices(port, data);
+        }
+
+        public void StopVendor()
+        {
+            services.Dispose();
+        }
+
+        public void Dispose()
+        {
+            Site.Dispose();
+            services.Dispose();
+            Directory.Delete(temp, true);
+        }
+    }
+
+    /// <summary>
+    /// What the site asks of the vendor's online services: update versions, the knowledge base,
+    /// the skin gallery, the program patcher and the VoIP zones, with the stand-in and without it.
+    /// </summary>
+    public class WebConfigurationVendorTests : IClassFixture<WebConfigurationVendorHost>
+    {
+        static readonly XNamespace Config = "urn:schemas-garmevan-com:configuration";
+        readonly WebConfigurationVendorHost vendor;
+        readonly ConfigServerHost host;
+        readonly CookieContainer cookies = new CookieContainer();
+
+        public WebConfigurationVendorTests(WebConfigurationVendorHost vendor)
+        {
+            this.vendor = vendor;
+            host = vendor.Site;
+            Assert.Equal(200, Get("/Home/Index?guid=" + host.Guid).Status);
+        }
+
+        ConfigServerHost.Answer Get(string path)
+        {
+            return host.Send("GET", path, cookies);
+        }
+
+        ConfigServerHost.Answer Post(string path, string form)
+        {
+            return host.Send("POST", path, cookies, Encoding.UTF8.GetBytes(form));
+        }
+
+        [Fact]
+        public void UpdateChecksAndSearchesAnswerFromTheVendorAndTheirOwnErrorWithoutIt()
+        {
+            // The site speaks German (the fixture's LocaleID): the German update service.
+            Assert.Contains("\"update\":{\"Version\":{\"Major\":4,\"Minor\":3,\"Build\":0,", Post("/Home/GetUpdateVersion", "").Text);
+            Assert.StartsWith("{\"Version\":\"4.3.1\",", Get("/Online/GetVersion").Text);
+            Assert.StartsWith("{\"Version\":\"4.2.0.0\"", Get("/Online/GetCurrentVersion").Text);
+            Assert.Contains("\"Id\":\"ScreenSaver\"", Get("/Online/Search/idle").Text);
+            Assert.Equal("{\"SearchResult\":[{},{},{}],\"Total\":3}", Get("/Online/SearchOnline/screen").Text);
+            Assert.Contains("\"remote\":2}", Post("/VoIP/VersionNumbers", "").Text);
+
+            vendor.StopVendor();
+            try
+            {
+                Assert.Contains("\"update\":null,\"current\":{", Post("/Home/GetUpdateVersion", "").Text);
+                var version = Get("/Online/GetVersion");
+                Assert.Equal(500, version.Status);
+                Assert.Contains("Connection refused", version.Text);
+                Assert.Equal("{\"SearchResult\":null,\"Total\":0}", Get("/Online/SearchOnline/screen").Text);
+                Assert.Contains("\"Id\":\"ScreenSaver\"", Get("/Online/Search/idle").Text);
+                Assert.Equal(503, Post("/Maintenance/UpdateProgramPatcher", "").Status);
+                Assert.Equal(503, Post("/VoIP/UpdateZoneData", "").Status);
+                Assert.Contains("\"remote\":0}", Post("/VoIP/VersionNumbers", "").Text);
+            }
+            finally
+            {
+                vendor.StartVendor();
+            }
+        }
+
+        [Fact]
+        public void OnlineSearchAsksInTheSiteLanguageAndInEveryLanguageForGerman()
+        {
+            Assert.Contains("\"Total\":3}", Get("/Online/SearchOnline/screen").Text);
+            Get("/String/ChangeLanguage/1033");
+            try
+            {
+                Assert.Equal("{\"SearchResult\":[{},{}],\"Total\":2}", Get("/Online/SearchOnline/screen").Text);
+                Assert.Contains("\"update\":{\"Version\":{\"Major\":4,\"Minor\":3,\"Build\":1,", Post("/Home/GetUpdateVersion", "").Text);
+            }
+            finally
+            {
+                Get("/String/ChangeLanguage/1031");
+            }
+        }
+
+        [Fact]
+        public void SkinsOfTheKioskFolderAndTheGalleryAreListed()
+        {
+            string browser = Get("/Skin/BrowserSkins").Text;
+            // Metro is installed and in the gallery, Ocean only there; Retro is for older kiosks.
+            Assert.Contains("{\"Name\":\"Metro\",\"DisplayName\":\"Metro\",\"Type\":\"Browser\",\"IsInstalled\":true,", browser);
+            Assert.Contains("\"DownloadUrl\":\"~/download/metro.exe\",\"Languages\":[1031,1033]", browser);
+            Assert.Contains("{\"Name\":\"Ocean\",\"DisplayName\":\"Ocean\",\"Type\":\"Browser\",\"IsInstalled\":false,\"PreviewUrl\":\"http://www.skins.example/previews/ocean.png\"", browser);
+            Assert.DoesNotContain("Retro", browser);
+            Assert.Equal(new[] { "Portal", "News" }, Regex.Matches(Get("/Skin/StartpageSkins").Text, "\"Name\":\"(\\w+)\"").Cast<Match>().Select(name => name.Groups[1].Value));
+            Assert.Contains("\"LanguageOptions\":[{\"Id\":1031,\"Name\":\"Deutsch\",\"EnabledByDefault\":true}", Get("/Skin/GetSkin?SkinName=Metro").Text);
+            Assert.Contains("\"Painting\":{\"colorboard\":\"#202020\"", Get("/Skin/GetSkin?SkinName=Keys").Text);
+        }
+
+        [Fact]
+        public void SkinSettingsAreChangedSavedAndLoadedBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".skcfg");
+            try
+            {
+                Assert.Contains("\"Name\":\"Metro\"", Post("/Skin/SetSkin", "newSkin=Metro").Text);
+                string dialog = Get("/Skin/SkinConfigDialog?skinName=Metro").Text;
+                Assert.Contains("<form action=\"/Skin/UpdateConfigFromSkin?skinName=Metro\" method=\"post\">", dialog);
+                Assert.Contains("value=\"1033\" checked", dialog);
+                Assert.Contains("value=\"1036\"  />", dialog);
+                Post("/Skin/UpdateConfigFromSkin?skinName=Metro", "language=1033&language=1036&RawXml=" + HttpUtility.UrlEncode("<config buttons=\"large\"><home>http://shop.example/</home></config>"));
+
+                Post("/Skin/SetStartpage", "newStartpage=Portal&DefinitionFilePath=" + HttpUtility.UrlEncode(Path.Combine(vendor.Installation, "Skins", "Portal", "startpage.xml")));
+                // The start page has its own settings page, which starts from the definition's.
+                Assert.Contains("<iframe src=\"file:///Skins/Portal/config.htm\"></iframe>", Get("/Skin/StartpageConfigDialog?startpageName=Portal").Text);
+                Assert.Equal("\"\\u003cconfig title=\\\"Welcome\\\" columns=\\\"2\\\"\\u003e\\u003clink\\u003ehttp://intranet.local/\\u003c/link\\u003e\\u003c/config\\u003e\"", Get("/Skin/GetCustomStartpageConfig?startpageName=Portal").Text);
+                Post("/Skin/UpdateCustomStartpageConfig", "startpageName=Portal&xmlData=" + HttpUtility.UrlEncode("<config title=\"Shop\" />"));
+
+                Post("/Skin/SetTouchScreenSkin", "NewSkin=Keys");
+                Assert.Contains("value=\"#f0f0f0\"", Get("/Skin/TouchscreenConfigDialog?skinName=Keys").Text);
+                Post("/Skin/UpdateConfigFromTouchscreenSkin?skinName=Keys", "colorboard=%23111111&colorbuttonup=%23eeeeee");
+
+                Post("/Home/SaveCurrentConfig", "key=&filePath=" + HttpUtility.UrlEncode(file));
+                var saved = XDocument.Load(file).Root;
+                var skin = saved.Element(Config + "siteskin").Element(Config + "skin");
+                Assert.Equal(new[] { "1033", "1036" }, skin.Elements(Config + "language").Select(language => language.Value));
+                Assert.Equal("http://shop.example/", (string)skin.Element(Config + "config").Element(Config + "home"));
+                Assert.Equal("Shop", (string)saved.Element(Config + "siteskin").Element(Config + "startpage").Element(Config + "config").Attribute("title"));
+                Assert.Equal("Keys", (string)saved.Element(Config + "touchscreen").Attribute("skin"));
+
+                cookies.Add(new Cookie("LoadConfig", HttpUtility.UrlEncode(file), "/", "127.0.0.1"));
+                Get("/Home/Index");
+                Assert.Equal("\"\\u003cconfig buttons=\\\"large\\\"\\u003e\\u003chome\\u003ehttp://shop.example/\\u003c/home\\u003e\\u003c/config\\u003e\"", Get("/Skin/GetCustomSkinConfig?skinName=Metro").Text);
+                Assert.Contains("value=\"1036\" checked", Get("/Skin/SkinConfigDialog?skinName=Metro").Text);
+                Assert.Contains("value=\"#111111\"", Get("/Skin/TouchscreenConfigDialog?skinName=Keys").Text);
+                Assert.Contains("value=\"#202020\"", Get("/Skin/ConvertTouchscreenColors?skinName=Keys").Text);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ProgramPatcherAndVoIPZonesAreFetchedVersionedLoadedAndUnloaded()
+        {
+            Func<string> version = () => XDocument.Load(Path.Combine(vendor.Installation, "programpatcher.xml")).Root.Attribute("version").Value;
+            Assert.Equal("{\"local\":1,\"remote\":2}", Post("/Maintenance/VersionNumbers", "").Text);
+            Assert.Equal(200, Post("/Maintenance/UpdateProgramPatcher", "").Status);
+            Assert.Equal("2", version());
+            Assert.Equal("{\"local\":2,\"remote\":2}", Post("/Maintenance/VersionNumbers", "").Text);
+
+            Func<string, List<string>> zones = list => Regex.Matches(list, "<li>([^<]*)</li>").Cast<Match>().Select(zone => zone.Groups[1].Value.Trim()).ToList();
+            Assert.Equal("{\"local\":1,\"remote\":2}", Post("/VoIP/VersionNumbers", "").Text);
+            Assert.Equal(new[] { "Local calls", "Long-distance calls", "Messages to all networks" }, zones(Post("/VoIP/UpdateZoneData", "").Text));
+            Assert.Equal("{\"local\":2,\"remote\":2}", Post("/VoIP/VersionNumbers", "").Text);
+            Assert.DoesNotContain("Local calls", Post("/VoIP/UnloadZones", "").Text);
+            Assert.Contains("Long-distance calls", Post("/VoIP/LoadZones", "").Text);
+        }
+
+        [Fact]
+        public void LogFilesPageShowsTheLastFifteenLinesOfTheCurrentLog()
+        {
+            Func<string> logs = () => Regex.Match(Get("/Home/GetContent?TryLoadPageId=System").Text, "<pre id=\"log-header\">(.*?)</pre>", RegexOptions.Singleline).Groups[1].Value;
+            File.WriteAllLines(vendor.Log, Enumerable.Range(1, 20).Select(line => "line " + line));
+            Assert.Equal(string.Concat(Enumerable.Range(6, 15).Select(line => "line " + line + "\r\n")), logs());
+            File.WriteAllLines(vendor.Log, new[] { "one", "two" });
+            Assert.Equal("one\r\ntwo\r\n", logs());
+            File.Delete(vendor.Log);
+            Assert.Equal("The file is not available.", logs());
         }
     }
 }
