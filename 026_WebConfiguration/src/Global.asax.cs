@@ -160,16 +160,19 @@ namespace Web.Configuration
         private static WebHost webHost;
         /// <summary>
         /// Lazily creates one shared host and publishes its string table to RenmeVan.StringTable
-        /// on first access. There is no lock, so two threads at once could each create a host.
+        /// on first access, under a lock, so that two first requests at once share one host.
         /// </summary>
         public static WebHost Host
         {
             get
             {
-                if (webHost == null)
+                lock (typeof(MvcApplication))
                 {
-                    webHost = new WebHost();
-                    RenmeVan.StringTable.Instance = webHost.StringTable;
+                    if (webHost == null)
+                    {
+                        webHost = new WebHost();
+                        RenmeVan.StringTable.Instance = webHost.StringTable;
+                    }
                 }
                 return webHost;
             }
