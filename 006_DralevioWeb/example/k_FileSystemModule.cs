@@ -9,15 +9,16 @@ namespace WebDAVExample
 {
     /// <summary>
     /// Puts the file system of the WebDAV root (app setting WebDAVRoot, expanded) into each
-    /// session, with its lock pool and custom property converters.
+    /// session, with its lock pool and custom property converters, unless the application holds
+    /// them (k_Global).
     /// </summary>
     public class k_FileSystemModule : k_HttpModuleBase
     {
-        private static readonly IEnvironmentDescription mk_Environment = new k_SiteEnvironment();
+        internal static readonly IEnvironmentDescription Environment = new k_SiteEnvironment();
 
         protected override void OnSessionBegin(HttpSessionState ak_Session)
         {
-            k_SimpleFileSystemSource.Default.EnsureFileSystem(HttpContext.Current, mk_Environment);
+            k_SimpleFileSystemSource.Default.EnsureFileSystem(HttpContext.Current, Environment);
         }
 
         /// <summary>

@@ -121,6 +121,13 @@ namespace CassiniDev
             {
                 try { lk_Host.Shutdown(); }
                 catch (AppDomainUnloadedException) { }
+                // The application ends (Application_End) in its own time: wait until its domain is gone.
+                for (int i = 0; i < 100; i++)
+                {
+                    try { lk_Host.Ping(); }
+                    catch (AppDomainUnloadedException) { break; }
+                    Thread.Sleep(100);
+                }
             }
         }
 
@@ -280,6 +287,10 @@ namespace CassiniDev
         public void Shutdown()
         {
             HostingEnvironment.InitiateShutdown();
+        }
+
+        public void Ping()
+        {
         }
 
         void IRegisteredObject.Stop(bool ab_Immediate)

@@ -23,14 +23,22 @@ namespace Enterprise.Tests
         public readonly string DataDir;
         private readonly Process mk_Process;
 
-        public WebDavSite()
+        public WebDavSite() : this(null)
+        {
+        }
+
+        /// <summary>
+        /// A site over the data directory (null: a fresh one; a missing one is left missing).
+        /// </summary>
+        internal WebDavSite(string as_DataDir)
         {
             string ls_Root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(ls_Root, "006_DralevioWeb")))
                 ls_Root = Path.GetDirectoryName(ls_Root.TrimEnd(Path.DirectorySeparatorChar));
             string ls_Temp = Path.Combine(Path.GetTempPath(), "webdav-" + Guid.NewGuid().ToString("N"));
-            DataDir = Path.Combine(ls_Temp, "data");
-            Directory.CreateDirectory(DataDir);
+            DataDir = as_DataDir ?? Path.Combine(ls_Temp, "data");
+            if (as_DataDir == null)
+                Directory.CreateDirectory(DataDir);
             Directory.CreateDirectory(Path.Combine(ls_Temp, "tmp"));
             int li_Port = JsonRpcTests.FreePort();
             Url = "http://127.0.0.1:" + li_Port;
@@ -81,7 +89,12 @@ namespace Enterprise.Tests
 
         private Answer SendBytes(string as_Method, string as_Path, byte[] ak_Body, string as_ContentType, params string[] ak_Headers)
         {
-            var lk_Request = (HttpWebRequest)WebRequest.Create(mk_Site.Url + as_Path);
+            return SendTo(mk_Site, as_Method, as_Path, ak_Body, as_ContentType, ak_Headers);
+        }
+
+        private Answer SendTo(WebDavSite ak_Site, string as_Method, string as_Path, byte[] ak_Body, string as_ContentType, params string[] ak_Headers)
+        {
+            var lk_Request = (HttpWebRequest)WebRequest.Create(ak_Site.Url + as_Path);
             lk_Request.Method = as_Method;
             lk_Request.CookieContainer = mk_Cookies;
             lk_Request.AllowAutoRedirect = false;
@@ -348,16 +361,28 @@ namespace Enterprise.Tests
         [Fact]
         public void RequestWithoutFileSystem_Answers401()
         {
-            string ls_Moved = mk_Site.DataDir + ".away";
-            Directory.Move(mk_Site.DataDir, ls_Moved);
-            try
+            using (var lk_Site = new WebDavSite(Path.Combine(Path.GetTempPath(), "webdav-missing-" + Guid.NewGuid().ToString("N"))))
             {
-                Assert.Equal(401, Send("PROPFIND", "/", null, "Depth", "0").Status);
-                Assert.Equal(401, Send("GET", "/a.txt").Status);
+                Assert.Equal(401, SendTo(lk_Site, "PROPFIND", "/", null, null, "Depth", "0").Status);
+                Assert.Equal(401, SendTo(lk_Site, "GET", "/a.txt", null, null).Status);
             }
-            finally
+        }
+
+        [Fact]
+        public void LocksAndCustomPropertyNamesOutliveARestart()
+        {
+            string ls_Data = Path.Combine(Path.GetTempPath(), "webdav-restart-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(ls_Data);
+            File.WriteAllText(Path.Combine(ls_Data, "a.txt"), "a");
+            using (var lk_Site = new WebDavSite(ls_Data))
             {
-                Directory.Move(ls_Moved, mk_Site.DataDir);
+                Assert.Equal(207, SendTo(lk_Site, "PROPPATCH", "/a.txt", Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><D:propertyupdate xmlns:D=\"DAV:\" xmlns:Z=\"urn:test\"><D:set><D:prop><Z:color>red</Z:color></D:prop></D:set></D:propertyupdate>"), null).Status);
+                Assert.Equal(200, SendTo(lk_Site, "LOCK", "/a.txt", Encoding.UTF8.GetBytes(string.Format(LockBody, "exclusive", "me")), null, "Timeout", "Second-600").Status);
+            }
+            using (var lk_Site = new WebDavSite(ls_Data))
+            {
+                Assert.Equal(423, SendTo(lk_Site, "PUT", "/a.txt", Encoding.UTF8.GetBytes("b"), "text/plain").Status);
+                Assert.Contains("<Z:color>red</Z:color>", SendTo(lk_Site, "PROPFIND", "/a.txt", Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><D:propfind xmlns:D=\"DAV:\" xmlns:Z=\"urn:test\"><D:prop><Z:color/></D:prop></D:propfind>"), null, "Depth", "0").Text);
             }
         }
 

@@ -88,9 +88,7 @@ namespace Dralevio.Web.WebDAV
 					}).ToArray()
 				}).ToArray();
 			}
-			// OpenOrCreate does not truncate, so a shorter output can leave old bytes after the
-			// new XML.
-			using(var writeStream = fileSystem.Open(storagePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+			using(var writeStream = fileSystem.Open(storagePath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
 				new XmlSerializer(typeof(CustomPropertyConvertersData)).Serialize(writeStream, valueToStore);
 		}
 

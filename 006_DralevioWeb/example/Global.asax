@@ -1,0 +1,1 @@
+<%@ Application Inherits="WebDAVExample.k_Global, WebDAVExample" Language="C#" %>
