@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web.UI;
 using Dralevio.Common.Text;
 using Dralevio.Web;
@@ -421,11 +422,145 @@ namespace Enterprise.Tests
             Assert.Contains("/* <![CDATA[ */var a = 1;/* ]]> */", ls_Script);
             Assert.EndsWith("</script>", ls_Script);
             Assert.StartsWith("<style type=\"text/css\">", Render(new StyleControl()));
+            Assert.StartsWith("<script type=\"text/vbscript\">", Render(new ScriptControl { Type = "vbscript" }));
+            var lk_Section = new CDATASection();
+            lk_Section.Controls.Add(new LiteralControl("a < b"));
+            Assert.Equal("/* <![CDATA[ */a < b/* ]]> */", Render(lk_Section));
 
             var lk_Table = new k_WebStringTable();
             lk_Table.Add(7, 1033, "Label <text>");
             lk_Table.ActiveLcid = 1033;
-            Assert.Contains("Label", Render(new LabelEx(lk_Table, 7)));
+            Assert.Equal("Label &lt;text&gt;", Render(new LabelEx(lk_Table, 7)));
+            Assert.Equal("Label &lt;text&gt;", Render(new LabelEx(lk_Table, 7) { Language = 1033 }));
+            Assert.Equal("Set", Render(new LabelEx(lk_Table) { Text = "Set" }));
+        }
+
+        [Fact]
+        public void TabMenu_RendersItsLinks()
+        {
+            string ls_Config = Path.Combine(Path.GetTempPath(), "tabmenu-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(ls_Config, "<tabmenu class=\"menu\" basepath=\"/img/\"><line style=\"bottom\" class=\"line\" cellclass=\"linecell\" />" +
+                "<style name=\"default\"><active><middle imgsrc=\"am.gif\" class=\"am\" /><text class=\"at\" /></active>" +
+                "<inactive><left imgsrc=\"il.gif\" class=\"il\" /><middle imgsrc=\"im.gif\" class=\"im\" /></inactive><hovered><middle imgsrc=\"hm.gif\" class=\"hm\" /></hovered><disabled><middle imgsrc=\"dm.gif\" class=\"dm\" /></disabled></style></tabmenu>");
+            var lk_Form = new System.Web.UI.HtmlControls.HtmlForm { ID = "f" };
+            new Page().Controls.Add(lk_Form);
+            var lk_Menu = new TabMenu { ID = "tm", ConfigPath = ls_Config };
+            lk_Menu.TabLinks.Add(new TabMenuLink(null, "a.aspx", "A & B", true) { ID = "a" });
+            lk_Menu.TabLinks.Add(new TabMenuLink(null, "", "Post", false) { ID = "b" });
+            lk_Menu.TabLinks.Add(new TabMenuLink(null, "c.aspx", "New", false) { ID = "c", Target = "_blank" });
+            lk_Menu.TabLinks.Add(new TabMenuLink(null, "d.aspx", "Hidden", false) { ID = "d", Visible = false });
+            lk_Menu.TabLinks.Add(new TabMenuLink(null, "e.aspx", "Off", false) { ID = "e", Enabled = false });
+            lk_Form.Controls.Add(lk_Menu);
+            lk_Menu.FindControl("Table"); // builds the child controls, as the page's PreRender does
+            string ls_Html = Render(lk_Form);
+            File.Delete(ls_Config);
+
+            Assert.Contains("class=\"menu\" ActiveTab=\"a\"", ls_Html);
+            Assert.Contains("<td onclick=\"location.href = &#39;a.aspx&#39;;return false;\">", ls_Html);
+            Assert.Contains("<td class=\"am\" name=\"a\" style=\"background-image:url(&#39;/img/am.gif&#39;);\"><span style=\"white-space:nowrap;\" class=\"at\" tabindex=\"0\">A &amp; B</span>", ls_Html);
+            Assert.Contains("<td onclick=\"__doPostBack(&#39;tm&#39;,&#39;b&#39;);return false;\" onmouseover=\"SetTabState(this, 1);\" onmouseout=\"SetTabState(this, 0);\">", ls_Html);
+            Assert.Contains("<td class=\"il\"><img src=\"/img/il.gif\" alt=\"\" /></td>", ls_Html);
+            Assert.Contains("<table style=\"display:none;\" cellpadding=\"0\" cellspacing=\"0\"><tr><td><img alt=\"\" /></td><td class=\"hm\" name=\"b\"", ls_Html);
+            Assert.Contains("window.open(&#39;c.aspx&#39;, &#39;_blank&#39;);return false;", ls_Html);
+            Assert.DoesNotContain("d.aspx", ls_Html);
+            Assert.Contains("<td><table style=\"display:;\" cellpadding=\"0\" cellspacing=\"0\"><tr><td><img alt=\"\" /></td><td class=\"dm\" name=\"e\" style=\"background-image:url(&#39;/img/dm.gif&#39;);\"><span style=\"white-space:nowrap;\">Off</span>", ls_Html);
+            Assert.Matches("(?s)ActiveTab.*<table [^>]*class=\"line\"><tr><td class=\"linecell\">", ls_Html);
+            Assert.Single(Regex.Matches(ls_Html, "function SetTabState"));
+            Assert.True(lk_Form.Page.ClientScript.IsClientScriptBlockRegistered(typeof(TabMenu), "TabMenu_SetTabState"));
+        }
+
+        [Fact]
+        public void Pagers_RenderPageLinks()
+        {
+            string ls_Html = Render(new PagingCtrl(null) { Items = 95, ActivePage = 5, BaseUrl = "list.aspx?x=1", ActivePageParameterName = "p" });
+            Assert.StartsWith("<div style=\"width:700px;text-align:right;font-family:verdana,arial,helvetica;font-size:8pt;\">", ls_Html);
+            Assert.Contains("Pages (10): <a href=\"list.aspx?x=1&p=4\">&laquo Prev</a> <a href=\"list.aspx?x=1&p=4\">4</a> <b>[5]</b> <a href=\"list.aspx?x=1&p=6\">6</a> " +
+                "<a href=\"list.aspx?x=1&p=6\">Next &raquo;</a>  ...  <a href=\"list.aspx?x=1&p=10\">Last</a>", ls_Html);
+            ls_Html = Render(new PagingCtrl(null) { Items = 95, ActivePage = 10 });
+            Assert.Contains("Pages (10): <a href=\"?page=9\">&laquo Prev</a> <a href=\"?page=8\">8</a> <a href=\"?page=9\">9</a> <b>[10]</b>", ls_Html);
+            Assert.DoesNotContain("Next", ls_Html);
+
+            var lk_Table = new k_WebStringTable();
+            lk_Table.Add(977, 1033, "Seiten <{0}>:");
+            lk_Table.Add(978, 1033, "Zur\u00fcck");
+            lk_Table.Add(979, 1033, "Vor");
+            lk_Table.Add(980, 1033, "Ende");
+            lk_Table.ActiveLcid = 1033;
+            Assert.Contains("Seiten &lt;3&gt;: <a href=\"?page=1\">Zur&#252;ck</a> <a href=\"?page=1\">1</a> <b>[2]</b> <a href=\"?page=3\">3</a> <a href=\"?page=3\">Vor</a>",
+                Render(new Paging(lk_Table) { Items = 21, ActivePage = 2 }));
+            Assert.Contains("<a href=\"?page=10\">Ende</a>", Render(new Paging(lk_Table) { Items = 100, ActivePage = 1 }));
+
+            var lk_Form = new FormPaging { ID = "fp", ItemCount = 500, SelectedPage = 10 };
+            new Page().Controls.Add(lk_Form);
+            Assert.Equal("<span id=\"fp\">Pages (20): <a href=\"javascript:__doPostBack('fp','prev')\">&laquo; Prev</a> <a href=\"javascript:__doPostBack('fp','first')\">First</a>  ...   " +
+                "<a href=\"javascript:__doPostBack('fp','go:8')\">8</a> <a href=\"javascript:__doPostBack('fp','go:9')\">9</a> <b>[10]</b> <a href=\"javascript:__doPostBack('fp','go:11')\">11</a> " +
+                "<a href=\"javascript:__doPostBack('fp','go:12')\">12</a> <a href=\"javascript:__doPostBack('fp','go:13')\">13</a>  ...  " +
+                "<a href=\"javascript:__doPostBack('fp','last')\">Last</a> <a href=\"javascript:__doPostBack('fp','next')\">Next &raquo;</a></span>", Render(lk_Form));
+            lk_Form.ItemsPerPage = 250;
+            Assert.Equal("<span id=\"fp\">Pages (2): <a href=\"javascript:__doPostBack('fp','prev')\">&laquo; Prev</a>  <a href=\"javascript:__doPostBack('fp','go:1')\">1</a> <b>[2]</b></span>", Render(lk_Form));
+        }
+
+        [Fact]
+        public void EditRepeater_RendersEditAndSelectedRowsWithTheirLabels()
+        {
+            var lk_Repeater = new EditRepeater
+            {
+                EditItemIndex = 1,
+                SelectedItemIndex = 2,
+                DataSource = new[] { "a", "b", "c", "d", "e" },
+                ItemTemplate = new CompiledTemplateBuilder(ak_Item =>
+                {
+                    ak_Item.Controls.Add(new ItemTypeLabel { Text = "item", AlternatingText = "alt", EditText = "edit" });
+                    ak_Item.Controls.Add(new LiteralControl("|"));
+                }),
+                SelectedItemTemplate = new CompiledTemplateBuilder(ak_Item => ak_Item.Controls.Add(new LiteralControl("[sel]|"))),
+            };
+            lk_Repeater.DataBind();
+            Assert.Equal("item|edit|[sel]|alt|item|", Render(lk_Repeater));
+            lk_Repeater.EditItemIndex = 2;
+            lk_Repeater.EditItemTemplate = new CompiledTemplateBuilder(ak_Item => ak_Item.Controls.Add(new LiteralControl("[edit]|")));
+            lk_Repeater.DataBind();
+            Assert.Equal("item|alt|[edit]|alt|item|", Render(lk_Repeater));
+        }
+
+        [Fact]
+        public void CheckBoxesAndValidators_RenderStateErrorsAndScripts()
+        {
+            Assert.Equal("<input id=\"cx\" type=\"checkbox\" name=\"cx\" checked=\"checked\" /><label for=\"cx\">Ex</label>", Render(new CheckBoxEx { ID = "cx", Text = "Ex", Checked = true }));
+
+            // The visibility checkbox and the validators render from the page's life cycle (under Mono a Page runs
+            // one only in a hosted application), so they are on a page of the example site.
+            string ls_Html = Send("GET", "/Controls.aspx").Text;
+            Assert.Contains("<input id=\"vc\" type=\"checkbox\" name=\"vc\" onclick=\"ChkToggle(&#39;pn&#39;, this.checked)\" />", ls_Html);
+            Assert.Contains("<div id=\"pn\" style=\"display:none;\">", ls_Html);
+            Assert.Contains("function ChkToggle(as_CtrlID, ab_Checked)", ls_Html);
+            Assert.Contains("function CheckBoxIsValid()", ls_Html);
+            Assert.Contains("function CheckTextLength(ak_Validator, ak_Args)", ls_Html);
+            Assert.DoesNotContain("Tick it", ls_Html);
+
+            Func<string, string> lk_PostBack = as_Fields =>
+            {
+                foreach (string ls_Name in new[] { "__VIEWSTATE", "__EVENTVALIDATION" })
+                    as_Fields += "&" + ls_Name + "=" + Uri.EscapeDataString(Regex.Match(ls_Html, "id=\"" + ls_Name + "\" value=\"([^\"]*)\"").Groups[1].Value);
+                return ls_Html = SendBytes("POST", "/Controls.aspx", Encoding.UTF8.GetBytes(as_Fields), "application/x-www-form-urlencoded").Text;
+            };
+            lk_PostBack("vc=on&tb=four");
+            Assert.Contains("<input id=\"vc\" type=\"checkbox\" name=\"vc\" checked=\"checked\" onclick=\"ChkToggle(&#39;pn&#39;, this.checked)\" />", ls_Html);
+            Assert.Contains("<div id=\"pn\">", ls_Html);
+            Assert.Contains("<span id=\"cv\" evaluationfunction=\"CheckBoxIsValid\" style=\"color:Red;\">Tick it</span>", ls_Html);
+            Assert.Contains("<span id=\"lv\" maxlength=\"3\" style=\"color:Red;\">Too long</span>", ls_Html);
+            lk_PostBack("cb=on&tb=fou");
+            Assert.Contains("<div id=\"pn\" style=\"display:none;\">", ls_Html);
+            Assert.DoesNotContain("Tick it", ls_Html);
+            Assert.DoesNotContain("Too long", ls_Html);
+        }
+
+        [Fact]
+        public void RedirectForm_PostsToItsAction()
+        {
+            var lk_Form = new RedirectForm { ID = "rf", Action = "http://example.com/pay?id=1" };
+            lk_Form.Controls.Add(new LiteralControl("<input name=\"a\" />"));
+            Assert.Equal("<form id=\"rf\" name=\"rf\" method=\"post\" action=\"http://example.com/pay?id=1\"><input name=\"a\" /></form>", Render(lk_Form));
         }
 
         private static string Render(Control ak_Control)

@@ -621,7 +621,7 @@ namespace Dralevio.Web.Controls
 			/* ]]> */
 			</script>";
 
-				Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "TabMenu_HoverMouseEvents", ls_Script);
+				Page.ClientScript.RegisterClientScriptBlock(this.GetType(), "TabMenu_SetTabState", ls_Script);
 			}
 		}
 
