@@ -373,10 +373,21 @@ namespace Enterprise.Tests
                 new[] { zone, "VoIP/AddressDialog", "", "text=0301234", "0301234", "text=0401234", "0401234", "text=" },
                 new[] { zone, "VoIP/SkypeAddressDialog", "", "text=kiosk.shop", "kiosk.shop", "text=kiosk.hall", "kiosk.hall", null },
                 new[] { "", "VoIP/ServiceDialog", "", "name=Help desk&address=0301234&mode=VoIP", "Help desk: 0301234", "name=Support&address=support.example&mode=Web", "Support: support.example", "name=&address=0301234&mode=VoIP" },
-                new[] { windows, "WindowManager/ItemDialog", "", "name=Print&className=%2332770&action=0&enumsubwindows=0", "Print / #32770", "name=Save as&className=%2332770&action=0", "Save as / #32770", null },
+                new[] { windows, "WindowManager/ItemDialog", "", "name=Print&className=%2332770&enumsubwindows=0", "Print / #32770", "name=Save as&className=%2332770", "Save as / #32770", null },
                 new[] { windows + " POST /WindowManager/ItemDialog?actionType=add&selectedIndex=-1", "WindowManager/SubwindowDialog", "", "name=OK&className=Button&controlid=1", "OK / Button", "name=Cancel&className=Button&controlid=2", "Cancel / Button", null },
             };
             return editors.Select(editor => editor.Cast<object>().ToArray());
+        }
+
+        /// <summary>
+        /// The dialog's hidden fields that the form doesn't post already, as a browser adds them.
+        /// </summary>
+        static string Hidden(string dialog, string form)
+        {
+            var posted = form.Split('&').Select(field => field.Split('=')[0]).ToList();
+            return string.Concat(Regex.Matches(dialog, "<input[^>]* name=\"([^\"]*)\"[^>]* type=\"hidden\" value=\"([^\"]*)\"").Cast<Match>()
+                .Where(field => !posted.Contains(field.Groups[1].Value))
+                .Select(field => "&" + field.Groups[1].Value + "=" + HttpUtility.UrlEncode(WebUtility.HtmlDecode(field.Groups[2].Value))));
         }
 
         static List<string> Items(string list)
@@ -395,13 +406,14 @@ namespace Enterprise.Tests
 
             var form = Post(dialog, "actionType=add&selectedIndex=-1" + indexes).Text;
             Assert.Contains("<form action=\"" + action + "\" method=\"post\">", form);
-            var items = Items(Post(action, "actionType=add&selectedIndex=-1" + indexes + "&" + add).Text);
+            var items = Items(Post(action, "actionType=add&selectedIndex=-1" + indexes + "&" + add + Hidden(form, add)).Text);
             int index = items.IndexOf(added);
             Assert.True(index >= 0, string.Join(", ", items));
 
             string shown = HttpUtility.UrlDecode(add.Split('&')[0].Split('=')[1]);
-            Assert.Contains("value=\"" + HttpUtility.HtmlAttributeEncode(shown) + "\"", Post(dialog, "actionType=edit&selectedIndex=" + index + indexes).Text);
-            items = Items(Post(action, "actionType=edit&selectedIndex=" + index + indexes + "&" + edit).Text);
+            form = Post(dialog, "actionType=edit&selectedIndex=" + index + indexes).Text;
+            Assert.Contains("value=\"" + HttpUtility.HtmlAttributeEncode(shown) + "\"", form);
+            items = Items(Post(action, "actionType=edit&selectedIndex=" + index + indexes + "&" + edit + Hidden(form, edit)).Text);
             Assert.Equal(edited, items[index]);
             Assert.DoesNotContain(added, items);
 
