@@ -306,6 +306,7 @@ namespace Enterprise.Tests
             Post("/PaymentDevice/SetDeviceXML", "clsid=" + reader + "&xml=" + HttpUtility.UrlEncode("<device-data clsid=\"" + reader + "\" enabled=\"true\"><port>COM2</port></device-data>"));
             Assert.Contains("<port>COM2</port>", Get("/PaymentDevice/GetDeviceXML?clsid=" + reader).Text);
             Assert.Equal("[\"" + reader + "\"]", Get("/PaymentDevice/GetActiveDevices").Text);
+            Assert.Equal("{\"" + reader + "\":{\"@clsid\":\"" + reader + "\",\"@enabled\":\"true\",\"port\":\"COM2\"}}", Post("/PaymentDevice/GetDevices", "").Text);
             Post("/PaymentDevice/SetDeviceXML", "clsid=" + reader + "&xml=" + HttpUtility.UrlEncode("<device-data clsid=\"" + reader + "\" enabled=\"false\"><port>COM4</port></device-data>"));
             Assert.Contains("<port>COM4</port>", Get("/PaymentDevice/GetDeviceXML?clsid=" + reader).Text);
             Assert.Equal("[]", Get("/PaymentDevice/GetActiveDevices").Text);

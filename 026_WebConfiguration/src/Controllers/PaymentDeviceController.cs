@@ -3,12 +3,14 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Web.Mvc;
+using System.Web.Script.Serialization;
 using Dralevio.Common;
 using RenmeVan;
 using System.Configuration;
 using RenmeVan.Data.GarmeVanConfiguration;
 using System.Xml.XPath;
 using System.Xml;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Web.Configuration.Controllers
@@ -99,7 +101,8 @@ namespace Web.Configuration.Controllers
         public virtual JsonResult GetDevices()
         {
             ScopeDataModel<GarmeVanConfiguration> model = GetCurrentConfigModel();
-            return Json(model.Configuration.garmevanconfiguration.sitecash.devicedata, JsonRequestBehavior.DenyGet);
+            // MVC's serializer doesn't know Json.NET's objects: it gets their values as dictionaries.
+            return Json(new JavaScriptSerializer().DeserializeObject(JsonConvert.SerializeObject(model.Configuration.garmevanconfiguration.sitecash.devicedata)), JsonRequestBehavior.DenyGet);
         }
 
         [HttpGet]
