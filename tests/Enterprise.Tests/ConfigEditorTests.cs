@@ -232,6 +232,7 @@ namespace Enterprise.Tests
                 notes.Add("sent=" + main.Cookies.GetCookieHeader(main.Url));
                 notes.Add("security=" + Registry.GetValue(GarmeVanKey, "SecurityDisabled", null));
                 notes.Add("root=" + (main.ScriptingRoot is DataRoot) + " " + (((DataRoot)main.ScriptingRoot).Dialog == main));
+                notes.Add("skins=" + string.Join(", ", ((DataRoot)main.ScriptingRoot).System.SkinInfos.AllBrowser.Cast<object>()));
                 main.Close();
             };
             timer.Start();
@@ -244,7 +245,14 @@ namespace Enterprise.Tests
         public void TheWindowOpensAsDialogSettingsSaysAndNavigatesToTheSite()
         {
             SetValue(WebConfigKey + "|guid_dralevio_config_editor", "6f1c");
-            Dictionary<string, string> notes = RunProgram();
+            string root = Path.GetDirectoryName(Program);
+            while (!Directory.Exists(Path.Combine(root, "stubs")))
+                root = Path.GetDirectoryName(root);
+            Dictionary<string, string> notes;
+            // the skin gallery: the vendor's stand-in where ConfigEditor.exe.config names it
+            using (new VendorServices.k_VendorServices(8890, Path.Combine(root, "stubs", "VendorServices", "data")))
+                notes = RunProgram();
+            Assert.Contains("Metro", notes["skins"]);
             Assert.Equal(notes["expected"], notes["bounds"]);
             Assert.Equal("True True", notes["topmost"]);
             Assert.Equal("http://127.0.0.1:8889/Home/Index http://127.0.0.1:8889/Home/Index", notes["url"]);
