@@ -70,12 +70,16 @@ namespace Enterprise.Tests
             Assert.Equal("changed", lr_Item.Value);
             Assert.Equal(new[] { "job.1", "job.2" }, lk_Board.FindAll("job.*").Select(ak_Pair => ak_Pair.Key).OrderBy(ls_Key => ls_Key));
             Assert.Equal(new[] { 7, 8 }, lk_Manager.GetUsedIds(0, 100).OrderBy(i => i));
+            var lk_Multi = (IMultiBlackboard)lk_Board;
+            Assert.Equal(new[] { 7, 8 }, lk_Multi.GetMultiple(new[] { 7, 8 }, "job.1").Select(ak_Pair => ak_Pair.Key).OrderBy(i => i));
 
             Assert.True(lk_Board.Remove("job.2"));
             Assert.False(lk_Board.ContainsKey("job.2"));
             Assert.Equal(1, lk_Board.RemoveAll("job.*"));
             Assert.Equal(new[] { "other" }, lk_Board.Keys);
             Assert.Equal("board 8", lk_Manager.Get(8, null)["job.1"].Value);
+            Assert.Equal(1, lk_Multi.RemoveMultiple(new[] { 7, 8 }, "job.1"));
+            Assert.Equal(1, lk_Multi.RemoveAllMultiple(new[] { 7, 8 }, "*"));
         }
 
         [Fact]

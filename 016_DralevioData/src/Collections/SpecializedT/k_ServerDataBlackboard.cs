@@ -94,11 +94,25 @@ namespace Dralevio.Data.Collections.SpecializedT
 			return lb_UsesLike ? " AND k.[Key] LIKE @Key ESCAPE '/'" : " AND k.[Key] = @Key";
 		}
 
-		private string IdFilter(IEnumerable<int> ak_Ids)
+		private string IdFilter(DbCommand ak_Command, IEnumerable<int> ak_Ids)
 		{
-			if (ak_Ids == null)
-				return Id == -1 ? string.Empty : " AND v.Id = " + Id.ToString(NumberFormatInfo.InvariantInfo);
-			return " AND v.Id IN (" + string.Join(",", ak_Ids.Select(ai_Id => ai_Id.ToString(NumberFormatInfo.InvariantInfo))) + ")";
+			if (ak_Ids == null && Id == -1)
+				return string.Empty;
+			return " AND v.Id IN (" + IdParameters(ak_Command, ak_Ids ?? new[] { Id }) + ")";
+		}
+
+		/// <summary>
+		/// The ids as parameters @Id0, @Id1, ... of the command, their names joined by commas.
+		/// </summary>
+		private static string IdParameters(DbCommand ak_Command, IEnumerable<int> ak_Ids)
+		{
+			var lk_Names = new List<string>();
+			foreach (int li_Id in ak_Ids)
+			{
+				lk_Names.Add("@Id" + lk_Names.Count.ToString(NumberFormatInfo.InvariantInfo));
+				ak_Command.AddParameter(lk_Names[lk_Names.Count - 1], li_Id);
+			}
+			return string.Join(",", lk_Names);
 		}
 
 		private string SelectText(string as_Where)
@@ -200,7 +214,7 @@ namespace Dralevio.Data.Collections.SpecializedT
 		private List<Tuple<int, string, r_Expirable?, long>> Find(string as_KeySearchPattern, IEnumerable<int> ak_Ids, string as_Where)
 		{
 			DbCommand lk_Command = ProviderFactory.CreateCommand();
-			lk_Command.CommandText = SelectText(IdFilter(ak_Ids) + KeyFilter(lk_Command, as_KeySearchPattern) + as_Where);
+			lk_Command.CommandText = SelectText(IdFilter(lk_Command, ak_Ids) + KeyFilter(lk_Command, as_KeySearchPattern) + as_Where);
 			return Query(lk_Command);
 		}
 
@@ -226,7 +240,7 @@ namespace Dralevio.Data.Collections.SpecializedT
 
 		protected virtual DbCommand CreateDeleteAllCommand(string as_KeySearchPattern)
 		{
-			return CreateDeleteWhere(" AND v.Id = " + Id.ToString(NumberFormatInfo.InvariantInfo), as_KeySearchPattern, null);
+			return CreateDeleteWhere(new[] { Id }, as_KeySearchPattern, null);
 		}
 
 		protected virtual DbCommand CreateDeleteMultipleCommand(IEnumerable<int> ak_Ids, string as_Key)
@@ -234,28 +248,28 @@ namespace Dralevio.Data.Collections.SpecializedT
 			int li_KeyIdx;
 			if (!mk_KeyIndexTable.TryGet(as_Key, out li_KeyIdx) || !ak_Ids.Any())
 				return null;
-			DbCommand lk_Command = ProviderFactory.CreateCommand("DELETE FROM " + TableName + " WHERE Key_Idx = @Key_Idx AND Id IN (" +
-				string.Join(",", ak_Ids.Select(ai_Id => ai_Id.ToString(NumberFormatInfo.InvariantInfo))) + ")");
+			DbCommand lk_Command = ProviderFactory.CreateCommand();
+			lk_Command.CommandText = "DELETE FROM " + TableName + " WHERE Key_Idx = @Key_Idx AND Id IN (" + IdParameters(lk_Command, ak_Ids) + ")";
 			lk_Command.AddParameter("@Key_Idx", li_KeyIdx);
 			return lk_Command;
 		}
 
 		protected virtual DbCommand CreateDeleteAllMultipleCommand(IEnumerable<int> ak_Ids, string as_KeySearchPattern)
 		{
-			return ak_Ids.Any() ? CreateDeleteWhere(IdFilter(ak_Ids), as_KeySearchPattern, null) : null;
+			return ak_Ids.Any() ? CreateDeleteWhere(ak_Ids, as_KeySearchPattern, null) : null;
 		}
 
 		protected virtual DbCommand CreateDeleteExpiredCommand(string as_KeySearchPattern)
 		{
-			return CreateDeleteWhere(" AND v.Id = " + Id.ToString(NumberFormatInfo.InvariantInfo), as_KeySearchPattern, " AND v.ExpirationDate < @MaxExpirationDate");
+			return CreateDeleteWhere(new[] { Id }, as_KeySearchPattern, " AND v.ExpirationDate < @MaxExpirationDate");
 		}
 
-		private DbCommand CreateDeleteWhere(string as_IdFilter, string as_KeySearchPattern, string as_Where)
+		private DbCommand CreateDeleteWhere(IEnumerable<int> ak_Ids, string as_KeySearchPattern, string as_Where)
 		{
 			DbCommand lk_Command = ProviderFactory.CreateCommand();
 			lk_Command.CommandText = "DELETE FROM " + TableName + " WHERE EXISTS (SELECT 1 FROM " + TableName + " v INNER JOIN " +
 				mk_KeyIndexTable.TableName + " k ON v.Key_Idx = k.Idx WHERE v.Id = " + TableName + ".Id AND v.Key_Idx = " + TableName + ".Key_Idx" +
-				as_IdFilter + KeyFilter(lk_Command, as_KeySearchPattern) + as_Where + ")";
+				IdFilter(lk_Command, ak_Ids) + KeyFilter(lk_Command, as_KeySearchPattern) + as_Where + ")";
 			if (as_Where != null)
 				lk_Command.AddParameter("@MaxExpirationDate", DateTime.UtcNow);
 			return lk_Command;
@@ -371,7 +385,7 @@ namespace Dralevio.Data.Collections.SpecializedT
 		public IEnumerable<KeyValuePair<string, r_Expirable>> FindExpired()
 		{
 			DbCommand lk_Command = ProviderFactory.CreateCommand();
-			lk_Command.CommandText = SelectText(IdFilter(null) + KeyFilter(lk_Command, null) + " AND v.ExpirationDate < @MaxExpirationDate");
+			lk_Command.CommandText = SelectText(IdFilter(lk_Command, null) + KeyFilter(lk_Command, null) + " AND v.ExpirationDate < @MaxExpirationDate");
 			lk_Command.AddParameter("@MaxExpirationDate", DateTime.UtcNow);
 			return Pairs(Query(lk_Command));
 		}
@@ -428,7 +442,7 @@ namespace Dralevio.Data.Collections.SpecializedT
 		public bool TryGetChanges(long? al_MinVersion, out long al_Version, out IEnumerable<KeyValuePair<string, r_Expirable>> ak_ChangedPairs)
 		{
 			DbCommand lk_Command = ProviderFactory.CreateCommand();
-			lk_Command.CommandText = SelectText(IdFilter(null) + KeyFilter(lk_Command, null) + " AND v.Key_Idx <> -1").Replace("v.ValueType <> 255", "1 = 1");
+			lk_Command.CommandText = SelectText(IdFilter(lk_Command, null) + KeyFilter(lk_Command, null) + " AND v.Key_Idx <> -1").Replace("v.ValueType <> 255", "1 = 1");
 			var lk_Rows = Query(lk_Command).Where(ak_Row => !al_MinVersion.HasValue || ak_Row.Item4 > al_MinVersion.Value).ToList();
 			al_Version = lk_Rows.Count == 0 ? (al_MinVersion ?? 0) : lk_Rows.Max(ak_Row => ak_Row.Item4);
 			ak_ChangedPairs = lk_Rows.Select(ak_Row => new KeyValuePair<string, r_Expirable>(ak_Row.Item2, ak_Row.Item3 ?? new r_Expirable(null))).ToList();
