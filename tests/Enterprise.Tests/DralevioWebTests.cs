@@ -205,6 +205,8 @@ namespace Enterprise.Tests
             Assert.Contains("HTTP/1.1 200 OK", lk_Post.Text);
             Assert.Equal("first", File.ReadAllText(Disk(ls_Dir + "/one.txt")));
             Assert.Equal("second file", File.ReadAllText(Disk(ls_Dir + "/two.txt")));
+            // The upload module took the request: its progress (the folder's) counts the whole body.
+            Assert.Contains(">" + Encoding.UTF8.GetByteCount(ls_Body) + "</total-content-length>", Send("REPORT", ls_Dir + "/").Text);
         }
 
         [Fact]
