@@ -249,9 +249,10 @@ namespace whCcTalkCommunication
             ai_Count = 0;
             if (!Answers())
                 return LastError;
-            foreach (int li_Coin in mk_Sim.TakeInserted(ak_Responses.Length))
+            foreach (KeyValuePair<int, bool> lk_Inserted in mk_Sim.TakeInserted(ak_Responses.Length))
             {
-                bool lb_Accept = !mk_Sim.MasterInhibit && mk_Sim.Inhibit[li_Coin];
+                int li_Coin = lk_Inserted.Key;
+                bool lb_Accept = lk_Inserted.Value;
                 ak_Responses[ai_Count].Status = lb_Accept ? whSelPollEvent.CoinRouteAccept : whSelPollEvent.ccTalkSelecPollEventRejectCoinInvalid;
                 ak_Responses[ai_Count].CoinIndex = li_Coin;
                 ak_Responses[ai_Count].CoinInserted = true;
@@ -325,12 +326,12 @@ namespace whCcTalkCommunication
                 }
                 while (ai_Count < ak_Responses.Length && mk_Sim.EscrowIndex < 0)
                 {
-                    List<int> lk_Inserted = mk_Sim.TakeInserted(1);
+                    List<KeyValuePair<int, bool>> lk_Inserted = mk_Sim.TakeInserted(1);
                     if (lk_Inserted.Count == 0)
                         break;
-                    int li_Bill = lk_Inserted[0];
+                    int li_Bill = lk_Inserted[0].Key;
                     ak_Responses[ai_Count].BillIndex = li_Bill;
-                    if (mk_Sim.MasterInhibit || !mk_Sim.Inhibit[li_Bill])
+                    if (!lk_Inserted[0].Value)
                         ak_Responses[ai_Count].Status = whValPollEvent.ccTalkValidatorPollEventRejectingBillOnInhibit;
                     else
                     {

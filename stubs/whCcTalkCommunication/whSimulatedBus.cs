@@ -1,6 +1,6 @@
 // Part of the whCcTalkCommunication stand-in: the simulated ccTalk devices that its classes talk
 // to. A host or test puts a device on a port and address, inserts coins or notes, and reads what
-// the device credited or returned.
+// the device credited or returned (an inhibited device returns what is inserted at once).
 using System;
 using System.Collections.Generic;
 
@@ -43,7 +43,7 @@ namespace whCcTalkCommunication
 
     public class whSimulatedDevice
     {
-        readonly Queue<int> mk_Inserted = new Queue<int>();
+        readonly Queue<KeyValuePair<int, bool>> mk_Inserted = new Queue<KeyValuePair<int, bool>>();
 
         internal whSimulatedDevice(whCcTalkCategory ae_Category, double[] ar_Values)
         {
@@ -79,7 +79,7 @@ namespace whCcTalkCommunication
         public int EscrowIndex { get; internal set; }
         /// <summary>Channels the device took in (coins accepted, notes stacked), in order.</summary>
         public readonly List<int> Credited = new List<int>();
-        /// <summary>Channels of notes given back from escrow.</summary>
+        /// <summary>Channels given back: notes from escrow, coins and notes inserted while inhibited.</summary>
         public readonly List<int> Returned = new List<int>();
         internal readonly List<whValPollResponse> Events = new List<whValPollResponse>();
 
@@ -97,18 +97,27 @@ namespace whCcTalkCommunication
             }
         }
 
-        /// <summary>A coin or note of the channel (0 to 15) is put in; the next poll reports it.</summary>
+        /// <summary>
+        /// A coin or note of the channel (0 to 15) is put in: taken, or returned at once while
+        /// inhibited (master or channel); the next poll reports it.
+        /// </summary>
         public void Insert(int ai_Channel)
         {
             if (ai_Channel < 0 || ai_Channel > 15)
                 throw new ArgumentOutOfRangeException("ai_Channel");
             lock (this)
-                mk_Inserted.Enqueue(ai_Channel);
+            {
+                bool lb_Accept = !MasterInhibit && Inhibit[ai_Channel];
+                if (!lb_Accept)
+                    Returned.Add(ai_Channel);
+                mk_Inserted.Enqueue(new KeyValuePair<int, bool>(ai_Channel, lb_Accept));
+            }
         }
 
-        internal List<int> TakeInserted(int ai_Max)
+        /// <summary>The inserted channels not yet polled, each with whether the device took it.</summary>
+        internal List<KeyValuePair<int, bool>> TakeInserted(int ai_Max)
         {
-            List<int> lk_Taken = new List<int>();
+            List<KeyValuePair<int, bool>> lk_Taken = new List<KeyValuePair<int, bool>>();
             lock (this)
                 while (lk_Taken.Count < ai_Max && mk_Inserted.Count > 0)
                     lk_Taken.Add(mk_Inserted.Dequeue());

@@ -57,8 +57,15 @@ namespace Enterprise.Tests
             Assert.True( device.Active );
             device.PauseDevice = true;
             Assert.True( SpinWait.SpinUntil( () => coins.MasterInhibit && notes.MasterInhibit, 3000 ) );
+            coins.Insert( 0 ); // inhibited: given back, not credited after the resume
+            notes.Insert( 0 );
             device.PauseDevice = false;
             Assert.True( SpinWait.SpinUntil( () => !coins.MasterInhibit && !notes.MasterInhibit, 3000 ) );
+            coins.Insert( 2 );
+            Assert.True( host.WaitFor( 2m, 5000 ) );
+            Assert.Equal( 2m, host.Balance );
+            Assert.Equal( new[] { 0 }, coins.Returned.ToArray() );
+            Assert.Equal( new[] { 0 }, notes.Returned.ToArray() );
             device.Deactivate();
             Assert.False( device.Active );
             device.ShutDown();
