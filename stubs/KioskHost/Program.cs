@@ -3,7 +3,7 @@
 // here), initialises it with the host objects and drives its jobs.
 //   KioskHost.exe cct900 [settings.xml]
 //   KioskHost.exe bralezo
-//   KioskHost.exe siteremote [USER PASSWORD]   (the remote client service at SrcServiceAddress)
+//   KioskHost.exe siteremote [USER PASSWORD]   (the remote client service at SrcServiceAddress; runs until its input ends)
 using System;
 using System.Threading;
 using whCcTalkCommunication;
@@ -85,7 +85,8 @@ namespace KioskHost
         /// <summary>
         /// Registers the machine with the account when one is given (as the plug-in's registration
         /// page does), starts the remote-management plug-in, raises a log message and the screen
-        /// saver's events, and stops it; the remote client service (SrcServiceAddress in
+        /// saver's events, and stops it when its standard input ends (the plug-in runs the
+        /// service's jobs meanwhile); the remote client service (SrcServiceAddress in
         /// KioskHost.exe.config) receives them.
         /// </summary>
         static int RunSiteRemote(k_Logfile ak_Logfile, string as_User, string as_Password)
@@ -106,7 +107,9 @@ namespace KioskHost
             ak_Logfile.Write(1001, 40, "Example", "a message for the remote log", ref lk_None);
             lk_Host.ScreenSaver.Fire<GarmeVanRuntimeLib._IScreenSaverEvents>(s => s.OnScreenSaverBegin());
             lk_Host.ScreenSaver.Fire<GarmeVanRuntimeLib._IScreenSaverEvents>(s => s.OnScreenSaverEnd());
-            Thread.Sleep(1000);
+            while (Console.In.ReadLine() != null)
+            {
+            }
             lk_Plugin.Stop();
             lk_Plugin.Uninitialize();
             return lk_Plugin.IsRegistered ? 0 : 1;

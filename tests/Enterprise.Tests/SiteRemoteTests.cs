@@ -153,7 +153,7 @@ namespace Enterprise.Tests
         void RemoteJobs()
         {
             string setConfig = service.AddJob("GarmeVan.SetConfig", new Dictionary<string, string> { { "ConfigText", "<garmevanconfiguration/>" } });
-            string script = service.AddJob("GarmeVan.Script", new Dictionary<string, string> { { "Script", "echo broken >&2; exit 3" } });
+            string script = SrcService.Program.Job(service, "job GarmeVan.Script Language=sh Script=echo broken >&2; exit 3");
             string reset = service.AddJob("GarmeVan.Reset", null);
             string unknown = service.AddJob("GarmeVan.Fly", null);
             StartRegistered().Run();
