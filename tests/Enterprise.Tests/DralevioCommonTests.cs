@@ -188,6 +188,19 @@ namespace Enterprise.Tests
             Assert.Equal(Path.GetTempPath().TrimEnd('/') + "/x", env.ExpandPath("$(Temp)/x"));
             Assert.Equal(Environment.GetEnvironmentVariable("HOME") + "|$(StorageDirectory)", env.ExpandPath("$(HOME)|$(StorageDirectory)"));
             Assert.Equal(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, env.ExpandPath("$(ConfigFilePath)"));
+            // %Name% forms, as the player's default idle image is written; Mono's common documents
+            // folder is Documents under %PUBLIC%.
+            Assert.Equal(Environment.GetEnvironmentVariable("HOME") + "/x %Unknown%", env.ExpandPath("%HOME%/x %Unknown%"));
+            string ls_Public = Environment.GetEnvironmentVariable("PUBLIC");
+            Environment.SetEnvironmentVariable("PUBLIC", "/srv/public");
+            try
+            {
+                Assert.Equal(@"/srv/public/Documents\QuaraFen\QuaraFen.png", new k_EnvironmentDescription().ExpandPath(@"%CommonDocuments%\QuaraFen\QuaraFen.png"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PUBLIC", ls_Public);
+            }
         }
 
         [Fact]

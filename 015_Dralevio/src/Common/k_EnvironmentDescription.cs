@@ -35,13 +35,14 @@ namespace Dralevio.Common
 
     /// <summary>
     /// Describes the running application. ExpandPath replaces $(AppPath), $(ConfigFilePath),
-    /// $(ProgramFiles), $(Temp), $(System), $(CommonApplicationData), $(CompanyName) and
-    /// $(ProductName) (the last two from the entry assembly), then any other name by the
-    /// environment variable of that name; a macro that none of these defines stays as written.
+    /// $(ProgramFiles), $(Temp), $(System), $(CommonApplicationData), $(CommonDocuments),
+    /// $(CompanyName) and $(ProductName) (the last two from the entry assembly), then any other name
+    /// by the environment variable of that name; a macro that none of these defines stays as
+    /// written. %Name% is the same as $(Name).
     /// </summary>
     public class k_EnvironmentDescription : IEnvironmentDescription
     {
-        private static readonly Regex mk_MacroPattern = new Regex(@"\$\(([^)]+)\)");
+        private static readonly Regex mk_MacroPattern = new Regex(@"\$\(([^)]+)\)|%([^%\\/]+)%");
         private readonly Dictionary<String, String> mk_Macros = new Dictionary<String, String>(StringComparer.OrdinalIgnoreCase);
 
         public k_EnvironmentDescription()
@@ -52,6 +53,14 @@ namespace Dralevio.Common
             mk_Macros["Temp"] = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
             mk_Macros["System"] = SystemDirectory;
             mk_Macros["CommonApplicationData"] = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            // Mono on Linux knows no common documents folder: there it is Documents under %PUBLIC%,
+            // as on Windows, when that variable is set.
+            String ls_Documents = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
+            String ls_Public = Environment.GetEnvironmentVariable("PUBLIC");
+            if (ls_Documents.Length == 0 && !String.IsNullOrEmpty(ls_Public))
+                ls_Documents = Path.Combine(ls_Public, "Documents");
+            if (ls_Documents.Length != 0)
+                mk_Macros["CommonDocuments"] = ls_Documents;
             Assembly lk_EntryAssembly = Assembly.GetEntryAssembly();
             if (lk_EntryAssembly != null)
             {
@@ -102,9 +111,10 @@ namespace Dralevio.Common
             return mk_MacroPattern.Replace(as_Path, ak_Match =>
             {
                 String ls_Value;
-                if (mk_Macros.TryGetValue(ak_Match.Groups[1].Value, out ls_Value))
+                String ls_Name = ak_Match.Groups[1].Success ? ak_Match.Groups[1].Value : ak_Match.Groups[2].Value;
+                if (mk_Macros.TryGetValue(ls_Name, out ls_Value))
                     return ls_Value;
-                return Environment.GetEnvironmentVariable(ak_Match.Groups[1].Value) ?? ak_Match.Value;
+                return Environment.GetEnvironmentVariable(ls_Name) ?? ak_Match.Value;
             });
         }
     }
