@@ -20,6 +20,9 @@ namespace QuaraFen.Player
         [STAThread]
         public static int Main()
         {
+            // The catalog and the playables are read from the current directory, which neither the
+            // ActiveX control's watchdog rule nor a screen-saver start sets.
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             var arguments = CommandLine.Arguments;
             if (arguments.ContainsKey("c"))
             {
