@@ -245,12 +245,9 @@ namespace Enterprise.Tests
         public void TheWindowOpensAsDialogSettingsSaysAndNavigatesToTheSite()
         {
             SetValue(WebConfigKey + "|guid_dralevio_config_editor", "6f1c");
-            string root = Path.GetDirectoryName(Program);
-            while (!Directory.Exists(Path.Combine(root, "stubs")))
-                root = Path.GetDirectoryName(root);
             Dictionary<string, string> notes;
             // the skin gallery: the vendor's stand-in where ConfigEditor.exe.config names it
-            using (new VendorServices.k_VendorServices(8890, Path.Combine(root, "stubs", "VendorServices", "data")))
+            using (new VendorServices.k_VendorServices(8890, Path.Combine(WebConfigurationRemoteManagementTests.ConfigServerHostRoot(), "stubs", "VendorServices", "data")))
                 notes = RunProgram();
             Assert.Contains("Metro", notes["skins"]);
             Assert.Equal(notes["expected"], notes["bounds"]);

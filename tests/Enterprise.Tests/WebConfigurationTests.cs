@@ -472,7 +472,7 @@ namespace Enterprise.Tests
             }
         }
 
-        static string ConfigServerHostRoot()
+        internal static string ConfigServerHostRoot()
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(root, "003_ConfigServer")))
@@ -501,9 +501,7 @@ namespace Enterprise.Tests
 
         public WebConfigurationVendorHost()
         {
-            string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "003_ConfigServer")))
-                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            string root = WebConfigurationRemoteManagementTests.ConfigServerHostRoot();
             data = Path.Combine(root, "stubs", "VendorServices", "data");
             string site = Path.Combine(temp, "site");
             Installation = Path.Combine(temp, "installation");
