@@ -232,7 +232,9 @@ namespace Enterprise.Tests
                 notes.Add("sent=" + main.Cookies.GetCookieHeader(main.Url));
                 notes.Add("security=" + Registry.GetValue(GarmeVanKey, "SecurityDisabled", null));
                 notes.Add("root=" + (main.ScriptingRoot is DataRoot) + " " + (((DataRoot)main.ScriptingRoot).Dialog == main));
-                notes.Add("skins=" + string.Join(", ", ((DataRoot)main.ScriptingRoot).System.SkinInfos.AllBrowser.Cast<object>()));
+                // off the window's thread: Mono's web request may hand its callback to the window's
+                // synchronization context, which this waiting Tick holds (the gallery's call then times out)
+                notes.Add("skins=" + System.Threading.Tasks.Task.Run(() => string.Join(", ", ((DataRoot)main.ScriptingRoot).System.SkinInfos.AllBrowser.Cast<object>())).Result);
                 main.Close();
             };
             timer.Start();
