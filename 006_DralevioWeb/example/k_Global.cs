@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Web;
-using Dralevio.Web.FileUpload;
 using Dralevio.Web.WebDAV;
 
 namespace WebDAVExample
@@ -14,18 +13,6 @@ namespace WebDAVExample
     /// </summary>
     public class k_Global : HttpApplication
     {
-        /// <summary>
-        /// Hands the upload module (Web.config's UploadModule) a folder of the application's own, so
-        /// that it streams multipart uploads; the PUT handler takes each file into the file system.
-        /// </summary>
-        public override void Init()
-        {
-            base.Init();
-            string ls_Uploads = Path.Combine(Path.GetTempPath(), "WebDAVExample.uploads");
-            Directory.CreateDirectory(ls_Uploads);
-            ((k_UploadModule)Modules["UploadModule"]).UploadStorageDirectory = ls_Uploads;
-        }
-
         protected void Application_Start(object sender, EventArgs e)
         {
             try

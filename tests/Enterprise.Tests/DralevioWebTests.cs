@@ -189,24 +189,43 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void PutAndPost_UploadFiles()
+        public void Put_UploadsFiles()
         {
             string ls_Dir = Folder();
             Put(ls_Dir + "/put.txt", "put body");
             Assert.Equal("put body", File.ReadAllText(Disk(ls_Dir + "/put.txt")));
             Assert.Equal(409, SendBytes("PUT", ls_Dir + "/none/x.txt", Encoding.UTF8.GetBytes("x"), "text/plain").Status);
+        }
 
-            string ls_Boundary = "b0undary";
-            string ls_Body = "--" + ls_Boundary + "\r\nContent-Disposition: form-data; name=\"f1\"; filename=\"one.txt\"\r\nContent-Type: text/plain\r\n\r\nfirst\r\n" +
-                "--" + ls_Boundary + "\r\nContent-Disposition: form-data; name=\"f2\"; filename=\"two.txt\"\r\nContent-Type: text/plain\r\n\r\nsecond file\r\n" +
-                "--" + ls_Boundary + "--\r\n";
-            var lk_Post = SendBytes("POST", ls_Dir + "/", Encoding.UTF8.GetBytes(ls_Body), "multipart/form-data; boundary=" + ls_Boundary);
-            Assert.Equal(200, lk_Post.Status);
-            Assert.Contains("HTTP/1.1 200 OK", lk_Post.Text);
-            Assert.Equal("first", File.ReadAllText(Disk(ls_Dir + "/one.txt")));
-            Assert.Equal("second file", File.ReadAllText(Disk(ls_Dir + "/two.txt")));
-            // The upload module took the request: its progress (the folder's) counts the whole body.
-            Assert.Contains(">" + Encoding.UTF8.GetByteCount(ls_Body) + "</total-content-length>", Send("REPORT", ls_Dir + "/").Text);
+        [Fact]
+        public void Post_UploadsFilesIntoTheDataDirectoryFromTheFirstRequestOn()
+        {
+            using (var lk_Site = new WebDavSite())
+            {
+                Directory.CreateDirectory(Path.Combine(lk_Site.DataDir, "up"));
+                string ls_Boundary = "b0undary";
+                Func<int, byte[]> lk_Body = i => Encoding.UTF8.GetBytes(
+                    "--" + ls_Boundary + "\r\nContent-Disposition: form-data; name=\"f1\"; filename=\"one" + i + ".txt\"\r\nContent-Type: text/plain\r\n\r\nfirst\r\n" +
+                    "--" + ls_Boundary + "\r\nContent-Disposition: form-data; name=\"f2\"; filename=\"two" + i + ".txt\"\r\nContent-Type: text/plain\r\n\r\n" + new string('x', 200000) + "\r\n" +
+                    "--" + ls_Boundary + "--\r\n");
+                // The first request of the site, then five at once (other application instances).
+                var lk_Post = SendTo(lk_Site, "POST", "/up/", lk_Body(0), "multipart/form-data; boundary=" + ls_Boundary);
+                Assert.Equal(200, lk_Post.Status);
+                Assert.Contains("HTTP/1.1 200 OK", lk_Post.Text);
+                System.Threading.Tasks.Parallel.For(1, 6, i =>
+                {
+                    using (var lk_Client = new WebClient())
+                    {
+                        lk_Client.Headers["Content-Type"] = "multipart/form-data; boundary=" + ls_Boundary;
+                        lk_Client.UploadData(lk_Site.Url + "/up/", "POST", lk_Body(i));
+                    }
+                });
+                for (int i = 0; i < 6; i++)
+                {
+                    Assert.Equal("first", File.ReadAllText(Path.Combine(lk_Site.DataDir, "up", "one" + i + ".txt")));
+                    Assert.Equal(200000, new FileInfo(Path.Combine(lk_Site.DataDir, "up", "two" + i + ".txt")).Length);
+                }
+            }
         }
 
         [Fact]
