@@ -108,12 +108,16 @@ namespace Web.Configuration
 
             // If the key or value is missing, the failure is swallowed and guid stays null, which
             // makes every request outside Help and 401.htm redirect.
+            // One instance reads at a time: under Mono two keys opened at once may read no values.
             try
             {
-                string register32Key = @"SOFTWARE\DRALEVIO\GarmeVan\WebConfig";
-                RegistryKey sk6Test = Registry.LocalMachine.OpenSubKey(register32Key);
-                this.guid = (string)sk6Test.GetValue("guid_dralevio_config_editor", string.Empty);
-                sk6Test.Close();
+                lock (typeof(MvcApplication))
+                {
+                    string register32Key = @"SOFTWARE\DRALEVIO\GarmeVan\WebConfig";
+                    RegistryKey sk6Test = Registry.LocalMachine.OpenSubKey(register32Key);
+                    this.guid = (string)sk6Test.GetValue("guid_dralevio_config_editor", string.Empty);
+                    sk6Test.Close();
+                }
             }
             catch
             {

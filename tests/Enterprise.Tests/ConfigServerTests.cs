@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using Microsoft.Win32;
@@ -214,6 +215,9 @@ namespace Enterprise.Tests
                 var page = host.Send("GET", "/Home/Index?guid=" + host.Guid, null);
                 Assert.Equal(200, page.Status);
                 Assert.Contains("Kiosk configuration", page.Text);
+                // Requests at once make application instances at once; each reads the guid.
+                string path = "/Content/images/flag_us.ico.png?guid=" + host.Guid;
+                Assert.All(ParallelEnumerable.Range(0, 8).WithDegreeOfParallelism(8).Select(i => host.Send("GET", path, null).Status).ToList(), status => Assert.Equal(200, status));
 
                 host.Stop();
                 Assert.False(host.Running);
