@@ -345,11 +345,19 @@ namespace Enterprise.Tests
                 Assert.Equal( Path.Combine( folder, "new.xml" ) + "|" + Path.Combine( "QuaraFen", "OfflineBroadcastData" ), NextChange( changes, "" ) );
                 Assert.Equal( BroadcastPlayStatus.Play, tracker.BroadcastPlayStatus );
 
-                File.WriteAllText( Path.Combine( folder, "next.xml" ), ScheduledBroadcast );
+                // New files are moved in whole: Mono registers a file's sharing only after creating it, so
+                // the tracker, opening it at once, could make this process's own writer fail.
+                Action<string, string> moveIn = ( name, text ) =>
+                {
+                    string written = Path.Combine( TempFolder(), name );
+                    File.WriteAllText( written, text );
+                    File.Move( written, Path.Combine( folder, name ) );
+                };
+                moveIn( "next.xml", ScheduledBroadcast );
                 NextChange( changes, Path.Combine( folder, "next.xml" ) + "|" );
 
                 // A file that doesn't load, or whose campaigns have no slot left, clears the broadcast.
-                File.WriteAllText( Path.Combine( folder, "broken.xml" ), "<Playlist><PlaylistItems>" );
+                moveIn( "broken.xml", "<Playlist><PlaylistItems>" );
                 NextChange( changes, "|" );
             }
             finally { Environment.CurrentDirectory = cwd; }
