@@ -79,7 +79,10 @@ namespace cct900
                 }
                 else
                 {
+                    // A stored value that no entry matches leaves the first entry selected.
+                    comboBox_Status.SelectedIndex = 0;
                     SelectAntiPinSettings(mk_DeviceConfig.mk_PeripheralSettings.me_AntiPinSetting);
+                    comboBox_ControlledDev.SelectedIndex = 0;
                     SelectControlledDevice(mk_DeviceConfig.mk_PeripheralSettings.mc_PeripheralAddress);
                     // Must lie within 1..60, the bounds of nud_Duration; a value outside them
                     // makes the assignment throw.
@@ -152,8 +155,7 @@ namespace cct900
             {
                 mk_DeviceConfig.mk_PeripheralSettings = new k_cct900Settings.k_DeviceConfig.k_PeripheralSettings();
             }
-            // Both casts assume the lists have a selection. Without one, SelectedItem is null and
-            // this line throws.
+            // The constructor gives both lists a selection, so both casts find an item.
             mk_DeviceConfig.mk_PeripheralSettings.me_AntiPinSetting		= (comboBox_Status.SelectedItem as k_AntiPinItem).Value;
             mk_DeviceConfig.mk_PeripheralSettings.mc_PeripheralAddress  = (comboBox_ControlledDev.SelectedItem as k_ControlledDevItem).Value;
             mk_DeviceConfig.mk_PeripheralSettings.mi_EscrowDuration     = (int)nud_Duration.Value;
