@@ -110,10 +110,9 @@ namespace cct900
                                 else
                                 {
                                     mi_LastEscrowedBillIndex = PollResponse[i].BillIndex;
-                                    // Stops processing the batch as soon as a bill is held for the
-                                    // host. The remaining events in the batch are dropped, and
-                                    // MasterInhibit is not reset on this path.
-                                    return true;
+                                    // Keeps the bill held for the host and continues with the
+                                    // remaining events in the batch.
+                                    break;
                                 }
                                 break;
 
