@@ -97,7 +97,7 @@ namespace cct900
                 {
                     // The peripheral has not yet reported the requested flap state, so acceptance
                     // stays inhibited until the next poll.
-                    if (me_LastEscrowState == mk_Peripheral.LastEscrowState)
+                    if (me_LastEscrowState != mk_Peripheral.LastEscrowState)
                         return true;
 
                     switch (me_LastEscrowState)
@@ -111,7 +111,8 @@ namespace cct900
                             Fire_NotifyCoinRejected(-1, this);
                             break;
                     }
-                    me_LastEscrowState = mk_Peripheral.LastEscrowState;
+                    // The escrow is settled, so no decision is pending any more.
+                    me_LastEscrowState = whCcTalkCommunication.whEscrowState.Disabled;
                     // Acceptance resumes only after the flap state has been reported.
                     Comm.MasterInhibit = false;
                 }
