@@ -442,10 +442,11 @@ namespace cct900
 				if (this.mk_CoinOrBillSettings == null)
 					return;
 
-				// Writes all 16 slots and reads each one, so every slot must be non-null when the
-				// table exists.
+				// Writes each of the 16 slots that is set; empty slots are not written.
 				for(int li_Idx = 0; li_Idx < 16; li_Idx++)
 				{
+					if (this.mk_CoinOrBillSettings[li_Idx] == null)
+						continue;
 					IXMLDOMNode lk_CoinOrBillNode = k_cct900Settings.AddNode(ak_DevNode, "coin-bill", null, ai_Indent);
 					k_cct900Settings.AddAttribute(lk_CoinOrBillNode, "position", li_Idx + 1);
 					k_cct900Settings.AddAttribute(lk_CoinOrBillNode, "enabled", this.mk_CoinOrBillSettings[li_Idx].mb_Enabled);
