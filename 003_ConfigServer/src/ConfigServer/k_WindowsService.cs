@@ -121,12 +121,19 @@ namespace ConfigServer
             // A short delay lets the server start listening before the first request is made.
             Thread.Sleep(100);
             mk_EventLog.WriteEntry("Making Initial Request...", EventLogEntryType.Information);
+            try
+            {
             // The URL uses the configured address text as given. The "*" option would not form a
             // usable host here. The token travels in the query string.
             System.Net.WebRequest request = System.Net.WebRequest.Create("http://" + config.Address + ":" + config.Port + "/Home/Index?guid=" + guid + "#");
             // The response body is discarded; only completing the request matters. A failed
-            // request throws on the pool thread.
+            // request is logged as a warning.
             using(WebResponse response = request.GetResponse()) { }
+            }
+            catch (Exception e)
+            {
+                mk_EventLog.WriteEntry("Initial Request failed: " + e.Message, EventLogEntryType.Warning);
+            }
         }    
 
 		protected override void OnStop()
