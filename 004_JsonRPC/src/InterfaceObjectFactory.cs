@@ -204,8 +204,8 @@ namespace JsonRPC
         }
 
         /// <summary>
-        /// Base interfaces are collected recursively because GetProperties on an interface does not
-        /// return inherited members. A shared base is added once for each path that reaches it.
+        /// Base interfaces are collected explicitly because GetProperties on an interface does not
+        /// return inherited members. GetInterfaces already lists every base once, so each is added once.
         /// </summary>
         private static void AddPropertiesToList( List<PropertyInfo> properties, Type interfaceType )
         {
@@ -214,12 +214,12 @@ namespace JsonRPC
             // Add properties from base interfaces.
             foreach( var subInterface in interfaceType.GetInterfaces() )
             {
-                AddPropertiesToList( properties, subInterface );
+                properties.AddRange( subInterface.GetProperties() );
             }
         }
 
         /// <summary>
-        /// Same recursion for methods; a duplicated base method would be defined and overridden
+        /// Same collection for methods; a duplicated base method would be defined and overridden
         /// twice.
         /// </summary>
         private static void AddMethodsToList( List<MethodInfo> methods, Type interfaceType )
@@ -229,7 +229,7 @@ namespace JsonRPC
             // Add methods from base interfaces.
             foreach( var subInterface in interfaceType.GetInterfaces() )
             {
-                AddMethodsToList( methods, subInterface );
+                methods.AddRange( subInterface.GetMethods() );
             }
         }
     }
