@@ -46,7 +46,8 @@ namespace JsonRPC
 			socketEventArg.UserToken = socket;
 			socketEventArg.RemoteEndPoint = hostEndPoint;
 			socketEventArg.Completed += new EventHandler<SocketAsyncEventArgs>(OnConnect);
-			socket.ConnectAsync(socketEventArg);
+			if (socket.ConnectAsync(socketEventArg) == false)
+				OnConnect(socket, socketEventArg);
 		}
 
 		private void OnConnect(object sender, SocketAsyncEventArgs args)
@@ -169,8 +170,7 @@ namespace JsonRPC
 
 					// The next receive is posted before the message is raised, so a slow handler
 					// does not stall reading.
-					if (socket.ReceiveAsync(socketEventArg) == false)
-						Receive(socketEventArg);
+					bool pending = socket.ReceiveAsync(socketEventArg);
 
 					// One chunk of at most ReceiveBufferLength bytes; a message may arrive split
 					// or merged, and a multibyte character cut at the edge decodes badly.
@@ -179,6 +179,9 @@ namespace JsonRPC
 					// call Message Received Callback
 					if (OnMessageReceived != null)
 						OnMessageReceived(this, text);
+
+					if (pending == false)
+						Receive(socketEventArg);
 				}
 			}
 		}
