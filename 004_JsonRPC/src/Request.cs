@@ -18,7 +18,7 @@ namespace JsonRPC
     public class Request : JsonRPCId
     {
         /// <summary>
-        /// Incremented without synchronization, so concurrent callers can receive the same id.
+        /// Incremented atomically, so concurrent callers receive distinct ids.
         /// </summary>
         private static int generatedId = 0;
 
@@ -28,7 +28,7 @@ namespace JsonRPC
 
         public Request( string interfaceName, string methodName, params object[] parameters )
         {
-            Id = generatedId++;
+            Id = System.Threading.Interlocked.Increment( ref generatedId ) - 1;
 
             // The interface and method names are joined with a dot. The getters below split on the
             // last dot, so dots inside the method name are not preserved.
