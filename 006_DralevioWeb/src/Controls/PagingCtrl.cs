@@ -63,8 +63,6 @@ namespace Dralevio.Web.Controls
 					mi_ItemsPerPage = 1;
 				else
 					mi_ItemsPerPage = value;
-
-				CheckPageBounds();
 			}
 		}
 		protected int mi_ItemsPerPage;
@@ -73,15 +71,13 @@ namespace Dralevio.Web.Controls
 		{
 			get
 			{
-				// Clamps on read because Items can change after ActivePage was set, and the Items
-				// setter does not re-check.
-				CheckPageBounds();
-				return mi_ActivePage;
+				// Clamps on read, without storing, because Items and ItemsPerPage can change after
+				// ActivePage was set, and their setters do not re-check.
+				return Math.Max(1, Math.Min(mi_ActivePage, TotalPages));
 			}
 			set
 			{
-				mi_ActivePage = value;
-				CheckPageBounds();
+				mi_ActivePage = value < 1 ? 1 : value;
 			}
 		}
 		protected int mi_ActivePage;
@@ -104,12 +100,12 @@ namespace Dralevio.Web.Controls
 
 		public int FirstItem
 		{
-			get { return (mi_ActivePage -1) * mi_ItemsPerPage; }
+			get { return (ActivePage -1) * mi_ItemsPerPage; }
 		}
 
 		public int LastItem
 		{
-			get { return Math.Min(mi_Items -1, mi_ActivePage * mi_ItemsPerPage -1); }
+			get { return Math.Min(mi_Items -1, ActivePage * mi_ItemsPerPage -1); }
 		}
 
 		public int VisiblePageCount
