@@ -40,7 +40,8 @@ namespace Dralevio.Web.Controls
 						/* <![CDATA[ */
 						function CheckTextLength(ak_Validator, ak_Args)
 						{
-							ak_Args.IsValid = (ak_Args.Value.length <= ak_Validator.getAttribute(""maxlength""));
+							var ls_Max = ak_Validator.getAttribute(""maxlength""), li_Max = (ls_Max ? Number(ls_Max) : -1);
+							ak_Args.IsValid = (isNaN(li_Max) || li_Max < 0 || ak_Args.Value.length <= li_Max);
 						}
 						/* ]]> */
 					</script>";
