@@ -347,15 +347,8 @@ namespace Dralevio.Web.WebDAV.Handlers
                         if (!ak_RequestInfo.mb_Overwrite) {
                             throw CreateHttpException(HttpStatusCode.PreconditionFailed);
                         }
-                        if (sourceFile.IsFile) {
-                            // With overwrite allowed, the existing destination is deleted before
-                            // the lock and subtree checks below, so if those checks later fail,
-                            // the destination is already gone.
-                            ak_FS.DeleteFile(destinationPath);
-                        }
-                        else {
-                            ak_FS.DeleteDirectory(destinationPath, true);
-                        }
+                        // With overwrite allowed, the existing destination is deleted only after
+                        // the lock and subtree checks below have passed.
                         // Replacing an existing destination answers 204; creating a new one
                         // answers 201.
                         ak_Response.StatusCode = (int)HttpStatusCode.NoContent;
@@ -408,6 +401,13 @@ namespace Dralevio.Web.WebDAV.Handlers
                         throw CreateHttpException(423); // 423 Locked
                     }
 
+                    if (isDestinationReplaced) {
+                        if ((e_DestAttrs & FileAttributes.ReadOnly) != 0) {
+                            throw CreateHttpException(HttpStatusCode.Forbidden);
+                        }
+                        ak_FS.DeleteDirectory(destinationPath, true);
+                    }
+
                     ak_FS.CreateDirectory(destinationPath);
 
                     e_Attribs = sourceFile.Attributes;
@@ -436,6 +436,14 @@ namespace Dralevio.Web.WebDAV.Handlers
                     // The actual transfer starts only after the whole tree has passed, so a failed
                     // check leaves everything unchanged.
                     if (b_Result) {
+                        if (isDestinationReplaced) {
+                            if (sourceFile.IsFile) {
+                                ak_FS.DeleteFile(destinationPath);
+                            }
+                            else {
+                                ak_FS.DeleteDirectory(destinationPath, true);
+                            }
+                        }
                         // Copy/Move resources.
                         if (ak_RequestInfo.mb_Move) {
                              if (sourceFile.IsDirectory) {
@@ -502,11 +510,11 @@ namespace Dralevio.Web.WebDAV.Handlers
                             ak_XMLWriter.WriteEndElement();
                             ak_XMLWriter.WriteEndDocument();
                         }
+                        return;
                     }
                 }
                 // A move adds no usage, since the bytes only change place, while a copy adds the
-                // source size. This is reached even when the checks failed and nothing was
-                // transferred.
+                // source size. This is reached only after the transfer succeeded.
                 if (resourceSize != 0) {
                     UpdateResourceGuard(ak_Context, 0, 0,
                         ak_RequestInfo.mb_Move ? 0 : resourceSize, 0);
