@@ -75,10 +75,17 @@ namespace Dralevio.Web.WebDAV.Handlers
                     ls_Range = ls_Range.Substring(6);
 
                 string[] lss_Ranges = ls_Range.Split(new char[] {'-'}, StringSplitOptions.RemoveEmptyEntries);
-                if (lss_Ranges.Length > 0)
-                    lk_RequestData.FromBytes = uint.Parse(lss_Ranges[0], CultureInfo.InvariantCulture);
-                if (lss_Ranges.Length > 1)
-                    lk_RequestData.ToBytes = uint.Parse(lss_Ranges[1], CultureInfo.InvariantCulture);
+                uint lu_From = 0, lu_To = 0;
+                bool lb_Valid = ls_Range.IndexOf(',') < 0 && !ls_Range.Trim().StartsWith("-") && lss_Ranges.Length <= 2;
+                if (lb_Valid && lss_Ranges.Length > 0)
+                    lb_Valid = uint.TryParse(lss_Ranges[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out lu_From);
+                if (lb_Valid && lss_Ranges.Length > 1)
+                    lb_Valid = uint.TryParse(lss_Ranges[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out lu_To);
+                if (lb_Valid)
+                {
+                    lk_RequestData.FromBytes = lu_From;
+                    lk_RequestData.ToBytes = lu_To;
+                }
             }
 
             return lk_RequestData;
@@ -171,6 +178,8 @@ namespace Dralevio.Web.WebDAV.Handlers
                         lk_RequestData.ToBytes = (uint)(lu_ContentLength - 1);
                     if (lk_RequestData.AcceptRanges)
                     {
+                        if (lk_RequestData.FromBytes >= lu_ContentLength)
+                            throw CreateHttpException(HttpStatusCode.RequestedRangeNotSatisfiable);
                         if (lk_RequestData.ToBytes >= lu_ContentLength)
                             lk_RequestData.ToBytes = (uint)(lu_ContentLength - 1);
                         lu_ContentLength = lk_RequestData.ToBytes - lk_RequestData.FromBytes + 1;
