@@ -386,7 +386,7 @@ namespace Dralevio.Web.WebDAV.Handlers
 
             ak_Response.Output.Write(
                 "<html>\r\n\t<title>{0} {1}</title>\r\n\t<body>\r\n\t\t<div style='color: red'>\r\n\t\t\t{2}\r\n\t\t</div>\r\n\t</body>\r\n</html>",
-                ak_Response.StatusCode, HttpUtility.HtmlEncode(ak_Ex.Message), HttpUtility.HtmlEncode(ak_Ex.ToString()));
+                ak_Response.StatusCode, HttpUtility.HtmlEncode(lk_HTTPException.Message), HttpUtility.HtmlEncode(lk_HTTPException.Message));
         }
         #endregion
 
@@ -545,14 +545,14 @@ namespace Dralevio.Web.WebDAV.Handlers
         #region GetUrlFromRequest
         protected static Uri GetUrlFromRequest(HttpRequest ak_Request)
         {
-            if (UseRequestHeadersForMetadataAddress)
+            if (UseRequestHeadersForMetadataAddress && !string.IsNullOrEmpty(ak_Request.Headers["Host"]))
             {
                 string as_Host = ak_Request.Headers["Host"];
                 UriBuilder builder = new UriBuilder(ak_Request.Url);
                 string[] ls_UrlParts = as_Host.Split(':');
                 builder.Host = ls_UrlParts[0];
                 if (ls_UrlParts.Length > 1)
-                    builder.Port = short.Parse(ls_UrlParts[1]);
+                    builder.Port = int.Parse(ls_UrlParts[1], NumberFormatInfo.InvariantInfo);
                 else
                 {
                     if(ak_Request.IsSecureConnection)
