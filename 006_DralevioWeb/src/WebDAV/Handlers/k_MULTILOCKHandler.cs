@@ -123,6 +123,20 @@ namespace Dralevio.Web.WebDAV.Handlers
 
       r_RequestData lk_RequestData = (r_RequestData)ak_RequestData;
 
+      foreach (Uri lk_ResourceToCheck in lk_RequestData.mk_ResourcesToLock) {
+        string ls_CheckPath = HRefToPath(ms_VirtualRoot, lk_ResourceToCheck.LocalPath, false, ak_FS);
+        if (Path.GetFileName(ls_CheckPath).StartsWith(".")) {
+          continue;
+        }
+        FileAttributes lk_CheckAttributes;
+        if (!ak_FS.TryGetAttributes(ls_CheckPath, out lk_CheckAttributes)) {
+          throw CreateHttpException(HttpStatusCode.NotFound);
+        }
+        if ((lk_CheckAttributes & FileAttributes.ReadOnly) != 0) {
+          throw CreateHttpException(HttpStatusCode.Forbidden);
+        }
+      }
+
       foreach (Uri lk_ResourceToLock in lk_RequestData.mk_ResourcesToLock) {
         string ls_Path = HRefToPath(ms_VirtualRoot, lk_ResourceToLock.LocalPath, false, ak_FS);
         string ls_Base =
