@@ -351,6 +351,7 @@ namespace Dralevio.Web.WebDAV.Handlers
 						case "allprop":
 							return new r_RequestData(GetUrlFromRequest(ak_Request), e_RequestType.AllProperties, le_Depth, mk_Converter, IsMSClient(ak_Request) ? mk_MSConverter : null);
 
+						case "propname":
 						case "propnames":
 							return new r_RequestData(GetUrlFromRequest(ak_Request), e_RequestType.PropertyNames, le_Depth, mk_Converter, IsMSClient(ak_Request) ? mk_MSConverter : null);
 
