@@ -497,6 +497,7 @@ namespace Dralevio.Web.WebDAV.Handlers
 
 				// Property payload contains not only allowed ones, but also NotImplemented ones (null initialized):
 				this.mk_UnknownPropertyNames = new List<String>(); // keep unknown properties so we can reply with an error code later
+				this.mk_PropertyNames = new List<String>();
 
 				this.mk_Namespaces = ak_Namespaces;
 				this.mk_LockTokens = ak_LockTokens;
@@ -550,6 +551,7 @@ namespace Dralevio.Web.WebDAV.Handlers
 							e_FileProperty le_Property = lk_Converter.ParseProperty(lcaseProp);
 
 							propertyData.Properties.Add(new KeyValuePair<e_FileProperty, String>(le_Property, property.Value));
+							mk_PropertyNames.Add(fullpropertyName);
 						}
 						catch { /* Unknown properties are __always a waste of time__, so just leave it, and move on to next property */ }
 					}
@@ -564,23 +566,24 @@ namespace Dralevio.Web.WebDAV.Handlers
 			}
 
 			/// <summary>
-			/// The values of all requested properties, in the order of the property groups.
+			/// The names of all requested known properties, as the client sent them.
 			/// </summary>
 			internal IEnumerable<String> AllProperties
 			{
-				// Yields each property's value, not its name; for <remove> these values are null
-				// and WritePropertiesStatus skips null or empty entries.
+				// Yields each property's full name (prefix included), for both <set> and <remove>.
 				get
 				{
-					foreach (k_PropertyData lk_PropertyData in mk_PropertyDatas)
+					foreach (String ls_PropertyName in mk_PropertyNames)
 					{
-						foreach (KeyValuePair<e_FileProperty, String> kvpProperty in lk_PropertyData.Properties)
-						{
-							yield return kvpProperty.Value;
-						}
+						yield return ls_PropertyName;
 					}
 				}
 			}
+
+			/// <summary>
+			/// The full names of the requested properties that a converter understood.
+			/// </summary>
+			internal readonly List<String> mk_PropertyNames;
 
 			internal IEnumerable<e_FileProperty> FileProperties
 			{
