@@ -407,6 +407,8 @@ namespace QuaraFen.ActiveX
 			{
 				var parent = GetParent(this.Handle);
 				PostMessage(parent, (uint)m.Msg, m.WParam, m.LParam);
+				if (m.Msg == (int)WM_MOUSEMOVE)
+					base.WndProc(ref m);
 			}
 			else
 			{
