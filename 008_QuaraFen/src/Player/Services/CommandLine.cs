@@ -29,9 +29,8 @@ namespace QuaraFen.Player.Services
                 string key = keyVal[0].StartsWith("/") ? keyVal[0].Substring(1) : keyVal[0];
                 string value = keyVal.Length > 1 ? keyVal[1] : "";
 
-                // A key repeated in any letter case makes Dictionary.Add throw inside the static
-                // constructor, leaving the class unusable.
-                argsDictionary.Add(key.ToLower(), value);
+                // A key repeated in any letter case keeps the last value given.
+                argsDictionary[key.ToLower()] = value;
                 argsList.Add(new KeyValuePair<string, string>(key.ToLower(), value));
             }            
         }
