@@ -50,8 +50,8 @@ namespace QuaraFen.Shared.Services
 
 
         /// <summary>
-        /// Failures here throw rather than calling failedAction, and a directory path fails at
-        /// File.Open.
+        /// Failures here throw rather than calling failedAction; a directory path is reported
+        /// without a size.
         /// </summary>
         public void ProvideFileInfo(string filePath, Action<GeneralFileInfo> completedAction, Action<Exception> failedAction)
         {
@@ -71,9 +71,12 @@ namespace QuaraFen.Shared.Services
             fileInfo.Type = "";
 
             // The file is opened just to read its length.
-            using (var fs = File.Open(correctedPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            if (!fileInfo.IsDirectory)
             {
-                fileInfo.Size = fs.Length;
+                using (var fs = File.Open(correctedPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    fileInfo.Size = fs.Length;
+                }
             }
 
             completedAction.Invoke(fileInfo);
