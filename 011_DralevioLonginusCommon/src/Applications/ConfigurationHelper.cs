@@ -33,6 +33,8 @@ namespace Dralevio.Longinus.Common.Applications
 			// match namespaced elements without a prefix.
 			if ( prefix.Length==0 && ns.Length>0 )
 				nsMan.AddNamespace( prefix="n", ns );
+			else if ( prefix.Length>0 )
+				nsMan.AddNamespace( prefix, ns );
 
 			// Diff child elements are applied in document order; "Remove" deletes every match,
 			// other names act on the first match or create the path.
@@ -65,7 +67,10 @@ namespace Dralevio.Longinus.Common.Applications
 				{
 					foreach (XmlNode node in outputNodes)
 					{
-						node.ParentNode.RemoveChild(node);
+						if (node.NodeType == XmlNodeType.Attribute)
+							((XmlAttribute)node).OwnerElement.Attributes.Remove((XmlAttribute)node);
+						else
+							node.ParentNode.RemoveChild(node);
 					}
 
 					continue;
@@ -74,13 +79,15 @@ namespace Dralevio.Longinus.Common.Applications
 				// With no match the path is created; "Add" appends a new sibling of the first
 				// match; any other name edits the first match in place.
 				var outputNode = outputNodes.Count == 0 ? 
-					AddNodeFromXPath(outputDoc, xPath, prefix, ns) :
+					AddNodeFromXPath(outputDoc, xPath, prefix, ns, nsMan) :
 					(xName=="Add")? CloneNode(outputNodes[0], xPath) : outputNodes[0];
 
 				var valueAttrib = diffNode.Attributes["Value"];
 				if (valueAttrib != null)
 				{
 					var valueNode = GetValueChildNode(outputNode);
+					if (valueNode == null && outputNode.NodeType == XmlNodeType.Element && !outputNode.HasChildNodes)
+						valueNode = outputNode.AppendChild(outputDoc.CreateTextNode(""));
 					if (valueNode == null)
 						throw new System.IO.InvalidDataException("Could not assign value '" + valueAttrib.Value + "' to node '" + xPath + "'");
 
@@ -124,6 +131,8 @@ namespace Dralevio.Longinus.Common.Applications
 			return parent.AppendChild( newNode );
 		}
 
+		static readonly System.Text.RegularExpressions.Regex AttributePredicate = new System.Text.RegularExpressions.Regex(@"\[@([\w.-]+)\s*=\s*(['""])(.*?)\2\]$");
+
 		static readonly char[] XPathExpSeps = new[] { '[', ']', '{', '}', '(', ')' };
 
 		static string MakeNameSpaces(string value, string prefix)
@@ -138,7 +147,7 @@ namespace Dralevio.Longinus.Common.Applications
 			int position = 0;
 			for (int next = value.IndexOfAny(pathSeps, position); next != -1; next = value.IndexOfAny(pathSeps, position))
 			{
-				if (position > 0 && value[position] != '@')
+				if (NeedsPrefix(value, position))
 					result.Append(prefix);
 
 				result.Append(value, position, next - position + 1);
@@ -147,13 +156,25 @@ namespace Dralevio.Longinus.Common.Applications
 
 			if (position != value.Length)
 			{
-				if (position > 0 && value[position] != '@')
+				if (NeedsPrefix(value, position))
 					result.Append(prefix);
 
 				result.Append(value, position, value.Length - position);
 			}
 
 			return result.ToString();
+		}
+
+		static bool NeedsPrefix(string value, int position)
+		{
+			if (position == 0 || !(char.IsLetter(value[position]) || value[position] == '_'))
+				return false;
+
+			int end = position;
+			while (end < value.Length && (char.IsLetterOrDigit(value[end]) || value[end] == '_' || value[end] == '-' || value[end] == '.'))
+				end++;
+
+			return end == value.Length || value[end] != '(';
 		}
 
 		/// <summary>
@@ -184,10 +205,10 @@ namespace Dralevio.Longinus.Common.Applications
 
 		/// <summary>
 		/// Walks the path from the document, reusing or creating one element per step; an attribute
-		/// step ends the walk. Steps are split only on '/', so predicates are taken as part of the
-		/// name.
+		/// step ends the walk. Steps are split only on '/'; a step with a predicate reuses only a
+		/// child that matches it, and a new element takes a predicate [@name='value'] as attribute.
 		/// </summary>
-		static XmlNode AddNodeFromXPath(XmlDocument outputDoc, string xPath, string prefix, string ns)
+		static XmlNode AddNodeFromXPath(XmlDocument outputDoc, string xPath, string prefix, string ns, XmlNamespaceManager nsMan)
 		{
 			string[] nodes = xPath.Split(new[] {'/'}, StringSplitOptions.RemoveEmptyEntries);
 			XmlNode node = outputDoc;
@@ -204,11 +225,20 @@ namespace Dralevio.Longinus.Common.Applications
 				// Strips the prefix and colon that MakeNameSpaces added, so steps are assumed to
 				// be prefixed.
 				string localName = prefix.Length>0 ? xNodePath.Substring(prefix.Length + 1) : xNodePath;
+				int predicateStart = localName.IndexOf('[');
+				if (predicateStart >= 0)
+					localName = localName.Substring(0, predicateStart);
 
-				XmlNode xChild = node.ChildNodes.Cast<XmlNode>().FirstOrDefault(child => child.NodeType == XmlNodeType.Element && child.LocalName == localName);
+				XmlNode xChild = predicateStart >= 0 ? node.SelectSingleNode(xNodePath, nsMan) :
+					node.ChildNodes.Cast<XmlNode>().FirstOrDefault(child => child.NodeType == XmlNodeType.Element && child.LocalName == localName);
 
 				if (xChild == null)
+				{
 					xChild = node.AppendChild( outputDoc.CreateElement(node.GetPrefixOfNamespace(ns),localName,ns) );
+					var predicate = AttributePredicate.Match(xNodePath);
+					if (predicateStart >= 0 && predicate.Success)
+						((XmlElement)xChild).SetAttribute(predicate.Groups[1].Value, predicate.Groups[3].Value);
+				}
 
 				node = xChild;
 			}
