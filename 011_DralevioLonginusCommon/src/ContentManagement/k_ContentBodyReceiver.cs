@@ -97,7 +97,8 @@ namespace Dralevio.Longinus.Common.ContentManagement
 			{
 				if (ml_CurrentBlockId == null && ak_DataChunk.Length - li_A < 4)
 				{
-					mk_BodyCache = ak_DataChunk;
+					mk_BodyCache = new byte[ak_DataChunk.Length - li_A];
+					Buffer.BlockCopy(ak_DataChunk, (int)li_A, mk_BodyCache, 0, mk_BodyCache.Length);
 					return;
 				}
 
@@ -150,8 +151,8 @@ namespace Dralevio.Longinus.Common.ContentManagement
 		private long CurrentBlockSize()
 		{
 			// The last block holds Size % BlockSize bytes. Example: Size 10, BlockSize 4 gives 4,
-			// 4, 2. If Size is an exact multiple this yields 0.
-			return ml_CurrentBlockId == mk_ContentInfo.BlockCount - 1 ? mk_ContentInfo.Size % mk_ContentInfo.BlockSize : mk_ContentInfo.BlockSize;
+			// 4, 2. If Size is an exact multiple the last block is a full block.
+			return ml_CurrentBlockId == mk_ContentInfo.BlockCount - 1 && mk_ContentInfo.Size % mk_ContentInfo.BlockSize != 0 ? mk_ContentInfo.Size % mk_ContentInfo.BlockSize : mk_ContentInfo.BlockSize;
 		}
 
 		private void FinishCurrentBlock()
