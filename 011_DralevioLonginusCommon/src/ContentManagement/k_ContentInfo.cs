@@ -336,9 +336,9 @@ namespace Dralevio.Longinus.Common.ContentManagement
 				File.Delete(this.FilePath);
 			}
 			ms_FilePath = null;
-			// Block hashes are dropped but the block map is kept, so IsAssigned stays true while a
-			// map exists.
-			mk_BlockChecksums = null;
+			// The block map is dropped but block hashes are kept, so IsAssigned becomes false and
+			// the content can be assigned again.
+			mk_CompletedBlocks = null;
 		}
 
 		public static int ChecksumSizeBytes(e_ChecksumType ae_ChecksumType)
