@@ -146,9 +146,13 @@ namespace Dralevio.Longinus.Common.ContentManagement
 			{
 				lock (mk_LastInfoList)
 				{
-					// The list may have changed while the lock was released, so the slot is reused
-					// only if it still holds the same Idx.
-					if (li_LastIdx != -1 && mk_LastInfoList[li_LastIdx].mi_Id == idx)
+					// The list may have changed while the lock was released, so a slot that holds
+					// the same Idx by now is reused.
+					li_LastIdx = mk_LastInfoList.FindIndex(delegate(k_ContentInfo ak_TestContentInfo)
+					{
+						return (ak_TestContentInfo != null && ak_TestContentInfo.mi_Id == idx);
+					});
+					if (li_LastIdx != -1)
 						mk_LastInfoList[li_LastIdx] = (k_ContentInfo)ak_ContentInfo;
 					else
 						AddLastItem((k_ContentInfo)ak_ContentInfo);
@@ -196,9 +200,13 @@ namespace Dralevio.Longinus.Common.ContentManagement
 			{
 				lock (mk_LastInfoList)
 				{
-					// The list may have shifted since the first lock, so the slot is removed only
-					// if it still holds this Idx.
-					if (mk_LastInfoList[li_LastIdx].mi_Id == i)
+					// The list may have shifted since the first lock, so the slot holding this Idx
+					// is looked up again.
+					li_LastIdx = mk_LastInfoList.FindIndex(delegate(k_ContentInfo ak_TestContentInfo)
+					{
+						return (ak_TestContentInfo != null && ak_TestContentInfo.mi_Id == i);
+					});
+					if (li_LastIdx != -1)
 						RemoveLastItemAt(li_LastIdx);
 				}
 			}
@@ -255,7 +263,11 @@ namespace Dralevio.Longinus.Common.ContentManagement
 			{
 				lock (mk_LastInfoList)
 				{
-					if (li_LastIdx != -1 && mk_LastInfoList[li_LastIdx].mi_Id == i)
+					li_LastIdx = mk_LastInfoList.FindIndex(delegate(k_ContentInfo ak_TestContentInfo)
+					{
+						return object.ReferenceEquals(ak_TestContentInfo, ak_ContentInfo) || (ak_TestContentInfo != null && ak_TestContentInfo.mi_Id == i);
+					});
+					if (li_LastIdx != -1)
 						mk_LastInfoList[li_LastIdx] = (k_ContentInfo)ak_ContentInfo;
 					else
 						AddLastItem((k_ContentInfo)ak_ContentInfo);
