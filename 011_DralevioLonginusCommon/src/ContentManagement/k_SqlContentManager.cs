@@ -28,7 +28,7 @@ namespace Dralevio.Longinus.Common.ContentManagement
 			string ls_CreateInfoQuery =
 @"IF NOT EXISTS (SELECT * FROM dbo.sysobjects WHERE name = 'tblContentInfo')
 	CREATE TABLE dbo.tblContentInfo (Idx INTEGER IDENTITY PRIMARY KEY, 
-		Ri NVARCHAR(260) UNIQUE INDEX NOT NULL, 
+		Ri NVARCHAR(260) NOT NULL, 
 		Size INTEGER NOT NULL, 
 		ChecksumType INTEGER, 
 		Checksum VARBINARY(128), 
@@ -46,7 +46,7 @@ namespace Dralevio.Longinus.Common.ContentManagement
 
 			string ls_CreateFKQuery =
 @"ALTER TABLE dbo.tblContentState ADD 
-	CONSTRAINT [FK_tblContentState_tblContentInfo FOREIGN KEY (Idx) 
+	CONSTRAINT [FK_tblContentState_tblContentInfo] FOREIGN KEY (Idx) 
 	REFERENCES dbo.tblContentInfo(Idx)
 	ON DELETE CASCADE";
 
@@ -83,8 +83,8 @@ namespace Dralevio.Longinus.Common.ContentManagement
 
 		protected override DbCommand CreateSelectIdentityCommand()
 		{
-			// The highest Idx is taken as the row just inserted within the caller's transaction.
-			string ls_CommandText = @"SELECT TOP 1 Idx FROM dbo.tblContentInfo ORDER BY Idx DESC";
+			// The identity last generated on this connection is taken as the row just inserted within the caller's transaction.
+			string ls_CommandText = @"SELECT CAST(@@IDENTITY AS INTEGER)";
 			DbCommand lk_DbCommand = CreateCommand(ls_CommandText);
 			return lk_DbCommand;
 		}
