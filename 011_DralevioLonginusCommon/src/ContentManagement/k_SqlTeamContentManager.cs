@@ -28,7 +28,7 @@ namespace Dralevio.Longinus.Common.ContentManagement
 			string ls_CreateInfoTableText =
 				@"IF NOT EXISTS (SELECT * FROM dbo.sysobjects WHERE name = 'tblContentInfo')
 	CREATE TABLE dbo.tblContentInfo (Idx INTEGER IDENTITY PRIMARY KEY, 
-		Ri NVARCHAR(260) UNIQUE INDEX NOT NULL, 
+		Ri NVARCHAR(260) NOT NULL, 
 		Size INTEGER NOT NULL, 
 		ChecksumType INTEGER, 
 		Checksum VARBINARY(128), 
@@ -37,7 +37,7 @@ namespace Dralevio.Longinus.Common.ContentManagement
 		BlockChecksums IMAGE,
 		Team_Idx INTEGER);
 
-	CREATE UNIQUE INDEX IX_tblContentInfoRi ON dbo.tblContentInfo(Ri) WITH IGNORE_DUP_KEY;
+	CREATE UNIQUE INDEX IX_tblContentInfoRi ON dbo.tblContentInfo(Team_Idx, Ri) WITH IGNORE_DUP_KEY;
 
 	CREATE INDEX IX_tblContentInfoTeam ON dbo.tblContentInfo(Team_Idx)";
 			string ls_CreateStateTableText =
@@ -89,14 +89,13 @@ namespace Dralevio.Longinus.Common.ContentManagement
 		}
 
 		/// <summary>
-		/// Returns the highest Idx of this team, used as the identity of the row just inserted;
-		/// concurrent inserts by the same team could interleave between insert and select.
+		/// Returns the identity last generated on this connection, the row just inserted within the
+		/// caller's transaction.
 		/// </summary>
 		protected override DbCommand CreateSelectIdentityCommand()
 		{
-			string ls_CommandText = @"SELECT TOP 1 Idx FROM dbo.tblContentInfo WHERE (Team_Idx = @Team_Idx) ORDER BY Idx DESC";
+			string ls_CommandText = @"SELECT CAST(@@IDENTITY AS INTEGER)";
 			DbCommand lk_SelectIdentityCommand = CreateCommand(ls_CommandText);
-			lk_SelectIdentityCommand.Parameters.Add(CreateParameter("@Team_Idx", System.Data.DbType.Int32, mi_TeamIdx));
 			return lk_SelectIdentityCommand;
 		}
 
