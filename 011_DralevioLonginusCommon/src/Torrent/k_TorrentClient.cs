@@ -155,7 +155,7 @@ namespace Dralevio.Longinus.Common.Torrent
       /// <summary>
       /// Blocks until the torrent leaves the Hashing state. It returns at once, without hashing,
       /// when any torrent file is missing, or, with directory integrity on, when the save folder
-      /// holds a file not in the torrent. The timeout is not used by the wait.
+      /// holds a file not in the torrent. The wait also returns once the timeout has elapsed.
       /// </summary>
       public void CheckHash(string as_InfoHash64, bool ab_CheckDirectoryIntegrity, TimeSpan ar_Timeout)
       {
@@ -203,7 +203,15 @@ namespace Dralevio.Longinus.Common.Torrent
             {
                loc_HashEvent = new AutoResetEvent(false);
                mk_HashEvents.Add(as_InfoHash64, loc_HashEvent);
-               loc_Manager.HashCheck(false);
+               try
+               {
+                  loc_Manager.HashCheck(false);
+               }
+               catch
+               {
+                  mk_HashEvents.Remove(as_InfoHash64);
+                  throw;
+               }
             }
          }
          finally
@@ -214,10 +222,20 @@ namespace Dralevio.Longinus.Common.Torrent
             }
          }
 
-         // An AutoResetEvent wakes one waiter per Set, so with two concurrent callers on the same
-         // hash only one returns after a single check. The entry is never removed, so a later call
-         // reuses the event and starts no new check.
-         WaitHandle.WaitAny(new WaitHandle[] {loc_HashEvent});
+         // An AutoResetEvent wakes one waiter per Set, so each woken caller sets it again for the
+         // next one. The entry is removed once signalled, so a later call starts a new check.
+         if (WaitHandle.WaitAny(new WaitHandle[] {loc_HashEvent}, ar_Timeout) != WaitHandle.WaitTimeout)
+         {
+            lock (mk_HashEvents)
+            {
+               AutoResetEvent loc_Current;
+               if (mk_HashEvents.TryGetValue(as_InfoHash64, out loc_Current) && loc_Current == loc_HashEvent)
+               {
+                  mk_HashEvents.Remove(as_InfoHash64);
+               }
+            }
+            loc_HashEvent.Set();
+         }
       }
 
       public bool HasTorrent(string as_InfoHash64)
