@@ -40,7 +40,11 @@ namespace Dralevio.Longinus.Common.Watchdog.Actions
          using (Process process = Process.Start(processStartInfo))
          {
             // Wait 30 seconds for process to complete.
-            if (!process.WaitForExit(30 * 1000)) throw new Exception("External program timed out.");            
+            if (!process.WaitForExit(30 * 1000))
+            {
+               try { process.Kill(); } catch (InvalidOperationException) { }
+               throw new Exception("External program timed out.");
+            }
             // In ErrorCode mode, any exit code other than the error code counts as success.
             if (mi_ErrorCode.HasValue) return process.ExitCode != mi_ErrorCode.Value;
             // In SuccessCode mode, only the exact code counts as success.
