@@ -127,9 +127,12 @@ namespace Dralevio.Longinus.Common.WcfClient
     {
       get
       {
-        // Triggers a refresh only when the refresh interval has elapsed.
-        TryRefreshServicesInternal(false);
-        return mk_Services.ToArray();
+        lock (mk_ChannelFactory)
+        {
+          // Triggers a refresh only when the refresh interval has elapsed.
+          TryRefreshServicesInternal(false);
+          return mk_Services.ToArray();
+        }
       }
     }
 
@@ -281,13 +284,16 @@ namespace Dralevio.Longinus.Common.WcfClient
 
     private IServiceSession<InterfaceT> CreateSessionInternal<InterfaceT>(long? al_MaxReceivedMessageSize, bool ab_ForceRefresh) where InterfaceT : class
     {
-      TryRefreshServicesInternal(ab_ForceRefresh);
-
-      // Only the first service whose contract matches the requested interface is used.
-      foreach (k_Service service in mk_Services)
+      lock (mk_ChannelFactory)
       {
-        if (service.ContractType == typeof(InterfaceT))
-          return new k_WcfSession<InterfaceT>((InterfaceT)service.CreateInstance(al_MaxReceivedMessageSize, ChannelFaultedHandler));
+        TryRefreshServicesInternal(ab_ForceRefresh);
+
+        // Only the first service whose contract matches the requested interface is used.
+        foreach (k_Service service in mk_Services)
+        {
+          if (service.ContractType == typeof(InterfaceT))
+            return new k_WcfSession<InterfaceT>((InterfaceT)service.CreateInstance(al_MaxReceivedMessageSize, ChannelFaultedHandler));
+        }
       }
 
       return null;
