@@ -25,8 +25,8 @@ namespace Dralevio.Longinus.Common.WcfHost.Authentication
 
     public bool IsInRole(string role)
     {
-      // A principal created without roles is treated as being in every role.
-      if (roles == null) return true;
+      // A principal created without roles is treated as being in no role.
+      if (roles == null) return false;
       // Role names are compared exactly, with case.
       return roles.Any(r => string.Equals(r, role, StringComparison.Ordinal));
     }
