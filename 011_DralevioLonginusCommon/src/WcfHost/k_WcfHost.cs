@@ -215,7 +215,7 @@ namespace Dralevio.Longinus.Common.WcfHost {
             lk_ServiceConfig.CertificateValidator != null) {
             lk_CustomCertificateValidator.Validators.Add(lk_ServiceConfig.CertificateValidator);
             lk_WebHttpBinding.Security.Transport.ClientCredentialType =
-              HttpClientCredentialType.None;
+              HttpClientCredentialType.Certificate;
           } else {
             lk_WebHttpBinding.Security.Transport.ClientCredentialType =
               HttpClientCredentialType.Basic;
