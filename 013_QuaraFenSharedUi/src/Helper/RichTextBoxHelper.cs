@@ -61,7 +61,7 @@ namespace QuaraFen.Shared.Ui.Helper
 
         private static string RemoveXmlTag(string xml, string tag)
         {
-            string restult = Regex.Replace(xml, "<" + tag + "\\s+?(.+?)>", "");
+            string restult = Regex.Replace(xml, "<" + tag + "(\\s+?(.+?))?>", "");
             restult = restult.Replace("</" + tag + ">", "");
             return restult;
         }
