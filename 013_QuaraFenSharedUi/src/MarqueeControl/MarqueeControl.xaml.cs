@@ -165,16 +165,15 @@ namespace QuaraFen.Shared.Ui.MarqueeControl
         {
             get
             {
-                // When not playing, the cached value is returned. A read while playing refreshes
-                // the cache from the storyboard clock.
+                // When not playing, the cached value is returned. A read while playing returns
+                // the storyboard clock without changing the cache.
                 if (!isPlaying)
                 {
                     return lastKnownPosition;
                 }
                 else
                 {
-                    lastKnownPosition = storyboard.GetCurrentTime();
-                    return lastKnownPosition;
+                    return storyboard.GetCurrentTime();
                 }
             }
             set
@@ -452,8 +451,8 @@ namespace QuaraFen.Shared.Ui.MarqueeControl
             if (ScrollDirection == ScrollDirection.TopToBottom ||
                 ScrollDirection == ScrollDirection.BottomToTop)
             {
-                ContentCtrl.MaxWidth = MainCanvas.ActualWidth;
-                (ContentCtrl.Content as FrameworkElement).Width = MainCanvas.ActualWidth;
+                ContentCtrl.MaxWidth = MainCanvas.Width;
+                (ContentCtrl.Content as FrameworkElement).Width = MainCanvas.Width;
                 ContentCtrl.UpdateLayout();
             }
 
