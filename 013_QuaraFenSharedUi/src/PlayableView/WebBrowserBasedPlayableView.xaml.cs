@@ -161,6 +161,13 @@ namespace QuaraFen.Shared.Ui.PlayableView
 		private void WebBrowserBasedPlayableView_Loaded( object sender, RoutedEventArgs e )
 		{
 			isLoaded = true;
+			if( webBrowserBasedPlayable != null )
+			{
+				Playable.BeginPreloading -= new BeginPreloadingEventhandler( Playable_BeginPreloading );
+				Playable.BeginPreloading += new BeginPreloadingEventhandler( Playable_BeginPreloading );
+				webBrowserBasedPlayable.StatusChanged -= new StatusChangedEventHandler( webBrowserBasedPlayable_StatusChanged );
+				webBrowserBasedPlayable.StatusChanged += new StatusChangedEventHandler( webBrowserBasedPlayable_StatusChanged );
+			}
 			if( waitingToPreload )
 				Preload();
 		}
