@@ -255,9 +255,8 @@ namespace Dralevio.Collections.Generic
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			// The non-generic path casts to IDictionary; a wrapped type that lacks it throws
-			// InvalidCastException.
-			return ((IDictionary) mk_Dictionary).GetEnumerator();
+			// The non-generic path uses the wrapped dictionary's generic enumerator.
+			return mk_Dictionary.GetEnumerator();
 		}
 	}
 }
