@@ -617,7 +617,16 @@ namespace Dralevio.Common.Components
             {
                 if (kuj_Entry.IsMarked)
                 {
-                    kuj_Entry.Load();
+                    try
+                    {
+                        kuj_Entry.Load();
+                    }
+                    catch (Exception exception)
+                    {
+                        // Initialize below loads the entry again, and its error is collected
+                        // there with the others.
+                        Trace.TraceError(exception.ToString());
+                    }
                 }
             }
 
