@@ -42,8 +42,8 @@ namespace Dralevio.Common.Components
         }
 
         /// <summary>
-        /// Only attributes are read, and unknown attributes are ignored. The reader is left on the
-        /// last attribute and is not advanced past the element.
+        /// Only attributes are read, and unknown attributes are ignored. The reader is advanced
+        /// past the element.
         /// </summary>
         public void ReadXml(XmlReader ak_Reader)
         {
@@ -59,6 +59,8 @@ namespace Dralevio.Common.Components
                         break;
                 }
             }
+            ak_Reader.MoveToElement();
+            ak_Reader.Skip();
         }
 
         public void WriteXml(XmlWriter ak_Writer)
