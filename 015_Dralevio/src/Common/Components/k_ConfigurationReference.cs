@@ -39,6 +39,7 @@ namespace Dralevio.Common.Components
             else
             {
                 ms_ConfigurationPath = ak_Reader.GetAttribute("ConfigurationPath");
+                ak_Reader.Skip();
             }
         }
 
