@@ -117,19 +117,23 @@ namespace Dralevio.Common.Diagnostics
                             }
                         }
                         // Completed only when the loop exits normally; if an exception is thrown,
-                        // the operation is left open and the error is only traced.
+                        // the operation is left open and the error is traced. A timer that could
+                        // not be created still releases the caller, which then gets null.
                         if (wakeUpOp != null)
                             wakeUpOp.OperationCompleted();
                     }
                     catch (Exception ex)
                     {
                         Trace.TraceError(ex.ToString());
+                        if (timer == null)
+                            startEvent.Set();
                     }
                 });
 
+                thread.IsBackground = true;
                 thread.Start();
-                // Waits until the thread has assigned timer; returning earlier would hand back
-                // null.
+                // Waits until the thread has assigned timer, or failed to create it (then null
+                // is returned); returning earlier would hand back null.
                 startEvent.WaitOne(); // wait for WaitableTimer Handle creation.
                 return timer;
             }
