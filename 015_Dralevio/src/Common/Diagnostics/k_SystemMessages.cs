@@ -140,7 +140,7 @@ namespace Dralevio.Common.Diagnostics
                         InitThreadProc();
                         // Set before the loop starts so the caller stops waiting once creation has
                         // been tried.
-                        threadStartedEvent.Set();
+                        try { threadStartedEvent.Set(); } catch (ObjectDisposedException) { }
                         if (_window != IntPtr.Zero)
                             RunThreadProc();
                         TermThreadProc();
