@@ -91,7 +91,23 @@ namespace Dralevio.Common.FileSystem
             {
                 File.Move(FullFileName, as_NewFullFileName);
             }
+            string ls_OldFullFileName = ms_FullFileName;
             ms_FullFileName = as_NewFullFileName;
+            // Backups whose names include the file name are moved to follow it.
+            if (!string.IsNullOrEmpty(BackupNameScheme))
+            {
+                for (int li_id = 1; li_id <= mi_Capacity; li_id++)
+                {
+                    ms_FullFileName = ls_OldFullFileName;
+                    string ls_OldBackupFileName = GetFileName(li_id);
+                    ms_FullFileName = as_NewFullFileName;
+                    string ls_NewBackupFileName = GetFileName(li_id);
+                    if (ls_OldBackupFileName != ls_NewBackupFileName && File.Exists(ls_OldBackupFileName))
+                    {
+                        File.Move(ls_OldBackupFileName, ls_NewBackupFileName);
+                    }
+                }
+            }
         }
 
         public void RenameBackups(string as_NewBackupNameScheme)
