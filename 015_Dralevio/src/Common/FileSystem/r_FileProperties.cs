@@ -169,8 +169,9 @@ namespace Dralevio.Common.FileSystem
 
 		public void Clear()
 		{
-			// Only the flag bits are reset; listed values stay.
+			// Resets the flag bits and the listed values.
 			mul_Mask = 0;
+			mk_AdvValues.Clear();
 		}
 
 		//--------------------------------------------------------------
