@@ -123,6 +123,25 @@ namespace Dralevio.Common.Security
       }
     } // GetInfo
 
+    /// <summary>Reads a token's information attribute into a buffer of the required size.</summary>
+    private TResult ReadInfo<T, TResult>(AdvApi32Lib.TOKEN_INFORMATION_CLASS infoClass, Func<T, TResult> read)
+    {
+      uint length;
+      AdvApi32Lib.GetTokenInformation((IntPtr)_handle, infoClass, IntPtr.Zero, 0, out length);
+      var buffer = new byte[Math.Max((int)length, System.Runtime.InteropServices.Marshal.SizeOf(typeof(T)))];
+      var handle = System.Runtime.InteropServices.GCHandle.Alloc(buffer, System.Runtime.InteropServices.GCHandleType.Pinned);
+      try
+      {
+        if (!AdvApi32Lib.GetTokenInformation((IntPtr)_handle, infoClass, handle.AddrOfPinnedObject(), (uint)buffer.Length, out length))
+          throw new Win32Exception();
+        return read((T)System.Runtime.InteropServices.Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(T)));
+      }
+      finally
+      {
+        handle.Free();
+      }
+    } // ReadInfo
+
 
     public CriticalHandle Handle
     {
@@ -146,9 +165,7 @@ namespace Dralevio.Common.Security
     {
       get 
       {
-        var user = new AdvApi32Lib.TOKEN_USER();
-        GetInfo(ref user, (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(AdvApi32Lib.TOKEN_USER)), AdvApi32Lib.TOKEN_INFORMATION_CLASS.TokenUser);
-        return new SecurityIdentifier(user.User.Sid);
+        return ReadInfo<AdvApi32Lib.TOKEN_USER, SecurityIdentifier>(AdvApi32Lib.TOKEN_INFORMATION_CLASS.TokenUser, user => new SecurityIdentifier(user.User.Sid));
       }
     } // User
 
@@ -157,9 +174,7 @@ namespace Dralevio.Common.Security
     {
       get
       {
-        var owner = new AdvApi32Lib.TOKEN_OWNER();
-        GetInfo(ref owner, (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(AdvApi32Lib.TOKEN_OWNER)), AdvApi32Lib.TOKEN_INFORMATION_CLASS.TokenOwner);
-        return new SecurityIdentifier(owner.Owner);
+        return ReadInfo<AdvApi32Lib.TOKEN_OWNER, SecurityIdentifier>(AdvApi32Lib.TOKEN_INFORMATION_CLASS.TokenOwner, owner => new SecurityIdentifier(owner.Owner));
       }
     } // Owner
 
@@ -224,9 +239,13 @@ namespace Dralevio.Common.Security
     {
       get 
       {
-        var value = new AdvApi32Lib.TOKEN_PRIVILEGES_40();
-        GetInfo(ref value, (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(AdvApi32Lib.TOKEN_PRIVILEGES_40)), AdvApi32Lib.TOKEN_INFORMATION_CLASS.TokenPrivileges);
-        return value.Privileges;
+        // The fixed array has room for 40 entries; only the first PrivilegeCount are the token's.
+        return ReadInfo<AdvApi32Lib.TOKEN_PRIVILEGES_40, Privilege[]>(AdvApi32Lib.TOKEN_INFORMATION_CLASS.TokenPrivileges, value =>
+        {
+          var privileges = value.Privileges;
+          Array.Resize(ref privileges, (int)Math.Min(value.PrivilegeCount, (uint)privileges.Length));
+          return privileges;
+        });
       }
     } // Privileges
 
@@ -265,11 +284,9 @@ namespace Dralevio.Common.Security
     {
       get
       {
-        var level = new AdvApi32Lib.TOKEN_MANDATORY_LABEL();
-        GetInfo(ref level, (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(AdvApi32Lib.TOKEN_MANDATORY_LABEL)), AdvApi32Lib.TOKEN_INFORMATION_CLASS.TokenIntegrityLevel);
         // The last subauthority of the label SID is the RID that decides the level. For example,
         // 0x2000 maps to Medium.
-        return GetIntegrityLevelForRID(level.Sid.GetSubAuthority((int)level.Sid.SubAuthorityCount - 1));
+        return ReadInfo<AdvApi32Lib.TOKEN_MANDATORY_LABEL, e_IntegrityLevel>(AdvApi32Lib.TOKEN_INFORMATION_CLASS.TokenIntegrityLevel, level => GetIntegrityLevelForRID(level.Sid.GetSubAuthority((int)level.Sid.SubAuthorityCount - 1)));
       }
     } // IntegrityLevel
 
@@ -304,7 +321,7 @@ namespace Dralevio.Common.Security
     public void ChangePrivilege(e_Privilege privilege, bool isEnabled)
     {
       // Only one privilege is changed, and no previous state is returned. Success is judged by the
-      // return value alone.
+      // return value and, when enabling, by the last error.
       var newPrivileges = new AdvApi32Lib.TOKEN_PRIVILEGES
       {
         PrivilegeCount = 1,
@@ -312,6 +329,8 @@ namespace Dralevio.Common.Security
       };
       if (!AdvApi32Lib.AdjustTokenPrivileges((IntPtr)_handle, false, ref newPrivileges, 0, IntPtr.Zero, IntPtr.Zero))
         throw new Win32Exception();
+      if (isEnabled && System.Runtime.InteropServices.Marshal.GetLastWin32Error() == 1300) // ERROR_NOT_ALL_ASSIGNED
+        throw new Win32Exception(1300);
     } // ChangePrivilege
 
     /// <summary>Removes a privilege with the specified name.</summary>
