@@ -25,7 +25,8 @@ namespace Dralevio.Common.Security
     {
       /// <summary>
       /// Member names are looked up as "Se" + name + "Privilege", so a name must match a system
-      /// privilege; for example, Debug becomes SeDebugPrivilege.
+      /// privilege; for example, Debug becomes SeDebugPrivilege. LoadDriverPrivileg maps to
+      /// SeLoadDriverPrivilege.
       /// </summary>
       CreateToken,
       AssignPrimaryToken,
@@ -92,7 +93,7 @@ namespace Dralevio.Common.Security
       public readonly e_PrivilegeFlags Flags;
 
       public Privilege(e_Privilege privilege, e_PrivilegeFlags flags)
-        : this("Se" + privilege + "Privilege", flags)
+        : this(privilege == e_Privilege.LoadDriverPrivileg ? "SeLoadDriverPrivilege" : "Se" + privilege + "Privilege", flags)
       {}
 
       public Privilege(string name, e_PrivilegeFlags flags)
