@@ -136,8 +136,12 @@ namespace Dralevio.Common.Text
                 return false;
             }
 
-            // Only keys on this side are checked, so an info with extra properties equals one with
-            // fewer; a null value here throws.
+            // Property counts must match before the keys on this side are checked; a null value
+            // here throws.
+            if (mk_MetaProperties.Count != lk_StringInfo.mk_MetaProperties.Count)
+            {
+                return false;
+            }
             foreach (KeyValuePair<String, Object> lk_MetaProperty in mk_MetaProperties)
             {
                 Object lk_OtherValue;
@@ -156,11 +160,15 @@ namespace Dralevio.Common.Text
 
         public override int GetHashCode()
         {
-            // Hashes the dictionary instance, not its contents, so two infos that are Equal can
-            // still hash differently.
-            int metaHash = (mk_MetaProperties != null)
-                               ? mk_MetaProperties.GetHashCode()
-                               : 0;
+            // Hashes the property values regardless of order, so infos that are Equal hash alike.
+            int metaHash = 0;
+            if (mk_MetaProperties != null)
+            {
+                foreach (Object lk_Value in mk_MetaProperties.Values)
+                {
+                    metaHash ^= (lk_Value != null) ? lk_Value.GetHashCode() : 0;
+                }
+            }
 
             return ((byte)me_MetaFlags << 8) ^ metaHash << 16;
         }
