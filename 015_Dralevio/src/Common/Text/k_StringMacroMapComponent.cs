@@ -134,9 +134,9 @@ namespace Dralevio.Common.Text
 
             lk_StringMacroMap.EnableEnvironmentVars = mk_Settings.ExpandEnvironment;
 
-            // Resolvers must be non-null; each Type is loaded with throwOnError true, so a bad
+            // Resolvers may be absent; each Type is loaded with throwOnError true, so a bad
             // type name fails initialization instead of being skipped.
-            foreach (k_StringMacroResolverArgument lk_Resolver in mk_Settings.Resolvers)
+            foreach (k_StringMacroResolverArgument lk_Resolver in mk_Settings.Resolvers ?? new k_StringMacroResolverArgument[0])
             {
                 // The resolver type needs a public parameterless constructor and must implement
                 // IStringMacroResolver, or the cast throws.
@@ -147,7 +147,7 @@ namespace Dralevio.Common.Text
 
             // Substitutions are added as static, non-generalizable mappings, after the dynamic
             // resolvers.
-            foreach (k_StringMacroSubstitutionArgument lk_Substitution in lk_Substitutions.Substitutions)
+            foreach (k_StringMacroSubstitutionArgument lk_Substitution in lk_Substitutions.Substitutions ?? new k_StringMacroSubstitutionArgument[0])
             {
                 lk_StringMacroMap.AddStaticMapping(lk_Substitution.Name, lk_Substitution.Value, false);
             }
