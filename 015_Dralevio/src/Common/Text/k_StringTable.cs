@@ -98,7 +98,7 @@ namespace Dralevio.Common.Text
 
                 var lk_StringKey = new r_StringKey(ai_Id, li_Lcid);
 
-                using (new r_ReaderLock(SyncLock))
+                using (ab_MarkNulls ? (IDisposable)new r_WriterLock(SyncLock) : new r_ReaderLock(SyncLock))
                 {
                     if (mk_Strings.TryGetValue(lk_StringKey, out as_String))
                     {
@@ -125,7 +125,7 @@ namespace Dralevio.Common.Text
                         // Caches a miss for this LCID so later lookups stop at the cache.
                         if (ab_MarkNulls)
                         {
-                            // This takes the writer lock while the reader lock is still held.
+                            // The writer lock is already held here when misses are marked.
                             using (new r_WriterLock(SyncLock))
                             {
                                 mk_Strings[lk_StringKey] = null;
@@ -528,7 +528,7 @@ namespace Dralevio.Common.Text
         {
             var lk_StringKey = new r_StringKey(ai_Id, ai_Lcid);
 
-            using (new r_ReaderLock(SyncLock))
+            using (new r_WriterLock(SyncLock))
             {
                 // A null never overwrites a stored string; it only marks a key that has no entry
                 // yet as missing.
