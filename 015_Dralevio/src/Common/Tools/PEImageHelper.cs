@@ -169,6 +169,7 @@ namespace Dralevio.Common.Tools
             IntPtr hInst = Kernel32Lib.LoadLibraryEx(physPath, IntPtr.Zero,
                 Kernel32Lib.LoadLibraryExFlags.DONT_RESOLVE_DLL_REFERENCES |
                 Kernel32Lib.LoadLibraryExFlags.LOAD_LIBRARY_AS_DATAFILE);
+            if (hInst == IntPtr.Zero) return null;
             try
             {
                 const int MAX_ID = 1024;
