@@ -460,6 +460,11 @@ namespace Dralevio.Common
 					fixedName = fixedName.Remove(position, 3);
 				}
 				else
+				if ((position = fixedName.IndexOf(" 8 ")) != -1)
+				{
+					fixedName = fixedName.Remove(position, 3);
+				}
+				else
 				if ((position = fixedName.IndexOf(" 2000")) != -1)
 				{
 					fixedName = fixedName.Remove(position, 5);
@@ -755,6 +760,8 @@ namespace Dralevio.Common
 			bool isServer, e_ProcessorArchitecture achitecture)
 			: this(operatingSystem, e_WindowsProductType.Unknown, achitecture)
 		{
+			_windowsVersion = MakeWindowsVersion(
+				operatingSystem.Platform, operatingSystem.Version, isServer);
 		}
 
 
@@ -831,6 +838,7 @@ namespace Dralevio.Common
 			bool isServer, e_ProcessorArchitecture achitecture)
 			: this(platform, version, achitecture, null, null)
 		{
+			_windowsVersion = MakeWindowsVersion(platform, version, isServer);
 		}
 
 
@@ -1075,7 +1083,7 @@ namespace Dralevio.Common
 		{
 			// Only major.minor.build is shown, since the revision holds the packed service pack
 			// number.
-			get { return _operatingSystem.Version.ToString(3); }
+			get { return _operatingSystem.Version.ToString(_operatingSystem.Version.Build == -1 ? 2 : 3); }
 		}
 
 
