@@ -22,7 +22,17 @@ namespace Dralevio.Data
 			mb_Completed = true;
 
 			if(!ab_ManualBegin)
-				Begin();
+			{
+				try
+				{
+					Begin();
+				}
+				catch
+				{
+					Dispose(true);
+					throw;
+				}
+			}
 		}
 
 		public void Begin()
