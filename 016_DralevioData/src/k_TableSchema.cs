@@ -222,10 +222,9 @@ namespace Dralevio.Data
 
 		public k_DataRecord GetRecord(object ak_Key)
 		{
-			// A cache that is off or full returns null without locking. Once the count reaches the
-			// limit, even existing entries are no longer looked up until removals bring the count
-			// down. The count is read outside the lock.
-			if(mr_MaxCacheAge.Ticks == 0 || mk_Records.Count >= mi_MaxCacheCount)
+			// A cache that is off returns null without locking. Existing entries are still looked
+			// up when the count has reached the limit.
+			if(mr_MaxCacheAge.Ticks == 0)
 				return null;
 
 			k_DataRecord lk_Record = null;
@@ -235,7 +234,7 @@ namespace Dralevio.Data
 				{
 					lk_Record = lk_Ref.Target as k_DataRecord;
 					// Entries whose record was garbage-collected or has aged past the limit are
-					// evicted on access. Nothing else prunes dead weak references.
+					// evicted on access. AddRecord also prunes them when the cache is full.
 					if(lk_Record == null || lk_Record.Age > mr_MaxCacheAge)
 					{
 						lk_Record = null;
@@ -247,11 +246,36 @@ namespace Dralevio.Data
 
 		public void AddRecord( k_DataRecord ak_Record )
 		{
-			if(mr_MaxCacheAge.Ticks == 0 || mk_Records.Count >= mi_MaxCacheCount)
+			if(mr_MaxCacheAge.Ticks == 0)
 				return;
 
 			lock ( mk_Records )
+			{
+				// A record whose key is already cached replaces the entry even when the cache is
+				// full, so a reloaded record is not shadowed by the old one.
+				if( mk_Records.Count >= mi_MaxCacheCount && !mk_Records.ContainsKey( ak_Record._Key ) )
+				{
+					PruneRecords();
+					if( mk_Records.Count >= mi_MaxCacheCount )
+						return;
+				}
 				mk_Records[ ak_Record._Key ] = new WeakReference( ak_Record, false );
+			}
+		}
+
+		// Removes entries whose record was garbage-collected or has aged past the limit.
+		// The caller holds the lock on mk_Records.
+		private void PruneRecords()
+		{
+			List<object> lk_Dead = new List<object>();
+			foreach( KeyValuePair<object,WeakReference> lk_Pair in mk_Records )
+			{
+				k_DataRecord lk_Record = lk_Pair.Value.Target as k_DataRecord;
+				if( lk_Record == null || lk_Record.Age > mr_MaxCacheAge )
+					lk_Dead.Add( lk_Pair.Key );
+			}
+			foreach( object lk_Key in lk_Dead )
+				mk_Records.Remove( lk_Key );
 		}
 
 		public void UpdateRecord( object ak_Key )
