@@ -445,8 +445,8 @@ namespace Dralevio.Longinus.ConfigEditor.Common
         }
 
         /// <summary>
-        /// The encoding argument is accepted but not read here; the WebClient's own Encoding
-        /// decodes the text.
+        /// A non-empty encoding argument decodes the text; otherwise the WebClient's own Encoding
+        /// decodes it.
         /// </summary>
         public string DownloadTextFile(
                 string url,
@@ -454,6 +454,8 @@ namespace Dralevio.Longinus.ConfigEditor.Common
         {
             using (WebClient client = new WebClient())
             {
+                if (!String.IsNullOrEmpty(encoding))
+                    client.Encoding = Encoding.GetEncoding(encoding);
                 return client.DownloadString(url);
             }
         }
@@ -505,11 +507,11 @@ namespace Dralevio.Longinus.ConfigEditor.Common
             // tick get the same boundary.
             string boundary = "----------------------------" + DateTime.Now.Ticks.ToString("x");
             
-            // The same CRLF-framed delimiter both opens each part and ends the body; it holds the
-            // leading CRLF that separates a part's data from the next delimiter.
+            // This CRLF-framed delimiter opens each part and the closing delimiter ends the body;
+            // both hold the leading CRLF that separates a part's data from the next delimiter.
             string boundaryBytes = "\r\n--" + boundary + "\r\n";
 
-            byte[] requestBoundary = Encoding.ASCII.GetBytes(boundaryBytes);
+            byte[] requestBoundary = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
 
             WebRequest webRequest = WebRequest.Create(url);
             
@@ -686,15 +688,39 @@ namespace Dralevio.Longinus.ConfigEditor.Common
 
             // Split first arg from other args
             string exePath = args.First();
-            // The remaining arguments are joined with single spaces, with no quoting added again,
-            // so an argument that held spaces is split up when the string is parsed again.
-            string arguments = args.Length > 1 ? string.Join(" ", args.Where((string val, int idx) => idx != 0)) : null; 
+            // The remaining arguments are joined with single spaces, quoted again where needed,
+            // so an argument that held spaces stays whole when the string is parsed again.
+            string arguments = args.Length > 1 ? string.Join(" ", args.Where((string val, int idx) => idx != 0).Select(QuoteArgument)) : null; 
 
             // Do original StartApp with parsed path
             AppProcess process = CreateApp(exePath, arguments, null, false, 0, null, null, null);
             process.Start(5);
             
             return process;
+        }
+
+        private static string QuoteArgument(string arg)
+        {
+            if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '"' }) == -1)
+                return arg;
+
+            StringBuilder sb = new StringBuilder("\"");
+            int backslashes = 0;
+            foreach (char c in arg)
+            {
+                if (c == '\\')
+                {
+                    backslashes++;
+                    continue;
+                }
+
+                sb.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes);
+                sb.Append(c);
+                backslashes = 0;
+            }
+
+            sb.Append('\\', backslashes * 2);
+            return sb.Append('"').ToString();
         }
 
         public int StartCpl(
