@@ -59,7 +59,7 @@ namespace Dralevio.Longinus.ConfigEditor.GarmeVan
 					{
 						Trace.TraceWarning("Could not read online skins: " + ex);
 					}
-				return _allList;
+				return _allList ?? new List<SkinInfo>();
 			}
 		}
 
