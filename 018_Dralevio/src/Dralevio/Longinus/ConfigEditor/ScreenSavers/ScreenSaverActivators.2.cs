@@ -46,7 +46,20 @@ namespace Dralevio.Longinus.ConfigEditor.ScreenSavers
         public static IActivatorDevice LoadFromXml(Guid classId, bool enabled, object activatorXmlNode)
         {
             var typedClass = Ole32Helper.GetTypeFromCLSID(classId);
-            var instance = Activator.CreateInstance(typedClass, false);
+            // Off Windows a class that is not a registered managed one has no type.
+            if (typedClass == null)
+            {
+                return null;
+            }
+            object instance;
+            try
+            {
+                instance = Activator.CreateInstance(typedClass, false);
+            }
+            catch (COMException)
+            {
+                return null;
+            }
             if (instance == null)
             {
                 return null;
