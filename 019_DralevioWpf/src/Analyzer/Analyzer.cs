@@ -71,10 +71,15 @@ namespace Dralevio.Wpf.Analyzer
             this.uiThread = new Thread(new ParameterizedThreadStart(DoWork));
             // WPF windows and MediaElement require a single-threaded apartment.
             this.uiThread.SetApartmentState(ApartmentState.STA);
+            this.threadStartedEvent.Reset();
             this.uiThread.Start(this);
-            // Blocks until DoWork has created and shown the window, so hostWindow is set before
-            // BeginInvoke uses it.
+            // Blocks until DoWork has created and shown the window or failed, so hostWindow is set
+            // before BeginInvoke uses it.
             this.threadStartedEvent.WaitOne();
+            if (this.hostWindow == null)
+            {
+               throw new InvalidOperationException("The analyzer host window could not be created.");
+            }
          }
       }
 
@@ -134,6 +139,9 @@ namespace Dralevio.Wpf.Analyzer
          catch (Exception ex)
          {
             Analyzer.Log(ex.ToString());
+            var analyzer = (Analyzer)data;
+            analyzer.hostWindow = null;
+            analyzer.threadStartedEvent.Set();
          }
          finally
          {
