@@ -118,7 +118,11 @@ namespace Dralevio.Wpf.Analyzer
 
       void mediaElement_MediaOpened(object sender, RoutedEventArgs e)
       {
-         var workingMediaElement = workingMediaElements.First(w => w.MediaElement == sender);
+         var workingMediaElement = workingMediaElements.FirstOrDefault(w => w.MediaElement == sender);
+         if (workingMediaElement == null)
+         {
+            return;
+         }
          var mediaElement = workingMediaElement.MediaElement;
          var result = new VideoAudioAnalyzeResult()
          {
@@ -127,7 +131,7 @@ namespace Dralevio.Wpf.Analyzer
             HasVideo = mediaElement.HasVideo,
             NaturalVideoHeight = mediaElement.NaturalVideoHeight,
             NaturalVideoWidth = mediaElement.NaturalVideoWidth,
-            NaturalDuration = mediaElement.NaturalDuration.TimeSpan
+            NaturalDuration = mediaElement.NaturalDuration.HasTimeSpan ? mediaElement.NaturalDuration.TimeSpan : TimeSpan.Zero
          };
 
          // Stopped before reporting so the timeout cannot fire a second result for the same file.
