@@ -29,10 +29,13 @@ namespace RenmeVan.Binders
             Type modelType = bindingContext.ModelType;
             if (modelType == typeof(double))
             {
-                // When no value was posted for this name, GetValue returns null and the
-                // AttemptedValue access below throws a NullReferenceException, which this method
-                // does not catch.
+                // When no value was posted for this name, GetValue returns null and nothing is
+                // bound, as in the default binder; a property left without a value then gets the
+                // required error of MVC. A FormatException here would make MVC read
+                // ModelState.Value, which is null.
                 ValueProviderResult value = bindingContext.ValueProvider.GetValue(bindingContext.ModelName);
+                if (value == null)
+                    return null;
                 ModelState modelState = new ModelState { Value = value };
                 Object actualValue = null;
                 try
