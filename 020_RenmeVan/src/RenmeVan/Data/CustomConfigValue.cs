@@ -417,16 +417,16 @@ namespace RenmeVan.Data
             // import elements
             foreach (System.Xml.XmlNode node in xmlNode.ChildNodes)
             {
-                if (node is System.Xml.XmlText)
+                if (node is System.Xml.XmlText || node is System.Xml.XmlCDataSection)
                 {
                     // Later text nodes overwrite earlier ones; only the last one is kept.
                     Value = node.Value;
                 }
-                else
+                else if (node is System.Xml.XmlElement)
                 {
                     // The self-expanding indexer creates the list on first use, so repeated child
-                    // names collect under one key. Comments and CDATA nodes are not XmlText, so
-                    // they become child elements as well.
+                    // names collect under one key. Comments and whitespace nodes are not elements,
+                    // so they are skipped.
                     Elements[node.LocalName].Add(new Data.CustomConfigObject(node));
                 }
             }
