@@ -118,14 +118,14 @@ namespace RenmeVan.Data.GarmeVanConfiguration
         public CurrencyConversionData currencyconversion { get; set; }
 
         /// <summary>
-        /// Each byte is written with "x" and no padding, so a byte below 16 gives one digit. Eight
-        /// bytes yield 8 to 16 hex characters, not a fixed length.
+        /// Each byte is written with "x2" as two hex digits, so eight bytes always yield 16 hex
+        /// characters.
         /// </summary>
         private string RandomFill(int length)
         {
             var data = new byte[length];
             random.GetBytes(data);
-            string hexString = String.Join("", Array.ConvertAll<byte, String>(data, item => item.ToString("x")));
+            string hexString = String.Join("", Array.ConvertAll<byte, String>(data, item => item.ToString("x2")));
           
             return hexString;
         }
