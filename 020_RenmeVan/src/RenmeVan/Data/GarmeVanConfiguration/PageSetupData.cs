@@ -44,9 +44,8 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             }
             set
             {
-                // The parse goes through ToString, so any value that does not come out whole after
-                // multiplying by 1000, such as "1.2345", throws FormatException.
-                this.margintop = int.Parse((Double.Parse(value, CultureInfo.InvariantCulture) * 1000).ToString(), CultureInfo.InvariantCulture);
+                // The value is rounded to the nearest whole thousandth after multiplying by 1000.
+                this.margintop = (int)Math.Round(Double.Parse(value, CultureInfo.InvariantCulture) * 1000);
             }
         }
 
@@ -60,7 +59,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             set
             {
                 // Same thousandths scaling as the top margin, so "0.5" stores 500.
-                this.marginbottom = int.Parse((Double.Parse(value, CultureInfo.InvariantCulture) * 1000).ToString(), CultureInfo.InvariantCulture);
+                this.marginbottom = (int)Math.Round(Double.Parse(value, CultureInfo.InvariantCulture) * 1000);
             }
         }
 
@@ -74,7 +73,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             set
             {
                 // Same thousandths scaling as the top margin, so "0.5" stores 500.
-                this.marginleft = int.Parse((Double.Parse(value, CultureInfo.InvariantCulture) * 1000).ToString(), CultureInfo.InvariantCulture);
+                this.marginleft = (int)Math.Round(Double.Parse(value, CultureInfo.InvariantCulture) * 1000);
             }
         }
         [JsonIgnore]
@@ -87,7 +86,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             set
             {
                 // Same thousandths scaling as the top margin, so "0.5" stores 500.
-                this.marginright = int.Parse((Double.Parse(value, CultureInfo.InvariantCulture) * 1000).ToString(), CultureInfo.InvariantCulture);
+                this.marginright = (int)Math.Round(Double.Parse(value, CultureInfo.InvariantCulture) * 1000);
             }
         }
     }
