@@ -75,7 +75,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             {
                 print = new List<PrinterData>();
                 print.AddRange(value);
-                defaultprinter = print.GetRange(0, 1)[0];
+                defaultprinter = print.Count > 0 ? print.GetRange(0, 1)[0] : new PrinterData();
                 // One printer clears the list rather than leaving stale entries. For example, [A,
                 // B, C] gives default A and list [B, C].
                 if (print.Count > 1)
