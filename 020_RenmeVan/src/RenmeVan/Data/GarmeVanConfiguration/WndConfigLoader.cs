@@ -317,6 +317,37 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             public List<WndConfWindow> WindowList { get; set; }
         }
 
+        private static WndConfWindow CopyWindow(WndConfWindow source)
+        {
+            WndConfWindow copy = new WndConfWindow(source.Type)
+            {
+                id = source.id,
+                langid = source.langid,
+                name = source.name,
+                className = source.className,
+                action = source.action,
+                enumsubwindows = source.enumsubwindows,
+                closeonscreensaver = source.closeonscreensaver,
+                killprocess = source.killprocess,
+                secure = source.secure,
+                closetype = source.closetype,
+                closecommandid = source.closecommandid
+            };
+            copy.subwindow.AddRange(source.GetSubWindows().Select(CopySubWindow));
+            return copy;
+        }
+
+        private static WndConfSubWindow CopySubWindow(WndConfSubWindow source)
+        {
+            return new WndConfSubWindow(source.Type)
+            {
+                id = source.id,
+                name = source.name,
+                className = source.className,
+                controlid = source.controlid
+            };
+        }
+
         /// <summary>
         /// Replays every version newer than the given one in list order, which is file order, not
         /// numeric order. Returns false when the country is unknown.
@@ -337,7 +368,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                             {
                                 case WndConfEntryType.Add:
                                     {
-                                        ak_NewWindowMap.Add(windowItem);
+                                        ak_NewWindowMap.Add(CopyWindow(windowItem));
                                         break;
                                     }
                                 case WndConfEntryType.ChangeSubWindows:
@@ -354,9 +385,9 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                                                 {
                                                     case WndConfEntryType.Add:
                                                         {
-                                                            // The sub-window objects are shared with the loaded
-                                                            // map, not copied.
-                                                            t_window.subwindow.Add(subWindowData);
+                                                            // The sub-window objects are copied, so edits of the
+                                                            // built list leave the loaded map as it is.
+                                                            t_window.subwindow.Add(CopySubWindow(subWindowData));
                                                             break;
                                                         }
                                                     case WndConfEntryType.Delete:
@@ -368,7 +399,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                                                             {
                                                                 if (mustAddDeleted)
                                                                 {
-                                                                    t_window.subwindow.Add(subWindowData);
+                                                                    t_window.subwindow.Add(CopySubWindow(subWindowData));
                                                                 }                                                                
                                                             }
                                                             break;
@@ -378,7 +409,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                                         }
                                         else
                                         {
-                                            ak_NewWindowMap.Add(windowItem);
+                                            ak_NewWindowMap.Add(CopyWindow(windowItem));
                                         }
                                         break;
                                     }
@@ -391,7 +422,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                                         {
                                             if (mustAddDeleted)
                                             {
-                                                ak_NewWindowMap.Add(windowItem);
+                                                ak_NewWindowMap.Add(CopyWindow(windowItem));
                                             }
                                         }
                                         break;
@@ -542,6 +573,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             foreach (WndConfWindow newItem in tempWinList)
             {
                 bool isEqual = false;
+                bool isEmptyChange = false;
                 foreach (WindowData oldConfigItem in oldWindowList)
                 {
                     if (newItem.id == oldConfigItem.id && newItem.langid == oldConfigItem.langid)
@@ -549,8 +581,8 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                         if (newItem.Type == WndConfEntryType.ChangeSubWindows)
                         {
                             // Iterates a copy because matching sub-window deletes are removed from
-                            // the entry; these objects are shared with the loaded map, so the
-                            // stored rules change too.
+                            // the entry; these entries are copies, so the stored rules stay as
+                            // loaded.
                             foreach (var subWindowItem in newItem.GetSubWindows().ToList())
                                 {
                                     if (subWindowItem.Type == WndConfEntryType.Delete)
@@ -565,7 +597,8 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                             // old items share the id.
                             if (newItem.subwindow.Count == 0)
                             {
-                                continue;
+                                isEmptyChange = true;
+                                break;
                             }
                         }
 
@@ -583,7 +616,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
 
                 // Adds and changes with no old match are always sent; deletes only when they
                 // matched.
-                if(isEqual || newItem.Type != WndConfEntryType.Delete)
+                if(!isEmptyChange && (isEqual || newItem.Type != WndConfEntryType.Delete))
                 {
                     newWindowList.Add(newItem);
                 }
