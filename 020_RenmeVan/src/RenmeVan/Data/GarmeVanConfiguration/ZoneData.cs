@@ -130,7 +130,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             set { 
                 // "0.05" gives 500; the cast truncates, so fractions below 1/10,000 are dropped.
                 // Bad input throws FormatException.
-                fee = (int)(Double.Parse(value, CultureInfo.InvariantCulture) * 10000); 
+                fee = (int)(Decimal.Parse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture) * 10000m); 
             }
         }
 
@@ -140,7 +140,7 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                 return string.Format(CultureInfo.InvariantCulture, "{0:n2}", rate * 0.0001);
             }
             set { 
-                rate = (int)(Double.Parse(value, CultureInfo.InvariantCulture) * 10000); 
+                rate = (int)(Decimal.Parse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture) * 10000m); 
             }
         }
         
