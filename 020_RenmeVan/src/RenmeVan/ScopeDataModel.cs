@@ -116,9 +116,9 @@ namespace RenmeVan
                     if (_applicationConfiguration.SelectSingleNode("//c:windowmanager", nameSpaceManager) == null)
                     {
                         // Create the node.
-                        XmlElement windowManagerNode = _applicationConfiguration.CreateElement("windowmanager");
-                        // A windowmanager element created here has no namespace, so the
-                        // "//c:windowmanager" check does not match it on a later load.
+                        XmlElement windowManagerNode = _applicationConfiguration.CreateElement("windowmanager", "urn:schemas-garmevan-com:configuration");
+                        // A windowmanager element created here is in the configuration namespace, so the
+                        // "//c:windowmanager" check matches it on a later load.
                         windowManagerNode.SetAttribute("LoadDefault", "true");
 
                         // Add the node.
