@@ -4,7 +4,7 @@ using System.Web.Mvc;
 namespace RenmeVan.Validation
 {
     /// <summary>
-    /// Falls back to id 1006; the client message is resolved in the constructor.
+    /// Falls back to id 1006; the client message is resolved when the client rules are built.
     /// </summary>
     public class CustomCompareAttribute : CompareAttribute
     {
@@ -40,7 +40,7 @@ namespace RenmeVan.Validation
 
         public IEnumerable<ModelClientValidationRule> GetClientValidationRules(ModelMetadata metadata, ControllerContext context)
         {
-            var rule = new NamedcompareValidationRule(_errorMessage, OtherProperty, "customcompare");
+            var rule = new NamedcompareValidationRule(FormatErrorMessage(metadata.GetDisplayName()), OtherProperty, "customcompare");
             return new[] { rule };
         }
     }
