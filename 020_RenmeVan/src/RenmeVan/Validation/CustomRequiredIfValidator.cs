@@ -70,9 +70,9 @@ namespace RenmeVan.Validation
 
                         //If haveTargetValue is an enumerable, must match one item to continue validation (IN rather than AND)
                         // Use case: format="checkbox,radio,select" (shown only if one is selected)
-                        if (targetValue is System.Collections.IEnumerable) {
-                            // A string is also IEnumerable, so a string target is compared
-                            // character by character rather than as a whole.
+                        if (targetValue is System.Collections.IEnumerable && !(targetValue is string)) {
+                            // A string is also IEnumerable, but a string target is compared
+                            // as a whole in the branch below.
                             if (!(targetValue as System.Collections.IEnumerable).Cast<object>().Any(targetItem => object.Equals(targetItem, value))) {
                                 shouldValidate = false;
                                 break;
