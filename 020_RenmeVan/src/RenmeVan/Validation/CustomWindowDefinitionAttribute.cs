@@ -18,15 +18,15 @@ namespace RenmeVan.Validation
             : base(otherProperty)
         {
             _loadedId = 0;
-            // Records the active language so a later language change reloads the message.
+            // Named arguments such as ErrorMessage are not set yet, so IsValid and
+            // GetClientValidationRules load the message again.
             _errorMessage = FormatErrorMessage("");
         }
 
         public override string FormatErrorMessage(string name)
         {
             int lid = 0;
-            // Records which language the message is loaded in, for the check in
-            // GetClientValidationRules.
+            // Records which language the message is loaded in.
             _loadedId = StringTable.Instance.ActiveLcid;
 
             if (int.TryParse(ErrorMessage, out lid))
@@ -39,6 +39,7 @@ namespace RenmeVan.Validation
 
         protected override ValidationResult IsValid(object value, ValidationContext validationContext)
         {
+            _errorMessage = FormatErrorMessage("");
             // A missing property fails validation instead of throwing.
             PropertyInfo otherPropertyInfo = validationContext.ObjectType.GetProperty(OtherProperty);
 
@@ -80,11 +81,9 @@ namespace RenmeVan.Validation
 
         public IEnumerable<ModelClientValidationRule> GetClientValidationRules(ModelMetadata metadata, ControllerContext context)
         {
-            // Reloads the message when the active language changed since it was last loaded.
-            if(_loadedId != StringTable.Instance.ActiveLcid)
-            {
-                _errorMessage = FormatErrorMessage("");
-            }
+            // Reloaded each time: a named ErrorMessage is set only after the constructor, and the
+            // active language may have changed since.
+            _errorMessage = FormatErrorMessage("");
             var rule = new NamedcompareValidationRule(_errorMessage, OtherProperty, "customwindowdefinition");
             return new[] { rule };
         }
