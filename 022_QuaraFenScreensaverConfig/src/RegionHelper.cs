@@ -122,7 +122,10 @@ namespace QuaraFen.ScreensaverConfig
                 {
                     // Adding under viewName makes the next GetView find it; the cache is updated
                     // so unload can find the view.
-                    region.Add(view, viewName);
+                    if (region.GetView(viewName) == null)
+                    {
+                        region.Add(view, viewName);
+                    }
                     regionViewMap[regionName] = new KeyValuePair<IRegion, ViewBase>(region, view);
                     region.Activate(view);
 
