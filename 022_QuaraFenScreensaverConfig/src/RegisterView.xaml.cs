@@ -93,11 +93,14 @@ namespace QuaraFen.ScreensaverConfig
                         if (result == MessageBoxResult.Yes)
                         {
                             registerResult = Register(true, out message);
-                            // A failed replace is reported, then break reaches the shutdown below
-                            // as with success.
+                            // A failed replace is reported and keeps the form open; success breaks
+                            // to the shutdown below.
                             if (registerResult != 0)
+                            {
                                 MessageBox.Show(stringTable["RegistrationFailedMsg"] + message,
                                                 stringTable["RegisterDialogTitle"]);
+                                return;
+                            }
                         }
                         else if (result == MessageBoxResult.No)
                         {
