@@ -72,8 +72,8 @@ namespace QuaraFen.Shared
 
         public bool IsCompleted
         {
-            // Polls the completion event without blocking; it stays set after completion until a
-            // new event is created.
+            // Polls the completion event without blocking; it stays set after completion until
+            // Reset is called.
             get { return completionEvent.WaitOne(0); }
         }
 
@@ -111,13 +111,14 @@ namespace QuaraFen.Shared
                 }
                 catch (Exception e)
                 {
-                    // If the operation never reached Running, OnCompletion ignores it unless the
-                    // status is Running, so a fault here is only reported when the derived class
-                    // set Running before throwing.
+                    // If the operation never reached Running, it is marked Running here so that
+                    // OnCompletion accepts the fault and reports it.
                     if (operationStatus != OperationStatus.Running)
                     {
                         // This is an internal error. The asynchronous operation has not started yet
                         // and therefore it cannot be canceled.
+                        if (operationStatus == OperationStatus.NotInvokedYet)
+                            operationStatus = OperationStatus.Running;
                         OnCompletion(CompletionStatus.Faulted, e);
                     }
                     else
@@ -155,6 +156,8 @@ namespace QuaraFen.Shared
             if (BeginAbort())
                 completionEvent.WaitOne();
 
+            completionEvent.Reset();
+            abortEvent.Reset();
             operationStatus = OperationStatus.NotInvokedYet;
         }
 
