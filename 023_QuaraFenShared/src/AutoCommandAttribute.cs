@@ -9,7 +9,7 @@ using QuaraFen.Shared.Contracts;
 namespace QuaraFen.Shared
 {
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public class AutoCommandAttribute : LocationInterceptionAspect, ICommandAttribute
+    public class AutoCommandAttribute : LocationInterceptionAspect, ICommandAttribute, IInstanceScopedAspect
     {
         public AutoCommandAttribute()
         {
@@ -24,6 +24,17 @@ namespace QuaraFen.Shared
 
 
         private object createdValue = null;
+
+        public object CreateInstance(AdviceArgs adviceArgs)
+        {
+            var aspect = (AutoCommandAttribute)MemberwiseClone();
+            aspect.createdValue = null;
+            return aspect;
+        }
+
+        public void RuntimeInitializeInstance()
+        {
+        }
 
         #region Public Properties
 

@@ -87,6 +87,18 @@ namespace PostSharp.Aspects
     {
         public Type LocationType { get; set; }
     }
+
+    /// <summary>An aspect that the weaver copies for each instance of the class it is applied to.</summary>
+    public interface IInstanceScopedAspect
+    {
+        object CreateInstance(AdviceArgs adviceArgs);
+
+        void RuntimeInitializeInstance();
+    }
+
+    public class AdviceArgs
+    {
+    }
 }
 
 namespace PostSharp.Aspects.Dependencies
