@@ -33,6 +33,8 @@ namespace QuaraFen.Shared.BroadcastLoader
                 typeof(TemporalCondition)
             };
 
+        private static readonly XmlSerializer playlistSerializer = new XmlSerializer(typeof(Playlist), knownTypes);
+
         #endregion
 
         #region IBroadcastLoader Interface Members
@@ -50,8 +52,8 @@ namespace QuaraFen.Shared.BroadcastLoader
 
         protected Playlist Deserialize(Stream stream)
         {
-            // The serializer is built on every call with the known types passed in.
-            XmlSerializer xml = new XmlSerializer(typeof(Playlist), knownTypes);
+            // The serializer is built once with the known types passed in and shared by all calls.
+            XmlSerializer xml = playlistSerializer;
             // DTDs are rejected and no external resolver is used, so the XML cannot pull in
             // external entities or expand entity definitions.
             XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
