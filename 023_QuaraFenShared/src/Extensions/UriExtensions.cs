@@ -8,9 +8,9 @@ namespace QuaraFen.Shared.Extensions
         public static Uri GetParent(this Uri uri)
         {
             if (uri.IsAbsoluteUri)
-                return new Uri(uri, Path.GetDirectoryName(uri.AbsolutePath).Replace('\\', '/'));
+                return new Uri(uri, (Path.GetDirectoryName(uri.AbsolutePath) ?? "/").Replace('\\', '/'));
             else
-                return new Uri(Path.GetDirectoryName(uri.OriginalString).Replace('\\', '/'), UriKind.Relative);
+                return new Uri((Path.GetDirectoryName(uri.OriginalString) ?? "/").Replace('\\', '/'), UriKind.Relative);
         }
     }
 }
