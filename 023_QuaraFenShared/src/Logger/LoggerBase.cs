@@ -36,6 +36,8 @@ namespace QuaraFen.Shared.Logger
             // A missing configuration is created so the target can always be added.
             if (LogManager.Configuration == null) LogManager.Configuration = new LoggingConfiguration();
             LogManager.Configuration.AddTarget("LogWatcher", this);
+            LogManager.Configuration.LoggingRules.Add(new LoggingRule("*", NLog.LogLevel.Trace, this));
+            LogManager.ReconfigExistingLoggers();
         }
 
         protected override void DoInvoke(object[] parameters)
