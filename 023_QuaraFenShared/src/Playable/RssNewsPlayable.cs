@@ -76,9 +76,9 @@ namespace QuaraFen.Shared.Playable
 			var newItems = new ObservableCollection<FeedItem>();
 			foreach (var feedItem in feed.Value.Items)
 			{
-				// FeedItem is copied into a local before its trailers are set, and the copy is
-				// added to a new collection that replaces the whole list, so bindings see one
-				// "FeedItems" change.
+				// Each parsed FeedItem (a class, not a copy) gets its trailers and is added to a
+				// new collection that replaces the whole list, so bindings see one "FeedItems"
+				// change.
 				var currentItem = feedItem;
 				currentItem.DescriptionTrailer = CustomSettings.ItemsDecriptionTrailer;
 				currentItem.TitleTrailer = CustomSettings.ItemsTitleTrailer;
@@ -187,15 +187,16 @@ namespace QuaraFen.Shared.Playable
 			{
 				// Each load resolves a fresh provider for the current address, so a changed
 				// SourceUri takes effect on the next load without reusing the previous provider.
-				provider = container.Resolve<IRssRawProvider>(new ParameterOverride("sourceUri", sourceUri));
+				var currentProvider = container.Resolve<IRssRawProvider>(new ParameterOverride("sourceUri", sourceUri));
+				provider = currentProvider;
 				// Provider callbacks are marshalled onto the dispatcher resolved from the
 				// container, so the feed, its items and the property notifications are updated on
-				// that thread.
+				// that thread. Callbacks from a provider that has since been replaced are ignored.
 				provider.ContentUpdated += 
-					content => container.Resolve<Dispatcher>().BeginInvoke(new Action(() => UpdateContent(content)));
+					content => container.Resolve<Dispatcher>().BeginInvoke(new Action(() => { if (provider == currentProvider) UpdateContent(content); }));
 
 				provider.ContentUpdateError +=
-					ex => container.Resolve<Dispatcher>().BeginInvoke(new Action(() => HandleContentLoadError(ex)));
+					ex => container.Resolve<Dispatcher>().BeginInvoke(new Action(() => { if (provider == currentProvider) HandleContentLoadError(ex); }));
 
 				provider.BeginGetData();
 			}
@@ -399,12 +400,11 @@ namespace QuaraFen.Shared.Playable
 				{
 					TryInvokeScript(success =>
 						{
-							// On the first load provider is still null, because BeginLoadFeedData
-							// creates it on the line after, so automatic updates start only on a
-							// later load. This runs whether or not the script loaded.
+							// Automatic updates start on the provider that BeginLoadFeedData has
+							// just created. This runs whether or not the script loaded.
+							BeginLoadFeedData();
 							if (provider != null)
 								provider.StartAutomaticUpdate();
-							BeginLoadFeedData();
 						});
 				});
 		}
@@ -416,8 +416,8 @@ namespace QuaraFen.Shared.Playable
 
 			foreach (var item in FeedItems)
 			{
-				// Trailers are set on a copy of each element, matching how UpdateFeedItemsFromFeed
-				// applies them.
+				// FeedItem is a class: the trailers are set on the listed items themselves, which
+				// notify their bindings, as UpdateFeedItemsFromFeed applies them.
 				var currentItem = item;
 				currentItem.TitleTrailer = CustomSettings.ItemsTitleTrailer;
 				currentItem.DescriptionTrailer = CustomSettings.ItemsDecriptionTrailer;
