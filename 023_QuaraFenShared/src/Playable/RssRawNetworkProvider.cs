@@ -29,7 +29,7 @@ namespace QuaraFen.Shared.Playable
 				}
 				catch (Exception ex)
 				{
-					error(ex);
+					if (error != null) error(ex);
 				}
 			}, null);
 		}
