@@ -393,6 +393,10 @@ namespace QuaraFen.Shared.Playable {
             DateTime campaignEndTime = baseTime;
             IPlayable playable = null;
 
+            if (isPaused) {
+                return;
+            }
+
             // No due campaign in an active content area means the broadcast is over, and listeners
             // are told so through the event aggregator.
             if (!GenerateCampaignSchedulingTimes(baseTime, ref campaignPreloadTime, ref campaignStartTime, ref campaignEndTime, ref playable)) {
