@@ -178,6 +178,11 @@ namespace QuaraFen.Shared.Services.BroadcastChangeTracker
                 return;
             }
 
+            if (checkChangeTimer != null)
+            {
+                checkChangeTimer.Stop();
+            }
+
             checkChangeTimer = new DispatcherTimer();
             checkChangeTimer.Interval = timeSpan;
             checkChangeTimer.Tick += (s, e) =>
