@@ -59,11 +59,16 @@ namespace QuaraFen.Shared.Services.ResourceProvider
             if (stream == null)
                 return null;
 
-            // The stream is disposed right after the image is created, and BitmapImage is never
-            // given BeginInit/EndInit or OnLoad caching. The pixels may therefore be unreadable
-            // when the image is first used.
+            // The image is fully decoded with OnLoad caching before the stream is disposed.
             using (stream)
-                return new BitmapImage { StreamSource = stream };
+            {
+                var bitmap = new BitmapImage();
+                bitmap.BeginInit();
+                bitmap.CacheOption = BitmapCacheOption.OnLoad;
+                bitmap.StreamSource = stream;
+                bitmap.EndInit();
+                return bitmap;
+            }
         }
 
         public BitmapImage GetBitmap(string relativeUri)
