@@ -66,11 +66,13 @@ namespace QuaraFen.Shared.Services.SiteRemoteClientMessageLogger
             if (killThreadEvent != null)
             {
                 killThreadEvent.Set();
-                // Waits at most one second. The events are disposed afterwards even if the thread
-                // has not yet exited.
-                messageWriteThread.Join(1000);
-                killThreadEvent.Dispose();
-                newMessagesEvent.Dispose();
+                // Waits at most one second. The events are disposed afterwards only if the thread
+                // has exited.
+                if (messageWriteThread.Join(1000))
+                {
+                    killThreadEvent.Dispose();
+                    newMessagesEvent.Dispose();
+                }
             }
             killThreadEvent = null;
             newMessagesEvent = null;
@@ -146,11 +148,14 @@ namespace QuaraFen.Shared.Services.SiteRemoteClientMessageLogger
             const int PACKET_SIZE = 100;
             var batchLogEntries = new List<LogEntry>();
             LogEntry[] pendingEntries;
+            var killEvent = killThreadEvent;
+            var newEvent = newMessagesEvent;
 
             while (true)
             {
                 // Index 0 is the kill event, so WaitAny prefers shutdown when both are signaled.
-                var signaledEvent = WaitHandle.WaitAny(new WaitHandle[] { killThreadEvent, newMessagesEvent });
+                var signaledEvent = WaitHandle.WaitAny(new WaitHandle[] { killEvent, newEvent });
+                var sendFailed = false;
                 if (signaledEvent == 0)
                 {
                     //kill event signaled
@@ -159,8 +164,8 @@ namespace QuaraFen.Shared.Services.SiteRemoteClientMessageLogger
 
                 lock (logBuffer)
                 {
-                    // Each wake sends at most 100 entries. Any left over are sent only when a
-                    // later Write signals again.
+                    // Each wake sends at most 100 entries. Any left over are sent on a following
+                    // pass.
                     pendingEntries = logBuffer.Take(PACKET_SIZE).ToArray();
                 }
 
@@ -175,6 +180,7 @@ namespace QuaraFen.Shared.Services.SiteRemoteClientMessageLogger
                     {
                         // Stops at the first failure, keeping the unsent entries in the buffer for
                         // the next pass so their order is preserved.
+                        sendFailed = true;
                         break;
                     }
                 }
@@ -187,9 +193,19 @@ namespace QuaraFen.Shared.Services.SiteRemoteClientMessageLogger
                         // in the buffer.
                         logBuffer.Remove(entry);
                     }
+
+                    if (logBuffer.Count > 0)
+                    {
+                        newEvent.Set();
+                    }
                 }
 
                 batchLogEntries.Clear();
+
+                if (sendFailed && killEvent.WaitOne(1000))
+                {
+                    return;
+                }
             }
         }
 
