@@ -184,18 +184,18 @@ namespace SiteRemoteDll.Forms
         void IPropertyPage.GetPageInfo(ref PROPPAGEINFO ar_PageInfo)
         {
             #region Domain Code
-            // The strings below are allocated with StringToHGlobalUni and handed over as raw
+            // The strings below are allocated with StringToCoTaskMemUni and handed over as raw
             // pointers; this method never frees them.
             ar_PageInfo.cb = (uint)Marshal.SizeOf(ar_PageInfo.GetType());
-            ar_PageInfo.pszTitle = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(k_ResourceManager.RetriveString(ms_ConfigTreeNameResourceId));
+            ar_PageInfo.pszTitle = System.Runtime.InteropServices.Marshal.StringToCoTaskMemUni(k_ResourceManager.RetriveString(ms_ConfigTreeNameResourceId));
             
             // The size reported is the form's current size, so it depends on the derived page's
             // designer layout until Activate resizes it.
             ar_PageInfo.size.cx = this.Size.Width;
             ar_PageInfo.size.cy = this.Size.Height;
 
-            ar_PageInfo.pszHelpFile = System.Runtime.InteropServices.Marshal.StringToHGlobalUni("HelpFile");
-            ar_PageInfo.pszDocString = System.Runtime.InteropServices.Marshal.StringToHGlobalUni("DocString");
+            ar_PageInfo.pszHelpFile = System.Runtime.InteropServices.Marshal.StringToCoTaskMemUni("HelpFile");
+            ar_PageInfo.pszDocString = System.Runtime.InteropServices.Marshal.StringToCoTaskMemUni("DocString");
             ar_PageInfo.dwHelpContext = 0x0;
             #endregion
         }
@@ -256,7 +256,7 @@ namespace SiteRemoteDll.Forms
         int IPropertyPage.TranslateAccelerator(ref k_User32.MSG pMsg)
         {
             #region Domain Code
-            return (0); // S_OK
+            return (1); // S_FALSE
             #endregion
         }
         #endregion
