@@ -282,21 +282,31 @@ namespace MSXML2
             }
         }
 
+        /// <summary>The last loadXML's parse error; its code is 0 after a good parse.</summary>
+        public IXMLDOMParseError parseError { get; private set; } = new IXMLDOMParseError();
+
         /// <summary>Parses the text; false on a parse error, as MSXML does.</summary>
         public bool loadXML(string bstrXML)
         {
+            parseError = new IXMLDOMParseError();
             try
             {
                 Doc.LoadXml(bstrXML);
                 return true;
             }
-            catch (XmlException)
+            catch (XmlException e)
             {
+                parseError.errorCode = e.HResult;
                 return false;
             }
         }
 
         public void save(object destination) { Doc.Save(Convert.ToString(destination)); }
+    }
+
+    public class IXMLDOMParseError
+    {
+        public int errorCode { get; internal set; }
     }
 
     public class DOMDocumentClass : DOMDocument { }

@@ -62,9 +62,10 @@ namespace SiteRemoteDll
 				var k_Config = new DOMDocument30Class();
 				try
 				{
-					// Parse errors from loadXML are not guaranteed to throw, so only failures that
-					// do throw are reported here.
-					k_Config.loadXML(ak_Arguments["ConfigText"]);
+					// Parse errors from loadXML are not guaranteed to throw, so a false result is
+					// turned into an exception and reported here as well.
+					if (!k_Config.loadXML(ak_Arguments["ConfigText"]))
+						throw new COMException("Xml error", k_Config.parseError.errorCode);
 				}
 				catch (Exception e)
 				{
