@@ -248,7 +248,7 @@ namespace SiteRemoteDll
 
 											// wait for time of day 3 seconds before windows is terminated
 											var dt_Now = DateTime.UtcNow;
-											double d_TimeOfDayS = dt_Now.TimeOfDay.TotalSeconds;
+											double d_TimeOfDayS = 0;
 
 											string s_TimeUntilShutdown;
 											if (k_JobWindowsSessionWillEnd.Params.TryGetValue("TimeOfDayUtcS", out s_TimeUntilShutdown)
@@ -257,8 +257,8 @@ namespace SiteRemoteDll
 												// Turns the announced time of day into seconds
 												// remaining. For example, 3600 announced at 3590 now
 												// gives 10 s, and the wait becomes (10-3)*1000 =
-												// 7000 ms. If the value is missing, the current time
-												// of day is used as is.
+												// 7000 ms. If the value is missing, there is no
+												// wait.
 												d_TimeOfDayS -= DateTime.UtcNow.TimeOfDay.TotalSeconds;
 											}
 
