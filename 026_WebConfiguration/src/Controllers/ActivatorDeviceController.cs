@@ -79,7 +79,7 @@ namespace Web.Configuration.Controllers
             xnm.AddNamespace("sk", "urn:schemas-garmevan-com:configuration");
             XmlNode screensaverNode = newScreensaver.SelectSingleNode("//sk:screensaver-activators", xnm);
 
-            return screensaverNode.OuterXml;
+            return screensaverNode != null ? screensaverNode.OuterXml : string.Empty;
         }
 
 
