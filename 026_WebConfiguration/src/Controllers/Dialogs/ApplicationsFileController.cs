@@ -88,7 +88,7 @@ namespace Web.Configuration.Controllers.Dialogs
                         break;
                 }
             }
-            return PartialView("~/Views/Shared/EditorTemplates/" + MVC.Shared.Views.EditorTemplates._ApplicationsList + ".cshtml", list.ToArray());
+            return PartialView("~/Views/Shared/EditorTemplates/" + MVC.Shared.Views.EditorTemplates._ApplicationsList + ".cshtml", (list ?? new List<FileData>()).ToArray());
         }
 
 
@@ -126,6 +126,11 @@ namespace Web.Configuration.Controllers.Dialogs
 
             try
             {
+                if (file.additionalexe == null)
+                {
+                    file.additionalexe = new string[0];
+                }
+
                 list = new List<string>(file.additionalexe);
             }
             catch (NullReferenceException) { }
