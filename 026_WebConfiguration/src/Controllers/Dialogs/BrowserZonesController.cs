@@ -51,9 +51,9 @@ namespace Web.Configuration.Controllers.Dialogs
             try
             {
                 // Copying into a List lets add and delete resize it; the result is written back as
-                // a new array only after a change. If any link of the configuration chain is null,
-                // the list stays null and no action runs.
-                currentZoneList = new List<BrowserZoneData>(currentConfiguration.Configuration.garmevanconfiguration.siteskin.zone);
+                // a new array only after a change. If any link above the zone array is null, the
+                // list stays null and no action runs; a null zone array starts an empty list.
+                currentZoneList = new List<BrowserZoneData>(currentConfiguration.Configuration.garmevanconfiguration.siteskin.zone ?? new BrowserZoneData[0]);
             }
             catch (NullReferenceException)
             { }
@@ -159,9 +159,9 @@ namespace Web.Configuration.Controllers.Dialogs
             var currentConfiguration = this.GetCurrentConfigModel();
             try
             {
-                // Both selectedParentIndex and the zone's url array must be valid; a null url
-                // array leaves the list null and nothing changes.
-                currentLocationList = new List<PlainUrlData>(currentConfiguration.Configuration.garmevanconfiguration.siteskin.zone[selectedParentIndex].url);
+                // selectedParentIndex must be valid; a null url array starts an empty list so
+                // the first URL can be added.
+                currentLocationList = new List<PlainUrlData>(currentConfiguration.Configuration.garmevanconfiguration.siteskin.zone[selectedParentIndex].url ?? new PlainUrlData[0]);
             }
             catch (NullReferenceException)
             { }
