@@ -48,7 +48,7 @@ namespace Web.Configuration.Controllers.Dialogs
             var currentConfig = GetCurrentConfigModel();
             try
             {
-                patternData = new List<PatternData>(currentConfig.Configuration.garmevanconfiguration.sitecoach.pattern);
+                patternData = new List<PatternData>(currentConfig.Configuration.garmevanconfiguration.sitecoach.pattern ?? new PatternData[0]);
             }
             catch (NullReferenceException) { }
 
