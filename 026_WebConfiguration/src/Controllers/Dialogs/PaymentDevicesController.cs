@@ -37,6 +37,8 @@ namespace Web.Configuration.Controllers.Dialogs
             }
             catch (NullReferenceException)
             {
+                actionType = "add";
+                zoneRate = new UrlZoneData();
             }
 
             ViewBag.actionType = actionType;
@@ -57,7 +59,7 @@ namespace Web.Configuration.Controllers.Dialogs
             
             try
             {
-                zoneRates = new List<UrlZoneData>(model.Configuration.garmevanconfiguration.sitecash.urlzone);
+                zoneRates = new List<UrlZoneData>(model.Configuration.garmevanconfiguration.sitecash.urlzone ?? new UrlZoneData[0]);
             }
             catch (NullReferenceException)
             {
@@ -83,7 +85,7 @@ namespace Web.Configuration.Controllers.Dialogs
 
                         break;
                     case ("edit"):
-                        if ((selectedIndex >= 0) && (selectedIndex < model.Configuration.garmevanconfiguration.sitecash.urlzone.Length))
+                        if ((selectedIndex >= 0) && (selectedIndex < zoneRates.Count))
                         {
                             var zoneRateItemEdit = zoneRates[selectedIndex];
                             
@@ -96,7 +98,7 @@ namespace Web.Configuration.Controllers.Dialogs
                         goto case ("add");
                     case ("delete"):
 
-                        if ((selectedIndex >= 0) && (selectedIndex < model.Configuration.garmevanconfiguration.sitecash.urlzone.Length))
+                        if ((selectedIndex >= 0) && (selectedIndex < zoneRates.Count))
                         {
                             zoneRates.RemoveAt(selectedIndex);
                             model.Configuration.garmevanconfiguration.sitecash.urlzone = zoneRates.ToArray();
@@ -133,6 +135,9 @@ namespace Web.Configuration.Controllers.Dialogs
             catch (NullReferenceException)
             {
             }
+            catch (IndexOutOfRangeException)
+            {
+            }
             
             ViewBag.action = actionType;
             ViewBag.selectedIndex = selectedIndex;
@@ -149,7 +154,7 @@ namespace Web.Configuration.Controllers.Dialogs
 
             try
             {
-                urlList = new List<PlainUrlData>(patterns);
+                urlList = new List<PlainUrlData>(patterns ?? new PlainUrlData[0]);
             }
             catch (NullReferenceException)
             {
@@ -170,7 +175,7 @@ namespace Web.Configuration.Controllers.Dialogs
                         
                         break;
                    case ("edit"):
-                        if ((selectedIndex >= 0) && (selectedIndex < patterns.Length))
+                        if ((selectedIndex >= 0) && (selectedIndex < urlList.Count))
                         {
                             PlainUrlData urlDataEdit = urlList[selectedIndex];
                             TryUpdateModel(urlDataEdit);
@@ -180,7 +185,7 @@ namespace Web.Configuration.Controllers.Dialogs
 
                         goto case ("add");
                    case ("delete"):
-                        if ((selectedIndex >= 0) && (selectedIndex < patterns.Length))
+                        if ((selectedIndex >= 0) && (selectedIndex < urlList.Count))
                         {
                             urlList.RemoveAt(selectedIndex);
                             patterns = urlList.ToArray();
@@ -233,7 +238,7 @@ namespace Web.Configuration.Controllers.Dialogs
 
             try
             {
-                timeZones = new List<TimeZoneData>(model.Configuration.garmevanconfiguration.sitecash.timezone);
+                timeZones = new List<TimeZoneData>(model.Configuration.garmevanconfiguration.sitecash.timezone ?? new TimeZoneData[0]);
             }
             catch (NullReferenceException)
             {
@@ -270,7 +275,7 @@ namespace Web.Configuration.Controllers.Dialogs
 
                         break;
                     case ("edit"):
-                        if ((selectedIndex >= 0) && (selectedIndex < model.Configuration.garmevanconfiguration.sitecash.timezone.Length))
+                        if ((selectedIndex >= 0) && (selectedIndex < timeZones.Count))
                         {
                             var timeZoneItemEdit = timeZones[selectedIndex];
 
@@ -296,7 +301,7 @@ namespace Web.Configuration.Controllers.Dialogs
 
                         goto case ("add");
                     case ("delete"):
-                        if ((selectedIndex >= 0) && (selectedIndex < model.Configuration.garmevanconfiguration.sitecash.timezone.Length))
+                        if ((selectedIndex >= 0) && (selectedIndex < timeZones.Count))
                         {
                             timeZones.RemoveAt(selectedIndex);
                             model.Configuration.garmevanconfiguration.sitecash.timezone = timeZones.ToArray();
@@ -343,7 +348,7 @@ namespace Web.Configuration.Controllers.Dialogs
             int[] colorData = null;
             TimeZoneData timeZone = null;
 
-            if (Id < model.Configuration.garmevanconfiguration.sitecash.timezone.Length)
+            if ((Id == -1) || ((model.Configuration.garmevanconfiguration.sitecash.timezone != null) && (Id < model.Configuration.garmevanconfiguration.sitecash.timezone.Length)))
             {
                 if (Id == -1)
                 {
