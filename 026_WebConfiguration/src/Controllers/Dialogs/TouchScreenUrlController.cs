@@ -57,6 +57,7 @@ namespace Web.Configuration.Controllers.Dialogs
                 urlList = new List<UrlData>(page.Configuration.garmevanconfiguration.touchscreen.url);
             }
             catch (NullReferenceException) { }
+            catch (ArgumentNullException) { }
 
 
             if (urlList != null)
