@@ -461,7 +461,8 @@ namespace Web.Configuration.Controllers.Dialogs
                     }
                 }
             }
-            siteconfigModel.Configuration.garmevanconfiguration.sitephone.visualization.service = newServices;
+            if (sOrder.Length == newServices.Length && newServices.All(s => s != null))
+                siteconfigModel.Configuration.garmevanconfiguration.sitephone.visualization.service = newServices;
             return null;
         }
     }
