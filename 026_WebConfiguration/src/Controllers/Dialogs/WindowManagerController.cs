@@ -113,7 +113,7 @@ namespace Web.Configuration.Controllers.Dialogs
 						WindowData addedWindow = TempData["CurrentWindowManagerItem"] as WindowData ?? new WindowData();
 						TempData.Remove("CurrentWindowManagerItem");
 						TempData["CurrentWindowManagerItem"] = addedWindow;
-						if(TryUpdateModel(addedWindow))
+						if(TryUpdateModel(addedWindow, formCollection))
 						{
 							windowList.Add(addedWindow);
 							windowmanagerData.window = windowList.ToArray();
@@ -130,7 +130,7 @@ namespace Web.Configuration.Controllers.Dialogs
 						if(!(formCollection["name"].Trim() == "*" && formCollection["className"].Trim() == "*"))
 						{
 							WindowData editWindow = windowList[selectedIndex];
-							TryUpdateModel(editWindow);
+							TryUpdateModel(editWindow, formCollection);
 						}
 						break;
 					}
