@@ -50,7 +50,7 @@ namespace Web.Configuration.Controllers
                 }
                 list = new List<ShutdownEntryData>(config.Configuration.garmevanconfiguration.global.shutdownlist.data);
             }
-            catch (NullReferenceException) { /* if no config-data, the list stays empty */ }
+            catch (NullReferenceException) { list = null; /* if no config-data, the list stays empty */ }
 
             if (list != null)
             {
@@ -85,7 +85,7 @@ namespace Web.Configuration.Controllers
 						break;
                 }
             }
-            return PartialView("~/Views/Shared/EditorTemplates/" + MVC.Shared.Views.EditorTemplates._MaintenanceDayList + ".cshtml", list.ToArray());
+            return PartialView("~/Views/Shared/EditorTemplates/" + MVC.Shared.Views.EditorTemplates._MaintenanceDayList + ".cshtml", list == null ? new ShutdownEntryData[0] : list.ToArray());
         }
 
         [GeneratedCode("T4MVC", "2.0")]
