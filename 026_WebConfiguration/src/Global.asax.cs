@@ -147,7 +147,7 @@ namespace Web.Configuration
                 //is used for AeroWizard and in DralevioDialog for which the config has to be imported first of course
                 //on Help directory because we can't load the config if a user views it via SK
                 if (!Request.Url.AbsolutePath.StartsWith("/Help/")
-                    && !Request.Url.ToString().Contains("401.htm"))
+                    && !string.Equals(Request.AppRelativeCurrentExecutionFilePath, "~/401.htm", StringComparison.OrdinalIgnoreCase))
                     Response.Redirect("~/401.htm", true);
             }
             else
