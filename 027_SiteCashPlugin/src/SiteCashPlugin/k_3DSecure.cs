@@ -82,8 +82,7 @@ namespace SiteCashPlugin
             // insert
             szXID = ToBase62(obVal);
 
-            // If no interface is up, this is empty and the hex parse below throws a
-            // FormatException.
+            // If no interface is up, this is empty and the MAC part is taken as zero.
             szMac = GetMacAddress();
             // reverse the byte order of the MAC address
             obSb = new StringBuilder();
@@ -99,7 +98,7 @@ namespace SiteCashPlugin
             szMac = obSb.ToString();
 
             // enter
-            obVal = UInt64.Parse(szMac, NumberStyles.HexNumber);
+            obVal = (szMac.Length > 0) ? UInt64.Parse(szMac, NumberStyles.HexNumber) : 0;
             szXID += ToBase62(obVal);
 
             // The time part comes first, so short lengths keep mostly the timestamp.
@@ -107,7 +106,7 @@ namespace SiteCashPlugin
         }
 
         /// <summary>
-        /// Only the first interface with status Up is used, so the result depends on the adapter
+        /// Only the first interface with status Up and a hardware address is used, so the result depends on the adapter
         /// order.
         /// </summary>
         static private string GetMacAddress()
@@ -116,7 +115,7 @@ namespace SiteCashPlugin
 
             foreach (NetworkInterface ok_NIC in NetworkInterface.GetAllNetworkInterfaces())
             {
-                if (ok_NIC.OperationalStatus == OperationalStatus.Up)
+                if (ok_NIC.OperationalStatus == OperationalStatus.Up && ok_NIC.GetPhysicalAddress().GetAddressBytes().Length > 0)
                 {
                     szMac += ok_NIC.GetPhysicalAddress().ToString();
                     break;
