@@ -177,7 +177,8 @@ namespace Web.Configuration.Controllers.Dialogs
                 return oldData.FirstOrDefault(file => file.ProgID == progId);
             });
 
-            model.Configuration.garmevanconfiguration.programs.file = newData;
+            if (newData.Length == oldData.Length && newData.All(file => file != null))
+                model.Configuration.garmevanconfiguration.programs.file = newData;
 
             return null;
         }
