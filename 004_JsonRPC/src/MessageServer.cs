@@ -279,16 +279,18 @@ namespace JsonRPC
             readEvent.UserToken = clientId;
             readEvent.Completed += OnReceive;
             readEvent.SetBuffer( new byte[ReceiveBufferLength], 0, ReceiveBufferLength );
-            if (!clientSocket.ReceiveAsync( readEvent ))
-            {
-                ProcessReceive( readEvent );
-            }
+            bool pending = clientSocket.ReceiveAsync( readEvent );
 
             var message = Encoding.UTF8.GetString( args.Buffer, args.Offset, args.BytesTransferred );
 
             if (this.OnMessageReceived != null)
             {
                 this.OnMessageReceived( this, clientId, message );
+            }
+
+            if (!pending)
+            {
+                ProcessReceive( readEvent );
             }
         }
 
