@@ -63,11 +63,13 @@ namespace Dralevio.Data
 
 		public void StartTransaction()
 		{
-			if (mi_TransactionDepth++ == 0)
+			// The depth is raised only after BeginTransaction, so a failed begin leaves it unchanged.
+			if (mi_TransactionDepth == 0)
 			{
 				mk_Transaction = mk_Connection.BeginTransaction();
 				mb_RollbackOnly = false;
 			}
+			mi_TransactionDepth++;
 		}
 
 		public void EndTransaction(bool ab_Commit)
