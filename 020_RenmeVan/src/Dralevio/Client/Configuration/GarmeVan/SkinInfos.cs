@@ -47,7 +47,7 @@ namespace Dralevio.Client.Configuration.GarmeVan
                         Trace.TraceWarning("Could not read online skins: " + ex);
                     }
                 }
-                return _allList;
+                return _allList ?? new List<SkinInfo>();
             }
         }
 
