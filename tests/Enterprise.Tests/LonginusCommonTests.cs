@@ -276,6 +276,38 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ContentBodyOfWholeBlocksArrivesIntactInSmallPieces()
+        {
+            string source = Path.Combine(DralevioCommonTests.TempDir(), "whole.bin");
+            var bytes = new byte[8192];
+            new Random(7).NextBytes(bytes);
+            File.WriteAllBytes(source, bytes);
+            var info = new k_ContentInfo("whole.bin", source, 4096);
+            var body = new MemoryStream();
+            using (var input = File.OpenRead(source))
+            {
+                var sender = new k_ContentBodySender(input, info.BlockSize, info.CompletedBlocks);
+                while (sender.RemainingBodyBytes > 0)
+                {
+                    byte[] chunk = sender.GetBodyData(1000);
+                    body.Write(chunk, 0, chunk.Length);
+                }
+            }
+
+            var output = new MemoryStream(new byte[bytes.Length]);
+            var receiver = new k_ContentBodyReceiver(output, info);
+            var results = new List<k_ContentBodyReceiver.e_BlockState>();
+            receiver.BlockChangedEvent += (block, state) => { if (state != k_ContentBodyReceiver.e_BlockState.Started) results.Add(state); };
+            byte[] all = body.ToArray();
+            for (int i = 0; i < all.Length; i += 7)
+                receiver.AppendBodyData(all.Skip(i).Take(7).ToArray());
+
+            Assert.Equal(0, receiver.RemainingBodyBytes);
+            Assert.Equal(Enumerable.Repeat(k_ContentBodyReceiver.e_BlockState.Completed, 2), results);
+            Assert.Equal(bytes, output.ToArray());
+        }
+
+        [Fact]
         public void BlackboardJobPoolHandsJobsAndResponsesToTheirHandlers()
         {
             var pool = new k_BlackboardJobPool(new MemoryBlackboard(""));
@@ -380,6 +412,26 @@ namespace Enterprise.Tests
             Assert.Null(doc.Root.Element(ns + "Old"));
             Assert.Equal("b", doc.Root.Element(ns + "Pages").Element(ns + "Page").Value);
             Assert.Single(doc.Root.Element(ns + "Pages").Elements());
+        }
+
+        [Fact]
+        public void ConfigurationMergeCreatesNewElementsRemovesAttributesAndAddsKeyedEntries()
+        {
+            string dir = DralevioCommonTests.TempDir();
+            string output = Path.Combine(dir, "out.config");
+            string diff = Path.Combine(dir, "diff.config");
+            File.WriteAllText(output, "<Config xmlns='urn:kiosk'><Server Old='1'/><Pages><Page id='1'>a</Page></Pages></Config>");
+            File.WriteAllText(diff, "<Diff><Set XPath='/Config/Server/Timeout' Value='30'/><Remove XPath='/Config/Server/@Old'/>" +
+                "<Set XPath=\"/Config/Pages/Page[@id='2']\" Value='b'/></Diff>");
+
+            ConfigurationHelper.Merge(output, diff);
+
+            var doc = System.Xml.Linq.XDocument.Load(output);
+            System.Xml.Linq.XNamespace ns = "urn:kiosk";
+            var server = doc.Root.Element(ns + "Server");
+            Assert.Equal("30", server.Element(ns + "Timeout").Value);
+            Assert.Null(server.Attribute("Old"));
+            Assert.Equal(new[] { "1=a", "2=b" }, doc.Root.Element(ns + "Pages").Elements(ns + "Page").Select(p => (string)p.Attribute("id") + "=" + p.Value));
         }
     }
 }
