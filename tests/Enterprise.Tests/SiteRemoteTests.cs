@@ -105,6 +105,8 @@ namespace Enterprise.Tests
             unregistered.Stop();
             Assert.Empty(service.Copy(service.Events));
 
+            // The end of the Windows session, announced without a time, quits the kiosk at once.
+            service.AddJob("Event.RemoteClient.WindowsSessionWillEnd", new Dictionary<string, string>());
             StartRegistered();
             Assert.True(plugin.IsRegistered);
             Assert.Equal(service.MachineGuid.ToString(), plugin.MachineGuid);
@@ -113,6 +115,7 @@ namespace Enterprise.Tests
             plugin.Run();
             Assert.True(HasEvent("GarmeVan", e_SystemActivityEvent.Application_Started));
             Assert.Equal(host.ConfigPath, service.Configurations["GarmeVan"]);
+            Assert.True(SpinWait.SpinUntil(() => { lock (host.Commands) return host.Commands.Contains("Quit"); }, 10000));
             plugin.Stop();
             Assert.True(HasEvent("GarmeVan", e_SystemActivityEvent.Application_Stopped));
             plugin.Uninitialize();
