@@ -327,6 +327,9 @@ namespace Enterprise.Tests
             string ls_Token = Token(lk_Lock);
 
             Assert.Equal(423, SendBytes("PUT", ls_File, Encoding.UTF8.GetBytes("b"), "text/plain").Status);
+            Put(ls_Dir + "/b.txt", "b");
+            Assert.Equal(423, Send("COPY", ls_Dir + "/b.txt", null, "Destination", mk_Site.Url + ls_File).Status);
+            Assert.Equal("a", File.ReadAllText(Disk(ls_File)));
             Put(ls_File, "c", "If", "(<" + ls_Token + ">)");
             Assert.Equal(424, Send("LOCK", ls_File, string.Format(LockBody, "shared", "other")).Status);
             var lk_Refresh = Send("LOCK", ls_File, string.Format(LockBody, "exclusive", "me"), "If", "(<" + ls_Token + ">)");
@@ -366,6 +369,10 @@ namespace Enterprise.Tests
             Assert.Equal(204, Send("MULTIUNLOCK", ls_Dir, lk_Body.Append("</D:multiunlock>").ToString()).Status);
             Put(ls_A, "free");
             Put(ls_B, "free");
+
+            Assert.Equal(404, Send("MULTILOCK", ls_Dir, "<?xml version=\"1.0\"?><D:multilock xmlns:D=\"DAV:\"><D:lockscope><D:exclusive/></D:lockscope><D:locktype><D:write/></D:locktype>" +
+                "<D:owner><D:href>me</D:href></D:owner><D:locktarget>" + mk_Site.Url + ls_A + "</D:locktarget><D:locktarget>" + mk_Site.Url + ls_Dir + "/none.txt</D:locktarget></D:multilock>").Status);
+            Put(ls_A, "still free");
         }
 
         [Fact]
