@@ -109,6 +109,13 @@ namespace Enterprise.Tests
         public void Complete() { OnCompletion( CompletionStatus.Succeeded, null ); }
     }
 
+    /// <summary>A job's operation that fails before it starts.</summary>
+    public class ServicesFailingOperation : AsyncOperationBase
+    {
+        public ServicesFailingOperation( IUnityContainer container ) : base( container ) { }
+        protected override void OnBeginInvoke( ref OperationStatus status ) { throw new IOException( "disk gone" ); }
+    }
+
     /// <summary>The remote client service stand-in on the port that the app setting its clients read names.</summary>
     public class ServicesSrcService : IDisposable
     {
@@ -228,6 +235,20 @@ namespace Enterprise.Tests
             Assert.True( next.Completed );
             Assert.Equal( new[] { "sale.mp4", "hours.png" }, seen.Select( p => p.Description ) );
             Assert.Equal( new[] { 1, 2 }, seen.Select( p => (int) p.Total ) );
+        }
+
+        [Fact]
+        public void JobQueueGoesOnAfterAJobThatFailsToStart()
+        {
+            var container = StartPlayer();
+            var queue = thread.Run( () => container.Resolve<IJobQueueService>() );
+            var failing = new ServicesFailingOperation( container );
+            var next = new ServicesTestOperation( container );
+            thread.Run( () => { queue.AddRange( new[] { queue.CreateJob( failing, "sale.mp4" ), queue.CreateJob( next, "hours.png" ) } ); return 0; } );
+
+            Assert.True( next.Started.Wait( 5000 ) );
+            Assert.IsType<IOException>( failing.Error );
+            next.Complete();
         }
 
         [Fact]
@@ -456,6 +477,10 @@ namespace Enterprise.Tests
                 Assert.Equal( new[] { "QuaraFen", "QuaraFen POPAI" }, messages.Select( m => m.Facility ) );
                 Assert.Equal( "Disk almost full", messages[0].Text );
                 Assert.Equal( "QuaraFen", messages[0].Parameters["Application"] );
+
+                for (int i = 0; i < 250; i++)
+                    logger.Write( LogMessageType.HostEvent, LogLevel.Information, "Entry " + i );
+                Assert.True( service.Service.WaitUntil( () => service.Service.Messages.Count == 252, 20000 ) );
             }
         }
 
