@@ -226,6 +226,27 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void ServiceKeepsRunningWhenItsFirstRequestFails()
+        {
+            string site = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(site);
+            File.WriteAllText(Path.Combine(site, "401.htm"), "<html>401</html>");
+            try
+            {
+                using (var host = new ConfigServerHost(site, null))
+                {
+                    System.Threading.Thread.Sleep(2000);
+                    Assert.True(host.Running);
+                    Assert.Equal(200, host.Send("GET", "/401.htm", null).Status);
+                }
+            }
+            finally
+            {
+                Directory.Delete(site, true);
+            }
+        }
+
+        [Fact]
         public void InstallPassesTheOptionsToTheInstallerAndRefusesARepeatedOne()
         {
             string bin = AppDomain.CurrentDomain.BaseDirectory;
