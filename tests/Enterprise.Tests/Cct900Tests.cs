@@ -153,6 +153,31 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void PeripheralWhoseStoredSettingsMatchNoEntryIsSavedWithTheFirstEntries()
+        {
+            device = host.AddCct900( Settings );
+            Exception error = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += ( s, e ) =>
+            {
+                timer.Stop();
+                var dialog = Application.OpenForms.OfType<k_MainConfigDlg>().Single();
+                var peripheral = dialog.AddDevice( whCcTalkCategory.Peripheral );
+                peripheral.mk_PeripheralSettings = new k_cct900Settings.k_DeviceConfig.k_PeripheralSettings { mc_PeripheralAddress = 9, me_AntiPinSetting = (whAntiPinSetting)5 };
+                Form peripheralForm = dialog.OpenDevice( peripheral );
+                try { ( (Button)peripheralForm.Controls.Find( "button_Ok", true )[0] ).PerformClick(); }
+                catch (Exception ex) { error = ex; }
+                finally { dialog.Close(); }
+            };
+            timer.Start();
+            device.ShowConfigDialog( 0, "EUR", 2, 0, null );
+            Assert.Null( error );
+            string saved = SaveXml( device );
+            Assert.Contains( "peripheral-address=\"0\"", saved );
+            Assert.Contains( "anti-pin=\"0\"", saved );
+        }
+
+        [Fact]
         public void HtmlAndScriptInformation()
         {
             device = host.AddCct900( Settings );
