@@ -252,16 +252,21 @@ namespace Enterprise.Tests
             var compiled = new CSharpCodeProvider().CompileAssemblyFromSource( options,
                 "using QuaraFen.Player.Services; class P { static void Main() { foreach (var a in CommandLine.OrderedArguments) System.Console.WriteLine(a.Key + '=' + a.Value + '=' + CommandLine.IndexOf(a.Key) + '=' + CommandLine.Arguments[a.Key]); } }" );
             Assert.Empty( compiled.Errors );
-            var run = new ProcessStartInfo( "mono", exe + " /ID:7f3a /port:5411 /activeXHandle:0 /useOfflineBroadcasts /path:C:\\media" ) { UseShellExecute = false, RedirectStandardOutput = true };
-            run.EnvironmentVariables["MONO_PATH"] = Path.GetDirectoryName( typeof( CommandLine ).Assembly.Location );
-            string output;
-            using (var process = Process.Start( run ))
+            Func<string, string[]> runWith = arguments =>
             {
-                output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-            }
+                var run = new ProcessStartInfo( "mono", exe + " " + arguments ) { UseShellExecute = false, RedirectStandardOutput = true };
+                run.EnvironmentVariables["MONO_PATH"] = Path.GetDirectoryName( typeof( CommandLine ).Assembly.Location );
+                using (var process = Process.Start( run ))
+                {
+                    string output = process.StandardOutput.ReadToEnd();
+                    process.WaitForExit();
+                    return output.Split( new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries );
+                }
+            };
+            Assert.Equal( new[] { "id=7f3a=0=7f3a", "port=5411=1=5411", "activexhandle=0=2=0", "useofflinebroadcasts==3=", "path=C=4=C" }, runWith( "/ID:7f3a /port:5411 /activeXHandle:0 /useOfflineBroadcasts /path:C:\\media" ) );
+            // A switch given twice keeps its last value.
+            Assert.Equal( new[] { "port=5411=0=5412", "port=5412=0=5412", "id=7f3a=2=7f3a" }, runWith( "/port:5411 /PORT:5412 /id:7f3a" ) );
             File.Delete( exe );
-            Assert.Equal( new[] { "id=7f3a=0=7f3a", "port=5411=1=5411", "activexhandle=0=2=0", "useofflinebroadcasts==3=", "path=C=4=C" }, output.Split( new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries ) );
         }
 
         [Fact]
