@@ -207,6 +207,32 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void WindowManagersDefaultRulesChosenTwiceKeepOneSubwindow()
+        {
+            Open();
+            Import(File.ReadAllText(SampleConfiguration));
+            Assert.Equal(200, Get("/WindowManager/Dialog").Status);
+            Post("/WindowManager/ItemAction", "actionType=makedefault&selectedIndex=-1");
+            Post("/WindowManager/ItemAction", "actionType=makedefault&selectedIndex=-1");
+            Post("/WindowManager/UpdateConfigFromWindowManager", "");
+            var window = XDocument.Parse(Get("/Home/GetConfiguration").Text).Root.Element(Config + "windowmanager")
+                .Elements(Config + "window").Single(w => (string)w.Attribute("id") == "1");
+            Assert.Single(window.Elements(Config + "subwindow"));
+        }
+
+        [Fact]
+        public void VoIPZoneKeepsTheFeeAndRateAsTyped()
+        {
+            Open();
+            string form = Post("/VoIP/ZoneDialog", "actionType=add&selectedIndex=-1&selectedCapIndex=0").Text;
+            const string zone = "NameString=Local&PaymentMode=2&FeeDouble=0.29&RateDouble=0.57&hasfee=true";
+            Post("/VoIP/ZoneAction", "actionType=add&selectedIndex=-1&selectedCapIndex=0&" + zone + Hidden(form, zone));
+            string config = Get("/Home/GetConfiguration").Text;
+            Assert.Contains("fee=\"2900\"", config);
+            Assert.Contains("rate=\"5700\"", config);
+        }
+
+        [Fact]
         public void SurfAreaEditorKeepsHiddenUrlsOutOfItsListAndInTheConfiguration()
         {
             Open();
