@@ -458,6 +458,9 @@ namespace Enterprise.Tests
                 dynamic activators = savers.LoadActivatorsFromXml(xml);
                 Assert.True(((dynamic)activators[0]).Enabled);
                 Assert.Equal(xml, savers.SaveActivatorsToXml(activators));
+                // An activator whose class is not installed here is left out.
+                string withMissing = xml.Replace("<activator name=\"Kiosk", "<activator name=\"Sonar\" clsid=\"" + Guid.NewGuid() + "\" enabled=\"true\" /><activator name=\"Kiosk");
+                Assert.Equal("Kiosk activator", List((IEnumerable)savers.LoadActivatorsFromXml(withMissing)).Single().DeviceName);
             }
             finally
             {
