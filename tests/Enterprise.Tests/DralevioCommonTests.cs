@@ -114,6 +114,14 @@ namespace Enterprise.Tests
             Assert.IsType<InvalidOperationException>(Assert.Single(error.ExceptionList));
             Assert.Equal(1, fired);
             Assert.True(ProbeComponent.Last.IsActive);
+
+            var unknown = new ComponentHost(
+                "<Component Id=\"Probe\" Type=\"Enterprise.Tests.ProbeComponent, Enterprise.Tests\"/>" +
+                "<Component Id=\"Missing\" Type=\"Enterprise.Tests.NoSuchComponent, Enterprise.Tests\"/>");
+            error = Assert.Throws<k_ComponentLoaderException>(() => unknown.Loader.ActivateSet("Main"));
+            Assert.IsType<TypeLoadException>(Assert.Single(error.ExceptionList));
+            Assert.Equal("Main", unknown.Loader.ActiveSetId);
+            Assert.True(ProbeComponent.Last.IsActive);
         }
 
         [Fact]
