@@ -62,12 +62,12 @@ namespace Dralevio.Common.Components
 
         private static TextReader CreateTextReaderFromValue(object ak_Value)
         {
-            Stream kuj_Stream = ak_Value as Stream;
-            if (kuj_Stream != null)
+            Stream lk_Stream = ak_Value as Stream;
+            if (lk_Stream != null)
             {
                 // The reader is told not to detect a byte order mark, so a stream resource is
                 // always read as UTF-8. Disposing the reader also closes the stream.
-                return new StreamReader(kuj_Stream, Encoding.UTF8, false);
+                return new StreamReader(lk_Stream, Encoding.UTF8, false);
             }
             
             // Any other resource value, usually a string holding the XML, is read through its
@@ -128,9 +128,9 @@ namespace Dralevio.Common.Components
         /// </summary>
         private void AddSetEntries(string as_SetId, string[] ak_ComponentIds, string[] ak_SetIds, e_SetVerb ae_Verb)
         {
-            k_ComponentSetEntry kuj_Entry;
+            k_ComponentSetEntry lk_Entry;
 
-            if (!mk_SetMap.TryGetValue(as_SetId, out kuj_Entry))
+            if (!mk_SetMap.TryGetValue(as_SetId, out lk_Entry))
             {
                 throw new ArgumentException("Unknown set id [" + as_SetId + "] specified", "as_SetId");
             }
@@ -142,15 +142,15 @@ namespace Dralevio.Common.Components
                 {
                     // Searching a child entry first since we're going to overide existing entries
                     // (no exception will be thrown)
-                    if (!kuj_Entry.TrySetChildEntry(ls_ComponentId, ae_Verb))
+                    if (!lk_Entry.TrySetChildEntry(ls_ComponentId, ae_Verb))
                     {
-                        k_ComponentEntry kuj_ComponentEntry;
+                        k_ComponentEntry lk_ComponentEntry;
                         // Search for component and if it's not found, throw an exception
-                        if (!mk_ComponentMap.TryGetValue(ls_ComponentId, out kuj_ComponentEntry))
+                        if (!mk_ComponentMap.TryGetValue(ls_ComponentId, out lk_ComponentEntry))
                         {
                             throw new ArgumentException("Unknown component id [" + ls_ComponentId + "] specified", "ak_ComponentIds");
                         }
-                        kuj_Entry.AddChildEntry(kuj_ComponentEntry, ae_Verb);
+                        lk_Entry.AddChildEntry(lk_ComponentEntry, ae_Verb);
                     }
                 }
             }
@@ -161,15 +161,15 @@ namespace Dralevio.Common.Components
                 {
                     // Searching a child entry first since we're going to overide existing entries
                     // (no exception will be thrown)
-                    if (!kuj_Entry.TrySetChildEntry(ls_SubsetId, ae_Verb))
+                    if (!lk_Entry.TrySetChildEntry(ls_SubsetId, ae_Verb))
                     {
-                        k_ComponentSetEntry kuj_SetEntry;
+                        k_ComponentSetEntry lk_SetEntry;
                         // Search for set and if it's not found, throw an exception
-                        if (!mk_SetMap.TryGetValue(ls_SubsetId, out kuj_SetEntry))
+                        if (!mk_SetMap.TryGetValue(ls_SubsetId, out lk_SetEntry))
                         {
                             throw new ArgumentException("Unknown subset id [" + ls_SubsetId + "] specified", "ak_SetIds");
                         }
-                        kuj_Entry.AddChildEntry(kuj_SetEntry, ae_Verb);
+                        lk_Entry.AddChildEntry(lk_SetEntry, ae_Verb);
                     }
                 }
             }
@@ -198,32 +198,32 @@ namespace Dralevio.Common.Components
             // they can no longer be found by id.
             mk_ComponentMap.Clear();
 
-            foreach (XmlNode kuj_Node in ak_Element.ChildNodes)
+            foreach (XmlNode lk_Node in ak_Element.ChildNodes)
             {
-                XmlElement kuj_ChildElement = kuj_Node as XmlElement;
-                if (kuj_ChildElement == null || kuj_ChildElement.LocalName != "Component")
+                XmlElement lk_ChildElement = lk_Node as XmlElement;
+                if (lk_ChildElement == null || lk_ChildElement.LocalName != "Component")
                 {
                     continue;
                 }
 
                 // Only the first Arguments child is kept. Its XML is turned into objects later, in
                 // Initialize, once the component type is known.
-                XmlElement yuj_ArgumentsElement = null;
-                foreach (XmlNode kuj_ArgumentsNode in kuj_ChildElement.ChildNodes)
+                XmlElement lk_ArgumentsElement = null;
+                foreach (XmlNode lk_ArgumentsNode in lk_ChildElement.ChildNodes)
                 {
-                    if (kuj_ArgumentsNode.LocalName == "Arguments")
+                    if (lk_ArgumentsNode.LocalName == "Arguments")
                     {
-                        yuj_ArgumentsElement = (XmlElement) kuj_ArgumentsNode;
+                        lk_ArgumentsElement = (XmlElement) lk_ArgumentsNode;
 						break;
 					}
                 }
 
-                string ls_Id = kuj_ChildElement.GetAttribute("Id");
-                k_ComponentEntry kuj_ComponentEntry = new k_ComponentEntry(
+                string ls_Id = lk_ChildElement.GetAttribute("Id");
+                k_ComponentEntry lk_ComponentEntry = new k_ComponentEntry(
                                                         ls_Id,
-                                                        kuj_ChildElement.GetAttribute("Type"),
-                                                        yuj_ArgumentsElement);
-                mk_ComponentMap.Add(ls_Id, kuj_ComponentEntry);
+                                                        lk_ChildElement.GetAttribute("Type"),
+                                                        lk_ArgumentsElement);
+                mk_ComponentMap.Add(ls_Id, lk_ComponentEntry);
             }
         }
 
@@ -236,42 +236,42 @@ namespace Dralevio.Common.Components
             mk_SetMap.Clear();
             AddSet("WellKnownSet::Null");
             ms_ActiveSetId = "WellKnownSet::Null";
-            string[] kus_Components;
-            string[] kus_Sets;
+            string[] lk_Components;
+            string[] lk_Sets;
 
-            foreach (XmlNode kuj_Node in ak_Element.ChildNodes)
+            foreach (XmlNode lk_Node in ak_Element.ChildNodes)
             {
-                XmlElement kuj_ChildElement = kuj_Node as XmlElement;
+                XmlElement lk_ChildElement = lk_Node as XmlElement;
                 // Sets are registered in document order and subsets are looked up at once, so a
                 // set can only refer to sets declared above it. A forward reference throws. Place
                 // the Components element before ComponentSets, because component ids are looked up
                 // during this pass too.
-                if (kuj_ChildElement == null || kuj_ChildElement.LocalName != "Set")
+                if (lk_ChildElement == null || lk_ChildElement.LocalName != "Set")
                 {
                     continue;
                 }
 
-                string ls_Id = kuj_ChildElement.GetAttribute("Id");
-                k_ComponentSetEntry kuj_SetEntry = new k_ComponentSetEntry(ls_Id);
-                mk_SetMap.Add(ls_Id, kuj_SetEntry);
+                string ls_Id = lk_ChildElement.GetAttribute("Id");
+                k_ComponentSetEntry lk_SetEntry = new k_ComponentSetEntry(ls_Id);
+                mk_SetMap.Add(ls_Id, lk_SetEntry);
 
                 // Iterate over all child element of the set and 
-                foreach (XmlNode kuj_SetNode in kuj_ChildElement.ChildNodes)
+                foreach (XmlNode lk_SetNode in lk_ChildElement.ChildNodes)
                 {
-                    XmlElement kuj_SetElement = kuj_SetNode as XmlElement;
-                    if (kuj_SetElement == null)
+                    XmlElement lk_SetElement = lk_SetNode as XmlElement;
+                    if (lk_SetElement == null)
                     {
                         continue;
                     }
 
-                    e_SetVerb ke_Verb;
-                    if (kuj_SetElement.LocalName == "Add")
+                    e_SetVerb le_Verb;
+                    if (lk_SetElement.LocalName == "Add")
                     {
-                        ke_Verb = e_SetVerb.Add;
+                        le_Verb = e_SetVerb.Add;
                     }
-                    else if (kuj_SetElement.LocalName == "Remove")
+                    else if (lk_SetElement.LocalName == "Remove")
                     {
-                        ke_Verb = e_SetVerb.Remove;
+                        le_Verb = e_SetVerb.Remove;
                     }
                     else
                     {
@@ -279,40 +279,40 @@ namespace Dralevio.Common.Components
                     }
 
                     // Load components of this set
-                    kus_Components = kuj_SetElement.GetAttribute("Components").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
-                    for (int li_Index = 0; li_Index < kus_Components.Length; li_Index++)
+                    lk_Components = lk_SetElement.GetAttribute("Components").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
+                    for (int li_Index = 0; li_Index < lk_Components.Length; li_Index++)
                     {
-                        kus_Components[li_Index] = kus_Components[li_Index].Trim(' ', '\t');
+                        lk_Components[li_Index] = lk_Components[li_Index].Trim(' ', '\t');
                     }
 
-                    foreach (string ls_ComponentId in kus_Components)
+                    foreach (string ls_ComponentId in lk_Components)
                     {
-                        k_ComponentEntry kuj_Entry;
-                        if (!mk_ComponentMap.TryGetValue(ls_ComponentId, out kuj_Entry))
+                        k_ComponentEntry lk_Entry;
+                        if (!mk_ComponentMap.TryGetValue(ls_ComponentId, out lk_Entry))
                         {
 							// Unlike AddSetEntries, this path appends rules without replacing
 							// them, so the same id can appear several times. Rules are applied in
 							// order when the set is unfolded.
 							throw new ArgumentException("Unknown component id [" + ls_ComponentId + "] in set specified");
 						}
-						kuj_SetEntry.AddChildEntry(kuj_Entry, ke_Verb);
+						lk_SetEntry.AddChildEntry(lk_Entry, le_Verb);
 					}
 					
 					// Load subsets of this set
-					kus_Sets = kuj_SetElement.GetAttribute("Sets").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
-					for (int li_Index = 0; li_Index < kus_Sets.Length; li_Index++)
+					lk_Sets = lk_SetElement.GetAttribute("Sets").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
+					for (int li_Index = 0; li_Index < lk_Sets.Length; li_Index++)
                     {
-                        kus_Sets[li_Index] = kus_Sets[li_Index].Trim(' ', '\t');
+                        lk_Sets[li_Index] = lk_Sets[li_Index].Trim(' ', '\t');
                     }
 
-                    foreach (string ls_Subset in kus_Sets)
+                    foreach (string ls_Subset in lk_Sets)
                     {
-                        k_ComponentSetEntry kuj_Entry;
-                        if (!mk_SetMap.TryGetValue(ls_Subset, out kuj_Entry))
+                        k_ComponentSetEntry lk_Entry;
+                        if (!mk_SetMap.TryGetValue(ls_Subset, out lk_Entry))
                         {
 							throw new ArgumentException("Unknown subset id [" + ls_Subset + "] in set specified");
 						}
-						kuj_SetEntry.AddChildEntry(kuj_Entry, ke_Verb);
+						lk_SetEntry.AddChildEntry(lk_Entry, le_Verb);
 					}
 
 				}
@@ -338,16 +338,16 @@ namespace Dralevio.Common.Components
             {
                 lock (mk_ActiveSet)
                 {
-					IComponent[] kus_ActiveComponents = new IComponent[mk_ActiveSet.Count];
+					IComponent[] lk_ActiveComponents = new IComponent[mk_ActiveSet.Count];
 					
 					int li_Index = 0;
-					foreach (k_ComponentEntry kuj_Entry in mk_ActiveSet)
+					foreach (k_ComponentEntry lk_Entry in mk_ActiveSet)
 					{
-						kus_ActiveComponents[li_Index] = kuj_Entry.Component;
+						lk_ActiveComponents[li_Index] = lk_Entry.Component;
 						li_Index++;
 					}
 
-					return kus_ActiveComponents;
+					return lk_ActiveComponents;
 				}
 			}
 		}
@@ -364,32 +364,32 @@ namespace Dralevio.Common.Components
         /// </summary>
         public IComponent[] GetActiveComponents(string as_SetId, bool ab_Recursive)
         {
-            k_ComponentSetEntry kuj_SetEntry;
-            if (!mk_SetMap.TryGetValue(as_SetId, out kuj_SetEntry))
+            k_ComponentSetEntry lk_SetEntry;
+            if (!mk_SetMap.TryGetValue(as_SetId, out lk_SetEntry))
             {
                 throw new ArgumentException("Unknown set id [" + as_SetId + "] specified", "as_SetId");
             }
 
-            IEnumerable<k_ComponentEntry> kli_Entries;
+            IEnumerable<k_ComponentEntry> lk_Entries;
             if (ab_Recursive)
             {
-                kli_Entries = kuj_SetEntry.Unfold();
+                lk_Entries = lk_SetEntry.Unfold();
             }
             else
             {
-                kli_Entries = kuj_SetEntry.ComponentEntries;
+                lk_Entries = lk_SetEntry.ComponentEntries;
             }
 
-            List<IComponent> kuj_ActiveComponents = new List<IComponent>();
-            foreach (k_ComponentEntry kuj_Entry in kli_Entries)
+            List<IComponent> lk_ActiveComponents = new List<IComponent>();
+            foreach (k_ComponentEntry lk_Entry in lk_Entries)
             {
-                if (kuj_Entry.IsInitialized)
+                if (lk_Entry.IsInitialized)
                 {
-                    kuj_ActiveComponents.Add(kuj_Entry.Component);
+                    lk_ActiveComponents.Add(lk_Entry.Component);
                 }
             }
 
-            return kuj_ActiveComponents.ToArray();
+            return lk_ActiveComponents.ToArray();
         }
 
         public void LoadConfiguration(XmlElement ak_XmlElement)
@@ -401,21 +401,21 @@ namespace Dralevio.Common.Components
                 throw new ArgumentException("ak_XmlElement");
             }
 
-            foreach (XmlNode kuj_Node in ak_XmlElement.ChildNodes)
+            foreach (XmlNode lk_Node in ak_XmlElement.ChildNodes)
             {
-                XmlElement kuj_Element = kuj_Node as XmlElement;
-                if (kuj_Element == null)
+                XmlElement lk_Element = lk_Node as XmlElement;
+                if (lk_Element == null)
                 {
                     continue;
                 }
 
-                switch (kuj_Element.LocalName)
+                switch (lk_Element.LocalName)
                 {
                     case "Components":
-                        LoadComponents(kuj_Element);
+                        LoadComponents(lk_Element);
                         break;
                     case "ComponentSets":
-                        LoadComponentSets(kuj_Element);
+                        LoadComponentSets(lk_Element);
                         break;
                     default:
                         break;
@@ -426,44 +426,44 @@ namespace Dralevio.Common.Components
 
         public void LoadConfiguration(Stream ak_Stream)
         {
-            XmlDocument kuj_Document = new XmlDocument();
+            XmlDocument lk_Document = new XmlDocument();
             // Setting the resolver to null stops the XML document from fetching external DTDs or
             // entities while it loads.
-            kuj_Document.XmlResolver = null;
-            kuj_Document.Load(ak_Stream);
-            LoadConfiguration(kuj_Document.DocumentElement);
+            lk_Document.XmlResolver = null;
+            lk_Document.Load(ak_Stream);
+            LoadConfiguration(lk_Document.DocumentElement);
         }
 
         public void LoadConfiguration(TextReader ak_TextReader)
         {
-            XmlDocument kuj_Document = new XmlDocument();
-            kuj_Document.XmlResolver = null;
-            kuj_Document.Load(ak_TextReader);
-            LoadConfiguration(kuj_Document.DocumentElement);
+            XmlDocument lk_Document = new XmlDocument();
+            lk_Document.XmlResolver = null;
+            lk_Document.Load(ak_TextReader);
+            LoadConfiguration(lk_Document.DocumentElement);
         }
 
         public void LoadConfiguration(string as_FilePath)
         {
-            XmlDocument kuj_Document = new XmlDocument();
-            kuj_Document.XmlResolver = null;
-            kuj_Document.Load(as_FilePath);
-            LoadConfiguration(kuj_Document.DocumentElement);
+            XmlDocument lk_Document = new XmlDocument();
+            lk_Document.XmlResolver = null;
+            lk_Document.Load(as_FilePath);
+            LoadConfiguration(lk_Document.DocumentElement);
         }
 
         public void LoadConfigurationFromResource(Assembly ak_Assembly, string as_BaseName, string as_ResourceName)
         {
-            ResourceManager rueod_Manager = new ResourceManager(as_BaseName, ak_Assembly);
-            object re_Value = rueod_Manager.GetObject(as_ResourceName);
-            if (re_Value == null)
+            ResourceManager lk_Manager = new ResourceManager(as_BaseName, ak_Assembly);
+            object lk_Value = lk_Manager.GetObject(as_ResourceName);
+            if (lk_Value == null)
             {
                 throw new InvalidOperationException("Loader configuration: no resource '" + as_BaseName + '.' + as_ResourceName + "' was found in assembly '" + ak_Assembly.FullName + "'");
             }
 
             // The using block disposes the reader, which also closes a stream resource after the
             // load.
-            using (TextReader kuj_TextReader = CreateTextReaderFromValue(re_Value))
+            using (TextReader lk_TextReader = CreateTextReaderFromValue(lk_Value))
             {
-                LoadConfiguration(kuj_TextReader);
+                LoadConfiguration(lk_TextReader);
             }
         }
 
@@ -481,13 +481,13 @@ namespace Dralevio.Common.Components
         /// </summary>
         public void DeleteSet(string as_SetId)
         {
-            k_ComponentSetEntry kuj_Entry;
-            if (!mk_SetMap.TryGetValue(as_SetId, out kuj_Entry))
+            k_ComponentSetEntry lk_Entry;
+            if (!mk_SetMap.TryGetValue(as_SetId, out lk_Entry))
             {
                 return;
             }
 
-            RemoveEntryFromAllSets(kuj_Entry);
+            RemoveEntryFromAllSets(lk_Entry);
             mk_SetMap.Remove(as_SetId);
         }
 
@@ -498,17 +498,17 @@ namespace Dralevio.Common.Components
         /// </summary>
         public void DeleteAllFromSet(string as_SetId)
         {
-            k_ComponentSetEntry kuj_Entry;
-            if (!mk_SetMap.TryGetValue(as_SetId, out kuj_Entry))
+            k_ComponentSetEntry lk_Entry;
+            if (!mk_SetMap.TryGetValue(as_SetId, out lk_Entry))
             {
                 return;
             }
 
-            foreach (k_ComponentEntry kuj_ChildEntry in kuj_Entry.ComponentEntries)
+            foreach (k_ComponentEntry lk_ChildEntry in lk_Entry.ComponentEntries)
             {
-                DeactivateComponent(kuj_ChildEntry);
-                RemoveEntryFromAllSets(kuj_ChildEntry);
-                mk_ComponentMap.Remove(kuj_ChildEntry.Id);
+                DeactivateComponent(lk_ChildEntry);
+                RemoveEntryFromAllSets(lk_ChildEntry);
+                mk_ComponentMap.Remove(lk_ChildEntry.Id);
             }
         }
 
@@ -550,45 +550,45 @@ namespace Dralevio.Common.Components
         /// </summary>
         public void ActivateSet(string as_SetId)
         {
-            k_ComponentSetEntry kuj_SetEntry;
-            if (!mk_SetMap.TryGetValue(as_SetId, out kuj_SetEntry))
+            k_ComponentSetEntry lk_SetEntry;
+            if (!mk_SetMap.TryGetValue(as_SetId, out lk_SetEntry))
             {
                 throw new ArgumentException("Unknown set id [" + as_SetId + "] specified", "as_SetId");
             }
 
             // Unfolding gives each component once, in the order the set declares it. That order
             // drives loading, initializing and activating.
-            List<k_ComponentEntry> kuj_SetComponents = new List<k_ComponentEntry>(kuj_SetEntry.Unfold());
-            k_ComponentEntry[] kuj_ActiveSet;
+            List<k_ComponentEntry> lk_SetComponents = new List<k_ComponentEntry>(lk_SetEntry.Unfold());
+            k_ComponentEntry[] lk_ActiveSet;
             lock (mk_ActiveSet)
             {
-                kuj_ActiveSet = mk_ActiveSet.ToArray();
+                lk_ActiveSet = mk_ActiveSet.ToArray();
             }
 
             // Clears any marks left over from an earlier run before marking the target members.
-            foreach (k_ComponentEntry kuj_Entry in kuj_ActiveSet)
+            foreach (k_ComponentEntry lk_Entry in lk_ActiveSet)
             {
-                kuj_Entry.IsMarked = false;
+                lk_Entry.IsMarked = false;
             }
 
-            foreach (k_ComponentEntry kuj_Entry in kuj_SetComponents)
+            foreach (k_ComponentEntry lk_Entry in lk_SetComponents)
             {
-                kuj_Entry.IsMarked = true;
+                lk_Entry.IsMarked = true;
             }
 
-            List<k_ComponentEntry> kuj_ComponentsToRemove = new List<k_ComponentEntry>();
+            List<k_ComponentEntry> lk_ComponentsToRemove = new List<k_ComponentEntry>();
             // After this loop, Marked means "in the target but not yet active". Members that are
             // already active get their mark cleared here so they are kept running and not
             // initialized a second time.
-            foreach (k_ComponentEntry kuj_Entry in kuj_ActiveSet)
+            foreach (k_ComponentEntry lk_Entry in lk_ActiveSet)
             {
-                if (kuj_Entry.IsMarked)
+                if (lk_Entry.IsMarked)
                 {
-                    kuj_Entry.IsMarked = false;
+                    lk_Entry.IsMarked = false;
                 }
                 else
                 {
-                    kuj_ComponentsToRemove.Add(kuj_Entry);
+                    lk_ComponentsToRemove.Add(lk_Entry);
                 }
             }
 
@@ -597,29 +597,29 @@ namespace Dralevio.Common.Components
             ms_ActiveSetId = "WellKnownSet::Undefined";
 
             // Deactivate all components that were marked to be removed
-            for (int li_Index = kuj_ComponentsToRemove.Count; li_Index > 0; li_Index--)
+            for (int li_Index = lk_ComponentsToRemove.Count; li_Index > 0; li_Index--)
             {
-                kuj_ComponentsToRemove[li_Index - 1].Deactivate();
+                lk_ComponentsToRemove[li_Index - 1].Deactivate();
             }
 
             // Uninitialize all components that were marked to be removed
-            for (int li_Index = kuj_ComponentsToRemove.Count; li_Index > 0; li_Index--)
+            for (int li_Index = lk_ComponentsToRemove.Count; li_Index > 0; li_Index--)
             {
                 lock (mk_ActiveSet)
                 {
-                    mk_ActiveSet.Remove(kuj_ComponentsToRemove[li_Index - 1]);
+                    mk_ActiveSet.Remove(lk_ComponentsToRemove[li_Index - 1]);
                 }
-                kuj_ComponentsToRemove[li_Index - 1].Uninitialize();
+                lk_ComponentsToRemove[li_Index - 1].Uninitialize();
             }
 
             // Load all the components that need to be created (only assemblies)
-            foreach (k_ComponentEntry kuj_Entry in kuj_SetComponents)
+            foreach (k_ComponentEntry lk_Entry in lk_SetComponents)
             {
-                if (kuj_Entry.IsMarked)
+                if (lk_Entry.IsMarked)
                 {
                     try
                     {
-                        kuj_Entry.Load();
+                        lk_Entry.Load();
                     }
                     catch (Exception exception)
                     {
@@ -631,43 +631,43 @@ namespace Dralevio.Common.Components
             }
 
             // Collect all exceptions and generate one big exception
-            List<Exception> kuj_ExceptionList = new List<Exception>();
+            List<Exception> lk_ExceptionList = new List<Exception>();
 
             // Initialize all the components that need to be initialized
-            for (int li_Index = 0; li_Index < kuj_SetComponents.Count; li_Index++)
+            for (int li_Index = 0; li_Index < lk_SetComponents.Count; li_Index++)
             {
-                k_ComponentEntry kuj_Entry = kuj_SetComponents[li_Index];
+                k_ComponentEntry lk_Entry = lk_SetComponents[li_Index];
                 try
                 {
                     // Initialize throws when the service locator is null, so a loader without one
                     // reports every new component as a failure.
-                    if (kuj_Entry.IsMarked)
+                    if (lk_Entry.IsMarked)
                     {
-                        kuj_Entry.Initialize(mk_SvLocator);
-                        kuj_Entry.IsMarked = false;
+                        lk_Entry.Initialize(mk_SvLocator);
+                        lk_Entry.IsMarked = false;
                         lock (mk_ActiveSet)
                         {
-                            mk_ActiveSet.Add(kuj_Entry);
+                            mk_ActiveSet.Add(lk_Entry);
                         }
                     }
                 }
                 catch (Exception exception)
                 {
                     // Adding exceptions and removing the offending entry
-                    kuj_ExceptionList.Add(exception);
+                    lk_ExceptionList.Add(exception);
                     // Takes out the failed entry and steps the index back so the next entry is not
                     // skipped. The component is then disposed, leaving it unloaded and able to
                     // retry later.
-                    kuj_SetComponents.RemoveAt(li_Index);
+                    lk_SetComponents.RemoveAt(li_Index);
                     li_Index--;
                     try
                     {
                         // Uninitialize in case of an exception
-                        kuj_Entry.Uninitialize();
+                        lk_Entry.Uninitialize();
                     }
                     catch (Exception e)
                     {
-                        kuj_ExceptionList.Add(e);
+                        lk_ExceptionList.Add(e);
                     }
                     Trace.TraceError(exception.ToString());
                 }
@@ -678,52 +678,52 @@ namespace Dralevio.Common.Components
             ms_ActiveSetId = as_SetId;
             
             // Activate the set
-            foreach (IComponent kuj_Component in ActiveComponents)
+            foreach (IComponent lk_Component in ActiveComponents)
             {
-                IActivatable kuj_Activatable = kuj_Component as IActivatable;
-                if (kuj_Activatable != null)
+                IActivatable lk_Activatable = lk_Component as IActivatable;
+                if (lk_Activatable != null)
                 {
                     try
                     {
-                        if (!kuj_Activatable.IsActive)
+                        if (!lk_Activatable.IsActive)
                         {
-                            kuj_Activatable.Activate();
+                            lk_Activatable.Activate();
                         }
                     }
                     catch (Exception exception)
                     {
-                        kuj_ExceptionList.Add(exception);
+                        lk_ExceptionList.Add(exception);
 
                         // A component that turned active before it threw is stopped again.
                         // Otherwise it would be left running in a half-started state.
-                        if (kuj_Activatable.IsActive)
+                        if (lk_Activatable.IsActive)
                         {
                             try
                             {
-                                kuj_Activatable.Deactivate();
+                                lk_Activatable.Deactivate();
                             }
                             catch (Exception e)
                             {
-                                kuj_ExceptionList.Add(e);
+                                lk_ExceptionList.Add(e);
                             }
                         }
                     }
                 }
             }
             
-            if (kuj_ExceptionList.Count != 0)
+            if (lk_ExceptionList.Count != 0)
             {
-                StringBuilder kuj_Builder = new StringBuilder();
-                kuj_Builder.AppendLine(string.Format("Exceptions were thrown during activation of set \"{0}\":", as_SetId));
+                StringBuilder lk_Builder = new StringBuilder();
+                lk_Builder.AppendLine(string.Format("Exceptions were thrown during activation of set \"{0}\":", as_SetId));
                 int li_Index = 1;
-                foreach (Exception exception in kuj_ExceptionList)
+                foreach (Exception exception in lk_ExceptionList)
                 {
-                    kuj_Builder.AppendLine(li_Index + ") " + exception);
-                    kuj_Builder.AppendLine();
+                    lk_Builder.AppendLine(li_Index + ") " + exception);
+                    lk_Builder.AppendLine();
                     li_Index++;
                 }
 
-                throw new k_ComponentLoaderException(kuj_Builder.ToString(), kuj_ExceptionList);
+                throw new k_ComponentLoaderException(lk_Builder.ToString(), lk_ExceptionList);
             }
             
             if (mk_EventBroker != null)
@@ -748,14 +748,14 @@ namespace Dralevio.Common.Components
         /// </summary>
         public void DeleteComponent(string as_ComponentId)
         {
-            k_ComponentEntry kuj_ComponentEntry;
-            if (!mk_ComponentMap.TryGetValue(as_ComponentId, out kuj_ComponentEntry))
+            k_ComponentEntry lk_ComponentEntry;
+            if (!mk_ComponentMap.TryGetValue(as_ComponentId, out lk_ComponentEntry))
             {
                 return;
             }
 
-            DeactivateComponent(kuj_ComponentEntry);
-            RemoveEntryFromAllSets(kuj_ComponentEntry);
+            DeactivateComponent(lk_ComponentEntry);
+            RemoveEntryFromAllSets(lk_ComponentEntry);
             mk_ComponentMap.Remove(as_ComponentId);
         }
 
@@ -771,38 +771,38 @@ namespace Dralevio.Common.Components
         /// </summary>
         public bool ActivateComponent(string as_ComponentId)
         {
-            k_ComponentEntry kuj_Entry;
-            if (!mk_ComponentMap.TryGetValue(as_ComponentId, out kuj_Entry))
+            k_ComponentEntry lk_Entry;
+            if (!mk_ComponentMap.TryGetValue(as_ComponentId, out lk_Entry))
             {
                 throw new ArgumentException("Unknown component id [" + as_ComponentId + "] specified", "as_ComponentId");
             }
 
             // If component is already loaded, refuse to activate.
-            if (kuj_Entry.IsLoaded)
+            if (lk_Entry.IsLoaded)
             {
                 return false;
             }
 
             try
             {
-                kuj_Entry.Initialize(mk_SvLocator);
+                lk_Entry.Initialize(mk_SvLocator);
             }
             catch
             {
-                kuj_Entry.Uninitialize();
+                lk_Entry.Uninitialize();
                 throw;
             }
 
-            IActivatable kuj_Activatable = kuj_Entry.Component as IActivatable;
-            if (kuj_Activatable != null && !kuj_Activatable.IsActive)
+            IActivatable lk_Activatable = lk_Entry.Component as IActivatable;
+            if (lk_Activatable != null && !lk_Activatable.IsActive)
             {
-                kuj_Activatable.Activate();
+                lk_Activatable.Activate();
             }
             lock (mk_ActiveSet)
             {
-                if (!mk_ActiveSet.Contains(kuj_Entry))
+                if (!mk_ActiveSet.Contains(lk_Entry))
                 {
-                    mk_ActiveSet.Add(kuj_Entry);
+                    mk_ActiveSet.Add(lk_Entry);
                 }
             }
 
@@ -811,13 +811,13 @@ namespace Dralevio.Common.Components
 
         public void DeactivateComponent(string as_ComponentId)
         {
-            k_ComponentEntry kuj_Entry;
-            if (!mk_ComponentMap.TryGetValue(as_ComponentId, out kuj_Entry))
+            k_ComponentEntry lk_Entry;
+            if (!mk_ComponentMap.TryGetValue(as_ComponentId, out lk_Entry))
             {
                 throw new ArgumentException("Unknown component id [" + as_ComponentId + "] specified", "as_ComponentId");
             }
 
-            DeactivateComponent(kuj_Entry);
+            DeactivateComponent(lk_Entry);
         }
 
         #endregion
@@ -877,13 +877,13 @@ namespace Dralevio.Common.Components
                 {
                     // The type name from the configuration is resolved the first time it is used
                     // and then cached. An unknown name throws, because throwOnError is true.
-                    Type kuj_Type = mk_ComponentType as Type;
-                    if (kuj_Type == null)
+                    Type lk_Type = mk_ComponentType as Type;
+                    if (lk_Type == null)
                     {
-                        mk_ComponentType = kuj_Type = Type.GetType((string) mk_ComponentType, true);
+                        mk_ComponentType = lk_Type = Type.GetType((string) mk_ComponentType, true);
                     }
 
-                    return kuj_Type;
+                    return lk_Type;
                 }
             }
 
@@ -942,37 +942,37 @@ namespace Dralevio.Common.Components
                 }
                 Load();
 
-                XmlElement kuj_ArgumentsXmlElement = mk_Arguments as XmlElement;
-                object ko_Arguments = mk_Arguments;
+                XmlElement lk_ArgumentsXmlElement = mk_Arguments as XmlElement;
+                object lk_Arguments = mk_Arguments;
 
                 // When the component type has a ComponentConfigurationTypeAttribute, the XML
                 // arguments are turned into that type. Otherwise the component gets the raw
                 // XmlElement, or the object given in code.
-                if (kuj_ArgumentsXmlElement != null)
+                if (lk_ArgumentsXmlElement != null)
                 {
-                    Type kuj_ArgumentsType = null;
-                    AttributeCollection kuj_TypeAttributes = TypeDescriptor.GetAttributes(mk_Component, true);
-                    foreach (Attribute kuj_Attribute in kuj_TypeAttributes)
+                    Type lk_ArgumentsType = null;
+                    AttributeCollection lk_TypeAttributes = TypeDescriptor.GetAttributes(mk_Component, true);
+                    foreach (Attribute lk_Attribute in lk_TypeAttributes)
                     {
-                        ComponentConfigurationTypeAttribute hukda_Attribute = kuj_Attribute as ComponentConfigurationTypeAttribute;
-                        if (hukda_Attribute != null)
+                        ComponentConfigurationTypeAttribute lk_ConfigurationTypeAttribute = lk_Attribute as ComponentConfigurationTypeAttribute;
+                        if (lk_ConfigurationTypeAttribute != null)
                         {
-                            kuj_ArgumentsType = hukda_Attribute.Type;
+                            lk_ArgumentsType = lk_ConfigurationTypeAttribute.Type;
                             break;
                         }
                     }
 
-                    if (kuj_ArgumentsType != null)
+                    if (lk_ArgumentsType != null)
                     {
-                        XmlSerializer kuj_Serializer = new XmlSerializer(kuj_ArgumentsType);
-                        using (XmlNodeReader kuj_XmlNodeReader = new XmlNodeReader(kuj_ArgumentsXmlElement))
+                        XmlSerializer lk_Serializer = new XmlSerializer(lk_ArgumentsType);
+                        using (XmlNodeReader lk_XmlNodeReader = new XmlNodeReader(lk_ArgumentsXmlElement))
                         {
-                            ko_Arguments = kuj_Serializer.Deserialize(kuj_XmlNodeReader);
+                            lk_Arguments = lk_Serializer.Deserialize(lk_XmlNodeReader);
                         }
                     }
                 }
 
-                mk_Component.Initialize(ak_ServiceLocator, ko_Arguments);
+                mk_Component.Initialize(ak_ServiceLocator, lk_Arguments);
                 // Marked initialized only after Initialize returns, so a component that throws is
                 // never reported as active by GetActiveComponents.
                 me_State |= e_EntryState.Initialized;
@@ -993,19 +993,19 @@ namespace Dralevio.Common.Components
 
             public void Activate()
             {
-                IActivatable kuj_Activatable = mk_Component as IActivatable;
-                if (kuj_Activatable != null && !kuj_Activatable.IsActive)
+                IActivatable lk_Activatable = mk_Component as IActivatable;
+                if (lk_Activatable != null && !lk_Activatable.IsActive)
                 {
-                    kuj_Activatable.Activate();
+                    lk_Activatable.Activate();
                 }
             }
 
             public void Deactivate()
             {
-                IActivatable kuj_Activatable = mk_Component as IActivatable;
-                if (kuj_Activatable != null && kuj_Activatable.IsActive)
+                IActivatable lk_Activatable = mk_Component as IActivatable;
+                if (lk_Activatable != null && lk_Activatable.IsActive)
                 {
-                    kuj_Activatable.Deactivate();
+                    lk_Activatable.Deactivate();
                 }
             }
 
@@ -1047,31 +1047,31 @@ namespace Dralevio.Common.Components
             {
                 get
                 {
-                    List<k_ComponentEntry> kuj_Entries = new List<k_ComponentEntry>(mk_EntryList.Count);
-                    foreach (r_Entry er_Entry in mk_EntryList)
+                    List<k_ComponentEntry> lk_Entries = new List<k_ComponentEntry>(mk_EntryList.Count);
+                    foreach (r_Entry lr_Entry in mk_EntryList)
                     {
-                        k_ComponentEntry kuj_ComponentEntry = er_Entry.mk_Entry as k_ComponentEntry;
-                        if (kuj_ComponentEntry == null)
+                        k_ComponentEntry lk_ComponentEntry = lr_Entry.mk_Entry as k_ComponentEntry;
+                        if (lk_ComponentEntry == null)
                         {
                             continue;
                         }
 
-                        switch (er_Entry.me_Verb)
+                        switch (lr_Entry.me_Verb)
                         {
                             case e_SetVerb.Add:
-                                 if (kuj_Entries.Contains(kuj_ComponentEntry))
+                                 if (lk_Entries.Contains(lk_ComponentEntry))
                                  {
                                      continue;
                                  }
-                                kuj_Entries.Add(kuj_ComponentEntry);
+                                lk_Entries.Add(lk_ComponentEntry);
                                 break;
                             case e_SetVerb.Remove:
-                                kuj_Entries.Remove(kuj_ComponentEntry);
+                                lk_Entries.Remove(lk_ComponentEntry);
                                 break;
                         }
                     }
 
-                    return kuj_Entries;
+                    return lk_Entries;
                 }
             }
 
@@ -1088,30 +1088,30 @@ namespace Dralevio.Common.Components
             /// </summary>
             public IEnumerable<k_ComponentEntry> Unfold()
             {
-                List<k_ComponentEntry> kuj_Entries = new List<k_ComponentEntry>();
-                foreach (r_Entry er_Entry in mk_EntryList)
+                List<k_ComponentEntry> lk_Entries = new List<k_ComponentEntry>();
+                foreach (r_Entry lr_Entry in mk_EntryList)
                 {
-                    switch (er_Entry.me_Verb)
+                    switch (lr_Entry.me_Verb)
                     {
                         case e_SetVerb.Add:
-                            foreach (k_ComponentEntry kuj_Entry in er_Entry.mk_Entry.Unfold())
+                            foreach (k_ComponentEntry lk_Entry in lr_Entry.mk_Entry.Unfold())
                             {
-                                if (!kuj_Entries.Contains(kuj_Entry))
+                                if (!lk_Entries.Contains(lk_Entry))
                                 {
-                                    kuj_Entries.Add(kuj_Entry);
+                                    lk_Entries.Add(lk_Entry);
                                 }
                             }
                             break;
                         case e_SetVerb.Remove:
-                            foreach (k_ComponentEntry kuj_Entry in er_Entry.mk_Entry.Unfold())
+                            foreach (k_ComponentEntry lk_Entry in lr_Entry.mk_Entry.Unfold())
                             {
-                                kuj_Entries.Remove(kuj_Entry);
+                                lk_Entries.Remove(lk_Entry);
                             }
                             break;
                     }
                 }
 
-                return kuj_Entries;
+                return lk_Entries;
             }
 
             public void AddChildEntry(ISetEntry ak_SetEntry, e_SetVerb ae_Verb)

@@ -24,15 +24,15 @@ namespace Dralevio.Common.Components
         /// </summary>
         public override string ToString()
         {
-            StringBuilder kuj_Builder = new StringBuilder();
-            kuj_Builder.Append(Message);
-            kuj_Builder.Append("\n");
+            StringBuilder lk_Builder = new StringBuilder();
+            lk_Builder.Append(Message);
+            lk_Builder.Append("\n");
             foreach (Exception exception in ExceptionList)
             {
-                kuj_Builder.Append(exception.ToString());
-                kuj_Builder.Append("\n");
+                lk_Builder.Append(exception.ToString());
+                lk_Builder.Append("\n");
             }
-            return kuj_Builder.ToString();
+            return lk_Builder.ToString();
         }
 
     }
