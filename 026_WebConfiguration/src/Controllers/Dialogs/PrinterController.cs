@@ -19,7 +19,6 @@ namespace Web.Configuration.Controllers.Dialogs
 
             PrinterData printerData = null;
 
-            // fixed with OR issue 4715
             try
             {
                 // Give the prefilled data into the view 
@@ -77,7 +76,6 @@ namespace Web.Configuration.Controllers.Dialogs
             List<PrinterData> printersData = null;
             ScopeDataModel<GarmeVanConfiguration> dataModel = this.GetCurrentConfigModel();
 
-            // fixed with OR issue 4715
             try
             {
                 printersData = new List<PrinterData>(dataModel.Configuration.garmevanconfiguration.printing.printers);
