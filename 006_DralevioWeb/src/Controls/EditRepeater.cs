@@ -271,14 +271,14 @@ namespace Dralevio.Web.Controls
         /// </summary>
         protected override void InitializeItem(RepeaterItem item)
         {
-            ITemplate ik_Template = null;
+            ITemplate lk_Template = null;
             switch (item.ItemType) 
             {
                 case ListItemType.EditItem :
-					ik_Template = EditItemTemplate;
+					lk_Template = EditItemTemplate;
 					break;
                 case ListItemType.SelectedItem:
-                    ik_Template = SelectedItemTemplate;
+                    lk_Template = SelectedItemTemplate;
                     break;
                 default :
 					base.InitializeItem(item) ; 
@@ -286,11 +286,11 @@ namespace Dralevio.Web.Controls
 		    }
 		    //It is possible that EditItemType and SelectedItemType is null.  
 		    //In such a case, fall back to ItemTemplate
-		    if (ik_Template == null)
-                ik_Template = ItemTemplate;
+		    if (lk_Template == null)
+                lk_Template = ItemTemplate;
 
-		    if (ik_Template != null)
-                ik_Template.InstantiateIn(item);
+		    if (lk_Template != null)
+                lk_Template.InstantiateIn(item);
 	    }
     }
 }

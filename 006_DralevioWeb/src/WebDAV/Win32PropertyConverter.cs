@@ -42,9 +42,9 @@ namespace Dralevio.Web.WebDAV {
             var colon = as_Attributes.IndexOf(':');
 
             // New attributes
-            FileAttributes to_Remove = (FileAttributes)(int)uint.Parse(colon != -1 ? as_Attributes.Substring(0, colon) : as_Attributes, NumberStyles.HexNumber, NumberFormatInfo.InvariantInfo);
+            FileAttributes le_NewAttributes = (FileAttributes)(int)uint.Parse(colon != -1 ? as_Attributes.Substring(0, colon) : as_Attributes, NumberStyles.HexNumber, NumberFormatInfo.InvariantInfo);
             if (ak_FileInfo.HasAttributes == false) {
-                ak_FileInfo.Attributes = to_Remove;
+                ak_FileInfo.Attributes = le_NewAttributes;
                 return;
             }
 
@@ -59,7 +59,7 @@ namespace Dralevio.Web.WebDAV {
             if (attrib_mask == (FileAttributes)0) {
                 return;
             }
-            ak_FileInfo.Attributes = (ak_FileInfo.Attributes & ~attrib_mask) | ((FileAttributes)(to_Remove) & attrib_mask);
+            ak_FileInfo.Attributes = (ak_FileInfo.Attributes & ~attrib_mask) | ((FileAttributes)(le_NewAttributes) & attrib_mask);
             if (ak_FileInfo.IsFile) {
                 if (ak_FileInfo.Attributes == 0) {
                     ak_FileInfo.Attributes |= FileAttributes.Normal;

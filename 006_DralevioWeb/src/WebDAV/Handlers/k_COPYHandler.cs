@@ -422,14 +422,14 @@ namespace Dralevio.Web.WebDAV.Handlers
                 }
                 else
                 {
-                    var aks_Responses = new List<r_ResourceResponseStatus>();
+                    var lk_Responses = new List<r_ResourceResponseStatus>();
                     bool b_Result = CheckCopyOrMoveResource(ak_Context,
                         ak_FS,
                         sourceFile,
                         destinationPath,
                         ak_RequestInfo.mb_Move,
                         preserveHidden,
-                        aks_Responses,
+                        lk_Responses,
                         ak_LockPool,
                         ak_RequestInfo.mk_LockTokens);
 
@@ -474,7 +474,7 @@ namespace Dralevio.Web.WebDAV.Handlers
                             destinationPath,
                             ak_RequestInfo.mb_Move,
                             preserveHidden,
-                            aks_Responses,
+                            lk_Responses,
                             ak_LockPool,
                             ak_RequestInfo.mk_LockTokens);
                     }
@@ -483,8 +483,8 @@ namespace Dralevio.Web.WebDAV.Handlers
                     {
                         // A single failure is sent back as a plain status instead of a multistatus
                         // body.
-                        if (aks_Responses.Count == 1) {
-                            throw CreateHttpException(aks_Responses[0].me_Code);
+                        if (lk_Responses.Count == 1) {
+                            throw CreateHttpException(lk_Responses[0].me_Code);
                         }
 
                         // Create XML response document.
@@ -493,7 +493,7 @@ namespace Dralevio.Web.WebDAV.Handlers
                             ak_XMLWriter.WriteStartDocument();
                             ak_XMLWriter.WriteStartElement(DAVPRE, "multistatus", DAVNS);
 
-                            foreach (r_ResourceResponseStatus rrs in aks_Responses) {
+                            foreach (r_ResourceResponseStatus rrs in lk_Responses) {
                                 ak_XMLWriter.WriteStartElement(DAVPRE, "response", DAVNS);
 
                                 // The href is built from the source's scheme and host; ReadRequest

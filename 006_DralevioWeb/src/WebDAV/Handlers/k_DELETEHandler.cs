@@ -169,15 +169,15 @@ namespace Dralevio.Web.WebDAV.Handlers
                 // Delete resource tree.
                 var directorySize = ak_FS.CalcDirectorySize(resourcePath);
 
-                var aks_Responses = new List<r_ResourceResponseStatus>();
+                var lk_Responses = new List<r_ResourceResponseStatus>();
                 // The response is 204 only when the delete succeeded and nothing was recorded;
                 // otherwise it is 207, even when the list is empty.
                 if (ak_FS.TryDeleteDirectoryRecursively(resourcePath, PreCondition, PostCondition, ErrorCondition,
                                                       new k_ConditionalParameter() {
-                                                          Responses = aks_Responses,
+                                                          Responses = lk_Responses,
                                                           LockPool = ak_LockPool,
                                                           Tokens = ak_RequestInfo.mk_LockTokens
-                                                      }) && aks_Responses.Count == 0) {
+                                                      }) && lk_Responses.Count == 0) {
                     // Done.
                     ak_Response.StatusCode = (int) HttpStatusCode.NoContent;
 
@@ -192,14 +192,14 @@ namespace Dralevio.Web.WebDAV.Handlers
                     ak_XMLWriter.WriteStartDocument();
                     ak_XMLWriter.WriteStartElement(DAVPRE, "multistatus", DAVNS);
 
-                    foreach (r_ResourceResponseStatus aks_Response in aks_Responses) {
+                    foreach (r_ResourceResponseStatus lr_Response in lk_Responses) {
                         ak_XMLWriter.WriteStartElement(DAVPRE, "response", DAVNS);
 
                         ak_XMLWriter.WriteElementString(
-                                DAVPRE, "href", DAVNS, aks_Response.ms_Href);
+                                DAVPRE, "href", DAVNS, lr_Response.ms_Href);
 
                         ak_XMLWriter.WriteElementString(
-                                DAVPRE, "status", DAVNS, GetStatusString(aks_Response.mi_Status));
+                                DAVPRE, "status", DAVNS, GetStatusString(lr_Response.mi_Status));
 
                         ak_XMLWriter.WriteEndElement();
                     }

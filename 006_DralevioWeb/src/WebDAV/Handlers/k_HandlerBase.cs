@@ -230,15 +230,15 @@ namespace Dralevio.Web.WebDAV.Handlers
             string ls_StateID = "UplodateStateProvider_" + ((lk_SessionCookie != null) ? lk_SessionCookie.Value : string.Empty);
 
             Cache lk_HttpCache = ak_Context.Cache;
-            k_UploadStateProvider gk_UploadStateProvider =
+            k_UploadStateProvider lk_UploadStateProvider =
                 (k_UploadStateProvider)lk_HttpCache.Get(ls_StateID);
-            if (gk_UploadStateProvider == null)
+            if (lk_UploadStateProvider == null)
             {
-                lk_HttpCache.Add(ls_StateID, gk_UploadStateProvider = new k_UploadStateProvider(),
+                lk_HttpCache.Add(ls_StateID, lk_UploadStateProvider = new k_UploadStateProvider(),
                     null, Cache.NoAbsoluteExpiration, new TimeSpan(0, 5, 0), CacheItemPriority.Normal, null);
             }
 
-            return gk_UploadStateProvider;
+            return lk_UploadStateProvider;
         }
         #endregion
 

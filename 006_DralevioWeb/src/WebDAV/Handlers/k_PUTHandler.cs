@@ -366,23 +366,23 @@ namespace Dralevio.Web.WebDAV.Handlers
 
 		protected override void WriteResponse(object requestData, HttpContext context, HttpResponse response)
 		{
-			r_RequestData ls_RequestData = (r_RequestData)requestData;
+			r_RequestData lr_RequestData = (r_RequestData)requestData;
 
 			// A POST always gets 200. A PUT gets 201 because mb_TargetExists is always set to
 			// false.
-			if (!ls_RequestData.mb_TargetExists && !ls_RequestData.mb_IsPost)
+			if (!lr_RequestData.mb_TargetExists && !lr_RequestData.mb_IsPost)
 				response.StatusCode = 201;
 			else
 				response.StatusCode = 200;
 
-			if (ls_RequestData.mb_IsPost)
+			if (lr_RequestData.mb_IsPost)
 			{
 				using (XmlWriter writer = CreateResponseWriter(response))
 				{
 					writer.WriteStartDocument();
 					writer.WriteStartElement(DAVPRE, "multistatus", DAVNS);
 					writer.WriteStartElement(DAVPRE, "response", DAVNS);
-					writer.WriteElementString(DAVPRE, "href", DAVNS, ls_RequestData.ms_HRef);
+					writer.WriteElementString(DAVPRE, "href", DAVNS, lr_RequestData.ms_HRef);
 					writer.WriteElementString(DAVPRE, "status", DAVNS, "HTTP/1.1 200 OK");
 					writer.WriteEndElement();
 					writer.WriteEndElement();
