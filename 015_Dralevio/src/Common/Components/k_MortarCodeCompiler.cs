@@ -68,10 +68,10 @@ namespace Dralevio.Common.Components
             if (!File.Exists(as_OutputFilePath))
                 return false;
 
-            DateTime llk_OutputFileLwUtc = File.GetLastWriteTimeUtc(as_OutputFilePath);
+            DateTime ldt_OutputFileLwUtc = File.GetLastWriteTimeUtc(as_OutputFilePath);
             foreach (FileInfo lk_InputFileInfo in ak_InputFileInfos)
             {
-                if (lk_InputFileInfo.LastWriteTimeUtc > llk_OutputFileLwUtc)
+                if (lk_InputFileInfo.LastWriteTimeUtc > ldt_OutputFileLwUtc)
                     return false;
             }
             return true;

@@ -222,14 +222,14 @@ namespace Dralevio.Data.Collections.SpecializedT {
         }
 
         public bool Remove(KeyValuePair<string, r_Expirable> ar_Item) {
-            r_Expirable vk_Value;
-            if (!TryGetValue(ar_Item.Key, out vk_Value)) {
+            r_Expirable lr_Value;
+            if (!TryGetValue(ar_Item.Key, out lr_Value)) {
                 return false;
             }
 
             // The pair is removed only when the stored item equals the given one. This call then
             // raises the same notification as removing by key.
-            if (!ar_Item.Value.Equals(vk_Value)) {
+            if (!ar_Item.Value.Equals(lr_Value)) {
                 return false;
             }
 
