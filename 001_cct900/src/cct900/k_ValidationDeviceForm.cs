@@ -951,8 +951,8 @@ namespace cct900
             {
                 textBox_ProdCode.Text = "";
                 UpdateCtrlStatus();
-                String li_Stat = k_ResourceManager.RetriveString("IDS_WRONGDEVICE");
-                label_DevStatus.Text = String.Format(li_Stat,k_ResourceManager.RetriveString("Category."+mk_Device.Category.ToString()),k_ResourceManager.RetriveString("Category."+mk_DeviceConfig.me_Category.ToString()));
+                String ls_Stat = k_ResourceManager.RetriveString("IDS_WRONGDEVICE");
+                label_DevStatus.Text = String.Format(ls_Stat,k_ResourceManager.RetriveString("Category."+mk_Device.Category.ToString()),k_ResourceManager.RetriveString("Category."+mk_DeviceConfig.me_Category.ToString()));
                 mb_SuspendEvents = false;
                 mk_Device.CloseComm();
                 return;
