@@ -520,7 +520,7 @@ namespace Keyboard_Remapper
 
 
 
-        private bool mi_HasChanged;
+        private bool mb_HasChanged;
         /// <summary>
         /// Mirrors the flag in the title bar with a single trailing "*": "Remapper" becomes
         /// "Remapper*" when set and goes back when cleared. The EndsWith checks keep repeated sets
@@ -528,10 +528,10 @@ namespace Keyboard_Remapper
         /// </summary>
         public bool HasChanged
         {
-            get { return mi_HasChanged;
+            get { return mb_HasChanged;
             }
             set {
-                mi_HasChanged = value;
+                mb_HasChanged = value;
                 if (Text.EndsWith("*") && !value)
                 {
                     Text = Text.Remove(Text.Length - 1);
