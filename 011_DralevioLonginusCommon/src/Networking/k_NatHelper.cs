@@ -93,7 +93,7 @@ namespace Dralevio.Longinus.Common.Networking
 			// This may sleep for up to 15 seconds on the calling thread, and it does so before the
 			// lock is taken.
 			this.InitWait();
-			var la_Worked		= true;
+			var lb_Worked		= true;
 			lock(this.mk_SyncRoot)
 			{
 				this.mk_Mappings.Add(ak_Mapping);
@@ -108,11 +108,11 @@ namespace Dralevio.Longinus.Common.Networking
 				}
 				catch
 				{
-					la_Worked = false;
+					lb_Worked = false;
 				}
 			}
 
-			return la_Worked;
+			return lb_Worked;
 		}
 
 		/// <summary>
