@@ -192,9 +192,9 @@ namespace Dralevio.Data
 				// Index by enum value, giving the column position or -1. This assumes enum values
 				// run from 0 to length minus 1. A member value outside that range throws
 				// IndexOutOfRangeException, which the catch does not handle.
-				int[] aik_Fields = new int[ Enum.GetValues( ak_EnumType ).Length ];
-				for ( int i=0; i<aik_Fields.Length; i++ )
-					aik_Fields[i] = -1;
+				int[] lk_Fields = new int[ Enum.GetValues( ak_EnumType ).Length ];
+				for ( int i=0; i<lk_Fields.Length; i++ )
+					lk_Fields[i] = -1;
 
 				for ( int i=0; i<mk_Columns.Length; i++ )
 				{
@@ -204,15 +204,15 @@ namespace Dralevio.Data
 						// An identity primary key is left unmapped, so it is never written as an
 						// ordinary field.
 						if( !lk_Col.mb_IsKey || !lk_Col.mb_Identity ) // sloupec není index nebo není IDENTITY PRIMARY KEY
-							aik_Fields[ (int) Enum.Parse( ak_EnumType, lk_Col.ms_Name, true ) ] = i;
+							lk_Fields[ (int) Enum.Parse( ak_EnumType, lk_Col.ms_Name, true ) ] = i;
 					}
 					catch(ArgumentException) // jeho jméno není prvkem enumeratoru...
 					{
 					}
 				}
 
-				mk_FieldMaps.Add( new KeyValuePair<Type,int[]>( ak_EnumType, aik_Fields ) );
-				return aik_Fields;
+				mk_FieldMaps.Add( new KeyValuePair<Type,int[]>( ak_EnumType, lk_Fields ) );
+				return lk_Fields;
 			}
 		}
 
