@@ -113,11 +113,11 @@ namespace SiteCashPlugin
         {
             string szMac = "";
 
-            foreach (NetworkInterface ok_NIC in NetworkInterface.GetAllNetworkInterfaces())
+            foreach (NetworkInterface lk_NIC in NetworkInterface.GetAllNetworkInterfaces())
             {
-                if (ok_NIC.OperationalStatus == OperationalStatus.Up && ok_NIC.GetPhysicalAddress().GetAddressBytes().Length > 0)
+                if (lk_NIC.OperationalStatus == OperationalStatus.Up && lk_NIC.GetPhysicalAddress().GetAddressBytes().Length > 0)
                 {
-                    szMac += ok_NIC.GetPhysicalAddress().ToString();
+                    szMac += lk_NIC.GetPhysicalAddress().ToString();
                     break;
                 }
             }
