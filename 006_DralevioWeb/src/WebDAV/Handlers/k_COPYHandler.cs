@@ -488,7 +488,7 @@ namespace Dralevio.Web.WebDAV.Handlers
                         }
 
                         // Create XML response document.
-                        ak_Response.StatusCode = 207; // 207 - Multi-status
+                        ak_Response.StatusCode = k_HttpStatusCodeEx.MultiStatus;
                         using (XmlWriter ak_XMLWriter = CreateResponseWriter(ak_Response)) {
                             ak_XMLWriter.WriteStartDocument();
                             ak_XMLWriter.WriteStartElement(DAVPRE, "multistatus", DAVNS);

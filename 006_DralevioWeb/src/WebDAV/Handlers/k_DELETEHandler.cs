@@ -187,7 +187,7 @@ namespace Dralevio.Web.WebDAV.Handlers
                 }
 
                 // Send response.
-                ak_Response.StatusCode = 207; // 207 - Multi-status
+                ak_Response.StatusCode = k_HttpStatusCodeEx.MultiStatus;
                 using (var ak_XMLWriter = CreateResponseWriter(ak_Response)) {
                     ak_XMLWriter.WriteStartDocument();
                     ak_XMLWriter.WriteStartElement(DAVPRE, "multistatus", DAVNS);

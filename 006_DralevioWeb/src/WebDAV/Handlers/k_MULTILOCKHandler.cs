@@ -195,7 +195,7 @@ namespace Dralevio.Web.WebDAV.Handlers
         lk_LockPool.SaveToFile();
       }
 
-      ak_Response.StatusCode = 0xcf;
+      ak_Response.StatusCode = k_HttpStatusCodeEx.MultiStatus;
 
       ak_Response.ClearContent();
       ak_Response.ContentType = "text/html";

@@ -432,7 +432,7 @@ namespace Dralevio.Web.WebDAV.Handlers
 				if (lk_CurrentDirectoryInfo.Name.StartsWith("."))
 					throw CreateHttpException(HttpStatusCode.NotFound);
 
-				ak_Response.StatusCode = 207;
+				ak_Response.StatusCode = k_HttpStatusCodeEx.MultiStatus;
 
 				using (XmlWriter lk_Writer = CreateResponseWriter(ak_Response))
 				{

@@ -223,7 +223,7 @@ namespace Dralevio.Web.WebDAV.Handlers
 				}
 
 				// Set the Multi-Status status code:
-				ak_Response.StatusCode = 207;
+				ak_Response.StatusCode = k_HttpStatusCodeEx.MultiStatus;
 
 				// Create an XML output stream:
 				using (XmlWriter lk_Writer = CreateResponseWriter(ak_Response))
