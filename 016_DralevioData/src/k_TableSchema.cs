@@ -73,7 +73,7 @@ namespace Dralevio.Data
 		private readonly List<KeyValuePair<Type,int[]>> mk_FieldMaps;
 		private readonly Dictionary<object,WeakReference> mk_Records;
 
-		public k_TableSchema( string as_TableName ): this(as_TableName, k_CacheSettings.DefaultMaxRecordAge, 10240) {}
+		public k_TableSchema( string as_TableName ): this(as_TableName, k_CacheSettings.DefaultMaxRecordAge, k_CacheSettings.DefaultMaxRecordCount) {}
 
 		/// <summary>
 		/// Disabling the cache only zeroes the age, and a zero age makes GetRecord and AddRecord
