@@ -347,7 +347,7 @@ namespace cct900
         //      system culture
         try
         {
-          mk_Settings.HelpPath = (string)ak_PluginBase.GetUIResource("Help",
+          mk_Settings.HelpPath = ak_PluginBase.GetUIResource("Help",
             CultureInfo.GetCultureInfo("en-US").LCID);
         }
         catch (Exception) { }
