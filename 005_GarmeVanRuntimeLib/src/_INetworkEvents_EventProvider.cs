@@ -23,7 +23,7 @@ namespace GarmeVanRuntimeLib {
 			IConnectionPoint retVal;
 			Guid tmp = new Guid(new byte[] { 0x3F, 0x6D, 0xCF, 0x4C, 0x45, 0xBB, 0xF1, 0x4E, 0x92, 0xA7, 0x95, 0x8C, 0xED, 0xFB, 0x0B, 0xB3 });
 			this.m_ConnectionPointContainer.FindConnectionPoint(ref tmp, out retVal);
-			this.m_ConnectionPoint = (IConnectionPoint)retVal;
+			this.m_ConnectionPoint = retVal;
 			this.m_aEventSinkHelpers = new ArrayList();
 		}
 

@@ -23,7 +23,7 @@ namespace GarmeVanRuntimeLib {
 			IConnectionPoint retVal;
 			Guid tmp = new Guid(new byte[] { 187, 3, 198, 43, 86, 33, 135, 67, 154, 164, 18, 246, 109, 97, 143, 225 });
 			this.m_ConnectionPointContainer.FindConnectionPoint(ref tmp, out retVal);
-			this.m_ConnectionPoint = (IConnectionPoint)retVal;
+			this.m_ConnectionPoint = retVal;
 			this.m_aEventSinkHelpers = new ArrayList();
 		}
 
