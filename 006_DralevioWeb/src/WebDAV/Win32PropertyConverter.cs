@@ -59,7 +59,7 @@ namespace Dralevio.Web.WebDAV {
             if (attrib_mask == (FileAttributes)0) {
                 return;
             }
-            ak_FileInfo.Attributes = (ak_FileInfo.Attributes & ~attrib_mask) | ((FileAttributes)(le_NewAttributes) & attrib_mask);
+            ak_FileInfo.Attributes = (ak_FileInfo.Attributes & ~attrib_mask) | (le_NewAttributes & attrib_mask);
             if (ak_FileInfo.IsFile) {
                 if (ak_FileInfo.Attributes == 0) {
                     ak_FileInfo.Attributes |= FileAttributes.Normal;

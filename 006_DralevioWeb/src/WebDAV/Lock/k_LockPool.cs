@@ -354,7 +354,7 @@ namespace Dralevio.Web.WebDAV.Lock {
                     BinaryFormatter binary_format = new BinaryFormatter();
 
                     // Free memory for new locks
-                    (mk_LockList as k_Tree<string, k_LockInfo>).Clear();
+                    mk_LockList.Clear();
 
                     int locks_count = (int)binary_format.Deserialize(lock_pool_file);
                     for (int i = 0; i < locks_count; ++i) {
