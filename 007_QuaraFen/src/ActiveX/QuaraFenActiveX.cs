@@ -391,23 +391,23 @@ namespace QuaraFen.ActiveX
 
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == (int)WM_MOUSELEAVE && !this.isMouseOutside)
+            if (m.Msg == WM_MOUSELEAVE && !this.isMouseOutside)
             {
                 MouseCursorHelper.Show();
                 this.isMouseOutside = true;
             }
-            else if (m.Msg == (int)WM_MOUSEFIRST && this.isMouseOutside)
+            else if (m.Msg == WM_MOUSEFIRST && this.isMouseOutside)
             {
                 MouseCursorHelper.Hide();
                 this.isMouseOutside = false;
             }
 
-			if ((m.Msg >= (int)WM_MOUSEFIRST && m.Msg <= (int)WM_MOUSELAST) ||
-			    (m.Msg >= (int)WM_KEYFIRST && m.Msg <= (int)WM_KEYLAST))
+			if ((m.Msg >= WM_MOUSEFIRST && m.Msg <= WM_MOUSELAST) ||
+			    (m.Msg >= WM_KEYFIRST && m.Msg <= WM_KEYLAST))
 			{
 				var parent = GetParent(this.Handle);
 				PostMessage(parent, (uint)m.Msg, m.WParam, m.LParam);
-				if (m.Msg == (int)WM_MOUSEMOVE)
+				if (m.Msg == WM_MOUSEMOVE)
 					base.WndProc(ref m);
 			}
 			else
