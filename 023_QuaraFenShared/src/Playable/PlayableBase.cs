@@ -350,10 +350,10 @@ namespace QuaraFen.Shared.Playable
                 PlaylistItem = storyElement.Item;
                 // Settings are parsed only when the item is a PlaylistItem with a media file, and
                 // only when its custom settings are non-empty.
-                if ((PlaylistItem as PlaylistItem) != null
-                    && (PlaylistItem as PlaylistItem).MediaFile != null)
+                if (PlaylistItem != null
+                    && PlaylistItem.MediaFile != null)
                 {
-                    SetSettingsFromXml((PlaylistItem as PlaylistItem).MediaFile.CustomSettings);
+                    SetSettingsFromXml(PlaylistItem.MediaFile.CustomSettings);
                 }
             }
         }
