@@ -173,7 +173,7 @@ namespace QuaraFen.Shared.Services.SiteRemoteClientMessageLogger
                 {
                     try
                     {
-                        MessageLogService.WriteWithDateTime((short)entry.Type, entry.LogTime, entry.LogLevel, entry.Facility, entry.Text, logParameters);
+                        MessageLogService.WriteWithDateTime(entry.Type, entry.LogTime, entry.LogLevel, entry.Facility, entry.Text, logParameters);
                         batchLogEntries.Add(entry);
                     }
                     catch
