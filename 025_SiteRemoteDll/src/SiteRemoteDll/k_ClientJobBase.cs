@@ -106,7 +106,7 @@ namespace SiteRemoteDll
 
 		protected void SetResult(int ai_Result, int ai_ErrorCode)
 		{
-			SetResult((int)ai_Result, ai_ErrorCode, string.Empty);
+			SetResult(ai_Result, ai_ErrorCode, string.Empty);
 		}
 
 		protected void SetResult(e_Errors ae_Result, int ai_ErrorCode, string as_ErrorMsg)
