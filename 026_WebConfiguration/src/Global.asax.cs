@@ -364,7 +364,7 @@ namespace Web.Configuration
                 return new KeyValuePair<int, string>(lcid, displayName);
             else
                 foreach (KeyValuePair<int, string> pair in FlagLanguages)
-                    if (((int)pair.Key & 0x3ff) == ((int)lcid & 0x3ff))
+                    if ((pair.Key & 0x3ff) == (lcid & 0x3ff))
                         return pair;
 
             return new KeyValuePair<int, string>(-1, null);
