@@ -52,9 +52,7 @@ namespace Dralevio.Ralvofen.ConfigEditor
 				// the second part is absolute.
 				var lpstr_BaseDir     = Path.GetDirectoryName( Assembly.GetEntryAssembly().Location );
 				var lpstr_SubFolder   = (string)this[ "appPath" ];
-				var str_Path          = Path.Combine( lpstr_BaseDir, lpstr_SubFolder );
-				
-				return str_Path;
+				return Path.Combine( lpstr_BaseDir, lpstr_SubFolder );
 			}
 			set
 			{
