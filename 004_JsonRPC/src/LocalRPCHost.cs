@@ -39,9 +39,7 @@ namespace JsonRPC
 
                 var request = (Request)serializer.ReadObject( memoryStream );
             
-                var response = InvokeLocal( request );
-
-                return response;
+                return InvokeLocal( request );
             }
         }
     }

@@ -447,8 +447,7 @@ namespace JsonRPC
                 stream.Position = 0;
                 using (var reader = new StreamReader( stream ))
                 {
-                    var json = reader.ReadToEnd();
-                    return json;
+                    return reader.ReadToEnd();
                 }
             }
         }

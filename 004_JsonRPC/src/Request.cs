@@ -48,8 +48,7 @@ namespace JsonRPC
                 var splitString = Method.Split('.');
 
                 // For example, "A.B.Foo" gives "A.B". A method with no dot gives "".
-                var result = string.Join(".", splitString.Take(splitString.Length - 1).ToArray());
-                return result;
+                return string.Join(".", splitString.Take(splitString.Length - 1).ToArray());
             }
         }
 
@@ -58,8 +57,7 @@ namespace JsonRPC
             get
             {
                 var splitString = Method.Split('.');
-                var result = splitString.Skip(splitString.Length - 1).FirstOrDefault();
-                return result;
+                return splitString.Skip(splitString.Length - 1).FirstOrDefault();
             }
         }
 
