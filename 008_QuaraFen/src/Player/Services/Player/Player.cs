@@ -403,7 +403,7 @@ namespace QuaraFen.Player.Services.Player
             }
 
 
-            CampaignItem item = new CampaignItem
+            return new CampaignItem
                                     {
                                         Id = campaign.PlaylistItem.Idx,
                                         Name = campaign.CampaignData.Campaign.Name,
@@ -416,7 +416,6 @@ namespace QuaraFen.Player.Services.Player
                                         Width = campaign.Width,
                                         Height = campaign.Height
                                     };
-            return item;
         }
 
         public void Stop()
