@@ -18,8 +18,7 @@ namespace Dralevio.Longinus.Common.ContentManagement {
 		public static k_SQLiteContentManager CreateFromDatabasePath(string as_DatabaseFullName) {
 			string ls_ConnectionString = MakeConnectionString(as_DatabaseFullName);
 			// No storage directory is passed, so the base class receives null for it.
-			k_SQLiteContentManager lk_SQLiteContentManager = new k_SQLiteContentManager(ls_ConnectionString, null);
-			return lk_SQLiteContentManager;
+			return new k_SQLiteContentManager(ls_ConnectionString, null);
 		}
 
 		public k_SQLiteContentManager(string as_ConnectionString, string as_StorageDirectory) 
@@ -99,8 +98,7 @@ namespace Dralevio.Longinus.Common.ContentManagement {
 			// insert into tblContentInfo, so on an empty table this query returns no row. seq is
 			// the largest Idx ever handed out, not the row count.
 			string ls_Query = @"SELECT seq FROM sqlite_sequence WHERE name = 'tblContentInfo' LIMIT 1";
-			System.Data.Common.DbCommand lk_Command = CreateCommand(ls_Query);
-			return lk_Command;
+			return CreateCommand(ls_Query);
 		}
 
 		protected override System.Data.Common.DbCommand CreateSelectInfoCommand(string as_Ri) {

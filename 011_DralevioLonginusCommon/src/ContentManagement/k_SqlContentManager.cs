@@ -85,8 +85,7 @@ namespace Dralevio.Longinus.Common.ContentManagement
 		{
 			// The identity last generated on this connection is taken as the row just inserted within the caller's transaction.
 			string ls_CommandText = @"SELECT CAST(@@IDENTITY AS INTEGER)";
-			DbCommand lk_DbCommand = CreateCommand(ls_CommandText);
-			return lk_DbCommand;
+			return CreateCommand(ls_CommandText);
 		}
 
 		protected override DbCommand CreateSelectInfoCommand(string as_Ri)

@@ -95,8 +95,7 @@ namespace Dralevio.Longinus.Common.ContentManagement
 		protected override DbCommand CreateSelectIdentityCommand()
 		{
 			string ls_CommandText = @"SELECT CAST(@@IDENTITY AS INTEGER)";
-			DbCommand lk_SelectIdentityCommand = CreateCommand(ls_CommandText);
-			return lk_SelectIdentityCommand;
+			return CreateCommand(ls_CommandText);
 		}
 
 		protected override DbCommand CreateSelectInfoCommand(string as_Ri)
