@@ -51,8 +51,7 @@ namespace QuaraFen.Shared.Ui.Helper
             {
                 throw new ArgumentException("Does not contain a Run tag.");
             }
-            string subString = newXaml.Substring(0, loc);
-            return subString;
+            return newXaml.Substring(0, loc);
         }
         private static string AppendClosingTag(string xml, string p)
         {

@@ -499,8 +499,7 @@ namespace QuaraFen.Shared.Ui.MarqueeControl
                 NaturalDuration.TotalMilliseconds;
             // With RepeatBehavior.Forever the clock runs past one pass, so the remainder keeps the
             // fraction within the current loop. For example, 25 s into a 10 s loop gives 0.5.
-            double progress = ((currentTime/duration)) % 1.0;
-            return progress;
+            return ((currentTime/duration)) % 1.0;
         }
 
         /// <summary>

@@ -50,8 +50,7 @@ namespace QuaraFen.Shared.Ui.ViewFactory
         {
             // The returned view is the top of the tree; it has already been added to
             // rootContainer.
-            var root = CreateInternal(playable, rootContainer);
-            return root;
+            return CreateInternal(playable, rootContainer);
         }
 
         private IPlayableView CreateInternal(IPlayable playable, UIElementCollection rootContainer)
