@@ -506,9 +506,7 @@ namespace Dralevio.Common
 			fixedName = fixedName.Replace(' ', '_');
 			// Enum.Parse throws ArgumentException when the leftover text is not an enum name; that
 			// exception reaches the caller.
-			var productType = (e_WindowsProductType) Enum.Parse(typeof(e_WindowsProductType), fixedName);
-
-			return productType;
+			return (e_WindowsProductType) Enum.Parse(typeof(e_WindowsProductType), fixedName);
 		}
 
 

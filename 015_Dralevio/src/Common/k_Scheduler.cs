@@ -46,8 +46,7 @@ namespace Dralevio.Common
 
                 // Two entries with the same NextRun are ordered by creation id, so entries never
                 // compare equal and the older one runs first.
-                int li_Result = (int)(ml_Id - ak_Other.ml_Id);
-                return li_Result;
+                return (int)(ml_Id - ak_Other.ml_Id);
             }
 
             #endregion IComparable<k_EventEntry> Members

@@ -119,8 +119,7 @@ namespace Dralevio.Common.Diagnostics
         {
             timeDiff = timeUtc - mr_LastLoadTime;
             // Computed in float, so very long gaps lose precision.
-            float balance = mf_SlopePerInterval * timeDiff.Ticks / ml_TimeAccuracy;
-            return balance;
+            return mf_SlopePerInterval * timeDiff.Ticks / ml_TimeAccuracy;
         }
     }
 }

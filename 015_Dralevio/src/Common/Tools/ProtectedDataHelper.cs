@@ -15,8 +15,7 @@ namespace Dralevio.Common.Tools
             byte[] protectedData = Convert.FromBase64String(protected64String);
             byte[] unprotected = ProtectedData.Unprotect(protectedData, null,
                 DataProtectionScope.LocalMachine);
-            string result = Encoding.Unicode.GetString(unprotected);
-            return result;
+            return Encoding.Unicode.GetString(unprotected);
         }
 
         public static string Protect(string unprotectedString)
@@ -25,8 +24,7 @@ namespace Dralevio.Common.Tools
             byte[] unprotected = Encoding.Unicode.GetBytes(unprotectedString);
             byte[] protectedData = ProtectedData.Protect(unprotected, null,
                 DataProtectionScope.LocalMachine);
-            string result = Convert.ToBase64String(protectedData);
-            return result;
+            return Convert.ToBase64String(protectedData);
         }
     }
 }

@@ -36,8 +36,7 @@ namespace Dralevio.Common.Tools
 
         public static IntPtr FindWindow(string windowClass, string windowName)
         {
-            IntPtr hWnd = User32Lib.FindWindow(windowClass, windowName);
-            return hWnd;
+            return User32Lib.FindWindow(windowClass, windowName);
         }
 
         public static bool SetWindowPosition(IntPtr hWnd, int ai_X, int ai_Y)
