@@ -196,13 +196,11 @@ namespace Dralevio.Longinus.ConfigEditor.GarmeVan
                 filter += '|' + additinalFilter;
             }
 
-            var fileName = _fileSystem.BrowseForFileName(
+            return _fileSystem.BrowseForFileName(
                 filter,
                 title,
                 this.BaseDir,
                 defaultName);
-
-            return fileName;
         }
 
         public string OpenFile(
