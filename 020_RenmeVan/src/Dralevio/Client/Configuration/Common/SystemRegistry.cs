@@ -51,8 +51,7 @@ namespace Dralevio.Client.Configuration.Common
 
             RegistryHive hive = GetHive(baseKeyName);
 
-            RegistryKey baseKey =RegistryKey.OpenBaseKey(hive, view);
-            return baseKey;
+            return RegistryKey.OpenBaseKey(hive, view);
         }
         
         /// <summary>
@@ -65,8 +64,7 @@ namespace Dralevio.Client.Configuration.Common
         {
             string subKeyName;
             RegistryKey baseKey = GetBaseKey(keyName, view,out subKeyName);
-            RegistryKey registryKey = baseKey.OpenSubKey(subKeyName, writable);
-            return registryKey;
+            return baseKey.OpenSubKey(subKeyName, writable);
         }
 
         /// <summary>
@@ -79,8 +77,7 @@ namespace Dralevio.Client.Configuration.Common
         public RegistryKey OpenHiveKey(RegistryHive baseHive, string hiveKeyName, [In, Optional, DefaultParameterValue(false)] bool writable, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey baseKey = RegistryKey.OpenBaseKey(baseHive, view);
-            RegistryKey registryKey = baseKey.OpenSubKey(hiveKeyName, writable);
-            return registryKey;
+            return baseKey.OpenSubKey(hiveKeyName, writable);
         }
 
         /// <summary>
@@ -92,8 +89,7 @@ namespace Dralevio.Client.Configuration.Common
         {
             string subKeyName;
             RegistryKey baseKey = GetBaseKey(keyName, view, out subKeyName);
-            RegistryKey registryKey = baseKey.CreateSubKey(subKeyName);
-            return registryKey;
+            return baseKey.CreateSubKey(subKeyName);
         }
 
         /// <summary>
@@ -105,8 +101,7 @@ namespace Dralevio.Client.Configuration.Common
         public RegistryKey CreateHiveKey(RegistryHive baseHive, string hiveKeyName, [In, Optional, DefaultParameterValue(RegistryView.Default)] RegistryView view)
         {
             RegistryKey baseKey = RegistryKey.OpenBaseKey(baseHive, view);
-            RegistryKey registryKey = baseKey.CreateSubKey(hiveKeyName);
-            return registryKey;
+            return baseKey.CreateSubKey(hiveKeyName);
         }
 
         /// <summary>
@@ -123,8 +118,7 @@ namespace Dralevio.Client.Configuration.Common
                 return defaultValue;
             using (registryKey)
             {
-                object obj = registryKey.GetValue(valueName, defaultValue);
-                return obj;
+                return registryKey.GetValue(valueName, defaultValue);
             }
         }
 
@@ -143,8 +137,7 @@ namespace Dralevio.Client.Configuration.Common
                 return null;
             using (registryKey)
             {
-                object obj = registryKey.GetValue(valueName, defaultValue);
-                return obj;
+                return registryKey.GetValue(valueName, defaultValue);
             }
         }
 
@@ -160,8 +153,7 @@ namespace Dralevio.Client.Configuration.Common
                 return null;
             using (registryKey)
             {
-                IEnumerable enumerable = registryKey.GetValueNames().ToArrayList();
-                return enumerable;
+                return registryKey.GetValueNames().ToArrayList();
             }
         }
 
@@ -178,8 +170,7 @@ namespace Dralevio.Client.Configuration.Common
                 return null;
             using (registryKey)
             {
-                IEnumerable enumerable = registryKey.GetValueNames().ToArrayList();
-                return enumerable;
+                return registryKey.GetValueNames().ToArrayList();
             }
         }
 
@@ -195,8 +186,7 @@ namespace Dralevio.Client.Configuration.Common
                 return null;
             using (registryKey)
             {
-                IEnumerable enumerable = registryKey.GetSubKeyNames().ToArrayList();
-                return enumerable;
+                return registryKey.GetSubKeyNames().ToArrayList();
             }
         }
 
@@ -213,8 +203,7 @@ namespace Dralevio.Client.Configuration.Common
                 return null;
             using (registryKey)
             {
-                IEnumerable enumerable = registryKey.GetSubKeyNames().ToArrayList();
-                return enumerable;
+                return registryKey.GetSubKeyNames().ToArrayList();
             }
         }
 
