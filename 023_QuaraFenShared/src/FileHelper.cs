@@ -15,8 +15,7 @@ namespace QuaraFen.Shared
             // empty path yields one empty component, never zero.
             var tmp = path.TrimStart('/');
             path = tmp.TrimEnd('/');
-            var pathComponents = path.Split('/');
-            return pathComponents;
+            return path.Split('/');
         }
 
         public static string GetParentPath(string path)

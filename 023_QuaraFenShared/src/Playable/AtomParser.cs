@@ -24,8 +24,7 @@ namespace QuaraFen.Shared.Playable
             XDocument recruiterDataDoc = XDocument.Parse(xmlContent);
 
             // Throws when no Atom feed element exists; CanParse relies on that exception.
-            var feedElement = recruiterDataDoc.Descendants(atomNamespace + "feed").First();
-            return feedElement;
+            return recruiterDataDoc.Descendants(atomNamespace + "feed").First();
         }
 
         private Feed CreateFeedFromXML(string xmlContent)
@@ -59,8 +58,7 @@ namespace QuaraFen.Shared.Playable
         {
             // Entries are looked up in the feed element's default namespace, while the other
             // fields use the Atom namespace.
-            var entryItems = from e in feedElement.Descendants(feedElement.GetDefaultNamespace() + "entry") select e;
-            return entryItems;
+            return from e in feedElement.Descendants(feedElement.GetDefaultNamespace() + "entry") select e;
         }
         /// <summary>
         /// Takes the first matching descendant at any depth and returns an empty string when there

@@ -37,9 +37,7 @@ namespace QuaraFen.Shared.Playable
             var ms = new MemoryStream();
             serializer.WriteObject(ms, originalSettings);
             ms.Position = 0;
-            var clonedSettings = serializer.ReadObject(ms) as IPlayableSettings;
-
-            return clonedSettings;
+            return serializer.ReadObject(ms) as IPlayableSettings;
         }
 
         /// <summary>
@@ -252,8 +250,7 @@ namespace QuaraFen.Shared.Playable
             {
                 // Any deserialisation error yields null, which CheckSettingsObject then replaces
                 // with defaults.
-                var playableSettings = serializer.ReadObject(reader, false) as IPlayableSettings;
-                return playableSettings;
+                return serializer.ReadObject(reader, false) as IPlayableSettings;
             }
             catch { return null; }
         }

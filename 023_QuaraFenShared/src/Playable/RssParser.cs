@@ -70,8 +70,7 @@ namespace QuaraFen.Shared.Playable
 
         private IEnumerable<XElement> GetItems(XElement parent)
         {
-            var itemItems = from e in parent.Descendants(parent.GetDefaultNamespace() + "item") select e;
-            return itemItems;
+            return from e in parent.Descendants(parent.GetDefaultNamespace() + "item") select e;
         }
 
         private string GetSingleItemContent(XElement parent, XName elementName)

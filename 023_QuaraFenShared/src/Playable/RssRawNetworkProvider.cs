@@ -62,8 +62,7 @@ namespace QuaraFen.Shared.Playable
 			{
 				allBytes = allBytes.Skip(3).ToArray();
 			}
-			string data = encoding.GetString(allBytes, 0, allBytes.Length);
-			return data;
+			return encoding.GetString(allBytes, 0, allBytes.Length);
 		}
 
 		private Encoding ExtractEncoding(string contentType)
