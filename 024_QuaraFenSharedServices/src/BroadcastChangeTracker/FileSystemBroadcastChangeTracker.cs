@@ -62,12 +62,10 @@ namespace QuaraFen.Shared.Services.BroadcastChangeTracker
                 // The newest file is picked by last write time. FirstOrDefault gives null on an
                 // empty folder, while a failure gives an empty string, and the setter treats both
                 // as "no broadcast".
-                var f = Directory
+                return Directory
                     .GetFiles(CurrentBroadcastDataPath, "*.xml", SearchOption.TopDirectoryOnly)
                     .OrderByDescending(file => File.GetLastWriteTimeUtc(file).Ticks)
                     .FirstOrDefault();
-
-                return f;
             }
             catch
             {
@@ -154,14 +152,12 @@ namespace QuaraFen.Shared.Services.BroadcastChangeTracker
                     )
                     .Where(i => i != null);
 
-            var currentInfo = taskInfos
+            return taskInfos
                 .GroupBy(i => i.StartTime)
                 .OrderBy(g => g.Key)
                 .Select(g => g.OrderBy(i => i.Priority))
                 .Select(o => o.First())
                 .FirstOrDefault();
-
-            return currentInfo;
         }
 
         private FileSystemWatcher fileSystemWatcher;

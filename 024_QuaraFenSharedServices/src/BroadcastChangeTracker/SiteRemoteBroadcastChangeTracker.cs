@@ -501,9 +501,7 @@ namespace QuaraFen.Shared.Services.BroadcastChangeTracker
             }
 
             // A synchronized entry whose XML is not on disk yet counts as having no broadcast.
-            var result = File.Exists(broadcastXmlPath);
-
-            return result;
+            return File.Exists(broadcastXmlPath);
         }
 
         private CampaignScheduleTaskInfo GetScheduleTaskInfo(Playlist playlist)

@@ -54,9 +54,7 @@ namespace QuaraFen.Shared.Services.Playables
         public IPlayable Create(PlaylistItem playlistItem, TimeSpan startTimeOffset)
         {
             StoryboardElement element = CreateStoryboardElementFromPlaylistItem(playlistItem, startTimeOffset);
-            IPlayable playable = CreatePlayableFromStoryboardElement(element);
-
-            return playable;
+            return CreatePlayableFromStoryboardElement(element);
         }
 
         /// <summary>
@@ -231,7 +229,7 @@ namespace QuaraFen.Shared.Services.Playables
             }
 
 
-            var element = new StoryboardElement()
+            return new StoryboardElement()
             {
                 Tag = new CampaignPlayable.Data
                 {
@@ -245,8 +243,6 @@ namespace QuaraFen.Shared.Services.Playables
                 Duration = TimeSpan.FromSeconds(totalDurationInSeconds) - startTimeOffset,
                 PlayableName = "Campaign"
             };
-
-            return element;
         }
 
         private StoryboardElement CreateStoryboardElementFromPlayList(Playlist playList, TimeSpan startTimeOffset)
@@ -258,7 +254,7 @@ namespace QuaraFen.Shared.Services.Playables
                 channelDurationInSeconds = playables.Max(
                     e => e.StartTimeSpan.TotalSeconds + e.Duration.TotalSeconds);
 
-            var playableElement = new StoryboardElement()
+            return new StoryboardElement()
             {
                 Name = playList.Name,
                 Tag = playables,
@@ -266,8 +262,6 @@ namespace QuaraFen.Shared.Services.Playables
                 Duration = TimeSpan.FromSeconds(channelDurationInSeconds) - startTimeOffset,
                 PlayableName = "Playlist"
             };
-
-            return playableElement;
         }
 
         private StoryboardElement CreateStoryboardElementFromPlaylistItem(PlaylistItem item, TimeSpan startTimeOffset)

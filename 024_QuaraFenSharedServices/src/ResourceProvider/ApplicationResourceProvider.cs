@@ -99,8 +99,7 @@ namespace QuaraFen.Shared.Services.ResourceProvider
 
             // The stream is not disposed here, so the caller's object graph owns any lazy reads
             // from it.
-            var xamlObj = XamlReader.Load(stream);
-            return xamlObj;
+            return XamlReader.Load(stream);
         }
 
         public object GetXamlObject(string relativeUri)

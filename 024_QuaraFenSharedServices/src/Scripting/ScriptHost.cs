@@ -81,9 +81,7 @@ namespace QuaraFen.Shared.Services.Scripting
             // scripts can import their namespaces from the first Execute.
             LoadSystemAssemblies();
 
-            var engine = Python.GetEngine(runtime);
-
-            return engine;
+            return Python.GetEngine(runtime);
             
         }
 
