@@ -147,8 +147,7 @@ namespace Web.Configuration
         {
             get
             {
-                var siteCashDevices = SiteCashPluginData.LoadDevices();
-                return siteCashDevices;
+                return SiteCashPluginData.LoadDevices();
             }
         }
   

@@ -151,12 +151,11 @@ namespace Web.Configuration.Controllers
 					ViewBag.UpdateAvailable = true;
 			}
 			catch { }
-			var json = Json(new
+			return Json(new
 			{
 				update = updateInfo,
 				current = versionInfo
 			});
-			return json;
 		}
 
 		private String ByteArrayToString(byte[] arr)
