@@ -283,12 +283,13 @@ namespace MSXML2
         }
 
         /// <summary>The last loadXML's parse error; its code is 0 after a good parse.</summary>
-        public IXMLDOMParseError parseError { get; private set; } = new IXMLDOMParseError();
+        public IXMLDOMParseError parseError { get { return mk_ParseError; } }
+        XMLDOMParseError mk_ParseError = new XMLDOMParseError();
 
         /// <summary>Parses the text; false on a parse error, as MSXML does.</summary>
         public bool loadXML(string bstrXML)
         {
-            parseError = new IXMLDOMParseError();
+            mk_ParseError = new XMLDOMParseError();
             try
             {
                 Doc.LoadXml(bstrXML);
@@ -296,7 +297,7 @@ namespace MSXML2
             }
             catch (XmlException e)
             {
-                parseError.errorCode = e.HResult;
+                mk_ParseError.errorCode = e.HResult;
                 return false;
             }
         }
@@ -304,7 +305,12 @@ namespace MSXML2
         public void save(object destination) { Doc.Save(Convert.ToString(destination)); }
     }
 
-    public class IXMLDOMParseError
+    public interface IXMLDOMParseError
+    {
+        int errorCode { get; }
+    }
+
+    class XMLDOMParseError : IXMLDOMParseError
     {
         public int errorCode { get; internal set; }
     }
