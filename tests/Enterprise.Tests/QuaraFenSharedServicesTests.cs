@@ -235,6 +235,16 @@ namespace Enterprise.Tests
             Assert.True( next.Completed );
             Assert.Equal( new[] { "sale.mp4", "hours.png" }, seen.Select( p => p.Description ) );
             Assert.Equal( new[] { 1, 2 }, seen.Select( p => (int) p.Total ) );
+
+            // A job added after a job's completion is reported, before the queue has taken that job
+            // off, runs next; the finished one isn't run again.
+            var third = new ServicesTestOperation( container );
+            var fourth = new ServicesTestOperation( container );
+            thread.Run( () => { queue.Add( queue.CreateJob( third, "menu.png" ) ); return 0; } );
+            Assert.True( third.Started.Wait( 5000 ) );
+            thread.Run( () => { third.Complete(); thread.Dispatcher.BeginInvoke( DispatcherPriority.Normal, new Action( () => queue.Add( queue.CreateJob( fourth, "logo.png" ) ) ) ); return 0; } );
+            Assert.True( fourth.Started.Wait( 5000 ) );
+            fourth.Complete();
         }
 
         [Fact]

@@ -99,12 +99,13 @@ namespace QuaraFen.Shared.Services.JobQueueService
 
                 AsyncOperationCallback operationCallback = (asyncOp) =>
                 {
-                    // Cleared on the completing thread before the dispatcher call, so a queue
-                    // change in between may start a job early.
-                    executingJob = null;
                     this.ThreadDispatcher.BeginInvoke(DispatcherPriority.Normal,
                         new Action(() =>
                         {
+                            // Cleared here, where the finished job is taken off, so a queue change
+                            // before this can't start that job again.
+                            executingJob = null;
+
                             // Completed jobs are removed on the dispatcher thread because the
                             // collection raises change events; cancelled ones stay in place.
                             if (job.Operation.CompletionStatus != CompletionStatus.Cancelled)
