@@ -198,7 +198,7 @@ namespace JsonRPC
 
         /// <summary>
         /// The handler may set accepted to false, and then the socket is closed before it gets an
-        /// id.
+        /// id, and the next accept starts.
         /// </summary>
         private void ProcessAccept( SocketAsyncEventArgs e )
         {
@@ -216,6 +216,7 @@ namespace JsonRPC
                 if (!clientAccepted)
                 {
                     socket.Dispose();
+                    StartAccept();
                     return;
                 }
 

@@ -55,6 +55,10 @@ namespace Enterprise.Tests
                 server.OnClientConnected += ( s, id ) => connectedIds.Add( id );
                 server.OnClientDisconnected += ( s, id, byError ) => disconnected.Add( id );
                 server.OnMessageReceived += ( s, id, text ) => atServer.Add( id + ":" + text );
+                // The first connection is turned away; the server goes on accepting.
+                int connecting = 0;
+                server.OnClientConnecting += ( object s, Socket socket, ref bool accepted ) => accepted = Interlocked.Increment( ref connecting ) > 1;
+                var refused = new TcpClient( "127.0.0.1", server.Port );
 
                 var atFirst = new BlockingCollection<string>();
                 var atSecond = new BlockingCollection<string>();
@@ -89,6 +93,7 @@ namespace Enterprise.Tests
                 Assert.True( disconnected.TryTake( out gone, 5000 ) );
                 Assert.Equal( firstId, gone );
                 second.Dispose();
+                refused.Close();
             }
         }
 
