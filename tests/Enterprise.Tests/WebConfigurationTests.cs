@@ -283,6 +283,8 @@ namespace Enterprise.Tests
 
                 // A new currency is read from the system's settings just written.
                 Assert.Contains("\"currency\":\"$\",\"isosymbol\":\"USD\",\"digits\":2,\"placement\":0,\"locale\":1033", Post("/System/SetFormatData", "isNew=true&" + system).Text);
+                // A locale whose sublanguage isn't the default one keeps it: British English pays in pounds.
+                Assert.Contains("\"isosymbol\":\"GBP\",\"digits\":2,\"placement\":0,\"locale\":2057", Post("/System/SetFormatData", "isNew=true&" + system.Replace("locale=1033", "locale=2057")).Text);
             }
             finally
             {

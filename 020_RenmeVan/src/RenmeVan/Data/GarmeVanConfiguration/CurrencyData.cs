@@ -48,8 +48,9 @@ namespace RenmeVan.Data.GarmeVanConfiguration
                 _localeFromRegistry = HexToInt(registry.ReadValue(@"HKEY_CURRENT_USER\Control Panel\International", "Locale", 0x00000400));
             }
 
-            // OR with 0x400 sets that bit in the LCID before the culture is built from it.
-            locale = _localeFromRegistry | 0x00000400;
+            // A language id without a sublanguage gets the default one (0x400) before the culture
+            // is built from it; an id with a sublanguage is kept.
+            locale = (_localeFromRegistry & 0xFC00) == 0 ? _localeFromRegistry | 0x00000400 : _localeFromRegistry;
             // The culture has to be in place before symbol, placement and digits are set, because
             // their setters write into CurrencyUICulture.NumberFormat.
             System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(locale);
