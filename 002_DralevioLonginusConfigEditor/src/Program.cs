@@ -78,10 +78,10 @@ namespace Dralevio.Longinus.ConfigEditor
 
                 string icon = settings.Icon;
 
-                // Kiosk security is switched off before the form exists. Only OnMainFormClosed
-                // switches it back on.
-                GarmeVanUtilities.DisableSKSecurity();
+                // Kiosk security is switched off after the icon is loaded and before the form
+                // exists. Only OnMainFormClosed switches it back on.
                 var iconToSet = (!string.IsNullOrEmpty(icon)) ? LoadIcon(icon, root.System.Environment) : Properties.Resources.App;
+                GarmeVanUtilities.DisableSKSecurity();
                 _mainForm = new MainForm(settings.MinSize, settings.MaxSize, iconToSet, settings.TopMost) { ScriptingRoot = root };
                 root.Dialog = _mainForm;
                 _mainForm.Load += OnMainFormLoad;

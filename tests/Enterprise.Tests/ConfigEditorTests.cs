@@ -196,8 +196,13 @@ namespace Enterprise.Tests
 
         static Dictionary<string, string> RunProgram(params string[] args)
         {
+            return RunProgramWithConfig(Path.Combine(Path.GetDirectoryName(Program), "ConfigEditor.exe.config"), args);
+        }
+
+        static Dictionary<string, string> RunProgramWithConfig(string config, params string[] args)
+        {
             string bin = Path.GetDirectoryName(Program);
-            AppDomain domain = AppDomain.CreateDomain("ConfigEditor", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = Path.Combine(bin, "ConfigEditor.exe.config") });
+            AppDomain domain = AppDomain.CreateDomain("ConfigEditor", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
             try
             {
                 domain.SetData("args", args);
@@ -238,7 +243,14 @@ namespace Enterprise.Tests
                 main.Close();
             };
             timer.Start();
-            typeof(Dralevio.Longinus.ConfigEditor.Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { AppDomain.CurrentDomain.GetData("args") });
+            try
+            {
+                typeof(Dralevio.Longinus.ConfigEditor.Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { AppDomain.CurrentDomain.GetData("args") });
+            }
+            catch (TargetInvocationException e)
+            {
+                notes.Add("error=" + e.InnerException.GetType().Name);
+            }
             notes.Add("closed=" + Registry.GetValue(GarmeVanKey, "SecurityDisabled", null));
             AppDomain.CurrentDomain.SetData("notes", notes.ToArray());
         }
@@ -259,6 +271,13 @@ namespace Enterprise.Tests
             Assert.Equal("guid=6f1c", notes["sent"]);
             Assert.Equal("True True", notes["root"]);
             Assert.Equal("1", notes["security"]);
+            Assert.False(notes.ContainsKey("error"));
+
+            // An icon that can't be loaded ends the start before the window, with kiosk security still on.
+            SetValue(GarmeVanKey + "|SecurityDisabled", 0);
+            notes = RunProgramWithConfig(Write("NoIcon.config", File.ReadAllText(Path.Combine(Path.GetDirectoryName(Program), "ConfigEditor.exe.config")).Replace("topMost=\"true\"", "topMost=\"true\" icon=\"" + Path.Combine(dir, "none.ico") + "\"")));
+            Assert.True(notes.ContainsKey("error"));
+            Assert.Equal("0", notes["closed"]);
         }
 
         [Fact]
