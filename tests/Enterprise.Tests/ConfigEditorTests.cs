@@ -424,6 +424,16 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void RegistryValuesAreReadWithTheCallersDefault()
+        {
+            dynamic registry = External().System.Registry;
+            SetValue(GarmeVanKey + "|LastCfg", "a.skcfg");
+            Assert.Equal("a.skcfg", registry.ReadHiveValue(RegistryHive.LocalMachine, @"SOFTWARE\DRALEVIO\GarmeVan", "LastCfg", "none"));
+            Assert.Equal("none", registry.ReadHiveValue(RegistryHive.LocalMachine, @"SOFTWARE\DRALEVIO\Missing", "LastCfg", "none"));
+            Assert.Equal("none", registry.ReadValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\DRALEVIO\Missing", "LastCfg", "none"));
+        }
+
+        [Fact]
         public void TheConnectionCheckCallsBackAndTheProxySettingsAreRead()
         {
             dynamic network = External().System.Network;

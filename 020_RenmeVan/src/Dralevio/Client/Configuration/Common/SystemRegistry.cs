@@ -134,7 +134,7 @@ namespace Dralevio.Client.Configuration.Common
         {
             RegistryKey registryKey = OpenHiveKey(baseHive, hiveKeyName, false, view);
             if (registryKey == null)
-                return null;
+                return defaultValue;
             using (registryKey)
             {
                 return registryKey.GetValue(valueName, defaultValue);
