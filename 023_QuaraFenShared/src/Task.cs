@@ -250,7 +250,7 @@ namespace QuaraFen.Shared
                         date = date.Date.AddSeconds(-1);
                     }
 
-                    if (end.HasValue && date < this.StartTime)
+                    if (date < this.StartTime)
                     {
                         return null;
                     }

@@ -216,6 +216,9 @@ namespace Enterprise.Tests
             Assert.Equal( new DateTime( 2030, 1, 14, 8, 0, 0 ), afterFriday.StartTime );
             Assert.Null( task.GetTaskResult( new DateTime( 2030, 1, 12, 9, 0, 0 ) ) );
             Assert.Null( task.GetTaskResult( new DateTime( 2030, 1, 21, 9, 0, 0 ), Task.SearchDirection.Next ) );
+            // Weekdays only, from a Saturday on, with no end: a search back from Sunday finds nothing.
+            var fromSaturday = new Task { PlayListItem = summer, StartTime = new DateTime( 2030, 1, 5, 8, 0, 0 ), Duration = TimeSpan.FromMinutes( 15 ), ForbiddenWeekDays = new[] { DayOfWeek.Saturday, DayOfWeek.Sunday } };
+            Assert.Null( fromSaturday.GetTaskResult( new DateTime( 2030, 1, 6, 12, 0, 0 ), Task.SearchDirection.Previous ) );
             Assert.Equal( new DateTime( 2030, 1, 20, 10, 0, 0 ), CampaignScheduleTaskCreator.GetEndTimeOfLastSchedule( new Playlist { PlaylistItems = new List<PlaylistItem> { summer } } ) );
         }
 
