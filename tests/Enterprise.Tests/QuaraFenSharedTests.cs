@@ -408,6 +408,8 @@ namespace Enterprise.Tests
             var ticker = (TickerTextPlayableSettings) helper.GetPlayableSettingsFromXml( xml );
             Assert.Equal( "Open at nine", ticker.Text );
             Assert.Equal( ScrollDirection.RightToLeft, ticker.ScrollDirection );
+            // Settings of a playable that isn't installed give none.
+            Assert.Null( helper.GetPlayableSettingsFromXml( "<Settings><PlayableSettingsName>Flash</PlayableSettingsName></Settings>" ) );
             Assert.True( helper.DoesPlayableRequireWebBrowser( helper.GetPlayableSettingsAsXml( new WebPagePlayableSettings() ) ) );
             Assert.False( helper.DoesPlayableRequireWebBrowser( xml ) );
 

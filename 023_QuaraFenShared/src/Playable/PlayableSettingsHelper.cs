@@ -244,12 +244,12 @@ namespace QuaraFen.Shared.Playable
         {
             // Rewound because the name lookup has already read the stream.
             stream.Position = 0;
-            DataContractSerializer serializer = new DataContractSerializer(playableSettingsType);
             var reader = XmlDictionaryReader.CreateTextReader(stream, XmlDictionaryReaderQuotas.Max);
             try
             {
-                // Any deserialisation error yields null, which CheckSettingsObject then replaces
-                // with defaults.
+                // Any deserialisation error, or no settings type under the name, yields null,
+                // which CheckSettingsObject then replaces with defaults.
+                DataContractSerializer serializer = new DataContractSerializer(playableSettingsType);
                 return serializer.ReadObject(reader, false) as IPlayableSettings;
             }
             catch { return null; }
