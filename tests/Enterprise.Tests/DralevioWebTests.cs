@@ -403,6 +403,8 @@ namespace Enterprise.Tests
             string ls_Data = Path.Combine(Path.GetTempPath(), "webdav-restart-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(ls_Data);
             File.WriteAllText(Path.Combine(ls_Data, "a.txt"), "a");
+            // A stored name space with its prefix, which this run doesn't use.
+            File.WriteAllText(Path.Combine(ls_Data, ".propnamecache"), "<Convertes><Converters><Converter Namespace=\"urn:other\" Prefix=\"O\"><PropertyNames /></Converter></Converters></Convertes>");
             using (var lk_Site = new WebDavSite(ls_Data))
             {
                 Assert.Equal(207, SendTo(lk_Site, "PROPPATCH", "/a.txt", Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><D:propertyupdate xmlns:D=\"DAV:\" xmlns:Z=\"urn:test\"><D:set><D:prop><Z:color>red</Z:color></D:prop></D:set></D:propertyupdate>"), null).Status);
@@ -413,6 +415,7 @@ namespace Enterprise.Tests
                 Assert.Equal(423, SendTo(lk_Site, "PUT", "/a.txt", Encoding.UTF8.GetBytes("b"), "text/plain").Status);
                 Assert.Contains("<Z:color>red</Z:color>", SendTo(lk_Site, "PROPFIND", "/a.txt", Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><D:propfind xmlns:D=\"DAV:\" xmlns:Z=\"urn:test\"><D:prop><Z:color/></D:prop></D:propfind>"), null, "Depth", "0").Text);
             }
+            Assert.Contains("Prefix=\"O\"", File.ReadAllText(Path.Combine(ls_Data, ".propnamecache")));
         }
 
         [Fact]

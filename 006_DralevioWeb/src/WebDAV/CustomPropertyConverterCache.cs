@@ -81,6 +81,7 @@ namespace Dralevio.Web.WebDAV
 				valueToStore.Converters = converters.Values.Select(converter => new CustomPropertyConvertersData.Converter
 				{
 					Namespace = converter.Namespace,
+					Prefix = converter.Prefix,
 					PropertyNames = converter.PropertyNames.Select(prop => new CustomPropertyConvertersData.Converter.PropertyName
 					{
 						Name = prop.Key,
