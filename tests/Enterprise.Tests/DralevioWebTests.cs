@@ -314,6 +314,10 @@ namespace Enterprise.Tests
 
             var lk_ReadOnly = Send("PROPPATCH", ls_File, "<?xml version=\"1.0\"?><D:propertyupdate xmlns:D=\"DAV:\"><D:set><D:prop><D:getetag>x</D:getetag></D:prop></D:set></D:propertyupdate>");
             Assert.Contains("409 Conflict", lk_ReadOnly.Text);
+
+            // The creation date in the form that PROPFIND gives it (this file system keeps no creation date).
+            var lk_Created = Send("PROPPATCH", ls_File, "<?xml version=\"1.0\"?><D:propertyupdate xmlns:D=\"DAV:\"><D:set><D:prop><D:creationdate>2030-01-07T08:00:00Z</D:creationdate></D:prop></D:set></D:propertyupdate>");
+            Assert.Contains("<D:creationdate /></d:prop><d:status>HTTP/1.1 200 OK", lk_Created.Text);
         }
 
         [Fact]

@@ -268,7 +268,8 @@ namespace Dralevio.Web.WebDAV
       }
       switch ((e_Property)ae_Property) {
         case e_Property.creationdate:
-          ak_FileInfo.CreationTimeUtc = DateTime.ParseExact(as_Value, "r", DateTimeFormatInfo.InvariantInfo);
+          // The ISO 8601 form that TryWriteProperty writes, or the RFC 1123 form of the other dates.
+          ak_FileInfo.CreationTimeUtc = DateTime.ParseExact(as_Value, new[] { "yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'", "r" }, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None);
           break;
 
         case e_Property.getlastmodified:
