@@ -833,9 +833,11 @@ namespace SiteCashPlugin
 				mk_Transactions.Clear();
 			}
 
-			// Blocks until the current transaction completes; that completion is marshaled to the
-			// mk_Control thread.
-			mk_Idle.WaitOne();
+			// Waits until the current transaction completes; that completion is marshaled to the
+			// mk_Control thread, so its messages are pumped while waiting in case this is that
+			// thread.
+			while (!mk_Idle.WaitOne(50))
+				Application.DoEvents();
 
 			CleanUp();
 
