@@ -138,15 +138,18 @@ namespace cct900
 		{
 			foreach(k_DeviceConfig lk_DevConf in mk_DeviceConfigs)
 			{// save all configurations
-				// A device that fails to save is skipped, and the remaining devices are still
-				// written.
+				// A device that fails to save is skipped (its partly written element removed), and
+				// the remaining devices are still written.
+				IXMLDOMNode lk_DevNode = null;
 				try
 				{
 					// Device elements are indented by 3 tabs and their children by 4.
-					lk_DevConf.Save(AddNode(ak_Root, "device", null, 3), 4);
+					lk_DevConf.Save(lk_DevNode = AddNode(ak_Root, "device", null, 3), 4);
 				}
 				catch(Exception)
 				{
+					if (lk_DevNode != null)
+						ak_Root.removeChild(lk_DevNode);
 				}
 			}
 		}
