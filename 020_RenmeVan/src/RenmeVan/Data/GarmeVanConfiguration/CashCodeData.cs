@@ -161,9 +161,8 @@ namespace RenmeVan.Data.GarmeVanConfiguration
             bill = new BillData[23];
             for (int i = 0; i < 23; i++)
             {
-                // Every slot gets index 0, so the bills cannot be told apart by index until it is
-                // set.
-                bill[i] = new BillData(){index = 0};   
+                // Each slot gets its position in the array as its index.
+                bill[i] = new BillData(){index = i};   
             }
 
 
