@@ -26,19 +26,19 @@ namespace Enterprise.Tests
     /// </summary>
     public class SiteRemoteTests : IDisposable
     {
-        /// <summary>The kiosk's domain: its configuration names the service stand-in on a free port (Mono reads the settings once).</summary>
-        static readonly Lazy<AppDomain> kioskDomain = new Lazy<AppDomain>(() =>
+        /// <summary>
+        /// Runs the test in a kiosk domain of its own, whose configuration names the service
+        /// stand-in on a free port (Mono reads the settings once per domain). A port of its own:
+        /// Mono's net.tcp client now and then waits for ever on a host reopened on the same port.
+        /// </summary>
+        static void InKiosk(string test)
         {
             string address = "net.tcp://127.0.0.1:" + JsonRpcTests.FreePort() + "/SrcService";
             var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };
             setup.ConfigurationFile = QuaraFenSharedTests.WriteTemp("<configuration><appSettings><add key=\"" + k_SrcServiceAddress.SettingName + "\" value=\"" + address + "\" /></appSettings></configuration>");
-            return AppDomain.CreateDomain("kiosk", null, setup);
-        });
-
-        static void InKiosk(string test)
-        {
-            kioskDomain.Value.SetData("test", test);
-            kioskDomain.Value.DoCallBack(RunInKiosk);
+            AppDomain kioskDomain = AppDomain.CreateDomain("kiosk", null, setup);
+            kioskDomain.SetData("test", test);
+            kioskDomain.DoCallBack(RunInKiosk);
         }
 
         static void RunInKiosk()
