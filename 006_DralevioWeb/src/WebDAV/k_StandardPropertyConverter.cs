@@ -50,6 +50,8 @@ namespace Dralevio.Web.WebDAV
     // Every DAV: property is live, so none can be removed.
     private static readonly IEnumerable<Dralevio.Common.FileSystem.e_FileProperty> mk_NonRemovableProperties =
       Enum.GetValues(typeof(e_Property)).Cast<e_Property>().Select(ae_Property => (e_FileProperty)(ushort)ae_Property).ToArray();
+    // The ISO 8601 form of creationdate, as it is written and read.
+    private const string CreationDateFormat = "yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'";
 
 
     public k_StandardPropertyConverter(IFileSystemSource ak_Source)
@@ -156,7 +158,7 @@ namespace Dralevio.Web.WebDAV
                                         Namespace,
                                         ab_WriteNameOnly
                                           ? null
-                                          : ak_FileInfo.CreationTimeUtc.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'",
+                                          : ak_FileInfo.CreationTimeUtc.ToString(CreationDateFormat,
                                                                                   DateTimeFormatInfo.InvariantInfo));
           break;
         case e_Property.getlastaccessed:
@@ -268,8 +270,8 @@ namespace Dralevio.Web.WebDAV
       }
       switch ((e_Property)ae_Property) {
         case e_Property.creationdate:
-          // The ISO 8601 form that TryWriteProperty writes, or the RFC 1123 form of the other dates.
-          ak_FileInfo.CreationTimeUtc = DateTime.ParseExact(as_Value, new[] { "yyyy'-'MM'-'dd'T'HH':'mm':'ss'Z'", "r" }, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None);
+          // The form that TryWriteProperty writes, or the RFC 1123 form of the other dates.
+          ak_FileInfo.CreationTimeUtc = DateTime.ParseExact(as_Value, new[] { CreationDateFormat, "r" }, DateTimeFormatInfo.InvariantInfo, DateTimeStyles.None);
           break;
 
         case e_Property.getlastmodified:
