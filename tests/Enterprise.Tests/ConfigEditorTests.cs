@@ -193,10 +193,11 @@ namespace Enterprise.Tests
         /// </summary>
         /// <summary>ConfigEditor.exe in the tests' folder (not the runner's shadow copy).</summary>
         static readonly string Program = new Uri(typeof(MainForm).Assembly.CodeBase).LocalPath;
+        static readonly string ProgramConfig = Program + ".config";
 
         static Dictionary<string, string> RunProgram(params string[] args)
         {
-            return RunProgramWithConfig(Path.Combine(Path.GetDirectoryName(Program), "ConfigEditor.exe.config"), args);
+            return RunProgramWithConfig(ProgramConfig, args);
         }
 
         static Dictionary<string, string> RunProgramWithConfig(string config, params string[] args)
@@ -275,7 +276,7 @@ namespace Enterprise.Tests
 
             // An icon that can't be loaded ends the start before the window, with kiosk security still on.
             SetValue(GarmeVanKey + "|SecurityDisabled", 0);
-            notes = RunProgramWithConfig(Write("NoIcon.config", File.ReadAllText(Path.Combine(Path.GetDirectoryName(Program), "ConfigEditor.exe.config")).Replace("topMost=\"true\"", "topMost=\"true\" icon=\"" + Path.Combine(dir, "none.ico") + "\"")));
+            notes = RunProgramWithConfig(Write("NoIcon.config", File.ReadAllText(ProgramConfig).Replace("topMost=\"true\"", "topMost=\"true\" icon=\"" + Path.Combine(dir, "none.ico") + "\"")));
             Assert.True(notes.ContainsKey("error"));
             Assert.Equal("0", notes["closed"]);
         }
