@@ -688,8 +688,8 @@ namespace Keyboard_Remapper
         }
 
         /// <summary>
-        /// Returns true only when the user cancels the unsaved-changes prompt. Otherwise, if a
-        /// saved file is open but not active, offers to activate it before the form closes.
+        /// Returns true only when the user cancels the unsaved-changes prompt or its save. Otherwise,
+        /// if a saved file is open but not active, offers to activate it before the form closes.
         /// </summary>
         private bool CheckForSaveAndActivate()
         {
@@ -711,8 +711,8 @@ namespace Keyboard_Remapper
 
         
         /// <summary>
-        /// Returns true only for Cancel. No discards the changes; Yes saves to CurrentFile, or asks
-        /// for a name when there is none.
+        /// Returns true for Cancel, and for Yes when the name asked for is cancelled. No discards
+        /// the changes; Yes saves to CurrentFile, or asks for a name when there is none.
         /// </summary>
         private bool CheckForSave()
         {
@@ -727,7 +727,7 @@ namespace Keyboard_Remapper
                 if (lk_Result == DialogResult.Yes)
                 {
                     if (string.IsNullOrEmpty(CurrentFile))
-                        SaveFile();
+                        return !SaveFile();
                     else
                         SaveFile(false, CurrentFile);
                 }

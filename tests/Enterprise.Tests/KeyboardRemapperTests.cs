@@ -258,6 +258,12 @@ namespace Enterprise.Tests
                 "122|False|False|False|True|14|Run||" + dir + "/ding.wav",
                 Blank }, Rows() );
 
+            // Closing asks to save; cancelling the name asked for keeps the window open.
+            Answer( "Yes", "Cancel" );
+            form.Close();
+            Pump();
+            Assert.False( form.IsDisposed );
+
             string saved = Path.Combine( dir, "Edited.xml" );
             Answer( saved );
             Click( Tool( "SavetoolStripButton" ) );
