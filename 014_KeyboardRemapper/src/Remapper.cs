@@ -830,12 +830,15 @@ namespace Keyboard_Remapper
             }
             catch (System.Exception)
             {
-                // On a bad or unreadable file this falls back to reloading CurrentFile. The
-                // recursion stops after one step because the second call passes CurrentFile
-                // itself.
+                // On a bad or unreadable file the rows filled from it are cleared and CurrentFile
+                // is loaded again. The recursion stops after one step because the second call
+                // passes CurrentFile itself.
                 MessageBox.Show(mk_ResourceManager.GetString("Invalid_File"),"", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 if (as_File != CurrentFile)
+                {
+                    RemoveAllKeyRows();
                     LoadXml(CurrentFile);
+                }
 
             }
 

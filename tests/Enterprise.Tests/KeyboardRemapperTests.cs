@@ -313,7 +313,7 @@ namespace Enterprise.Tests
         {
             Start( hotKeys );
             string invalid = Path.Combine( dir, "Invalid.xml" );
-            File.WriteAllText( invalid, "<hotkeys><hotkey type=\"0\" /></hotkeys>" );
+            File.WriteAllText( invalid, "<hotkeys><hotkey vkey=\"120\" type=\"0\" /><hotkey type=\"0\" /></hotkeys>" );
 
             Answer( invalid, "OK" );
             Click( Menu( "fileToolStripMenuItem", "openFileToolStripMenuItem" ) );
