@@ -270,9 +270,13 @@ namespace Enterprise.Tests
             Assert.Empty(Directory.GetFileSystemEntries(Disk(ls_Dir + "/empty")));
             Assert.Equal(400, Send("COPY", ls_Dir + "/sub", null, "Destination", mk_Site.Url + ls_Dir + "/one", "Depth", "1").Status);
 
-            Assert.Equal(201, Send("MOVE", ls_Dir + "/sub", null, "Destination", mk_Site.Url + ls_Dir + "/moved").Status);
+            string ls_Token = Token(Send("LOCK", ls_Dir + "/sub/x.txt", string.Format(LockBody, "exclusive", "me")));
+            Assert.Equal(201, Send("MOVE", ls_Dir + "/sub", null, "Destination", mk_Site.Url + ls_Dir + "/moved", "If", "(<" + ls_Token + ">)").Status);
             Assert.False(Directory.Exists(Disk(ls_Dir + "/sub")));
             Assert.Equal("x", File.ReadAllText(Disk(ls_Dir + "/moved/x.txt")));
+            // The move releases the lock on the file's old place.
+            Assert.Equal(201, Send("MKCOL", ls_Dir + "/sub").Status);
+            Put(ls_Dir + "/sub/x.txt", "y");
             Assert.Equal(201, Send("MOVE", ls_Dir + "/a.txt", null, "Destination", mk_Site.Url + ls_Dir + "/A.txt").Status);
             Assert.True(File.Exists(Disk(ls_Dir + "/A.txt")));
         }

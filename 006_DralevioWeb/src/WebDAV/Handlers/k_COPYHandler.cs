@@ -158,12 +158,12 @@ namespace Dralevio.Web.WebDAV.Handlers
             Dictionary<String, Guid> ak_Tokens)
         {
             try {
-                // The source path is resolved while the handler walks the tree, so after a move
-                // these lookups can throw; the empty catch below keeps the transfer itself
+                // After a move the source is gone, so a folder's children are listed where they
+                // now are, at the destination. The empty catch below keeps the transfer itself
                 // reported as a success.
                 var sourcePath = ak_FS.GetFullPath(ak_FileResource);
                 if (ak_FileResource.IsDirectory) {
-                    foreach (var resource in ak_FS.GetChildren(sourcePath, new r_FileProperties(e_FilePropertyMask.All))) {
+                    foreach (var resource in ak_FS.GetChildren(ab_MoveResource ? as_DestinationPath : sourcePath, new r_FileProperties(e_FilePropertyMask.All))) {
                         PostMoveOrCopyResource(
                             ak_Context,
                             ak_FS,
