@@ -397,7 +397,7 @@ namespace Enterprise.Tests
                 new[] { "", "SiteRemote/HeatmapDialog", "", safeUrl, shop, safeUrlEdit, hall, safeUrlEmpty },
                 new[] { "", "PaymentDevices/ZoneRatesDialog", "", "name=Shop&debitmode=0&percentage=50", "Shop", "name=Hall&percentage=25", "Hall", "name=" },
                 new[] { "POST /PaymentDevices/ZoneRatesDialog?actionType=add&selectedIndex=-1", "PaymentDevices/SearchPatternUrlDialog", "", url, shop, urlEdit, hall, urlEmpty },
-                new[] { "", "PaymentDevices/TimeZoneDataDialog", "", "days=1100000&colors=000000000000111111111111&GreyPrice=1.5&BluePrice=2", "1100000 000000000000111111111111", "days=0000011", "0000011 000000000000111111111111", null },
+                new[] { "", "PaymentDevices/TimeZoneDataDialog", "", "days=1100000&colors=000000000000111111111111&GreyPrice=1.5&BluePrice=2&GreenPrice=", "1100000 000000000000111111111111", "days=0000011", "0000011 000000000000111111111111", null },
                 new[] { "", "VoIP/ZoneDialog", "&selectedCapIndex=0", "NameString=Local&PaymentMode=2&FeeDouble=0.05&RateDouble=0.50&hasfee=true", "Local", "NameString=City&FeeDouble=0.10&RateDouble=1.00", "City", "NameString=&PaymentMode=2&FeeDouble=0.05&RateDouble=0.50" },
                 new[] { zone, "VoIP/AddressDialog", "", "text=0301234", "0301234", "text=0401234", "0401234", "text=" },
                 new[] { zone, "VoIP/SkypeAddressDialog", "", "text=kiosk.shop", "kiosk.shop", "text=kiosk.hall", "kiosk.hall", null },
@@ -454,6 +454,14 @@ namespace Enterprise.Tests
                 Assert.Contains("<li>This field is required.</li>", refused);
                 Assert.Equal(items, Items(refused).Where(item => item != "This field is required.").ToList());
             }
+        }
+
+        [Fact]
+        public void TimeZonePriceThatIsNoNumberIsRefused()
+        {
+            Open();
+            var refused = Post("/PaymentDevices/TimeZoneDataAction", "actionType=add&selectedIndex=-1&days=1100000&colors=000000000000111111111111&GreyPrice=abc");
+            Assert.Equal(new[] { "The value 'abc' is not valid for GreyPrice." }, Items(refused.Text));
         }
     }
 

@@ -255,11 +255,13 @@ namespace Web.Configuration.Controllers.Dialogs
                         if (TryUpdateModel(timeZoneItemAdd))
                         {
                             // HTML form currency values to overal double environment
-                            currencyCodes[0] = formCollection["GreyPrice"] != null ? double.Parse(formCollection["GreyPrice"], CultureInfo.InvariantCulture) : 0;
-                            currencyCodes[1] = formCollection["BluePrice"] != null ? double.Parse(formCollection["BluePrice"], CultureInfo.InvariantCulture) : 0;
-                            currencyCodes[2] = formCollection["GreenPrice"] != null ? double.Parse(formCollection["GreenPrice"], CultureInfo.InvariantCulture) : 0;
-                            currencyCodes[3] = formCollection["YellowPrice"] != null ? double.Parse(formCollection["YellowPrice"], CultureInfo.InvariantCulture) : 0;
-                            currencyCodes[4] = formCollection["RedPrice"] != null ? double.Parse(formCollection["RedPrice"], CultureInfo.InvariantCulture) : 0;
+                            currencyCodes[0] = ReadPrice(formCollection, "GreyPrice");
+                            currencyCodes[1] = ReadPrice(formCollection, "BluePrice");
+                            currencyCodes[2] = ReadPrice(formCollection, "GreenPrice");
+                            currencyCodes[3] = ReadPrice(formCollection, "YellowPrice");
+                            currencyCodes[4] = ReadPrice(formCollection, "RedPrice");
+                            if (!ModelState.IsValid)
+                                break;
 
                             for (int h = 0; h < Kernel.HOURS_IN_A_DAY; ++h)
                             {
@@ -282,11 +284,13 @@ namespace Web.Configuration.Controllers.Dialogs
                             TryUpdateModel(timeZoneItemEdit);
 
                             // HTML form currency values to overal double environment
-                            currencyCodes[0] = formCollection["GreyPrice"] != null ? double.Parse(formCollection["GreyPrice"], CultureInfo.InvariantCulture) : 0;
-                            currencyCodes[1] = formCollection["BluePrice"] != null ? double.Parse(formCollection["BluePrice"], CultureInfo.InvariantCulture) : 0;
-                            currencyCodes[2] = formCollection["GreenPrice"] != null ? double.Parse(formCollection["GreenPrice"], CultureInfo.InvariantCulture) : 0;
-                            currencyCodes[3] = formCollection["YellowPrice"] != null ? double.Parse(formCollection["YellowPrice"], CultureInfo.InvariantCulture) : 0;
-                            currencyCodes[4] = formCollection["RedPrice"] != null ? double.Parse(formCollection["RedPrice"], CultureInfo.InvariantCulture) : 0;
+                            currencyCodes[0] = ReadPrice(formCollection, "GreyPrice");
+                            currencyCodes[1] = ReadPrice(formCollection, "BluePrice");
+                            currencyCodes[2] = ReadPrice(formCollection, "GreenPrice");
+                            currencyCodes[3] = ReadPrice(formCollection, "YellowPrice");
+                            currencyCodes[4] = ReadPrice(formCollection, "RedPrice");
+                            if (!ModelState.IsValid)
+                                break;
 
                             for (int h = 0; h < Kernel.HOURS_IN_A_DAY; ++h)
                             {
@@ -312,6 +316,18 @@ namespace Web.Configuration.Controllers.Dialogs
             }
 
             return PartialView("~/Views/Shared/EditorTemplates/" + MVC.Shared.Views.EditorTemplates._TimeZoneList + ".cshtml", timeZones.ToArray());
+        }
+
+        /// <summary>
+        /// A price field in invariant form; a missing or empty field is 0. A value that is no number
+        /// is refused through the model state, so the time zone is not stored.
+        /// </summary>
+        private double ReadPrice(FormCollection formCollection, string name)
+        {
+            double price = 0;
+            if (!string.IsNullOrEmpty(formCollection[name]) && !double.TryParse(formCollection[name], NumberStyles.Float, CultureInfo.InvariantCulture, out price))
+                ModelState.AddModelError(name, string.Format("The value '{0}' is not valid for {1}.", formCollection[name], name));
+            return price;
         }
 
         [HttpPost]
