@@ -136,12 +136,15 @@ namespace Enterprise.Tests
             Log(1017, 20);
             host.ScreenSaver.Fire<_IScreenSaverEvents>(s => s.OnScreenSaverBegin());
             host.SessionActivity.Fire<SiteRemoteDllLib._ISessionActivityEvents>(s => { object none = null; s.OnActivity(SiteRemoteDllLib.e_SessionActivityEvent.Reboot, DateTime.UtcNow, ref none); });
+            host.SessionActivity.Fire<SiteRemoteDllLib._ISessionActivityEvents>(s => { object none = null; s.OnActivity(SiteRemoteDllLib.e_SessionActivityEvent.MonitorOff, DateTime.UtcNow, ref none); });
 
             Assert.True(HasEvent("GarmeVan", e_SystemActivityEvent.Session_Logon));
             Assert.True(HasEvent("GarmeVan", e_SystemActivityEvent.Power_StandByEntered));
             Assert.False(HasEvent("GarmeVan", e_SystemActivityEvent.Power_StandByLeft));
             Assert.Contains(service.Events, e => e.Value == e_SystemActivityEvent.ScreenSaver_Begin && e.Key.EndsWith(Environment.UserName));
             Assert.True(HasEvent("GarmeVan", e_SystemActivityEvent.Operation_Reboot));
+            Assert.True(HasEvent("GarmeVan", e_SystemActivityEvent.Screen_Powersave));
+            Assert.False(HasEvent("GarmeVan", e_SystemActivityEvent.Screen_Powered));
             Assert.True(service.WaitUntil(() => service.Messages.Count == 2, 5000));
             Thread.Sleep(200);
             var messages = service.Copy(service.Messages).OrderBy(m => m.Type).ToArray();

@@ -1391,11 +1391,11 @@ namespace SiteRemoteDll
 					break;
 
 				case SiteRemoteDllLib.e_SessionActivityEvent.MonitorOff:
-					TrySendSessionInfo(ms_MonitoredApplication, e_SystemActivityEvent.Screen_Powered);
+					TrySendSessionInfo(ms_MonitoredApplication, e_SystemActivityEvent.Screen_Powersave);
 					break;
 
 				case SiteRemoteDllLib.e_SessionActivityEvent.MonitorOn:
-					TrySendSessionInfo(ms_MonitoredApplication, e_SystemActivityEvent.Screen_Powersave);
+					TrySendSessionInfo(ms_MonitoredApplication, e_SystemActivityEvent.Screen_Powered);
 					break;
 
 				case SiteRemoteDllLib.e_SessionActivityEvent.Crashed:
