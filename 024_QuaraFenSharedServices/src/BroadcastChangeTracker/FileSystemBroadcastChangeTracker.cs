@@ -29,6 +29,8 @@ namespace QuaraFen.Shared.Services.BroadcastChangeTracker
 
             CurrentBroadcastDataPath = prodPath;
 
+            // Taken before the watcher starts, whose handler posts to it.
+            dispatcher = Dispatcher.CurrentDispatcher;
             // The filter is "*.xml", so only top-level XML files raise events. Both Created and
             // Changed go to the same handler.
             fileSystemWatcher = new FileSystemWatcher(prodPath, "*.xml");
@@ -36,7 +38,6 @@ namespace QuaraFen.Shared.Services.BroadcastChangeTracker
             fileSystemWatcher.Changed += new FileSystemEventHandler(fileSystemWatcher_Changed);
             fileSystemWatcher.EnableRaisingEvents = true;
 
-            dispatcher = Dispatcher.CurrentDispatcher;
             // The initial scan is queued on the constructing thread's dispatcher, so it runs only
             // once that dispatcher pumps. The path is also always set on that one thread.
             dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => { CurrentBroadcastXmlFilePath = FindNewestBroadcastFilePath(); }));
