@@ -124,14 +124,16 @@ namespace cct900
                         break;
 
                     case whCcTalkCommunication.whValPollEvent.Rejected:
-                        // Reports the escrowed bill's index, or -1 when no bill was pending.
+                        // Reports the escrowed bill's index, or -1 when no bill was pending. The
+                        // bill has left escrow, so nothing is pending any more.
                         Fire_NotifyNoteRejected(mi_LastEscrowedBillIndex, this);
+                        mi_LastEscrowedBillIndex = -1;
                         break;
 
                     case whCcTalkCommunication.whValPollEvent.Idling:
                         // Returns the pending escrowed bill when the validator reports idling. The
-                        // index is not cleared here, so later idling events repeat the return
-                        // until another escrow or stack event arrives.
+                        // index is cleared when the validator reports the bill returned, so the
+                        // return is not sent again after that.
                         if (mi_LastEscrowedBillIndex >= 0)
                             Route(false, mi_LastEscrowedBillIndex);
                         break;
