@@ -528,7 +528,13 @@ namespace Dralevio.Common.Security
     /// <summary>Creates a new process and its primary thread.</summary>
     public Process StartProcess(string commandLine, string workingDirectory, string desktopName)
     {
-      return StartProcess(commandLine, true, ProcessWindowStyle.Normal, workingDirectory, desktopName, false);
+      // The program ends at its closing quote, or at the first space when it is not quoted; the
+      // rest of the line is its arguments.
+      commandLine = commandLine.Trim();
+      int programEnd = commandLine.StartsWith("\"") ? commandLine.IndexOf('"', 1) + 1 : commandLine.IndexOf(' ');
+      if (programEnd <= 0)
+        programEnd = commandLine.Length;
+      return StartProcess(new ProcessStartInfo(commandLine.Substring(0, programEnd), commandLine.Substring(programEnd).TrimStart()) { WorkingDirectory = workingDirectory }, desktopName, false);
     } // StartProcess
 
 
