@@ -255,11 +255,7 @@ namespace Web.Configuration.Controllers.Dialogs
                         if (TryUpdateModel(timeZoneItemAdd))
                         {
                             // HTML form currency values to overal double environment
-                            currencyCodes[0] = ReadPrice(formCollection, "GreyPrice");
-                            currencyCodes[1] = ReadPrice(formCollection, "BluePrice");
-                            currencyCodes[2] = ReadPrice(formCollection, "GreenPrice");
-                            currencyCodes[3] = ReadPrice(formCollection, "YellowPrice");
-                            currencyCodes[4] = ReadPrice(formCollection, "RedPrice");
+                            ReadPrices(formCollection, currencyCodes);
                             if (!ModelState.IsValid)
                                 break;
 
@@ -284,11 +280,7 @@ namespace Web.Configuration.Controllers.Dialogs
                             TryUpdateModel(timeZoneItemEdit);
 
                             // HTML form currency values to overal double environment
-                            currencyCodes[0] = ReadPrice(formCollection, "GreyPrice");
-                            currencyCodes[1] = ReadPrice(formCollection, "BluePrice");
-                            currencyCodes[2] = ReadPrice(formCollection, "GreenPrice");
-                            currencyCodes[3] = ReadPrice(formCollection, "YellowPrice");
-                            currencyCodes[4] = ReadPrice(formCollection, "RedPrice");
+                            ReadPrices(formCollection, currencyCodes);
                             if (!ModelState.IsValid)
                                 break;
 
@@ -319,15 +311,19 @@ namespace Web.Configuration.Controllers.Dialogs
         }
 
         /// <summary>
-        /// A price field in invariant form; a missing or empty field is 0. A value that is no number
-        /// is refused through the model state, so the time zone is not stored.
+        /// Reads the price fields of the colors, in invariant form, into currencyCodes; a missing or
+        /// empty field is 0. A value that is no number is refused through the model state, so the
+        /// time zone is not stored.
         /// </summary>
-        private double ReadPrice(FormCollection formCollection, string name)
+        private void ReadPrices(FormCollection formCollection, double[] currencyCodes)
         {
-            double price = 0;
-            if (!string.IsNullOrEmpty(formCollection[name]) && !double.TryParse(formCollection[name], NumberStyles.Float, CultureInfo.InvariantCulture, out price))
-                ModelState.AddModelError(name, string.Format("The value '{0}' is not valid for {1}.", formCollection[name], name));
-            return price;
+            string[] names = { "GreyPrice", "BluePrice", "GreenPrice", "YellowPrice", "RedPrice" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                string value = formCollection[names[i]];
+                if (!string.IsNullOrEmpty(value) && !double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out currencyCodes[i]))
+                    ModelState.AddModelError(names[i], string.Format("The value '{0}' is not valid for {1}.", value, names[i]));
+            }
         }
 
         [HttpPost]
