@@ -84,9 +84,9 @@ namespace Enterprise.Tests
                 Assert.True( loaded );
 
                 control.Play( 70 );
-                for (int i = 0; i < 100 && !player.Calls.ToList().Any( c => c.Item1 == "Play" ); i++)
+                for (int i = 0; i < 100 && !player.CallsSoFar().Any( c => c.Item1 == "Play" ); i++)
                     Thread.Sleep( 100 );
-                Assert.Contains( player.Calls.ToList(), c => c.Item1 == "Play" && c.Item2.Length == 1 && (int) c.Item2[0] == 70 );
+                Assert.Contains( player.CallsSoFar(), c => c.Item1 == "Play" && c.Item2.Length == 1 && (int) c.Item2[0] == 70 );
                 Assert.Equal( "Summer", ((CampaignItem) control.GetCampaignItems().Item( 0 )).Name );
 
                 // The player's campaign end reaches the page.

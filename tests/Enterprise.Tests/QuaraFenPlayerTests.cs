@@ -20,9 +20,9 @@ namespace Enterprise.Tests
         /// <summary>Waits until the ActiveX side has received the call.</summary>
         static void Received( Fake<IQuaraFenRemoteControl> control, string call, object argument = null )
         {
-            for (int i = 0; i < 100 && !control.Calls.ToList().Any( c => c.Item1 == call && (argument == null || argument.Equals( c.Item2[0] )) ); i++)
+            for (int i = 0; i < 100 && !control.CallsSoFar().Any( c => c.Item1 == call && (argument == null || argument.Equals( c.Item2[0] )) ); i++)
                 Thread.Sleep( 100 );
-            Assert.Contains( control.Calls.ToList(), c => c.Item1 == call && (argument == null || argument.Equals( c.Item2[0] )) );
+            Assert.Contains( control.CallsSoFar(), c => c.Item1 == call && (argument == null || argument.Equals( c.Item2[0] )) );
         }
 
         [Fact]

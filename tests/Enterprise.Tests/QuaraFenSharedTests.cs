@@ -42,6 +42,9 @@ namespace Enterprise.Tests
 
         public T Object { get { return (T) GetTransparentProxy(); } }
 
+        /// <summary>A copy of the calls so far, taken while other threads may still call.</summary>
+        public List<Tuple<string, object[]>> CallsSoFar() { lock (Calls) return Calls.ToList(); }
+
         public override IMessage Invoke( IMessage msg )
         {
             var call = (IMethodCallMessage) msg;
